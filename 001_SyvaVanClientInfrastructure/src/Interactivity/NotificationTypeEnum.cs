@@ -1,0 +1,8 @@
+namespace SyvaVan.Client.Infrastructure.Interactivity {
+    /// <summary>
+    /// Severity used when showing a notification to the user.
+    /// </summary>
+    public enum NotificationTypeEnum {
+        Information, Warning, Error
+    }
+}

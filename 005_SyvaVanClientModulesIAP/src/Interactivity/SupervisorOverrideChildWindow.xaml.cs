@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SyvaVan.Client.Modules.IAP.Interactivity
+{
+    public partial class SupervisorOverrideChildWindow
+    {
+        /// <summary>
+        /// Registers a ConfirmationTemplate dependency property owned by this window. It has no
+        /// default template, so the value stays null until a caller sets it.
+        /// </summary>
+        public static readonly DependencyProperty ConfirmationTemplateProperty =
+            DependencyProperty.Register("ConfirmationTemplate", typeof(DataTemplate),
+                                        typeof(SupervisorOverrideChildWindow), new PropertyMetadata(null));
+
+        public SupervisorOverrideChildWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

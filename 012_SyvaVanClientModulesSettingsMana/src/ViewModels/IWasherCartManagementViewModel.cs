@@ -1,0 +1,31 @@
+using System.Windows.Input;
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Washer;
+
+namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
+{
+    /// <summary>
+    /// Defines the public members of WasherCartManagementViewModel.
+    /// </summary>
+    public interface IWasherCartManagementViewModel : ISearchResultsViewModel<WasherCartFilterDTO,WasherCartHeaderDTO>
+    {
+        /// <summary>
+        /// Gets the add command.
+        /// </summary>
+        /// <value>The add command.</value>
+        ICommand AddCommand { get; }
+
+        /// <summary>
+        /// Gets the edit command.
+        /// </summary>
+        /// <value>The edit command.</value>
+        ICommand EditCommand { get; }
+
+        /// <summary>
+        /// Gets the display order command.
+        /// </summary>
+        /// <value>The display order command.</value>
+        ICommand DisplayOrderCommand { get; }
+    }
+}

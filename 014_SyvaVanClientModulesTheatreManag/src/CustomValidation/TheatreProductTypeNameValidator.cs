@@ -1,0 +1,50 @@
+using System;
+using System.ComponentModel.Composition;
+using FluentValidation;
+using FluentValidation.Validators;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Common.Responses.Theatre;
+using SyvaVan.Common.Requests.Theatre;
+using SyvaVan.Common.TransferObjects.Theatre;
+using SyvaVan.Common.Validation.Theatre.CustomValidation;
+
+namespace SyvaVan.Client.Modules.TheatreManagement.CustomValidation
+{
+    [Export(typeof(ITheatreProductTypeNameValidator))]
+    public class TheatreProductTypeNameValidator : PropertyValidator, ITheatreProductTypeNameValidator
+    {
+        private readonly ISyncDispatcherService _dispatcherService;
+        [ImportingConstructor]
+        public TheatreProductTypeNameValidator(ISyncDispatcherService dispatcherService)
+            : base("{PropertyName} is already in use")
+        {
+            _dispatcherService = dispatcherService;
+        }
+
+        /// <summary>
+        /// Passes when validating anything other than a TheatreProductTypeFullDTO, or when
+        /// ProductType is null or empty, without calling the server.
+        /// </summary>
+        protected override bool IsValid(PropertyValidatorContext context)
+        {
+            var parentContext = context.ParentContext as ValidationContext<TheatreProductTypeFullDTO>;
+            if (parentContext != null)
+            {
+                var obj = parentContext.InstanceToValidate;
+                if (obj != null && !string.IsNullOrEmpty(obj.ProductType))
+                {
+                    // Synchronous server lookup, so validation blocks until the response arrives.
+                    var response = _dispatcherService.DispatchRequest<GetTheatreProductTypeByProductTypeRequest, TheatreProductTypeResponse>(
+                        new GetTheatreProductTypeByProductTypeRequest { ProductType = obj.ProductType });
+                    // Valid when no record has this product type, the match is the instance being
+                    // edited, or the match has an empty Id.
+                    return response.Entity == null || response.Entity.Id == obj.Id || response.Entity.Id == Guid.Empty;
+                }
+            }
+            return true;
+
+        }
+    }
+
+
+}

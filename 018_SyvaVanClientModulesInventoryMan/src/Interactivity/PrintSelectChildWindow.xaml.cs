@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Windows.Controls;
+
+namespace SyvaVan.Client.Modules.InventoryManagement.Interactivity
+{
+    public partial class PrintSelectChildWindow : ChildWindow
+    {
+        /// <summary>
+        /// Registered under the name ConfirmationTemplate on this window type, so it stays separate
+        /// from the property of the same name on the other dialog windows.
+        /// </summary>
+        public static readonly DependencyProperty ConfirmationTemplateProperty =
+            DependencyProperty.Register("ConfirmationTemplate", typeof(DataTemplate), typeof(PrintSelectChildWindow), new PropertyMetadata(null));
+
+        /// <summary>
+        /// Has no constructor arguments, so a print action can create it when the trigger names no
+        /// window of its own.
+        /// </summary>
+        public PrintSelectChildWindow()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

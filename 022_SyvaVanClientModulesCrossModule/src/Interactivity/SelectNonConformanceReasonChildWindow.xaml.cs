@@ -1,0 +1,23 @@
+using System.Windows;
+using Microsoft.Windows.Controls;
+
+namespace SyvaVan.Client.Modules.CrossModule.Interactivity
+{
+    public partial class SelectNonConformanceReasonChildWindow : ChildWindow
+    {
+        /// <summary>
+        /// Lets a DataTemplate for the confirmation content be attached to this window through the
+        /// dependency property system.
+        /// </summary>
+        public static readonly DependencyProperty ConfirmationTemplateProperty =
+            DependencyProperty.Register("ConfirmationTemplate", typeof(DataTemplate), typeof(SelectNonConformanceReasonChildWindow), null);
+
+        /// <summary>
+        /// Builds the visual tree from the matching XAML, including the cmbSelection combo box.
+        /// </summary>
+        public SelectNonConformanceReasonChildWindow()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

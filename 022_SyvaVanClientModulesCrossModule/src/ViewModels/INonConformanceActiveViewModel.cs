@@ -1,0 +1,20 @@
+using System.Windows.Input;
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects.Inventory;
+
+namespace SyvaVan.Client.Modules.CrossModule.ViewModels
+{
+    /// <summary>
+    /// Interface for the NonConformanceActiveViewModel.
+    /// </summary>
+    public interface INonConformanceActiveViewModel : ISearchResultsViewModel<NonConformancePackFilterDTO, NonConformancePackHeaderDTO>
+    {
+        /// <summary>
+        /// Gets the view item command.
+        /// </summary>
+        /// <value>
+        /// The view item command.
+        /// </value>
+        ICommand ViewItemCommand { get; }
+    }
+}

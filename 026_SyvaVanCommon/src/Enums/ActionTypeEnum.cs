@@ -1,0 +1,20 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// Types of action
+    /// </summary>
+    public enum ActionTypeEnum
+    {
+        /// <summary>
+        /// Values are explicit, so reordering members does not change them.
+        /// </summary>
+        Create = 0,
+        Update = 1,
+        Delete = 2,
+        Deactivate = 3,
+        Restore = 4,
+        Login = 5,
+        LoginFailure = 6,
+        Miscellaneous = 7
+    }
+}

@@ -1,0 +1,12 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// LoadOnly = 0, so an unset area mode reads as load only.
+    /// </summary>
+    public enum AutoclaveAreaModeEnum
+    {
+        LoadOnly = 0,
+        UnloadOnly = 1,
+        LoadAndUnload = 2
+    }
+}

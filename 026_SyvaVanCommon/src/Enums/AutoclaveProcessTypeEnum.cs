@@ -1,0 +1,20 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// None = 0 is the value of an unset process type.
+    /// </summary>
+    public enum AutoclaveProcessTypeEnum
+    {
+        None = 0,
+        LeaveLoad = 1,
+        CancelLoad = 2,
+        CancelUnload = 3,
+        FinishLoad = 4,
+        Unload = 5,
+        FailLoad = 6,
+        FailLoadToIAP = 7,
+        FailLoadToWasher = 8,
+        AddPacksFromTrolley = 9,
+        AddPacksFromFailedLoad = 10
+    }
+}

@@ -1,0 +1,15 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// NotKnown = 0 is what an unset background process holds.
+    /// </summary>
+    public enum BackgroundProcessEnum
+    {
+        NotKnown = 0,
+        PackMultiUpdate = 1,
+        StockMultiUpdate = 2,
+        StockConsolidate = 3,
+        ImportConsultantPreference = 4,
+        ImportPackItemGroup = 5
+    }
+}

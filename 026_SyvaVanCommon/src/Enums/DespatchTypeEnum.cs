@@ -1,0 +1,13 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// DefaultLocation = 0 is what an unset despatch type holds.
+    /// </summary>
+    public enum DespatchTypeEnum
+    {
+        DefaultLocation = 0,
+        TransferPoint = 1,
+        CostCentre = 2,
+        TransferReceive = 3
+    }
+}

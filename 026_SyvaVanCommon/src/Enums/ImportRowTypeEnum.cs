@@ -1,0 +1,12 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// Pack = 0 is what an unset row type holds.
+    /// </summary>
+    public enum ImportRowTypeEnum
+    {
+        Pack = 0,
+        Stock = 1,
+        Comment = 2
+    }
+}

@@ -1,0 +1,12 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// Item = 0 is what an unset item action type holds.
+    /// </summary>
+    public enum ItemActionTypeEnum
+    {
+        Item = 0,
+        ItemContents = 1,
+        DespatchTrolley = 2
+    }
+}

@@ -1,0 +1,17 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// Values are explicit and run from 0 to 7 in declaration order.
+    /// </summary>
+    public enum LabelSettingTypeEnum
+    {
+        LB378 = 0,
+        LB379 = 1,
+        LB085 = 2,
+        LB266 = 3,
+        LB268 = 4,
+        LB993 = 5,
+        Tag = 6,
+        TagWide = 7
+    }
+}

@@ -1,0 +1,13 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// The kind of row on a pack item list. Only Item rows stand for instruments, while Header and
+    /// Blank rows shape the layout.
+    /// </summary>
+    public enum PackItemLineTypeEnum
+    {
+        Header,
+        Blank,
+        Item
+    }
+}

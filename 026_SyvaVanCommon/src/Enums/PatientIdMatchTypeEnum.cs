@@ -1,0 +1,12 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// The kind of record a patient id is matched against.
+    /// </summary>
+    public enum PatientIdMatchTypeEnum
+    {
+        Operator,
+        TheatreProduct,
+        Pack
+    }
+}

@@ -1,0 +1,23 @@
+namespace SyvaVan.Common.Enums {
+    /// <summary>
+    /// The values are written in decimal with leading zeros. In C# 08 and 09 are ordinary decimal
+    /// literals, not octal, so Despatch is 8 and Transfer is 9.
+    /// </summary>
+    public enum SettingGroupEnum {
+        Internal = 00,
+        General = 01,
+        Printing = 02,
+        RequiredField = 03,
+        Washer = 04,
+        StorageCabinet = 05,
+        IAP = 06,
+        Autoclave = 07,
+        Despatch = 08,
+        Transfer = 09,
+        Theatre = 10,
+        LoanSet = 11,
+        Admin = 12,
+        Booking = 13,
+        StockModule = 14
+    }
+}

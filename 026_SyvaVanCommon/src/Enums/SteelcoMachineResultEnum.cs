@@ -1,0 +1,12 @@
+namespace SyvaVan.Common.Enums {
+    /// <summary>
+    /// Numbering starts at 1, so default(SteelcoMachineResultEnum), which is 0, matches no named
+    /// member.
+    /// </summary>
+    public enum SteelcoMachineResultEnum {
+        Running = 1,
+        Pass = 2,
+        Fail = 3,
+        Interrupted = 4
+    }
+}

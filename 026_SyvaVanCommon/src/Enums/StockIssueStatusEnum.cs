@@ -1,0 +1,12 @@
+namespace SyvaVan.Common.Enums {
+    /// <summary>
+    /// PickingReady is 0, which makes it the value of an unset status.
+    /// </summary>
+    public enum StockIssueStatusEnum {
+        PickingReady = 0,
+        PickingInProgress = 1,
+
+        Issued = 2,
+        Cancelled = 3
+    }
+}

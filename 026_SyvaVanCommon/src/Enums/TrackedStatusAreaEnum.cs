@@ -1,0 +1,21 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// NotDefined is 0, so an unset area reads as not defined.
+    /// </summary>
+    public enum TrackedStatusAreaEnum
+    {
+        NotDefined = 0,
+        NvalneNixablePack = 1,
+        OutOfCirculation = 2,
+        InOffice = 3,
+        General = 4,
+        WashArea = 5,
+        StorageCabinetArea = 6,
+        IAPArea = 7,
+        AutoclaveArea = 8,
+        DespatchArea = 9,
+        OffSite = 10,
+        TheatreArea = 11
+    }
+}

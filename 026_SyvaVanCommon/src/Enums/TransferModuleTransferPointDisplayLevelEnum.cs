@@ -1,0 +1,12 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// Explicit values; keep them stable because stored or transmitted codes use the integer.
+    /// </summary>
+    public enum TransferModuleTransferPointDisplayLevelEnum
+    {
+        SSDSite = 0,
+        WorkstationDisplayLevel = 1,
+        Hospital = 2
+    }
+}

@@ -1,0 +1,14 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// None is 0, meaning no transfer action when the value is unset.
+    /// </summary>
+    public enum TransferProcessTypeEnum
+    {
+        None = 0,
+        LeavePending = 1,
+        Cancel = 2,
+        ReturnToSSD = 3,
+        TransportReturnToSSD = 4
+    }
+}

@@ -1,0 +1,12 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// Adhoc is 2, for checks made outside the start or end of a route.
+    /// </summary>
+    public enum VehicleCheckPositionTypeEnum
+    {
+        StartOfRoute = 0,
+        EndOfRoute = 1,
+        Adhoc = 2
+    }
+}

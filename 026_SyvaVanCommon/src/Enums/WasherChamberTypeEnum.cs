@@ -1,0 +1,11 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// Processing is 0, so an unset chamber type reads as processing.
+    /// </summary>
+    public enum WasherChamberTypeEnum
+    {
+        Processing = 0,
+        Queue = 1
+    }
+}

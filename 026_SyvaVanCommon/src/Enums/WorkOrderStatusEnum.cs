@@ -1,0 +1,11 @@
+namespace SyvaVan.Common.Enums
+{
+    /// <summary>
+    /// New is 0 and is the default state of a work order.
+    /// </summary>
+    public enum WorkOrderStatusEnum
+    {
+        New = 0,
+        Processed = 1
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace SyvaVan.Common.Exceptions
+{
+    /// <summary>
+    /// [Serializable] plus the (info, context) constructor let this exception be serialised. Both
+    /// are needed together.
+    /// </summary>
+    [Serializable]
+    public sealed class InvalidLoginContextException : Exception
+    {
+        public InvalidLoginContextException()
+        {
+        }
+
+        public InvalidLoginContextException(string message) : base(message)
+        {
+        }
+
+        /// <summary>
+        /// Called during deserialisation. Removing it stops the exception being rebuilt from
+        /// serialised data.
+        /// </summary>
+        public InvalidLoginContextException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
+        public InvalidLoginContextException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+    }
+}

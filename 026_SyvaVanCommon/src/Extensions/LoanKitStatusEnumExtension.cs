@@ -1,0 +1,50 @@
+namespace SyvaVan.Common.Extensions
+{
+    using SyvaVan.Common.Enums;
+
+    /// <summary>
+    /// FML-10454 We have the database value of the Loan Kit Status returned back as "InUse"
+    /// Required "In use" and so creating an extension method to map the LoanKitStatus to the 
+    /// actual meaningful text with spaces.
+    /// </summary>
+    public static class LoanKitStatusEnumExtension
+    {
+        /// <summary>
+        /// Returns display text with spaces, for example InUse gives "In use".
+        /// </summary>
+        public static string GetStatusDescription(this LoanKitStatusEnum status)
+        {
+            switch (status)
+            {
+                case LoanKitStatusEnum.Pending:
+                    return "Pending";
+                case LoanKitStatusEnum.ReadyToCollect:
+                    return "Ready to collect";
+                case LoanKitStatusEnum.NotNeeded:
+                    return "Not needed";
+                case LoanKitStatusEnum.Ordered:
+                    return "Ordered";
+                case LoanKitStatusEnum.Cancelled:
+                    return "Cancelled";
+                case LoanKitStatusEnum.Delivered:
+                    return "Delivered";
+                case LoanKitStatusEnum.Inspected:
+                    return "Inspected";
+                case LoanKitStatusEnum.Rejected:
+                    return "Rejected";
+                case LoanKitStatusEnum.InUse:
+                    return "In use";
+                case LoanKitStatusEnum.ReturnToSupplier:
+                    return "Return to supplier";
+                case LoanKitStatusEnum.ReadyForReturn:
+                    return "Ready for return";
+                case LoanKitStatusEnum.Closed:
+                    return "Closed";
+                // Members missing from this switch, and integers cast to the enum that match no
+                // member, show as "Pending". A new status needs its own case here.
+                default:
+                    return "Pending";
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Agatha.Common;
+using SyvaVan.Common.TransferObjects.Admin;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Request to retrieve the machine cycles
+    /// </summary>
+    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    public sealed class GetAllMachineCyclesRequest : CustomRequest
+    {
+        /// <summary>
+        /// The tracking filter dto
+        /// </summary>
+        public TrackingHistoryFilterDTO EntityFilter { get; set; }
+    }
+}

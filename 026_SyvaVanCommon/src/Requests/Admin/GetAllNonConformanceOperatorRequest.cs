@@ -1,0 +1,14 @@
+using Agatha.Common;
+
+
+
+namespace SyvaVan.Common.Requests.Admin
+{
+	/// <summary>
+	/// Request to retrieve the Reported operator non conformance reasons
+	/// </summary>
+	[EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+	public sealed class GetAllNonConformanceOperatorRequest : GetEntityListRequest
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using Agatha.Common;
+using SyvaVan.Common.Enums;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Autoclave extra process actions, kept separate from the washer and pack action lists.
+    /// </summary>
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    public sealed class GetAutoclaveExtraProcessActionListRequest : GetLookupListRequest
+    {
+        public override LookupTypeEnum LookupType { get { return LookupTypeEnum.AutoclaveExtraProcessAction; } }
+    }
+}

@@ -1,0 +1,14 @@
+using Agatha.Common;
+using SyvaVan.Common.Enums;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Consultant preference variant list, cached on the client for 24 hours in LookupsClient.
+    /// </summary>
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    public sealed class GetConsultantPreferenceVariantListRequest : GetLookupListRequest
+    {
+        public override LookupTypeEnum LookupType { get { return LookupTypeEnum.ConsultantPreferenceVariant; } }
+    }
+}

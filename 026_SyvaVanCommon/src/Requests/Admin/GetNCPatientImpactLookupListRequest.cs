@@ -1,0 +1,17 @@
+using Agatha.Common;
+using SyvaVan.Common.Enums;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Nonconformance patient impact list, cached on the client for 24 hours in LookupsClient.
+    /// </summary>
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    public sealed class GetNCPatientImpactLookupListRequest : GetLookupListRequest
+    {
+        public override LookupTypeEnum LookupType
+        {
+            get { return LookupTypeEnum.NCPatientImpact; }
+        }
+    }
+}

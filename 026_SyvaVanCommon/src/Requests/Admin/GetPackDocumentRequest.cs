@@ -1,0 +1,9 @@
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Request to retrieve one pack document by id.
+    /// </summary>
+    public sealed class GetPackDocumentRequest : GetEntityRequest
+    {
+    }
+}

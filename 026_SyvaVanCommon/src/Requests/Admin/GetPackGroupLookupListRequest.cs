@@ -1,0 +1,14 @@
+using Agatha.Common;
+using SyvaVan.Common.Enums;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Pack group list, cached on the client for 24 hours.
+    /// </summary>
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    public sealed class GetPackGroupLookupListRequest : GetLookupListRequest
+    {
+        public override LookupTypeEnum LookupType { get { return LookupTypeEnum.PackGroup; } }
+    }
+}

@@ -1,0 +1,14 @@
+using Agatha.Common;
+using SyvaVan.Common.Enums;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    public sealed class GetPackSectionGroupLookupListRequest : GetLookupListRequest
+    {
+        /// <summary>
+        /// The enum value carries a Lookup suffix that the class name lacks.
+        /// </summary>
+        public override LookupTypeEnum LookupType { get { return LookupTypeEnum.PackSectionGroupLookup; } }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SyvaVan.Common.Requests.Admin
+{
+	/// <summary>
+	/// Request to retrieve the details of one procedure.
+	/// </summary>
+	public sealed class GetProcedureRequest : GetEntityRequest
+	{
+	}
+}

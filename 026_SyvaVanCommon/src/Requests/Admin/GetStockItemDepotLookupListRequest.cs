@@ -1,0 +1,14 @@
+using Agatha.Common;
+using SyvaVan.Common.Enums;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Stock item depot list, cached on the client for 24 hours.
+    /// </summary>
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    public sealed class GetStockItemDepotLookupListRequest : GetLookupListRequest
+    {
+        public override LookupTypeEnum LookupType { get { return LookupTypeEnum.StockItemDepot; } }
+    }
+}

@@ -1,0 +1,13 @@
+using Agatha.Common;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// <para>Retrieves a full list of all the unique light areas in the tracking history
+    /// (reports, screens)</para>
+    /// </summary>
+    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    public sealed class GetTrackingHistoryAreaRequest : CustomRequest
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Agatha.Common;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    ///<summary>
+    /// <para>Retrieves a full list of all the tracking area location
+    /// (Requests to Packaging Trays Area Locations)</para>
+    /// </summary>
+    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    public sealed class GetTrackingStatusAreaRequest : CustomRequest
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using Agatha.Common;
+using SyvaVan.Common.Enums;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Transfer point level 2 list, cached on the client for 24 hours.
+    /// </summary>
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    public sealed class GetTransferPointLevel2LookupListRequest : GetLookupListRequest
+    {
+        public override LookupTypeEnum LookupType { get { return LookupTypeEnum.TransferPointLevel2; } }
+    }
+}

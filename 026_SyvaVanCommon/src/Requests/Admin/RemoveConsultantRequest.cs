@@ -1,0 +1,9 @@
+namespace SyvaVan.Common.Requests.Admin
+{
+	/// <summary>
+	/// Request to remove a consultant. RecoverConsultantRequest is the reverse operation.
+	/// </summary>
+	public sealed class RemoveConsultantRequest : RemoveEntityRequest
+	{
+	}
+}

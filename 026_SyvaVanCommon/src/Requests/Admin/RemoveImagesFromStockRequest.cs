@@ -1,0 +1,9 @@
+namespace SyvaVan.Common.Requests.Admin
+{
+	/// <summary>
+    /// Request to bulk delete images on a Container
+    /// </summary>
+    public sealed class RemoveImagesFromStockRequest : RemoveEntityListRequest
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Admin;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Request to save a non conformance reason
+    /// </summary>
+    public sealed class SaveNonConformanceReasonRequest : SaveEntityRequest<NonConformanceReasonFullDTO>
+    {
+    }
+}

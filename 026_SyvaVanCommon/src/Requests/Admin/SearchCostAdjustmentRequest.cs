@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Admin;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Request to search tray cost adjustments, with CostAdjustmentFilterDTO as the criteria.
+    /// </summary>
+    public sealed class SearchCostAdjustmentRequest : SearchEntityRequest<CostAdjustmentFilterDTO>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Admin;
+
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Request to Search the Theatre Item Groups
+    /// </summary>
+    public sealed class SearchTheatreItemGroupRequest : SearchEntityRequest<TheatreItemGroupFilterDTO>
+    {
+    }
+}

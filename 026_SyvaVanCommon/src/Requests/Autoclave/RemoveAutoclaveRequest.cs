@@ -1,0 +1,22 @@
+namespace SyvaVan.Common.Requests.Autoclave
+{
+    public sealed class RemoveAutoclaveRequest : RemoveEntityRequest
+    {
+        #region Constructors
+
+        public RemoveAutoclaveRequest()
+        {
+        }
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Free text sent with the removal; null if not supplied.
+        /// </summary>
+        public string DeactivationReason { get; set; }
+
+        #endregion
+    }
+}

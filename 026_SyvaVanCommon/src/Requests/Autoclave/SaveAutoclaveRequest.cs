@@ -1,0 +1,18 @@
+namespace SyvaVan.Common.Requests.Autoclave
+{
+    using SyvaVan.Common.TransferObjects.Autoclave;
+
+    /// <summary>
+    /// Adds nothing beyond an explicit empty constructor.
+    /// </summary>
+    public sealed class SaveAutoclaveRequest : SaveEntityRequest<AutoclaveFullDTO>
+    {
+        #region Constructors
+
+        public SaveAutoclaveRequest()
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace SyvaVan.Common.Requests.Bookings
+{
+    /// <summary>
+    /// Adds nothing to GetEntityRequest; the type selects the handler.
+    /// </summary>
+    public sealed class GetBookingRequest : GetEntityRequest
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Compliance;
+
+namespace SyvaVan.Common.Requests.Compliance
+{
+    /// <summary>
+    /// Contains request information to search for a set of Compliance
+    /// </summary>
+    public sealed class SearchCompliancePackRequest: SearchEntityRequest<CompliancePackFilterDTO>
+    {
+    }
+}

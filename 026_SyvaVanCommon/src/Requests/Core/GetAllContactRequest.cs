@@ -1,0 +1,12 @@
+using Agatha.Common;
+
+namespace SyvaVan.Common.Requests.Core
+{
+
+    /// <summary>
+    /// The client caches the response for 24 hours, so a new contact may not show up until then.
+    /// </summary>
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    public sealed class GetAllContactRequest : GetEntityListRequest
+    { }
+}

@@ -1,0 +1,12 @@
+using Agatha.Common;
+
+namespace SyvaVan.Common.Requests.Core
+{
+
+    /// <summary>
+    /// Cached for 24 hours in the LookupsClient region, the same as the other contact lists.
+    /// </summary>
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    public sealed class GetAllOperatorContactEmailRequest : GetEntityListRequest
+    { }
+}

@@ -1,0 +1,8 @@
+namespace SyvaVan.Common.Requests.Core
+{
+    /// <summary>
+    /// Lists the licences that are available and has no parameters.
+    /// </summary>
+    public sealed class GetAvailableLicenceRequest: GetEntityListRequest
+    { }
+}

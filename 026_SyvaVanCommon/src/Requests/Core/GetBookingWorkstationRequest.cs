@@ -1,0 +1,7 @@
+namespace SyvaVan.Common.Requests.Core
+{
+    /// <summary>
+    /// Contains request information to get a single BookingWorkstation
+    /// </summary>
+    public sealed class GetBookingWorkstationRequest : GetEntityRequest { }
+}

@@ -1,0 +1,7 @@
+namespace SyvaVan.Common.Requests.Core
+{
+    /// <summary>
+    /// Contains request information to get a single SiteLocation
+    /// </summary>
+    public sealed class GetSiteLocationRequest : GetEntityRequest { }
+}

@@ -1,0 +1,8 @@
+namespace SyvaVan.Common.Requests.Core
+{
+    /// <summary>
+    /// Recovers an external service through RecoverEntityRequest.
+    /// </summary>
+    public sealed class RecoverExternalServiceRequest: RecoverEntityRequest
+    { }
+}

@@ -1,0 +1,8 @@
+namespace SyvaVan.Common.Requests.Core
+{
+    /// <summary>
+    /// Recovers a licence through RecoverEntityRequest.
+    /// </summary>
+    public sealed class RecoverLicenceRequest: RecoverEntityRequest
+    {}
+}

@@ -1,0 +1,8 @@
+namespace SyvaVan.Common.Requests.Core
+{
+    /// <summary>
+    /// Removes a licence through RemoveEntityRequest.
+    /// </summary>
+    public sealed class RemoveLicenceRequest: RemoveEntityRequest
+    {}
+}

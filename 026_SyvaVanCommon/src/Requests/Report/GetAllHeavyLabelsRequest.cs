@@ -1,0 +1,26 @@
+namespace SyvaVan.Common.Requests.Report
+{
+    using SyvaVan.Common.Enums;
+
+    /// <summary>
+    /// Request object for Get all Heavy Label's
+    /// </summary>
+    public sealed class GetAllHeavyLabelsRequest : GetReportListRequest
+    {
+        #region Protected Overrides
+
+        /// <summary>
+        /// Gets the ReportType
+        /// </summary>
+        public override ReportTypeEnum ReportType
+        {
+            // Fixed per subclass, so this request always lists HeavyLabel templates and the client
+            // cannot override it.
+            get
+            {
+                return ReportTypeEnum.HeavyLabel;
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,15 @@
+namespace SyvaVan.Common.Requests.Report
+{
+    /// <summary>
+    /// Request object for Get
+    /// </summary>
+    public sealed class GetMainLabelByPackDetailRequest : GetEntityRequest
+    {
+        /// <summary>
+        /// Required default constructor for serialization.
+        /// </summary>
+        public GetMainLabelByPackDetailRequest()
+        {
+        }
+    }
+}

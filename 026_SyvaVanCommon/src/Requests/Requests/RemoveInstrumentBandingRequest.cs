@@ -1,0 +1,9 @@
+namespace SyvaVan.Common.Requests.Requests
+{
+    /// <summary>
+    /// Request object for Delete
+    /// </summary>
+    public sealed class RemoveInstrumentBandingRequest : RemoveEntityRequest
+    {
+    }
+}

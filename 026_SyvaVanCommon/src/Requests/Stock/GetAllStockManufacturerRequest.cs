@@ -1,0 +1,12 @@
+using Agatha.Common;
+using SyvaVan.Common.TransferObjects.Stock;
+
+namespace SyvaVan.Common.Requests.Stock
+{
+    /// <summary>
+    /// Cached on the client for 24 hours, so new manufacturers may not appear in lookups until the
+    /// cache expires.
+    /// </summary>
+    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    public sealed class GetAllStockManufacturerRequest : GetEntityListRequest { }
+}

@@ -1,0 +1,14 @@
+using Agatha.Common;
+using SyvaVan.Common.TransferObjects.Stock;
+
+namespace SyvaVan.Common.Requests.Stock
+{
+    /// <summary>
+    /// Cached on the client for 24 hours, so changes to suppliers may not appear in lookups until
+    /// the cache expires.
+    /// </summary>
+    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    public sealed class GetAllStockSupplierRequest : GetEntityListRequest
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using Agatha.Common;
+
+namespace SyvaVan.Common.Requests.Stock
+{
+    /// <summary>
+    /// Removes one receipt.
+    /// </summary>
+    public sealed class RemoveReceiveStockRequest : RemoveEntityRequest {
+    }
+}

@@ -1,0 +1,11 @@
+using Agatha.Common;
+using SyvaVan.Common.TransferObjects.Stock;
+using SyvaVan.Common.TransferObjects.Admin;
+
+namespace SyvaVan.Common.Requests.Stock
+{
+    /// <summary>
+    /// Sends the whole area location DTO for saving.
+    /// </summary>
+    public sealed class SaveStockAreaLocationRequest : SaveEntityRequest<StockAreaLocationFullDTO> { }
+}

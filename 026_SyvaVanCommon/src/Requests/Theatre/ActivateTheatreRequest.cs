@@ -1,0 +1,10 @@
+using SyvaVan.Common.TransferObjects.Admin;
+using Agatha.Common;
+
+namespace SyvaVan.Common.Requests.Theatre
+{
+    /// <summary>
+    /// Brings back a theatre that was deactivated.
+    /// </summary>
+    public sealed class ActivateTheatreRequest : RecoverEntityRequest { }
+}

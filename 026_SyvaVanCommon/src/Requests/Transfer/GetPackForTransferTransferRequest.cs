@@ -1,0 +1,12 @@
+using SyvaVan.Common.TransferObjects.Admin;
+
+namespace SyvaVan.Common.Requests.Transfer
+{
+    public sealed class GetPackForTransferTransferRequest : CustomRequest
+    {
+        /// <summary>
+        /// Reference type, so it stays null unless the client assigns a scan.
+        /// </summary>
+        public ScanRequestDTO ScanRequest { get; set; }
+    }
+}

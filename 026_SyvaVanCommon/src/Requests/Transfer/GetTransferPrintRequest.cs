@@ -1,0 +1,9 @@
+namespace SyvaVan.Common.Requests.Transfer
+{
+    /// <summary>
+    /// Adds no members; it sends only what GetEntityRequest defines.
+    /// </summary>
+    public sealed class GetTransferPrintRequest : GetEntityRequest
+    {
+    }
+}

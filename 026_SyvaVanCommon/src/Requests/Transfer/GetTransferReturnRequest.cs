@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Transfer;
+
+namespace SyvaVan.Common.Requests.Transfer
+{
+    /// <summary>
+    /// Adds no members; it sends only what GetEntityRequest defines.
+    /// </summary>
+    public sealed class GetTransferReturnRequest : GetEntityRequest
+    {
+    }
+}

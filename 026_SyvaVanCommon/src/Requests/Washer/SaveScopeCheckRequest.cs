@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Washer;
+
+namespace SyvaVan.Common.Requests.Washer
+{
+    /// <summary>
+    /// Sealed save for WashAreaScopeCheckDTO, adding nothing beyond SaveEntityRequest.
+    /// </summary>
+    public sealed class SaveScopeCheckRequest : SaveEntityRequest<WashAreaScopeCheckDTO>
+    {
+    }
+}

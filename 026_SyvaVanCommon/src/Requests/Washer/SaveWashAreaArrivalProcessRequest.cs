@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Washer;
+
+namespace SyvaVan.Common.Requests.Washer
+{
+    /// <summary>
+    /// Sealed save typed by ArrivalProcessDTO, adding nothing beyond SaveEntityRequest.
+    /// </summary>
+    public sealed class SaveWashAreaArrivalProcessRequest : SaveEntityRequest<ArrivalProcessDTO>
+    {
+    }
+}

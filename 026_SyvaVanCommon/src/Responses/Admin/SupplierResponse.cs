@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Admin;
+
+namespace SyvaVan.Common.Responses.Admin
+{
+    /// <summary>
+    /// Carries one supplier as its full DTO in the entity response.
+    /// </summary>
+    public sealed class SupplierResponse : EntityResponse<SupplierFullDTO>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Bookings;
+
+namespace SyvaVan.Common.Responses.Bookings
+{
+    /// <summary>
+    /// Search results for procedure extras, returned as header DTOs per row.
+    /// </summary>
+    public sealed class ProcedureExtraSearchResponse : SearchEntityResponse<ProcedureExtraHeaderDTO>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Core;
+
+namespace SyvaVan.Common.Responses.Core
+{
+    /// <summary>
+    /// Carries the full ExternalServiceFullDTO rather than the header record used in search.
+    /// </summary>
+    public sealed class ExternalServiceResponse : EntityResponse<ExternalServiceFullDTO>
+    {
+    }
+}

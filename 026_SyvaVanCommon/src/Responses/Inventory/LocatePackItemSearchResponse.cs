@@ -1,0 +1,11 @@
+namespace SyvaVan.Common.Responses.Inventory
+{
+    using SyvaVan.Common.TransferObjects.Inventory;
+
+    /// <summary>
+    /// Reply carrying a single locate result for a pack item.
+    /// </summary>
+    public sealed class LocatePackItemSearchResponse : EntityResponse<LocatePackResultDTO>
+    {
+    }
+}

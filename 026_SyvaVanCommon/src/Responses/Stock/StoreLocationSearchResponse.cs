@@ -1,0 +1,13 @@
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Stock;
+using SyvaVan.Common.TransferObjects.Screen;
+
+namespace SyvaVan.Common.Responses.Stock
+{
+    /// <summary>
+    /// Paged search results for store locations.
+    /// </summary>
+    public sealed class StoreLocationSearchResponse : SearchEntityResponse<StoreLocationHeaderDTO>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Despatch;
+
+namespace SyvaVan.Common.Responses.Washer
+{
+    /// <summary>
+    /// Reply returning the saved manual wash trolleys.
+    /// </summary>
+    public sealed class SaveManualWashTrolleyResponse : EntityListResponse<ManualWashTrolleyDTO>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Washer;
+
+namespace SyvaVan.Common.Responses.Washer
+{
+    /// <summary>
+    /// Unpaged list of washer headers.
+    /// </summary>
+    public sealed class WasherListResponse : EntityListResponse<WasherHeaderDTO>
+    {
+    }
+}

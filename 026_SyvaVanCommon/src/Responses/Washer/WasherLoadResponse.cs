@@ -1,0 +1,12 @@
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Washer;
+
+namespace SyvaVan.Common.Responses.Washer
+{
+    /// <summary>
+    /// Reply returning a washer load.
+    /// </summary>
+    public sealed class WasherLoadResponse : EntityResponse<WasherLoadDTO>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace SyvaVan.Common.TransferObjects.Core
+{
+    public sealed class ModuleHeaderDTO : ModuleDTO
+    {
+        #region Properties
+
+        public int CurrentLoginCount { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using Agatha.Common;
+
+namespace SyvaVan.Common.TransferObjects.External
+{
+    /// <summary>
+    /// Named reference item for IPR data.
+    /// </summary>
+    public class IprForeignKeyItem : TransferObject
+    {
+        public String Name { get; set; }
+    }
+}

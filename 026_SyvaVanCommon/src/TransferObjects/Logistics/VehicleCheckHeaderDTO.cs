@@ -1,0 +1,6 @@
+namespace SyvaVan.Common.TransferObjects.Logistics
+{
+    public sealed class VehicleCheckHeaderDTO : VehicleCheckDTO
+    {
+    }
+}

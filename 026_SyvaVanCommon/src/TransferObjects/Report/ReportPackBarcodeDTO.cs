@@ -1,0 +1,21 @@
+using System;
+
+namespace SyvaVan.Common.TransferObjects.Report
+{
+    /// <summary>
+    /// One tray barcode for printing.
+    /// </summary>
+    public sealed class ReportPackBarcodeDTO : TransferObject
+    {
+        public String UniqueCode { get; set; }
+        public String UserCode { get; set; }
+        public String GIAI { get; set; }
+        public String Description { get; set; }
+
+        public Byte[] BarcodeImage { get; set; }
+        /// <summary>
+        /// Single character that groups barcodes on the report.
+        /// </summary>
+        public char Group { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace SyvaVan.Common.TransferObjects.Stock
+{
+    /// <summary>
+    /// Description of StockManufacturerFullDTO.
+    /// </summary>
+    public class StockManufacturerFullDTO : StockManufacturerDTO
+    {
+        #region Constructors
+
+
+
+        #endregion
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+
+using SyvaVan.Common.Enums;
+
+namespace SyvaVan.Common.TransferObjects.Stock
+{
+
+	/// <summary>
+	/// Search terms for the stock location report.
+	/// </summary>
+	public sealed class StockReportStockLocationFilterDTO : ReportFilterTransferObject
+	{
+		public List<Guid> StockAreaLocationIds { get; set; }
+
+		public string Description { get; set; }
+		
+		public ReportFilterTypeEnum DescriptionFilterType { get; set; }
+
+		public string UniqueCode { get; set; }
+
+		public string ProductCode { get; set; }
+
+		public string GS1Code { get; set; }
+
+		public Guid SiteLocationId { get; set; }
+	}
+}

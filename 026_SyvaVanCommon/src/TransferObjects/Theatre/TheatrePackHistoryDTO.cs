@@ -1,0 +1,17 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using Validation;
+
+namespace SyvaVan.Common.TransferObjects.Theatre
+{
+    /// <summary>
+    /// One history entry for a theatre pack.
+    /// </summary>
+    public sealed class TheatrePackHistoryDTO : TransferObject
+    {
+        public DateTime CreationDate { get; set; }
+        public string OperatorName { get; set; }
+        public string Status { get; set; }
+        public string AdditionalInformation { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel.DataAnnotations;
+using Validation;
+
+namespace SyvaVan.Common.TransferObjects.Theatre
+{
+    /// <summary>
+    /// Named theatre report group.
+    /// </summary>
+    public class TheatreReportGroupDTO : VersionedObject
+    {
+        public string Name { get; set; }
+    }
+}

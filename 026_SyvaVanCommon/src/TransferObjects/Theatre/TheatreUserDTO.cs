@@ -1,0 +1,17 @@
+using System.ComponentModel.DataAnnotations;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Resources;
+using Validation;
+
+namespace SyvaVan.Common.TransferObjects.Theatre
+{
+    /// <summary>
+    /// Theatre user with code and permission level.
+    /// </summary>
+    public class TheatreUserDTO : VersionedObject
+    {
+        public string Name { get; set; }
+        public string UniqueCode { get; set; }
+        public string PermissionLevel { get; set; }
+    }
+}

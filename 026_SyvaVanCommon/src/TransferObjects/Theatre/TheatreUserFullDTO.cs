@@ -1,0 +1,12 @@
+using System.ComponentModel.DataAnnotations;
+using Validation;
+
+namespace SyvaVan.Common.TransferObjects.Theatre
+{
+    /// <summary>
+    /// Full user record; same fields as the base.
+    /// </summary>
+    public sealed class TheatreUserFullDTO : TheatreUserDTO
+    {
+    }
+}

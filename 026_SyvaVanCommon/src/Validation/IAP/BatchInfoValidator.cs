@@ -1,0 +1,23 @@
+using FluentValidation;
+using System;
+using SyvaVan.Common.TransferObjects.IAP;
+
+namespace SyvaVan.Common.Validation.IAP
+{
+    public sealed class BatchInfoValidator : AbstractValidator<SoftPackItemBatchDTO>
+    {
+        public BatchInfoValidator()
+        {
+            RuleSet(ValidationLevel.Basic.ToString(),
+                () =>
+                {
+                    RuleFor(e => e.BatchNumber).NotEmpty().Length(1, 150);
+                    // Today is read when the validator is built, and an expiry dated that same day
+                    // fails.
+                    RuleFor(e => e.ExpiryDate).GreaterThan(DateTime.Today);
+                    // An all-zero Guid counts as no supplier chosen.
+                    RuleFor(e => e.SupplierId).NotEqual(Guid.Empty);
+                });
+        }
+    }
+}

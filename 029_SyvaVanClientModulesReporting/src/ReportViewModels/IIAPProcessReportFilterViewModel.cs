@@ -1,0 +1,29 @@
+using System.Windows.Input;
+
+namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
+{
+    /// <summary>
+    /// Commands that open selection lists for the IAP process report filter.
+    /// </summary>
+    public interface IIAPProcessReportFilterViewModel
+    {
+        #region List selection commands
+
+        ICommand SelectTransferPointCommand { get; }
+        ICommand SelectSpecialityCommand { get; }
+
+        /// <summary>
+        /// SelectProcessingSiteCommand - fired when processing site selected
+        /// </summary>
+        ICommand SelectProcessingSiteCommand { get; }
+
+        /// <summary>
+        /// SelectOperatorCommand - fired when operator selected
+        /// </summary>
+        ICommand SelectOperatorCommand { get; }
+        ICommand SelectItemTypeCommand { get; }
+        ICommand SelectCategoryCommand { get; }
+
+        #endregion
+    }
+}
