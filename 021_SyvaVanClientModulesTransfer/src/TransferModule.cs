@@ -8,7 +8,7 @@ using Microsoft.Practices.Prism.MefExtensions.Modularity;
     using Views;
     using Microsoft.Practices.ServiceLocation;
     using SyvaVan.Client.Infrastructure.Events;
-    using Microsoft.Practices.Prism.PubSubEvents;
+    using Microsoft.Practices.Prism.Events;
 
     /// <summary>
     /// Exported to Prism's MEF module catalog under its own type; the base class supplies the menu

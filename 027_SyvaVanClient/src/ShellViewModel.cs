@@ -218,7 +218,7 @@ namespace SyvaVan.Client
             {
                 _notificationRequest.Raise(new CustomNotification
                 {
-                    Type = NotificationTypeEnum.error,
+                    Type = NotificationTypeEnum.Error,
                     Title = e.Title,
                     Content = e.Content,
                     OKButtonCaption = "OK"

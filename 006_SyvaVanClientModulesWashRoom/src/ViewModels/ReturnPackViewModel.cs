@@ -12,7 +12,6 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
     using log4net;
 
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.Prism.Interactivity.DefaultPopupWindows;
     using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
     using Microsoft.Practices.Prism.Regions;
     using Microsoft.Practices.Prism.ViewModel;

@@ -7,7 +7,7 @@ using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-using Microsoft.Practices.Prism.Mef.Modularity;
+using Microsoft.Practices.Prism.MefExtensions.Modularity;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.Requests;

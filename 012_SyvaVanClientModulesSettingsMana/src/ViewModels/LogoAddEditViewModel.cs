@@ -10,7 +10,7 @@ using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Admin;
 using System.Collections.Generic;
 using SyvaVan.Common.TransferObjects;
-using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Commands;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests;

@@ -15,7 +15,6 @@ namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
     using SyvaVan.Common.TransferObjects.Theatre;
     using SyvaVan.Common.Validation.Theatre;
     using SyvaVan.Common.Validation.Theatre.CustomValidation;
-    using Microsoft.Practices.Prism.Interactivity.OSK;
 
     #region Exported services interface
 

@@ -11,7 +11,7 @@ using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using Microsoft.Practices.ServiceLocation;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Client.Infrastructure.Events;
-using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Events;
 
 namespace SyvaVan.Client.Modules.Transfer.Views
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Prism.Interactivity.DefaultPopupWindows;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;

@@ -1,6 +1,6 @@
 using System;
 
-namespace SyvaVan.Common.TransferObjects
+namespace SyvaVan.Common.TransferObjects.Report
 {
     /// <summary>
     /// Base for band settings; From is the lower bound of a band.

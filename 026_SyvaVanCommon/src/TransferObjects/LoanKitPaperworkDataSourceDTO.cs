@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace SyvaVan.Common.TransferObjects
+namespace SyvaVan.Common.TransferObjects.Report
 {
     /// <summary>
     /// Data source for loan-kit paperwork. Items starts as an empty list, so a newly built instance

@@ -1,4 +1,4 @@
-namespace SyvaVan.Common.TransferObjects
+namespace SyvaVan.Common.TransferObjects.Report
 {
     /// <summary>
     /// Label and checklist counts for one print job. Counts are plain ints, and nothing here stops

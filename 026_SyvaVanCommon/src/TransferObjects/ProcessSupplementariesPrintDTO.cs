@@ -1,4 +1,4 @@
-namespace SyvaVan.Common.TransferObjects
+namespace SyvaVan.Common.TransferObjects.Report
 {
     public sealed class ProcessSupplementariesPrintDTO : TransferObject
     {

@@ -32,7 +32,7 @@ namespace SyvaVan.Common.Validation
         public bool CanExecute(
             IValidationRule rule,
             string propertyPath,
-            ValidationContext context)
+            IValidationContext context)
         {
             // Rules outside any rule set belong to the default set, so they pass here only when
             // "default" or "*" is in the list.

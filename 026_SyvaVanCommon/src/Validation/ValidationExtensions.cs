@@ -24,7 +24,7 @@ namespace SyvaVan.Common.Validation
         {
             // The null selector argument leaves rule-set selection to the ruleSet string;
             // AllRuleSets ("*") runs every set, including rules outside any set.
-            var result = validator.Validate(instance, null, ruleSet);
+            var result = validator.Validate(instance, (FluentValidation.Internal.IValidatorSelector)null, ruleSet);
 
             // The exception carries every failure, not just the first, so callers can show them
             // all.

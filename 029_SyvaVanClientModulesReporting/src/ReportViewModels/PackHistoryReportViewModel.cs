@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.Prism.MefExtensions.Regions;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;

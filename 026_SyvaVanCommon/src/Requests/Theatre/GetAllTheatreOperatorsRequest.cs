@@ -1,5 +1,4 @@
 using Agatha.Common;
-using SyvaVan.Common.TransferObjects.Lookup;
 
 namespace SyvaVan.Common.Requests.Theatre
 {

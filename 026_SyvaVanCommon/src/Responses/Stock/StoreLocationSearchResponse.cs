@@ -1,6 +1,5 @@
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Stock;
-using SyvaVan.Common.TransferObjects.Screen;
 
 namespace SyvaVan.Common.Responses.Stock
 {

@@ -1,6 +1,5 @@
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Theatre;
-using SyvaVan.Common.TransferObjects.Screen;
 using SyvaVan.Common.TransferObjects.Stock;
 
 namespace SyvaVan.Common.Responses.Theatre

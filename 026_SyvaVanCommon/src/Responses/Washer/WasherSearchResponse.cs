@@ -1,6 +1,5 @@
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Washer;
-using SyvaVan.Common.TransferObjects.Screen;
 using SyvaVan.Common.TransferObjects.Stock;
 
 namespace SyvaVan.Common.Responses.Washer

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Inventory;
 using Newtonsoft.Json;
-using SyvaVan.Common.Serialization;
 
 namespace SyvaVan.Common.TransferObjects.Admin {
     /// <summary>

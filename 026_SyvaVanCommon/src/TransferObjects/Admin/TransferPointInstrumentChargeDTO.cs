@@ -2,7 +2,6 @@ using System;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Inventory;
 using Newtonsoft.Json;
-using SyvaVan.Common.Serialization;
 
 namespace SyvaVan.Common.TransferObjects.Admin {
     /// <summary>

@@ -3,7 +3,6 @@ namespace SyvaVan.Common.TransferObjects.Inventory
     using System;
     using System.Collections.Generic;
     using FluentValidation;
-    using FluentValidation.Attributes;
     using SyvaVan.Common.Exceptions;
 
     /// <summary>

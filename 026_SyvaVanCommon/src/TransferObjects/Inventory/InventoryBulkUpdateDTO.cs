@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Utilities;
 
 namespace SyvaVan.Common.TransferObjects.Inventory
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using SyvaVan.Common.Utilities;
 
 namespace SyvaVan.Common.TransferObjects.Inventory
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SyvaVan.Common.Utilities;
 
 namespace SyvaVan.Common.TransferObjects.Inventory
 {

@@ -3,7 +3,6 @@ namespace SyvaVan.Common.TransferObjects.Inventory
     using System;
     using System.Collections.Generic;
     using SyvaVan.Common.Enums;
-    using SyvaVan.Common.Utilities;
 
     /// <summary>
     /// This DTO has only the stock details needed for primary items, it is user for search result list

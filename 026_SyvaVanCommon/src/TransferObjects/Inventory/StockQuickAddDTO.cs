@@ -3,7 +3,6 @@ namespace SyvaVan.Common.TransferObjects.Inventory
     using System;
     using System.Collections.Generic;
     using SyvaVan.Common.Enums;
-    using SyvaVan.Common.Interfaces.Services;
     using SyvaVan.Common.TransferObjects.Inventory;
     using SyvaVan.Common.TransferObjects;
 

@@ -1,7 +1,6 @@
 namespace SyvaVan.Common.TransferObjects.Inventory
 {
     using SyvaVan.Common.Enums;
-    using SyvaVan.Common.Interfaces.Services;
     using SyvaVan.Common.TransferObjects;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Linq;
-using SyvaVan.Common.Utility;
 using SyvaVan.Common.Enums;
 
 namespace SyvaVan.Common.TransferObjects.Report

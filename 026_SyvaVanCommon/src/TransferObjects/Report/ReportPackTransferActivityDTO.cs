@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SyvaVan.Common.Utility;
 using SyvaVan.Common.Enums;
 
 namespace SyvaVan.Common.TransferObjects.Report

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using SyvaVan.Common.Collections;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Inventory;
 

@@ -1,4 +1,3 @@
-using SyvaVan.Common.Collections;
 using SyvaVan.Common.Enums;
 
 namespace SyvaVan.Common.TransferObjects.StorageCabinet

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using SyvaVan.Common.Collections;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Inventory;
 

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using SyvaVan.Common.Enums;
-using Validation;
 
 namespace SyvaVan.Common.TransferObjects.Theatre
 {

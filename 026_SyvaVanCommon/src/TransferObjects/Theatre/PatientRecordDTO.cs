@@ -1,6 +1,5 @@
 using System;
 
-using SyvaVan.Common.Collections;
 
 namespace SyvaVan.Common.TransferObjects.Theatre
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using Validation;
 
 namespace SyvaVan.Common.TransferObjects.Theatre
 {

@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using SyvaVan.Common.Resources;
-using Validation;
 
 namespace SyvaVan.Common.TransferObjects.Theatre
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using Validation;
 
 namespace SyvaVan.Common.TransferObjects.Theatre
 {

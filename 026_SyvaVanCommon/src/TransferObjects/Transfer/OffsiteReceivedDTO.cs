@@ -3,7 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
-using Validation;
 
 namespace SyvaVan.Common.TransferObjects.Transfer
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using SyvaVan.Common.TransferObjects.Transfer;
-using Validation;
 
 namespace SyvaVan.Common.TransferObjects.Transfer
 {

@@ -1,5 +1,4 @@
 using System;
-using Validation;
 
 namespace SyvaVan.Common.TransferObjects.Transfer
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Resources;
-using Validation;
 
 namespace SyvaVan.Common.TransferObjects.Transfer
 {

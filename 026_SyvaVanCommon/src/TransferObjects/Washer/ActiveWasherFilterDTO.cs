@@ -1,7 +1,6 @@
 namespace SyvaVan.Common.TransferObjects.Washer
 {
     using System;
-    using TransferObjects.Carts;
     using SyvaVan.Common.Enums;
 
     /// <summary>

@@ -2,10 +2,8 @@ namespace SyvaVan.Common.TransferObjects.Washer
 {
     using System.Collections.Generic;
     using TransferObjects.Admin;
-    using TransferObjects.Carts;
     using TransferObjects.Despatch;
     using TransferObjects.Inventory;
-    using TransferObjects.User;
 
     /// <summary>
     /// Packs and trolleys for manual washing.

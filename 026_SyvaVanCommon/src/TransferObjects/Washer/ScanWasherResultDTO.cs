@@ -1,20 +1,10 @@
 namespace SyvaVan.Common.TransferObjects.Washer
 {
     using TransferObjects.Admin;
-    using TransferObjects.Carts;
     using TransferObjects.Core;
     using TransferObjects.Despatch;
-    using TransferObjects.Distribution;
     using TransferObjects.Inventory;
-    using TransferObjects.Queue;
-    using TransferObjects.Recall;
-    using TransferObjects.Robotics;
-    using TransferObjects.Services;
     using TransferObjects.Stock;
-    using TransferObjects.Tracing;
-    using TransferObjects.User;
-    using TransferObjects.Utilities;
-    using TransferObjects.WebServices;
     using SyvaVan.Common.Enums;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace SyvaVan.Common.TransferObjects.Washer
 {
-    using TransferObjects.Carts;
 
     /// <summary>
     /// Cart header for lists, with site name, status text and order.

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using SyvaVan.Common.Enums;
-using Validation;
 
 namespace SyvaVan.Common.TransferObjects.Washer
 {

@@ -1,7 +1,6 @@
 namespace SyvaVan.Common.TransferObjects.Washer
 {
     using System;
-    using SyvaVan.Common.TransferObjects.Carts;
 
     /// <summary>
     /// Washer search filter with state and site options.

@@ -1,6 +1,5 @@
 using FluentValidation;
 using SyvaVan.Common.TransferObjects.Autoclave;
-using SyvaVan.Common.TransferObjects.Validator;
 using SyvaVan.Common.Validation.Autoclave.CustomValidation;
 
 namespace SyvaVan.Common.Validation.Autoclave

@@ -8,7 +8,7 @@ namespace SyvaVan.Common.Validation.Bookings {
 		public BookingsModuleSettingsValidator() {
 			RuleSet(ValidationLevel.Basic.ToString(), () => {
 				RuleFor(s => s.SiteSettings).Must(DefaultLeadTimeValidation).WithMessage("Default Compressed Lead Time Must Be Less Or Equal To Default Lead Time");
-				RuleFor(b => b.ProcedureLeadTimes).SetCollectionValidator(new ProcedureLeadTimeValidator());
+				RuleForEach(b => b.ProcedureLeadTimes).SetValidator(new ProcedureLeadTimeValidator());
 			});
 		}
 

@@ -3,8 +3,6 @@ namespace SyvaVan.Common.Validation.Core
     using FluentValidation;
     using SyvaVan.Common.TransferObjects.Core;
     using SyvaVan.Common.Validation.Core.CustomValidation;
-    using SyvaVan.Common.Validation.Core.Resources;
-    using Cvs=SyvaVan.Common.Validation.Core.Resources.CommonValidationStrings;
 
     /// <summary>
     /// This validates only the given properties on the external service.

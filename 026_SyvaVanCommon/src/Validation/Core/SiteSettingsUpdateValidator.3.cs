@@ -1,6 +1,5 @@
 using FluentValidation;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Properties;
 using SyvaVan.Common.TransferObjects.Core;
 
 namespace SyvaVan.Common.Validation.Core

@@ -1,6 +1,5 @@
 using System;
 using FluentValidation;
-using SyvaVan.Common.Global.DTO.Enum;
 using SyvaVan.Common.Validation.Inventory.CustomValidation;
 
 

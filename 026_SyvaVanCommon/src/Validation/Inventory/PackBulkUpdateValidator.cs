@@ -216,7 +216,7 @@ namespace SyvaVan.Common.Validation.Inventory
                 });
 
                 // Validation for Alerts Item
-                RuleFor(p => p.Alerts).SetCollectionValidator(new PackAlertValidator());
+                RuleForEach(p => p.Alerts).SetValidator(new PackAlertValidator());
             });
 
             #region ValidationLevelForInventoryPackVersioning

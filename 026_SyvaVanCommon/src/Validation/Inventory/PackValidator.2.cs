@@ -449,12 +449,12 @@ namespace SyvaVan.Common.Validation.Inventory
 
 				// Comment entries are validated only for instrumentation packs, while alerts are
 				// validated for every pack type.
-				RuleFor(p => p.Comments)
-					.SetCollectionValidator(new PackCommentValidator())
+				RuleForEach(p => p.Comments)
+					.SetValidator(new PackCommentValidator())
 					.When(p => packItemService.IsInstrumentationPackItem(p.PackItemTypeId));
 
-				RuleFor(p => p.Alerts)
-					.SetCollectionValidator(new PackAlertValidator());
+				RuleForEach(p => p.Alerts)
+					.SetValidator(new PackAlertValidator());
 
                 // A priority SLA needs a breach time above zero.
                 RuleFor(p => p.SLABreachTime)

@@ -1,6 +1,5 @@
 using System;
 using FluentValidation;
-using SyvaVan.Common.Utility;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Loan;
 

@@ -24,7 +24,7 @@ namespace SyvaVan.Common.Validation.Logistics
 			
 			// Jobs sits outside the Basic rule set, so each job is checked by JobValidator
 			// whenever the default rules run.
-			RuleFor(p => p.Jobs).SetCollectionValidator(new JobValidator());
+			RuleForEach(p => p.Jobs).SetValidator(new JobValidator());
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace SyvaVan.Common.Validation.Stock {
     public IssueValidator() {
       this.RuleSet(ValidationLevel.Basic.ToString(), () => {
         // Each issue line is validated with IssueStockValidator.
-        this.RuleFor(p => p.IssueStocks).SetCollectionValidator(new IssueStockValidator());
+        this.RuleForEach(p => p.IssueStocks).SetValidator(new IssueStockValidator());
       });
     }
   }

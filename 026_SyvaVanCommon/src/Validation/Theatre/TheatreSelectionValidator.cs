@@ -1,7 +1,6 @@
 #region
 
 using FluentValidation;
-using SyvaVan.Common.Settings.Application;
 using SyvaVan.Common.TransferObjects.Theatre;
 
 #endregion

@@ -1,5 +1,4 @@
 using FluentValidation;
-using SyvaVan.Common.Entities;
 using SyvaVan.Common.Validation.Washer.CustomValidation;
 using SyvaVan.Common.Extensions;
 using SyvaVan.Common.TransferObjects.Washer;

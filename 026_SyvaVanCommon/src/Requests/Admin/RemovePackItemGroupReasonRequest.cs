@@ -1,0 +1,9 @@
+namespace SyvaVan.Common.Requests.Admin
+{
+    /// <summary>
+    /// Deactivates a pack item group.
+    /// </summary>
+    public sealed class RemovePackItemGroupReasonRequest : RemoveEntityRequest
+    {
+    }
+}

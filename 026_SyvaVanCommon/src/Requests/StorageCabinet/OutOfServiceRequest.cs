@@ -1,0 +1,14 @@
+using System;
+
+namespace SyvaVan.Common.Requests.StorageCabinet
+{
+    /// <summary>
+    /// Takes a storage cabinet out of service, with the reason given.
+    /// </summary>
+    public sealed class OutOfServiceRequest : CustomRequest
+    {
+        public Guid EntityId { get; set; }
+
+        public string DeactivationReason { get; set; }
+    }
+}

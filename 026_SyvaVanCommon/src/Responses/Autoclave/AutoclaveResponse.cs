@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Autoclave;
+
+namespace SyvaVan.Common.Responses.Autoclave
+{
+    /// <summary>
+    /// Reply returning an autoclave with full detail.
+    /// </summary>
+    public sealed class AutoclaveResponse : EntityResponse<AutoclaveFullDTO>
+    {
+    }
+}

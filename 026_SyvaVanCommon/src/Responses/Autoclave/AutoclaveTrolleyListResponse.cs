@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Autoclave;
+
+namespace SyvaVan.Common.Responses.Autoclave
+{
+    /// <summary>
+    /// Unpaged list of autoclave trolley headers.
+    /// </summary>
+    public sealed class AutoclaveTrolleyListResponse : EntityListResponse<AutoclaveTrolleyHeaderDTO>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using SyvaVan.Common.TransferObjects.Stock;
+
+namespace SyvaVan.Common.Responses.Stock
+{
+    /// <summary>
+    /// Reply returning a stock manufacturer with full detail.
+    /// </summary>
+    public sealed class StockManufacturerResponse : EntityResponse<StockManufacturerFullDTO>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using FluentValidation.Validators;
+
+namespace SyvaVan.Common.Validation.Admin.CustomValidation
+{
+    /// <summary>
+    /// Property rule that rejects a transfer point GLN that another transfer point already has. The
+    /// client supplies the implementation.
+    /// </summary>
+    public interface ITransferPointGLNValidator : IPropertyValidator
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using FluentValidation.Validators;
+
+namespace SyvaVan.Common.Validation.Inventory.CustomValidation
+{
+    /// <summary>
+    /// Property rule that rejects a stock description longer than the site allows. The client
+    /// supplies the implementation.
+    /// </summary>
+    public interface IStockDescriptionLengthValidator : IPropertyValidator
+    {
+    }
+}

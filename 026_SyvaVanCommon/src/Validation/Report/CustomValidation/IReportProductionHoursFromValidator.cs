@@ -1,0 +1,12 @@
+using FluentValidation.Validators;
+
+namespace SyvaVan.Common.Validation.Report.CustomValidation
+{
+    /// <summary>
+    /// Property rule that rejects a production hours lower bound that another band already has. The
+    /// client supplies the implementation.
+    /// </summary>
+    public interface IReportProductionHoursFromValidator : IPropertyValidator
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using FluentValidation.Validators;
+
+namespace SyvaVan.Common.Validation.Stock.CustomValidation
+{
+    /// <summary>
+    /// Property rule that rejects a stock item GS1 code that another item already has. The client
+    /// supplies the implementation.
+    /// </summary>
+    public interface IStockItemGS1Validator : IPropertyValidator
+    {
+    }
+}
