@@ -3,12 +3,10 @@ using Microsoft.Practices.Prism.Regions;
 
 using SyvaVan.Common;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.ChangeTracking;
 
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Modules;
 using SyvaVan.Client.Modules.StockManagement.Views;
-using SyvaVan.Client.Modules.StockManagement.Validators;
 using SyvaVan.Client.Modules.StockManagement.ViewModels;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.MefExtensions.Modularity;

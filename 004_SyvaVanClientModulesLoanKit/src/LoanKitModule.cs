@@ -15,7 +15,7 @@ namespace SyvaVan.Client.Modules.LoanKit
     {
         protected override ModuleEnum Module
         {
-            get { return ModuleEnum.LoanKits; }
+            get { return ModuleEnum.LoanKit; }
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.WashRoom.Views;
 using SyvaVan.Common.Enums;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.Regions;
 namespace SyvaVan.Client.Modules.WashRoom
 {
     /// <summary>

@@ -24,7 +24,7 @@ namespace SyvaVan.Client.Modules.Autoclave
         /// </summary>
         protected override ModuleEnum Module
         {
-            get { return ModuleEnum.Autoclaves; }
+            get { return ModuleEnum.Autoclave; }
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using SyvaVan.Client.Infrastructure.Modules;
 using Microsoft.Practices.Prism.MefExtensions.Modularity;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Modules.Transport.Views;
-using SyvaVan.Common.Constants.View;
 using SyvaVan.Common.Enums;
 
 namespace SyvaVan.Client.Modules.Transport

@@ -21,7 +21,7 @@ namespace SyvaVan.Client.Modules.Compliance
         /// </summary>
         protected override ModuleEnum Module
         {
-            get { return ModuleEnum.ComplianceModule; }
+            get { return ModuleEnum.Compliance; }
         }
 
         /// <summary>

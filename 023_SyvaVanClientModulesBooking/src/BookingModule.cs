@@ -17,7 +17,7 @@ namespace SyvaVan.Client.Modules.Booking
         /// </summary>
         protected override ModuleEnum Module
         {
-            get { return ModuleEnum.Bookings; }
+            get { return ModuleEnum.Booking; }
         }
 
         protected override Type MenuItemView

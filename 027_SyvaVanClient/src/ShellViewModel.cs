@@ -16,11 +16,8 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using System.Configuration;
 using System.Diagnostics;
 using System.Reflection;
-using SyvaVan.Client.Infrastructure.Interactions;
 using SyvaVan.Common.TransferObjects.Core;
 using System.Linq;
-using SyvaVan.Client.Infrastructure.EventArgs;
-using SyvaVan.Client.Views;
 using System.Timers;
 
 namespace SyvaVan.Client

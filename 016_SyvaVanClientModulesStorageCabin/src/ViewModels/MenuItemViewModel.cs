@@ -23,7 +23,7 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
         {
             // The cabinet area is reachable only under the WasherWall module licence; the view
             // opens in the callback.
-            NavigateToModuleWithLicence(ModuleEnum.WasherWall, () =>
+            NavigateToModuleWithLicence(ModuleEnum.StorageCabinet, () =>
             {
                 NavigateToView("MainRegion", "StorageCabinetAreaView");
             });

@@ -30,7 +30,7 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
         {
             // The view is shown in MainRegion only through the licence check; the callback runs
             // when navigation is allowed.
-            NavigateToModuleWithLicence(ModuleEnum.ComplianceModule, () =>
+            NavigateToModuleWithLicence(ModuleEnum.Compliance, () =>
                                                 NavigateToView("MainRegion", "ComplianceView", null, null));
         }
     }

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using SyvaVan.Client.Infrastructure.Utils;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Modules.Compliance.ViewModels;
 

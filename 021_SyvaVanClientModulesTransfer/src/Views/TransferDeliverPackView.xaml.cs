@@ -8,7 +8,6 @@ using Microsoft.Practices.ServiceLocation;
 using SyvaVan.Client.Infrastructure.Helpers;
 using SyvaVan.Common.Security;
 using SyvaVan.Common.Enums;
-using Xceed.Wpf.Toolkit;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Infrastructure;
 

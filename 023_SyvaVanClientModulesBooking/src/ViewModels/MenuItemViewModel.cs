@@ -30,7 +30,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
         {
             // The region navigation runs inside the licence callback, so without a licence the
             // main region is left as it is.
-            NavigateToModuleWithLicence(ModuleEnum.Bookings, () =>
+            NavigateToModuleWithLicence(ModuleEnum.Booking, () =>
             {
                NavigateToView("MainRegion", "BookingModuleView");
             });

@@ -338,5 +338,14 @@ namespace SyvaVan.Common.Enums
         /// Last value is 252; new statuses go after it so existing numbers stay unchanged.
         /// </summary>
         MachineNote = 252,
+
+        /// <summary>
+        /// Sterilisation task statuses of external cycles, read by ExternalCycleEndConverter.
+        /// </summary>
+        sterilrefitask = 253,
+        sterilwashandinspecttask = 254,
+        sterilwashtask = 255,
+        steriltask = 256,
+        sterilpacktask = 257,
     }
 }

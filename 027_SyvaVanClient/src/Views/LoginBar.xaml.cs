@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 
-namespace SyvaVan.Client.Views
+namespace SyvaVan.Client
 {
     /// <summary>
     /// The bar above the main region that holds the login information view.

@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 
-namespace SyvaVan.Client.Views
+namespace SyvaVan.Client
 {
     /// <summary>
     /// The module selection screen: the menu items of the logged-in modules and the Exit

@@ -20,7 +20,7 @@ namespace SyvaVan.Client.Modules.Reporting.ViewModels
         {
            // The reporting view opens only if the Reports module is licensed, and then only after
            // an operator scan proves View permission.
-           NavigateToModuleWithLicence(ModuleEnum.Reports,
+           NavigateToModuleWithLicence(ModuleEnum.Reporting,
                ()=> NavigateToViewWithOperatorScan("MainRegion", "ReportingView", new[] { PermissionEnum.View }));
         }
     }

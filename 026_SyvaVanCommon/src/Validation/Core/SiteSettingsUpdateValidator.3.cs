@@ -1,5 +1,6 @@
 using FluentValidation;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Properties;
 using SyvaVan.Common.TransferObjects.Core;
 
 namespace SyvaVan.Common.Validation.Core

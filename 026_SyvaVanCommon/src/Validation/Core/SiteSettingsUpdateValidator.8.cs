@@ -1,7 +1,10 @@
 using System.Linq;
 using FluentValidation;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Utilities.Resources;
 using SyvaVan.Common.TransferObjects.Core;
+using SyvaVan.Common.DomainObjects.Core;
+using SyvaVan.Common.Utilities.Domain;
 
 namespace SyvaVan.Common.Validation.Core
 {

@@ -2,6 +2,8 @@ using FluentValidation;
 using SyvaVan.Common.Validation.Inventory;
 using SyvaVan.Common.TransferObjects.Inventory;
 using System;
+using SyvaVan.Common.ValidationResources;
+using SyvaVan.Common.Core.Constants;
 
 namespace SyvaVan.Common.Validation.Inventory
 {

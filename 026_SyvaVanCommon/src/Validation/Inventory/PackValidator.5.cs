@@ -5,6 +5,7 @@ using FluentValidation;
 using SyvaVan.Common.Validation.Inventory.Services;
 
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Resources;
 
 namespace SyvaVan.Common.Validation.Inventory
 {
