@@ -1,11 +1,8 @@
 namespace SyvaVan.Client.Infrastructure.ValueConverters
 {
-    using System;
-    using System.Globalization;
+    using System.Collections.Generic;
     using System.Windows.Data;
-    using System.Windows.Markup;
     using System.Windows.Media;
-    using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Common.Enums;
 
     /// <summary>
@@ -13,51 +10,19 @@ namespace SyvaVan.Client.Infrastructure.ValueConverters
     /// without it, or for any other value, the background is white.
     /// </summary>
     [ValueConversion(typeof(LookupNameEnum), typeof(Brush))]
-    public sealed class PackItemTypeToBackgroundConverter : MarkupExtension, IValueConverter
+    public sealed class PackItemTypeToBackgroundConverter : SettingBrushConverter<PackItemTypeToBackgroundConverter>
     {
-        private static readonly PackItemTypeToBackgroundConverter _instance = new PackItemTypeToBackgroundConverter();
-
-        public ISettingsService SettingsService { get; set; }
-
-        public static PackItemTypeToBackgroundConverter Instance
-        {
-            get { return _instance; }
-        }
-
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            if (!(value is LookupNameEnum))
+        public PackItemTypeToBackgroundConverter()
+            : base(Brushes.White, new Dictionary<object, SettingEnum>
             {
-                return Brushes.White;
-            }
-
-            switch ((LookupNameEnum)value)
-            {
-                case LookupNameEnum.TraySet:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackBackgroundTraySet, Brushes.White);
-                case LookupNameEnum.SoftPack:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackBackgroundSoft, Brushes.White);
-                case LookupNameEnum.InstrumentPack:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackBackgroundInst, Brushes.White);
-                case LookupNameEnum.WardPack:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackBackgroundWard, Brushes.White);
-                case LookupNameEnum.Single:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackBackgroundSingle, Brushes.White);
-                case LookupNameEnum.Scope:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackBackgroundScope, Brushes.White);
-                default:
-                    return Brushes.White;
-            }
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+                { LookupNameEnum.TraySet, SettingEnum.ColourCodePackBackgroundTraySet },
+                { LookupNameEnum.SoftPack, SettingEnum.ColourCodePackBackgroundSoft },
+                { LookupNameEnum.InstrumentPack, SettingEnum.ColourCodePackBackgroundInst },
+                { LookupNameEnum.WardPack, SettingEnum.ColourCodePackBackgroundWard },
+                { LookupNameEnum.Single, SettingEnum.ColourCodePackBackgroundSingle },
+                { LookupNameEnum.Scope, SettingEnum.ColourCodePackBackgroundScope },
+            })
         {
-            throw new NotSupportedException();
-        }
-
-        public override object ProvideValue(IServiceProvider serviceProvider)
-        {
-            return Instance;
         }
     }
 
@@ -66,51 +31,19 @@ namespace SyvaVan.Client.Infrastructure.ValueConverters
     /// without it, or for any other value, the text colour is black.
     /// </summary>
     [ValueConversion(typeof(LookupNameEnum), typeof(Brush))]
-    public sealed class PackItemTypeToForegroundConverter : MarkupExtension, IValueConverter
+    public sealed class PackItemTypeToForegroundConverter : SettingBrushConverter<PackItemTypeToForegroundConverter>
     {
-        private static readonly PackItemTypeToForegroundConverter _instance = new PackItemTypeToForegroundConverter();
-
-        public ISettingsService SettingsService { get; set; }
-
-        public static PackItemTypeToForegroundConverter Instance
-        {
-            get { return _instance; }
-        }
-
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            if (!(value is LookupNameEnum))
+        public PackItemTypeToForegroundConverter()
+            : base(Brushes.Black, new Dictionary<object, SettingEnum>
             {
-                return Brushes.Black;
-            }
-
-            switch ((LookupNameEnum)value)
-            {
-                case LookupNameEnum.TraySet:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackTextTraySet, Brushes.Black);
-                case LookupNameEnum.SoftPack:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackTextSoft, Brushes.Black);
-                case LookupNameEnum.InstrumentPack:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackTextInst, Brushes.Black);
-                case LookupNameEnum.WardPack:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackTextWard, Brushes.Black);
-                case LookupNameEnum.Single:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackTextSingle, Brushes.Black);
-                case LookupNameEnum.Scope:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodePackTextScope, Brushes.Black);
-                default:
-                    return Brushes.Black;
-            }
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+                { LookupNameEnum.TraySet, SettingEnum.ColourCodePackTextTraySet },
+                { LookupNameEnum.SoftPack, SettingEnum.ColourCodePackTextSoft },
+                { LookupNameEnum.InstrumentPack, SettingEnum.ColourCodePackTextInst },
+                { LookupNameEnum.WardPack, SettingEnum.ColourCodePackTextWard },
+                { LookupNameEnum.Single, SettingEnum.ColourCodePackTextSingle },
+                { LookupNameEnum.Scope, SettingEnum.ColourCodePackTextScope },
+            })
         {
-            throw new NotSupportedException();
-        }
-
-        public override object ProvideValue(IServiceProvider serviceProvider)
-        {
-            return Instance;
         }
     }
 }

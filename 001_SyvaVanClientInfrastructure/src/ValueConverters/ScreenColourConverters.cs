@@ -1,11 +1,8 @@
 namespace SyvaVan.Client.Infrastructure.ValueConverters
 {
-    using System;
-    using System.Globalization;
+    using System.Collections.Generic;
     using System.Windows.Data;
-    using System.Windows.Markup;
     using System.Windows.Media;
-    using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Common.Enums;
 
     /// <summary>
@@ -13,43 +10,15 @@ namespace SyvaVan.Client.Infrastructure.ValueConverters
     /// without it, or for any other value, the background is transparent.
     /// </summary>
     [ValueConversion(typeof(ScanStatusEnum), typeof(Brush))]
-    public sealed class ScreenBackgroundColourConverter : MarkupExtension, IValueConverter
+    public sealed class ScreenBackgroundColourConverter : SettingBrushConverter<ScreenBackgroundColourConverter>
     {
-        private static readonly ScreenBackgroundColourConverter _instance = new ScreenBackgroundColourConverter();
-
-        public ISettingsService SettingsService { get; set; }
-
-        public static ScreenBackgroundColourConverter Instance
-        {
-            get { return _instance; }
-        }
-
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            if (!(value is ScanStatusEnum))
+        public ScreenBackgroundColourConverter()
+            : base(Brushes.Transparent, new Dictionary<object, SettingEnum>
             {
-                return Brushes.Transparent;
-            }
-
-            switch ((ScanStatusEnum)value)
-            {
-                case ScanStatusEnum.Warning:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeScreenBackgroundWarning, Brushes.Transparent);
-                case ScanStatusEnum.Failed:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeScreenBackgroundFailure, Brushes.Transparent);
-                default:
-                    return Brushes.Transparent;
-            }
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+                { ScanStatusEnum.Warning, SettingEnum.ColourCodeScreenBackgroundWarning },
+                { ScanStatusEnum.Failed, SettingEnum.ColourCodeScreenBackgroundFailure },
+            })
         {
-            throw new NotSupportedException();
-        }
-
-        public override object ProvideValue(IServiceProvider serviceProvider)
-        {
-            return Instance;
         }
     }
 
@@ -58,43 +27,15 @@ namespace SyvaVan.Client.Infrastructure.ValueConverters
     /// without it, or for any other value, the text colour is black.
     /// </summary>
     [ValueConversion(typeof(ScanStatusEnum), typeof(Brush))]
-    public sealed class ScreenForegroundColourConverter : MarkupExtension, IValueConverter
+    public sealed class ScreenForegroundColourConverter : SettingBrushConverter<ScreenForegroundColourConverter>
     {
-        private static readonly ScreenForegroundColourConverter _instance = new ScreenForegroundColourConverter();
-
-        public ISettingsService SettingsService { get; set; }
-
-        public static ScreenForegroundColourConverter Instance
-        {
-            get { return _instance; }
-        }
-
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            if (!(value is ScanStatusEnum))
+        public ScreenForegroundColourConverter()
+            : base(Brushes.Black, new Dictionary<object, SettingEnum>
             {
-                return Brushes.Black;
-            }
-
-            switch ((ScanStatusEnum)value)
-            {
-                case ScanStatusEnum.Warning:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeScreenTextWarning, Brushes.Black);
-                case ScanStatusEnum.Failed:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeScreenTextFailure, Brushes.Black);
-                default:
-                    return Brushes.Black;
-            }
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+                { ScanStatusEnum.Warning, SettingEnum.ColourCodeScreenTextWarning },
+                { ScanStatusEnum.Failed, SettingEnum.ColourCodeScreenTextFailure },
+            })
         {
-            throw new NotSupportedException();
-        }
-
-        public override object ProvideValue(IServiceProvider serviceProvider)
-        {
-            return Instance;
         }
     }
 }

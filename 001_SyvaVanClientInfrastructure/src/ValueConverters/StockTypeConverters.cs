@@ -1,11 +1,8 @@
 namespace SyvaVan.Client.Infrastructure.ValueConverters
 {
-    using System;
-    using System.Globalization;
+    using System.Collections.Generic;
     using System.Windows.Data;
-    using System.Windows.Markup;
     using System.Windows.Media;
-    using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Common.Enums;
 
     /// <summary>
@@ -13,55 +10,21 @@ namespace SyvaVan.Client.Infrastructure.ValueConverters
     /// without it, or for any other value, the background is white.
     /// </summary>
     [ValueConversion(typeof(LookupNameEnum), typeof(Brush))]
-    public sealed class StockTypeToBackgroundConverter : MarkupExtension, IValueConverter
+    public sealed class StockTypeToBackgroundConverter : SettingBrushConverter<StockTypeToBackgroundConverter>
     {
-        private static readonly StockTypeToBackgroundConverter _instance = new StockTypeToBackgroundConverter();
-
-        public ISettingsService SettingsService { get; set; }
-
-        public static StockTypeToBackgroundConverter Instance
-        {
-            get { return _instance; }
-        }
-
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            if (!(value is LookupNameEnum))
+        public StockTypeToBackgroundConverter()
+            : base(Brushes.White, new Dictionary<object, SettingEnum>
             {
-                return Brushes.White;
-            }
-
-            switch ((LookupNameEnum)value)
-            {
-                case LookupNameEnum.Wrap:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockBackgroundWrap, Brushes.White);
-                case LookupNameEnum.Tray:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockBackgroundTray, Brushes.White);
-                case LookupNameEnum.Instrument:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockBackgroundInstrument, Brushes.White);
-                case LookupNameEnum.Polypropylene:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockBackgroundPolypropylene, Brushes.White);
-                case LookupNameEnum.Swab:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockBackgroundSwab, Brushes.White);
-                case LookupNameEnum.Linen:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockBackgroundLinen, Brushes.White);
-                case LookupNameEnum.Extras:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockBackgroundExtra, Brushes.White);
-                case LookupNameEnum.Consumable:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockBackgroundConsumable, Brushes.White);
-                default:
-                    return Brushes.White;
-            }
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+                { LookupNameEnum.Wrap, SettingEnum.ColourCodeStockBackgroundWrap },
+                { LookupNameEnum.Tray, SettingEnum.ColourCodeStockBackgroundTray },
+                { LookupNameEnum.Instrument, SettingEnum.ColourCodeStockBackgroundInstrument },
+                { LookupNameEnum.Polypropylene, SettingEnum.ColourCodeStockBackgroundPolypropylene },
+                { LookupNameEnum.Swab, SettingEnum.ColourCodeStockBackgroundSwab },
+                { LookupNameEnum.Linen, SettingEnum.ColourCodeStockBackgroundLinen },
+                { LookupNameEnum.Extras, SettingEnum.ColourCodeStockBackgroundExtra },
+                { LookupNameEnum.Consumable, SettingEnum.ColourCodeStockBackgroundConsumable },
+            })
         {
-            throw new NotSupportedException();
-        }
-
-        public override object ProvideValue(IServiceProvider serviceProvider)
-        {
-            return Instance;
         }
     }
 
@@ -70,55 +33,21 @@ namespace SyvaVan.Client.Infrastructure.ValueConverters
     /// without it, or for any other value, the text colour is black.
     /// </summary>
     [ValueConversion(typeof(LookupNameEnum), typeof(Brush))]
-    public sealed class StockTypeToForegroundConverter : MarkupExtension, IValueConverter
+    public sealed class StockTypeToForegroundConverter : SettingBrushConverter<StockTypeToForegroundConverter>
     {
-        private static readonly StockTypeToForegroundConverter _instance = new StockTypeToForegroundConverter();
-
-        public ISettingsService SettingsService { get; set; }
-
-        public static StockTypeToForegroundConverter Instance
-        {
-            get { return _instance; }
-        }
-
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            if (!(value is LookupNameEnum))
+        public StockTypeToForegroundConverter()
+            : base(Brushes.Black, new Dictionary<object, SettingEnum>
             {
-                return Brushes.Black;
-            }
-
-            switch ((LookupNameEnum)value)
-            {
-                case LookupNameEnum.Wrap:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockTextWrap, Brushes.Black);
-                case LookupNameEnum.Tray:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockTextTray, Brushes.Black);
-                case LookupNameEnum.Instrument:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockTextInstrument, Brushes.Black);
-                case LookupNameEnum.Polypropylene:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockTextPolypropylene, Brushes.Black);
-                case LookupNameEnum.Swab:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockTextSwab, Brushes.Black);
-                case LookupNameEnum.Linen:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockTextLinen, Brushes.Black);
-                case LookupNameEnum.Extras:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockTextExtra, Brushes.Black);
-                case LookupNameEnum.Consumable:
-                    return SettingBrush.Get(SettingsService, SettingEnum.ColourCodeStockTextConsumable, Brushes.Black);
-                default:
-                    return Brushes.Black;
-            }
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+                { LookupNameEnum.Wrap, SettingEnum.ColourCodeStockTextWrap },
+                { LookupNameEnum.Tray, SettingEnum.ColourCodeStockTextTray },
+                { LookupNameEnum.Instrument, SettingEnum.ColourCodeStockTextInstrument },
+                { LookupNameEnum.Polypropylene, SettingEnum.ColourCodeStockTextPolypropylene },
+                { LookupNameEnum.Swab, SettingEnum.ColourCodeStockTextSwab },
+                { LookupNameEnum.Linen, SettingEnum.ColourCodeStockTextLinen },
+                { LookupNameEnum.Extras, SettingEnum.ColourCodeStockTextExtra },
+                { LookupNameEnum.Consumable, SettingEnum.ColourCodeStockTextConsumable },
+            })
         {
-            throw new NotSupportedException();
-        }
-
-        public override object ProvideValue(IServiceProvider serviceProvider)
-        {
-            return Instance;
         }
     }
 }

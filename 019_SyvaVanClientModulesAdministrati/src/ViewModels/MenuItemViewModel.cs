@@ -25,7 +25,7 @@ namespace SyvaVan.Client.Modules.Administration.ViewModels
 			NavigateToModuleWithLicence(ModuleEnum.Administration, () => NavigateToViewWithOperatorScan(
 					"MainRegion",
 					"AdministrationView",
-					new[] { PermissionEnum.StartModuleFunction }));
+					new[] { PermissionEnum.AdminstrationModuleLaunch }));
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace SyvaVan.Client.Modules.Reporting.ViewModels
            // The reporting view opens only if the Reports module is licensed, and then only after
            // an operator scan proves View permission.
            NavigateToModuleWithLicence(ModuleEnum.Reporting,
-               ()=> NavigateToViewWithOperatorScan("MainRegion", "ReportingView", new[] { PermissionEnum.View }));
+               ()=> NavigateToViewWithOperatorScan("MainRegion", "ReportingView", new[] { PermissionEnum.ReportingModuleLaunch }));
         }
     }
 }

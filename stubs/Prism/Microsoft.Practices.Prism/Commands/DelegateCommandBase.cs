@@ -79,12 +79,12 @@ namespace Microsoft.Practices.Prism.Commands
             this.Execute(parameter);
         }
 
-        protected bool CanExecute(object parameter)
+        public bool CanExecute(object parameter)
         {
             return this.canExecuteMethod(parameter);
         }
 
-        protected void Execute(object parameter)
+        public void Execute(object parameter)
         {
             this.executeMethod(parameter);
         }

@@ -63,6 +63,7 @@ namespace Microsoft.Practices.Prism.Regions
             if (this.activeViews.Remove(view))
             {
                 this.activeViewsCollection.OnChanged();
+                ViewAndDataContext.SetIsActive(view, false);
             }
 
             this.views.Remove(view);
@@ -77,6 +78,7 @@ namespace Microsoft.Practices.Prism.Regions
             {
                 this.activeViews.Add(view);
                 this.activeViewsCollection.OnChanged();
+                ViewAndDataContext.SetIsActive(view, true);
             }
         }
 
@@ -91,6 +93,7 @@ namespace Microsoft.Practices.Prism.Regions
             if (this.activeViews.Remove(view))
             {
                 this.activeViewsCollection.OnChanged();
+                ViewAndDataContext.SetIsActive(view, false);
 
                 if (!ViewAndDataContext.ShouldKeepAlive(view) && this.views.Contains(view))
                 {

@@ -60,6 +60,24 @@ namespace Microsoft.Practices.Prism.Regions
             return attribute == null || attribute.KeepAlive;
         }
 
+        /// <summary>
+        /// Sets IsActive on the view, then on its view model, where they are IActiveAware.
+        /// </summary>
+        public static void SetIsActive(object view, bool isActive)
+        {
+            var activeAware = view as IActiveAware;
+            if (activeAware != null)
+            {
+                activeAware.IsActive = isActive;
+            }
+
+            activeAware = GetDataContext(view) as IActiveAware;
+            if (activeAware != null)
+            {
+                activeAware.IsActive = isActive;
+            }
+        }
+
         private static RegionMemberLifetimeAttribute GetLifetimeAttribute(object item)
         {
             return item == null ? null : (RegionMemberLifetimeAttribute)Attribute.GetCustomAttribute(item.GetType(), typeof(RegionMemberLifetimeAttribute), true);

@@ -1,0 +1,66 @@
+using System;
+using System.ComponentModel.Composition.Hosting;
+using System.Linq;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.MefExtensions;
+using Microsoft.Practices.Prism.Regions;
+using Microsoft.Practices.ServiceLocation;
+using SyvaVan.Client.Infrastructure.Services;
+
+namespace SyvaVan.Tests.Infrastructure
+{
+    /// <summary>
+    /// The client's real parts composed by MEF as the Bootstrapper composes them: the services a
+    /// screen imports, the Prism stub's event aggregator and region manager (with the regions
+    /// named), the MEF service locator, and the parts under test.
+    /// </summary>
+    public sealed class ClientParts
+    {
+        /// <summary>
+        /// The services every NavigationAwareViewModel imports.
+        /// </summary>
+        public static readonly Type[] ScreenServices =
+        {
+            typeof(DispatcherService), typeof(AuthorizationService), typeof(SettingsService),
+            typeof(PrinterService), typeof(TimerService), typeof(SoundPlayerService)
+        };
+
+        public ClientParts(Type[] parts, params string[] regionNames)
+        {
+            Container = new CompositionContainer(new TypeCatalog(ScreenServices.Concat(parts)));
+            Container.ComposeExportedValue<IEventAggregator>(Events);
+            Container.ComposeExportedValue<IRegionManager>(Regions);
+            foreach (var name in regionNames)
+            {
+                Regions.Regions.Add(new SingleActiveRegion { Name = name });
+            }
+
+            var locator = new MefServiceLocatorAdapter(Container);
+            ServiceLocator.SetLocatorProvider(() => locator);
+        }
+
+        public CompositionContainer Container { get; private set; }
+
+        public EventAggregator Events { get; } = new EventAggregator();
+
+        public RegionManager Regions { get; } = new RegionManager();
+
+        public IAuthorizationService Authorization
+        {
+            get { return Container.GetExportedValue<IAuthorizationService>(); }
+        }
+
+        public T Get<T>()
+        {
+            return Container.GetExportedValue<T>();
+        }
+
+        /// <summary>
+        /// The views and view models the named region holds.
+        /// </summary>
+        public object[] ViewsIn(string regionName)
+        {
+            return Regions.Regions[regionName].Views.Cast<object>().ToArray();
+        }
+    }
+}
