@@ -37,6 +37,12 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
         /// </summary>
         private static bool _isNavigatingBack;
 
+        /// <summary>
+        /// For each region a view was opened in from another region, the view model that opened
+        /// it.
+        /// </summary>
+        private static readonly Dictionary<string, NavigationAwareViewModel> _openers = new Dictionary<string, NavigationAwareViewModel>();
+
         private readonly DelegateCommand _goBackCommand;
         private readonly DelegateCommand _showHelpCommand;
         private bool _isActive;
@@ -207,6 +213,13 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
             if (RegionManager.Regions.ContainsRegionWithName(regionName))
             {
                 RegionManager.Regions[regionName].Context = parameter;
+            }
+
+            // A view opened in another region (a popup) hands back to this view when it closes.
+            var ownRegion = NavigationContext == null || NavigationContext.NavigationService == null ? null : NavigationContext.NavigationService.Region;
+            if (ownRegion != null && ownRegion.Name != regionName)
+            {
+                _openers[regionName] = this;
             }
 
             var target = viewName + (query != null ? query.ToString() : string.Empty);
@@ -418,6 +431,17 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
             else
             {
                 journal.Clear();
+
+                // The region is empty again: the view that opened it is shown once more.
+                NavigationAwareViewModel opener;
+                if (_openers.TryGetValue(region.Name, out opener) && opener != this)
+                {
+                    _openers.Remove(region.Name);
+                    if (opener.IsActive)
+                    {
+                        opener.OnNavigatedBackToView(opener.NavigationContext);
+                    }
+                }
             }
         }
 

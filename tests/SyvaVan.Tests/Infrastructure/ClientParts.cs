@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using Microsoft.Practices.Prism.Events;
@@ -61,6 +63,56 @@ namespace SyvaVan.Tests.Infrastructure
         public object[] ViewsIn(string regionName)
         {
             return Regions.Regions[regionName].Views.Cast<object>().ToArray();
+        }
+
+        /// <summary>
+        /// Exports the view model under a view name, so navigations to that name reach it, as they
+        /// reach the view whose DataContext it is; a stand-in view when none is given.
+        /// </summary>
+        public T AddView<T>(string viewName, T view)
+        {
+            Container.ComposeExportedValue<object>(viewName, view);
+            return view;
+        }
+
+        public NavigationRecorder AddView(string viewName)
+        {
+            return AddView(viewName, new NavigationRecorder());
+        }
+
+        /// <summary>
+        /// Navigates the region to the exported part of that name, as a view names it.
+        /// </summary>
+        public void Navigate(string regionName, string target)
+        {
+            NavigationResult result = null;
+            Regions.RequestNavigate(regionName, new Uri(target, UriKind.Relative), r => result = r);
+            if (result.Result != true)
+            {
+                throw new InvalidOperationException("Navigation to " + target + " failed.", result.Error);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A view a navigation can reach; keeps the context of every navigation to it.
+    /// </summary>
+    public sealed class NavigationRecorder : INavigationAware
+    {
+        public List<NavigationContext> NavigatedTo { get; } = new List<NavigationContext>();
+
+        public bool IsNavigationTarget(NavigationContext navigationContext)
+        {
+            return true;
+        }
+
+        public void OnNavigatedTo(NavigationContext navigationContext)
+        {
+            NavigatedTo.Add(navigationContext);
+        }
+
+        public void OnNavigatedFrom(NavigationContext navigationContext)
+        {
         }
     }
 }

@@ -145,6 +145,7 @@ namespace SyvaVan.Tests.Infrastructure
         [Fact]
         public void CachedResponseIsServedUntilItsRegionIsInvalidated()
         {
+            _dispatcher.Invalidate("SiteSettingsClient");
             _dispatcher.DispatchRequest<GetCurrentSiteSettingsRequest, SiteSettingsResponse>(new GetCurrentSiteSettingsRequest());
             _dispatcher.DispatchRequest<GetCurrentSiteSettingsRequest, SiteSettingsResponse>(new GetCurrentSiteSettingsRequest());
             Assert.Single(StandInServer.ReceivedRequests);
