@@ -518,7 +518,7 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                         }
                         break;
                     case ScanStatusEnum.Warning:
-                    case ScanStatusEnum.OK:
+                    case ScanStatusEnum.Ok:
                         {
                             // OK and Warning both pass through the duplicate check; the warning
                             // prompt is raised later, only if the pack may be added.
@@ -664,7 +664,7 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                 LastScanResult.HasAcknowledgedWarning = true; // For Audit
                 // An accepted warning is treated as OK, but the acknowledgement details are kept
                 // and later copied to the pack row for audit.
-                LastScanResult.Status = ScanStatusEnum.OK;
+                LastScanResult.Status = ScanStatusEnum.Ok;
                 LastScanResult.Information = "OK";
 
                 LastScanResult.WarningOperatorId = dto.OperatorId;
@@ -859,7 +859,7 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                         }
                         break;
                     case ScanStatusEnum.Warning:
-                    case ScanStatusEnum.OK:
+                    case ScanStatusEnum.Ok:
                         {
                             AlreadyExistStock(response.ScanStockItemResult.StockItem);
                         }
@@ -953,7 +953,7 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
 
                 Save(false);
 
-                LastScanResult.Status = ScanStatusEnum.OK;
+                LastScanResult.Status = ScanStatusEnum.Ok;
                 LastScanResult.Information = "OK";
             }
             else
@@ -1073,7 +1073,7 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                 }
 
 
-                LastScanResult.Status = ScanStatusEnum.OK;
+                LastScanResult.Status = ScanStatusEnum.Ok;
                 LastScanResult.Information = "OK";
             }
             else

@@ -839,7 +839,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             }
             else if (AuthorizationService.IsBookingModuleLicenced)
             {
-                AuthorizationService.PriorityGridDisplayType = PriorityGridDisplayTypeEnum.Booking;
+                AuthorizationService.PriorityGridDisplayType = PriorityGridDisplayTypeEnum.Bookings;
             }
             else
             {
@@ -858,7 +858,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             DeactivateViewsInRegion("IAPPriorityDisplayRegion");
             switch (AuthorizationService.PriorityGridDisplayType)
             {
-                case PriorityGridDisplayTypeEnum.Booking:
+                case PriorityGridDisplayTypeEnum.Bookings:
                     ShowBookingGrid();
                     break;
                 case PriorityGridDisplayTypeEnum.Module:

@@ -497,7 +497,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             // callback is never called and the search gives no results.
             _dataService.GetAllInstrumentPackItemTypes(instrumentPackItemTypes =>
             {
-                var softPackItemType = instrumentPackItemTypes.FirstOrDefault(pi => pi.Name == LookupNameEnum.SoftPacks);
+                var softPackItemType = instrumentPackItemTypes.FirstOrDefault(pi => pi.Name == LookupNameEnum.SoftPack);
                 if (softPackItemType != null)
                 {
                     // Kept for scan requests as well, so scans ask the server for the same item

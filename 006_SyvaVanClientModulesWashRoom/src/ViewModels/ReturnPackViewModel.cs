@@ -346,7 +346,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         private bool CanEditPatientId()
         {
             return SelectedPack != null && (SelectedPack.PatientStatus == PatientRefStatusEnum.Recorded ||
-                SelectedPack.PatientStatus == PatientRefStatusEnum.NotRecorded || SelectedPack.PatientStatus == PatientRefStatusEnum.PatientIdNotAvailable);
+                SelectedPack.PatientStatus == PatientRefStatusEnum.NotRecorded || SelectedPack.PatientStatus == PatientRefStatusEnum.PatientIDNotAvailable);
         }
 
         private void EditPatientId()
@@ -375,7 +375,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 if (record.IsPatientIdNotAvailable)
                 {
                     SelectedPack.PatientID = string.Empty;
-                    SelectedPack.PatientStatus = PatientRefStatusEnum.PatientIdNotAvailable;
+                    SelectedPack.PatientStatus = PatientRefStatusEnum.PatientIDNotAvailable;
                     SelectedPack.ReturnPack.PatientRef = SelectedPack.PatientID;
                 }
                 else if (!string.IsNullOrEmpty(record.PatientIdField))
@@ -1104,7 +1104,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 {
                     scanResult.PatientReference = string.Empty;
 
-                    AddPack(PatientRefStatusEnum.PatientIdNotAvailable, scanResult);
+                    AddPack(PatientRefStatusEnum.PatientIDNotAvailable, scanResult);
                 }
                 else
                 {
@@ -2259,7 +2259,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                         return "Non Trackable Item";
                     case PatientRefStatusEnum.Recorded:
                         return "Recorded";
-                    case PatientRefStatusEnum.PatientIdNotAvailable:
+                    case PatientRefStatusEnum.PatientIDNotAvailable:
                         return "Patient ID Not Available";
                     case PatientRefStatusEnum.RecordedInTheatre:
                         return "Recorded In Theatre";

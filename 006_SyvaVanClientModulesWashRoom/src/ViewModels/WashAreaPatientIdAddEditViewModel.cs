@@ -700,7 +700,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         {
             // Settings are read on each navigation. Enum.Parse throws if the stored format text is
             // not a member name of PatientIdFormatEnum.
-            this._patientIdFormat = (PatientIdFormatEnum)Enum.Parse(typeof(PatientIdFormatEnum), this.SettingService.GetStringSetting(SettingEnum.PatientIDFormat));
+            this._patientIdFormat = (PatientIdFormatEnum)Enum.Parse(typeof(PatientIdFormatEnum), this.SettingService.GetStringSetting(SettingEnum.PatientIdFormat));
             this._confirmID = this.SettingService.GetBooleanSetting(SettingEnum.ConfirmPatientID);
             this.IsPatientIdMandatory = this.SettingService.GetBooleanSetting(SettingEnum.PatientIDMandatory);
 

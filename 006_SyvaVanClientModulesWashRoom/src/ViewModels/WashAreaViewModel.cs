@@ -735,7 +735,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             }
             else if (AuthorizationService.IsBookingModuleLicenced)
             {
-                AuthorizationService.PriorityGridDisplayType = PriorityGridDisplayTypeEnum.Booking;
+                AuthorizationService.PriorityGridDisplayType = PriorityGridDisplayTypeEnum.Bookings;
             }
             else
             {
@@ -756,7 +756,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             {
                 // Only the booking grid uses the summary region. The other branches clear that
                 // region so a booking summary left over from an earlier selection disappears.
-                case PriorityGridDisplayTypeEnum.Booking:
+                case PriorityGridDisplayTypeEnum.Bookings:
                     ShowBookingGrid();
                     break;
                 case PriorityGridDisplayTypeEnum.PacksInArea:

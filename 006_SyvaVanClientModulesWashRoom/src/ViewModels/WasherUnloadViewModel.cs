@@ -1305,7 +1305,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             bool hasBulkLots = false;
 
             // The lot setting is compared as text against the Washroom module's name.
-            if (SettingService.GetStringSetting(SettingEnum.NTPLotNumberAssignedBy) == ModuleEnum.Washroom.ToString())
+            if (SettingService.GetStringSetting(SettingEnum.NTPLotNumberAssignedBy) == ModuleEnum.WashRoom.ToString())
             {
                 foreach (PackTrackingWasherDTO pack in Model.Packs)
                 {
@@ -1424,7 +1424,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             {
                 return true;
             }
-            else if (pack.IsTrackable && pack.LotNumberProcess != LotNumberProcessEnum.UltraSonic && pack.LotNumberProcess != LotNumberProcessEnum.NotSet)
+            else if (pack.IsTrackable && pack.LotNumberProcess != LotNumberProcessEnum.Ultrasonic && pack.LotNumberProcess != LotNumberProcessEnum.NotSet)
             {
                 return false;
             }
@@ -3283,7 +3283,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 {
                     if (_pack == null)
                     {
-                        return PackPriorityEnum.NORMAL;
+                        return PackPriorityEnum.Normal;
                     }
 
                     return _pack.CurrentPriority;

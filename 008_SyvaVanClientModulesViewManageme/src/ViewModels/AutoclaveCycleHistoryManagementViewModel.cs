@@ -374,7 +374,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             // with its own wider list.
             IList<TrackedEntityStatusEnum> statuses = new List<TrackedEntityStatusEnum>();
             statuses.Add(TrackedEntityStatusEnum.AutoclaveLoaded);
-            statuses.Add(TrackedEntityStatusEnum.AutoclaveUnLoaded);
+            statuses.Add(TrackedEntityStatusEnum.AutoclaveUnloaded);
             statuses.Add(TrackedEntityStatusEnum.AutoclaveRejected);
             statuses.Add(TrackedEntityStatusEnum.AutoclaveInProgress);
             Filter.Status = statuses.ToArray();
@@ -510,7 +510,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             // additional notes.
             IList<TrackedEntityStatusEnum> statuses = new List<TrackedEntityStatusEnum>();
             statuses.Add(TrackedEntityStatusEnum.AutoclaveLoaded);
-            statuses.Add(TrackedEntityStatusEnum.AutoclaveUnLoaded);
+            statuses.Add(TrackedEntityStatusEnum.AutoclaveUnloaded);
             statuses.Add(TrackedEntityStatusEnum.AutoclaveAdditionalNoAdd);
             statuses.Add(TrackedEntityStatusEnum.AutoclaveRejected);
             statuses.Add(TrackedEntityStatusEnum.AutoclaveInProgress);

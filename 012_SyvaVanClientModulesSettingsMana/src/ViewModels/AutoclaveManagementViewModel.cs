@@ -212,7 +212,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         /// <returns>true if authorized, else false</returns>
         private bool CanPrint()
         {
-            return SelectedResult != null && SelectedResult.IsActive && AuthorizationService.HasPermission(PermissionEnum.PrintBarcodes);
+            return SelectedResult != null && SelectedResult.IsActive && AuthorizationService.HasPermission(PermissionEnum.PrintBarcode);
         }
 
         /// <summary>

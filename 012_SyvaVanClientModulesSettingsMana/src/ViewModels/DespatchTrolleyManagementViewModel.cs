@@ -208,7 +208,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             {
                 // Read from the system setting on every get, so a change to the setting shows the
                 // next time this property is bound or raised.
-                return SettingService.GetSystemSetting<bool>(SystemSettingEnum.EnableMultiSiteTrolleys);
+                return SettingService.GetSystemSetting<bool>(SystemSettingEnum.EnableMultiSiteTrolley);
             }
         }
 

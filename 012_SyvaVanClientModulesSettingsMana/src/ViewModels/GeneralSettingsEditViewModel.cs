@@ -1864,13 +1864,13 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         _patientIdNHSNumeric = false;
                         _patientIdNHSAlphanumeric = false;
                         break;
-                    case PatientIdFormatEnum.NhsNumeric:
+                    case PatientIdFormatEnum.NHSNumeric:
                         _patientIdBasicNumeric = false;
                         _patientIdBasicAlphanumeric = false;
                         _patientIdNHSNumeric = true;
                         _patientIdNHSAlphanumeric = false;
                         break;
-                    case PatientIdFormatEnum.NhsAlphanumeric:
+                    case PatientIdFormatEnum.NHSAlphanumeric:
                         _patientIdBasicNumeric = false;
                         _patientIdBasicAlphanumeric = false;
                         _patientIdNHSNumeric = false;
@@ -1915,17 +1915,17 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                 }
                 else if (_patientIdNHSNumeric)
                 {
-                    if (setting.TextValue != PatientIdFormatEnum.NhsNumeric.ToString())
+                    if (setting.TextValue != PatientIdFormatEnum.NHSNumeric.ToString())
                     {
-                        setting.TextValue = PatientIdFormatEnum.NhsNumeric.ToString();
+                        setting.TextValue = PatientIdFormatEnum.NHSNumeric.ToString();
                         setting.IsChanged = true;
                     }
                 }
                 else if (_patientIdNHSAlphanumeric)
                 {
-                    if (setting.TextValue != PatientIdFormatEnum.NhsAlphanumeric.ToString())
+                    if (setting.TextValue != PatientIdFormatEnum.NHSAlphanumeric.ToString())
                     {
-                        setting.TextValue = PatientIdFormatEnum.NhsAlphanumeric.ToString();
+                        setting.TextValue = PatientIdFormatEnum.NHSAlphanumeric.ToString();
                         setting.IsChanged = true;
                     }
                 }

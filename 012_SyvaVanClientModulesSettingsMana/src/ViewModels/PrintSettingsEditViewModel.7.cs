@@ -154,7 +154,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                                 LabelTransferPointLevelDisplay = item.TextValue;
                                 break;
                             }
-                        case SettingEnum.CheckListShowInstrumentsAdded:
+                        case SettingEnum.ChecklistShowInstrumentsAdded:
                             {
                                 CheckListShowInstrumentsAdded = item.BooleanValue.Value;
                                 break;
@@ -681,7 +681,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                                 CheckBool(item, _showContentSummary);
                                 break;
                             }
-                        case SettingEnum.CheckListShowInstrumentsAdded:
+                        case SettingEnum.ChecklistShowInstrumentsAdded:
                             {
                                 CheckBool(item, _checklistShowInstrumentsAdded);
                                 break;

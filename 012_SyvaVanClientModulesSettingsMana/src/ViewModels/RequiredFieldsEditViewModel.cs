@@ -1242,7 +1242,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
       // Adding mode still loads the existing settings of the user's default site, because required
       // fields belong to the site and are never created new.
       DataService.DispatchRequest<GetSiteSettingsUpdateRequest, SiteSettingsUpdateResponse>(
-        new GetSiteSettingsUpdateRequest { EntityId = AuthorizationService.DefaultSiteLocationId, GroupType = SettingGroupEnum.RequiredFields }, 
+        new GetSiteSettingsUpdateRequest { EntityId = AuthorizationService.DefaultSiteLocationId, GroupType = SettingGroupEnum.RequiredField }, 
         response =>
       {
         Model = response.Entity;
@@ -1263,7 +1263,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
       Title = "Required Fields";
 
       DataService.DispatchRequest<GetSiteSettingsUpdateRequest, SiteSettingsUpdateResponse>(
-        new GetSiteSettingsUpdateRequest { EntityId = id, GroupType = SettingGroupEnum.RequiredFields }, 
+        new GetSiteSettingsUpdateRequest { EntityId = id, GroupType = SettingGroupEnum.RequiredField }, 
         response =>
       {
         Model = response.Entity;

@@ -137,7 +137,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                 // As with the validation levels, the enum member name is the value that gets
                 // stored. Its display text can change freely, but the member names cannot.
                 _transferPointDisplayLevelList.Add(new SelectedItemViewModel("SSD Site (default)", TransferModuleTransferPointDisplayLevelEnum.SsdDisplayLevelDefault.ToString(), true));
-                _transferPointDisplayLevelList.Add(new SelectedItemViewModel("Workstation Display Level", TransferModuleTransferPointDisplayLevelEnum.WorkStationDisplayLevel.ToString(), true));
+                _transferPointDisplayLevelList.Add(new SelectedItemViewModel("Workstation Display Level", TransferModuleTransferPointDisplayLevelEnum.WorkstationDisplayLevel.ToString(), true));
                 _transferPointDisplayLevelList.Add(new SelectedItemViewModel("Hospital", TransferModuleTransferPointDisplayLevelEnum.Hospital.ToString(), true));
             }
         }

@@ -100,7 +100,7 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
         {
             get
             {
-                return SettingService.GetBooleanSetting(SettingEnum.StorageCabinetAllowTemporaryPriority);
+                return SettingService.GetBooleanSetting(SettingEnum.StorageCabinetAllowTemporaryPriorities);
             }
         }
 
@@ -108,7 +108,7 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
         {
             get
             {
-                return SettingService.GetBooleanSetting(SettingEnum.StorageCabinetAllowPermanentPriority);
+                return SettingService.GetBooleanSetting(SettingEnum.StorageCabinetAllowPermanentPriorities);
             }
         }
 
@@ -116,7 +116,7 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
         {
             get
             {
-                return SettingService.GetBooleanSetting(SettingEnum.StorageCabinetAllowRemovePriority);
+                return SettingService.GetBooleanSetting(SettingEnum.StorageCabinetAllowRemovePriorities);
             }
         }
 

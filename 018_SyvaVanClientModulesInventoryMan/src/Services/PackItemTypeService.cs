@@ -97,7 +97,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.Services
                 return false;
             }
 
-            IEnumerable<LookupHeaderDTO> pi = from x in _dataService.GetAllInstrumentPackItemTypes(false) where x.Name == LookupNameEnum.Instruments select x;
+            IEnumerable<LookupHeaderDTO> pi = from x in _dataService.GetAllInstrumentPackItemTypes(false) where x.Name == LookupNameEnum.Instrument select x;
 
             if (pi.Any())
             {

@@ -62,7 +62,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                             switch (InstrumentBaseType)
                             {
                                 case LookupNameEnum.TraysSets: setting = SettingEnum.NoOfCheckListsDefaultTraysSets; break;
-                                case LookupNameEnum.Instruments: setting = SettingEnum.NoOfCheckListsDefaultInstruments; break;
+                                case LookupNameEnum.Instrument: setting = SettingEnum.NoOfCheckListsDefaultInstruments; break;
                                 case LookupNameEnum.Linen: setting = SettingEnum.NoOfCheckListsDefaultLinen; break;
                                 case LookupNameEnum.ImplantItems: setting = SettingEnum.NoOfCheckListsDefaultImplants; break;
                                 case LookupNameEnum.LimitedUseItems: setting = SettingEnum.NoOfCheckListsDefaultLimitedUseItems; break;
@@ -99,7 +99,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                             switch (InstrumentBaseType)
                             {
                                 case LookupNameEnum.TraysSets: setting = SettingEnum.NoOfMainLabelsDefaultTraysSets; break;
-                                case LookupNameEnum.Instruments: setting = SettingEnum.NoOfMainLabelsDefaultInstruments; break;
+                                case LookupNameEnum.Instrument: setting = SettingEnum.NoOfMainLabelsDefaultInstruments; break;
                                 case LookupNameEnum.Linen: setting = SettingEnum.NoOfMainLabelsDefaultLinen; break;
                                 case LookupNameEnum.ImplantItems: setting = SettingEnum.NoOfMainLabelsDefaultImplants; break;
                                 case LookupNameEnum.LimitedUseItems: setting = SettingEnum.NoOfMainLabelsDefaultLimitedUseItems; break;
@@ -132,7 +132,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                             switch (InstrumentBaseType)
                             {
                                 case LookupNameEnum.TraysSets: setting = SettingEnum.NoOfSecondaryLabelsDefaultTraysSets; break;
-                                case LookupNameEnum.Instruments: setting = SettingEnum.NoOfSecondaryLabelsDefaultInstruments; break;
+                                case LookupNameEnum.Instrument: setting = SettingEnum.NoOfSecondaryLabelsDefaultInstruments; break;
                                 case LookupNameEnum.Linen: setting = SettingEnum.NoOfSecondaryLabelsDefaultLinen; break;
                                 case LookupNameEnum.ImplantItems: setting = SettingEnum.NoOfSecondaryLabelsDefaultImplants; break;
                                 case LookupNameEnum.LimitedUseItems: setting = SettingEnum.NoOfSecondaryLabelsDefaultLimitedUseItems; break;
@@ -165,7 +165,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                             switch (InstrumentBaseType)
                             {
                                 case LookupNameEnum.TraysSets: setting = SettingEnum.NoOfHeavyLabelsDefaultTraysSets; break;
-                                case LookupNameEnum.Instruments: setting = SettingEnum.NoOfHeavyLabelsDefaultInstruments; break;
+                                case LookupNameEnum.Instrument: setting = SettingEnum.NoOfHeavyLabelsDefaultInstruments; break;
                                 case LookupNameEnum.Linen: setting = SettingEnum.NoOfHeavyLabelsDefaultLinen; break;
                                 case LookupNameEnum.ImplantItems: setting = SettingEnum.NoOfHeavyLabelsDefaultImplants; break;
                                 case LookupNameEnum.LimitedUseItems: setting = SettingEnum.NoOfHeavyLabelsDefaultLimitedUseItems; break;
@@ -198,7 +198,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                             switch (InstrumentBaseType)
                             {
                                 case LookupNameEnum.TraysSets: setting = SettingEnum.NoOfPriorityLabelsDefaultTraysSets; break;
-                                case LookupNameEnum.Instruments: setting = SettingEnum.NoOfPriorityLabelsDefaultInstruments; break;
+                                case LookupNameEnum.Instrument: setting = SettingEnum.NoOfPriorityLabelsDefaultInstruments; break;
                                 case LookupNameEnum.Linen: setting = SettingEnum.NoOfPriorityLabelsDefaultLinen; break;
                                 case LookupNameEnum.ImplantItems: setting = SettingEnum.NoOfPriorityLabelsDefaultImplants; break;
                                 case LookupNameEnum.LimitedUseItems: setting = SettingEnum.NoOfPriorityLabelsDefaultLimitedUseItems; break;
@@ -231,7 +231,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                             switch (InstrumentBaseType)
                             {
                                 case LookupNameEnum.TraysSets: setting = SettingEnum.NoOfMissingItemsLabelsDefaultTraysSets; break;
-                                case LookupNameEnum.Instruments: setting = SettingEnum.NoOfMissingItemsLabelsDefaultInstruments; break;
+                                case LookupNameEnum.Instrument: setting = SettingEnum.NoOfMissingItemsLabelsDefaultInstruments; break;
                                 case LookupNameEnum.Linen: setting = SettingEnum.NoOfMissingItemsLabelsDefaultLinen; break;
                                 case LookupNameEnum.ImplantItems: setting = SettingEnum.NoOfMissingItemsLabelsDefaultImplants; break;
                                 case LookupNameEnum.LimitedUseItems: setting = SettingEnum.NoOfMissingItemsLabelsDefaultLimitedUseItems; break;
@@ -266,7 +266,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                         switch (InstrumentBaseType)
                         {
                             case LookupNameEnum.TraysSets: setting = SettingEnum.NoOfFreeFormatLabelsDefaultTraysSets; break;
-                            case LookupNameEnum.Instruments: setting = SettingEnum.NoOfFreeFormatLabelsDefaultInstruments; break;
+                            case LookupNameEnum.Instrument: setting = SettingEnum.NoOfFreeFormatLabelsDefaultInstruments; break;
                             case LookupNameEnum.Linen: setting = SettingEnum.NoOfFreeFormatLabelsDefaultLinen; break;
                             case LookupNameEnum.ImplantItems: setting = SettingEnum.NoOfFreeFormatLabelsDefaultImplants; break;
                             case LookupNameEnum.LimitedUseItems: setting = SettingEnum.NoOfFreeFormatLabelsDefaultLimitedUseItems; break;

@@ -118,7 +118,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         {
             // A full-save validation runs with the SAVE level rule set, not the per-property
             // rules.
-            return Validator.Validate(Model, null, ValidationLevel.SAVE.ToString());
+            return Validator.Validate(Model, null, ValidationLevel.Save.ToString());
         }
 
         protected override FluentValidation.Results.ValidationResult Validate(string propertyName, string ruleSet)
@@ -264,7 +264,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 {
                     // A SINGLE (soft pack) instrument type may never become trackable. Any other
                     // type goes on to check its existing non-trackable records.
-                    if (instrumentPackItemTypes.FirstOrDefault(pi => pi.Id == this.InstrumentPackItemTypeId && pi.Name == LookupNameEnum.SINGLE) != null)
+                    if (instrumentPackItemTypes.FirstOrDefault(pi => pi.Id == this.InstrumentPackItemTypeId && pi.Name == LookupNameEnum.Single) != null)
                     {
                         string message = "Cannot change soft pack to trackable";
                         RaiseNotificationRequest("Can't change Tracking status", message);
@@ -382,7 +382,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             this._dataService.GetAllInstrumentPackItemTypes(
                 (instrumentPackItemTypes) =>
                 {
-                    if (instrumentPackItemTypes.FirstOrDefault(pi => pi.Id == this.InstrumentPackItemTypeId && pi.Name == LookupNameEnum.SINGLE) != null)
+                    if (instrumentPackItemTypes.FirstOrDefault(pi => pi.Id == this.InstrumentPackItemTypeId && pi.Name == LookupNameEnum.Single) != null)
                     {
                         this.IsTrackable = false;
                     }

@@ -476,7 +476,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         private bool CanEditItemQuantity()
         {
             return this.SelectedPackItem != null
-                   && this.SelectedPackItem.Model.LineType == PackItemLineTypeEnum.ITEM
+                   && this.SelectedPackItem.Model.LineType == PackItemLineTypeEnum.Item
                    && CanEditDetails()
                    && AuthorizationService.HasPermission(PermissionEnum.INVENTORY_MANAGEMENT_EDIT_PACK_ITEMS_ADJUST_EDIT);
         }
@@ -564,7 +564,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                                           Quantity = 1,
                                           IsBold = false,
                                           GIAI = string.Empty,
-                                          LineType = PackItemLineTypeEnum.ITEM,
+                                          LineType = PackItemLineTypeEnum.Item,
                                           HasSubComponents = this.SelectedResult.HasSubComponents,
                                           SubComponents = this.SelectedResult.SubComponents,
                                           IsBatchNumberRequired = this.SelectedResult.IsBatchNumberRequired
@@ -646,7 +646,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
 
             this.CanScrollToEnd = true;
-            PackItemDTO packItem = new PackItemDTO { LineType = PackItemLineTypeEnum.BLANK };
+            PackItemDTO packItem = new PackItemDTO { LineType = PackItemLineTypeEnum.Blank };
             UpdatePackItemList(packItem);                        
         }
 
@@ -751,7 +751,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             {
                 foreach (PackItemViewModel item in SelectedPackItems.ToList())//need to coverts selected packitems
                 {                   
-                    if (item.Model.LineType == PackItemLineTypeEnum.ITEM) _isForceVersionUpdate = true;
+                    if (item.Model.LineType == PackItemLineTypeEnum.Item) _isForceVersionUpdate = true;
                     // Lines are matched in Pack.Items by DTO reference through IndexOf. A model
                     // that is not found leaves both lists unchanged.
                     int index = Pack.Items.IndexOf(item.Model);
@@ -770,7 +770,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                if (SelectedPackItem.Model.LineType == PackItemLineTypeEnum.ITEM) _isForceVersionUpdate = true;
+                if (SelectedPackItem.Model.LineType == PackItemLineTypeEnum.Item) _isForceVersionUpdate = true;
                 int index = Pack.Items.IndexOf(this.SelectedPackItem.Model);
 
                 if (index >= 0)
@@ -1103,7 +1103,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 // A quantity or content change to an item line that has already been saved (its
                 // PackDetailId is set) forces a new version. Bold and unbold pass
                 // isSkipUpdateCheck, so a change that only affects formatting does not force one.
-                if (packItem.LineType == PackItemLineTypeEnum.ITEM && packItem.PackDetailId != Guid.Empty 
+                if (packItem.LineType == PackItemLineTypeEnum.Item && packItem.PackDetailId != Guid.Empty 
                     && isSkipUpdateCheck == false)
                 {
                     _isForceVersionUpdate = true;
@@ -1548,7 +1548,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                         bShow = true;
                         foreach (PackItemDTO item in this.Pack.Items.OrderBy(x => x.SortOrder))
                         {
-                            if (item.LineType == PackItemLineTypeEnum.ITEM)
+                            if (item.LineType == PackItemLineTypeEnum.Item)
                                 sb.AppendLine("PACK  ITEM: " + item.SortOrder.ToString() + " Code: " + item.StockCode + " Desc: " +                               item.StockDescription);
                             else
                                 sb.AppendLine("PACK  ITEM: " + item.SortOrder.ToString() + " " +                               item.LineTypeDescription);
@@ -1561,7 +1561,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                         {
                             if (item.Model != null)
                             {
-                                if (item.Model.LineType == PackItemLineTypeEnum.ITEM)
+                                if (item.Model.LineType == PackItemLineTypeEnum.Item)
                                     sb.AppendLine("MODEL ITEM: " + item.Model.SortOrder.ToString() + " Code: " +                                item.Model.StockCode + " Desc: " + item.Model.StockDescription);
                                 else
                                     sb.AppendLine("MODEL ITEM: " + item.Model.SortOrder.ToString() + " " +                                    item.Model.LineTypeDescription);

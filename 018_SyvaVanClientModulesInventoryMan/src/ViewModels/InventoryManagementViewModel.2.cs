@@ -582,7 +582,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                         itemText = "pack labels that may be printed to screen";
                     }
                     break;
-                case CheckGridLimitsEnum.PrintChecklist:
+                case CheckGridLimitsEnum.PrintCheckList:
                     limit = 500;
                     itemText = "checklists that may be printed";
                     if (PrinterService.IsDefaultLaserToScreen())
@@ -602,22 +602,22 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                         itemText = "checklists or labels that may be printed to screen";
                     }
                     break;
-                case CheckGridLimitsEnum.AssignImage:
+                case CheckGridLimitsEnum.AssignImages:
                     itemText = "packs that may be assigned images";
                     break;
-                case CheckGridLimitsEnum.EditImage:
+                case CheckGridLimitsEnum.EditImages:
                     itemText = "packs that may have images edited";
                     break;
-                case CheckGridLimitsEnum.DeleteImage:
+                case CheckGridLimitsEnum.DeleteImages:
                     itemText = "packs that may have images deleted";
                     break;
-                case CheckGridLimitsEnum.AssignDocument:
+                case CheckGridLimitsEnum.AssignDocuments:
                     itemText = "packs that may be assigned documents";
                     break;
-                case CheckGridLimitsEnum.EditDocument:
+                case CheckGridLimitsEnum.EditDocuments:
                     itemText = "packs that may have documents edited";
                     break;
-                case CheckGridLimitsEnum.DeleteDocument:
+                case CheckGridLimitsEnum.DeleteDocuments:
                     itemText = "packs that may have documents deleted";
                     break;
                 case CheckGridLimitsEnum.TrayCosting:
@@ -627,7 +627,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 case CheckGridLimitsEnum.ReplaceDescription:
                     itemText = "packs that may have description replaced";
                     break;
-                case CheckGridLimitsEnum.AssignVideo:
+                case CheckGridLimitsEnum.AssignVideos:
                     itemText = "packs that may be assigned videos";
                     break;
                 case CheckGridLimitsEnum.AddHeader:

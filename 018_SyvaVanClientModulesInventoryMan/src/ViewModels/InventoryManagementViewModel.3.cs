@@ -375,7 +375,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         {
             if(!this.CanSetPermanentPriority()) return;
 
-            if(this.CheckGridLimits(CheckGridLimitsEnum.Priority))
+            if(this.CheckGridLimits(CheckGridLimitsEnum.Priorities))
             {
                 bool isValid = true;
                 // A permanent priority is stored as Quarantined, so items already in that state

@@ -84,7 +84,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         {
             // The site and grid-limit checks run before anything is fetched, so a refused request
             // makes no server calls.
-            if (CheckOwnerSite(true) && CheckGridLimits(CheckGridLimitsEnum.ReOrders, false))
+            if (CheckOwnerSite(true) && CheckGridLimits(CheckGridLimitsEnum.Reorder, false))
             {
                 // The busy indicator covers the per-pack fetches and the grouping. It is ended
                 // before any notification or popup is raised.

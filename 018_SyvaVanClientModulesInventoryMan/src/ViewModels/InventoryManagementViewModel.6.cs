@@ -375,7 +375,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         {
             if (!CanPrintChecklist())
                 throw new InvalidOperationException();
-            if (CheckGridLimits(CheckGridLimitsEnum.PrintChecklist, false))
+            if (CheckGridLimits(CheckGridLimitsEnum.PrintCheckList, false))
             {
                 List<Guid> ids = SelectedResults
                     .Where(p => p.IsActive && !p.IsTemplate)
@@ -400,7 +400,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         {
             if (!CanPrintPackLabels())
                 throw new InvalidOperationException();
-            if (CheckGridLimits(CheckGridLimitsEnum.PrintPackLabels, false))
+            if (CheckGridLimits(CheckGridLimitsEnum.PrintPackLabel, false))
             {
                 List<Guid> ids = SelectedResults
                     .Where(p => p.IsActive && !p.IsTemplate)

@@ -358,23 +358,23 @@ namespace SyvaVan.Client.Modules.Administration.Services
             // block would expose it to every user of the tab.
             if (AuthorizationService.HasCaldaLiaSysAdminRights)
             {
-                tab.Controls.Add(new ButtonViewModel("Site Management", "SiteAdmin") { Command = CreateAdminCommand("SiteLocationManagementView", PermissionEnum.NONE) });
-                tab.Controls.Add(new ButtonViewModel("System Settings", "SystemAdmin") { Command = CreateAdminCommand("SystemSettingEditView", PermissionEnum.NONE) });
-                tab.Controls.Add(new ButtonViewModel("Scheduled Tasks", "Refresh") { Command = CreateAdminCommand("ScheduledTaskManagementView", PermissionEnum.NONE) });
-                tab.Controls.Add(new ButtonViewModel("External Service", "RefreshExternal") { Command = CreateAdminCommand("ExternalServiceManagementView", PermissionEnum.NONE) });
-                tab.Controls.Add(new ButtonViewModel("Scan Value Modifier", "ReplaceText") { Command = CreateAdminCommand("ScanValueModifierManagementView", PermissionEnum.NONE) });
+                tab.Controls.Add(new ButtonViewModel("Site Management", "SiteAdmin") { Command = CreateAdminCommand("SiteLocationManagementView", PermissionEnum.None) });
+                tab.Controls.Add(new ButtonViewModel("System Settings", "SystemAdmin") { Command = CreateAdminCommand("SystemSettingEditView", PermissionEnum.None) });
+                tab.Controls.Add(new ButtonViewModel("Scheduled Tasks", "Refresh") { Command = CreateAdminCommand("ScheduledTaskManagementView", PermissionEnum.None) });
+                tab.Controls.Add(new ButtonViewModel("External Service", "RefreshExternal") { Command = CreateAdminCommand("ExternalServiceManagementView", PermissionEnum.None) });
+                tab.Controls.Add(new ButtonViewModel("Scan Value Modifier", "ReplaceText") { Command = CreateAdminCommand("ScanValueModifierManagementView", PermissionEnum.None) });
             }
             // Module Management depends on site admin rights, not system admin rights. A system
             // admin without site admin rights does not get this button.
             if (AuthorizationService.HasCaldaLiaSiteAdminRights)
             {
-                tab.Controls.Add(new ButtonViewModel("Module Management", "SystemAdmin") { Command = CreateAdminCommand("ModuleManagementView", PermissionEnum.NONE) });
+                tab.Controls.Add(new ButtonViewModel("Module Management", "SystemAdmin") { Command = CreateAdminCommand("ModuleManagementView", PermissionEnum.None) });
             }
             // Workstation Management is gated by the general admin rights flag and, like the
             // buttons above, carries no per-view permission.
             if (AuthorizationService.HasCaldaLiaAdminRights)
             {
-                tab.Controls.Add(new ButtonViewModel("Workstation Management", "Workstation") { Command = CreateAdminCommand("WorkstationManagementView", PermissionEnum.NONE) });
+                tab.Controls.Add(new ButtonViewModel("Workstation Management", "Workstation") { Command = CreateAdminCommand("WorkstationManagementView", PermissionEnum.None) });
             }
 
             return tab;

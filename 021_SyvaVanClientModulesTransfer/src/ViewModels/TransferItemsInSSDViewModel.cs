@@ -97,7 +97,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
         /// </summary>
         private void RefreshTimerControl(RefreshTimerControlEnum type)
         {
-            if (type == RefreshTimerControlEnum.STOP)
+            if (type == RefreshTimerControlEnum.Stop)
             {
                 RefreshTimerStop();
             }

@@ -438,7 +438,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                 _failedPack = model;
                 _validPack = null;
                 // Failed packs are always FAIL. Valid packs keep the status the scan returned.
-                _result = ScanStatusEnum.FAIL;
+                _result = ScanStatusEnum.Fail;
             }
 
             public ScanPackTransferReceiveDTO ValidPack

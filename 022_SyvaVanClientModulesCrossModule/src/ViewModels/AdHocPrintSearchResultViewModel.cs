@@ -145,7 +145,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // other label type closes the view without printing.
             switch (_labelType)
             {
-                case ReportTypeEnum.Checklist:
+                case ReportTypeEnum.CheckList:
                     PrintService.PrintChecklist(SelectedResult.Id, true);
                     break;
 
@@ -187,7 +187,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             switch (_labelType)
             {
-                case ReportTypeEnum.Checklist:
+                case ReportTypeEnum.CheckList:
                     _buttonLabel = "Print Checklist";
                     break;
 

@@ -419,7 +419,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                             ScanInformation = "Content not found in this Item";
                             var query = new UriQuery
                                             {
-                                                {"LocateResultType", LocateResultTypeEnum.Contents.ToString()},
+                                                {"LocateResultType", LocateResultTypeEnum.Content.ToString()},
                                                 {"ScannedArea", ScannedAreaEnum.AdhocSetCheck.ToString()}
                                             };
                             NavigateToView("PopupRegion", "LocateItemView", query,

@@ -1448,7 +1448,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     EntityFilter = new EnumeratedValuesFilterDTO
                     {
                         EnumeratedValue = (long)result.EnumeratedWarningValue,
-                        Type = EnumeratedTypeEnum.Warnings,
+                        Type = EnumeratedTypeEnum.Warning,
                         Notifications = result.Notifications
                     }
                 },

@@ -260,7 +260,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     return typeof(SaveLookupPackManufacturerRequest);
                 case LookupTypeEnum.PackModel:
                     return typeof(SaveLookupPackModelRequest);
-                case LookupTypeEnum.PackLockReasons:
+                case LookupTypeEnum.PackLockReason:
                     return typeof(SaveLookupPackLockReasonRequest);
                 case LookupTypeEnum.PackExtraProcessAction:
                     return typeof(SaveLookupPackExtraProcessActionRequest);

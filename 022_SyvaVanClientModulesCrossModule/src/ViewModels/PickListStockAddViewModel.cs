@@ -284,7 +284,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // The stock fields and store locations are loaded only for an OK scan. On any other
             // status, the status and warning are still shown and the previous stock data stays in
             // place.
-            if (entity.Status == ScanStatusEnum.OK)
+            if (entity.Status == ScanStatusEnum.Ok)
             {
                 StockId = entity.StockItem.Id;
                 StockDescription = entity.StockItem.Description;

@@ -152,7 +152,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                             case Common.Enums.LookupNameEnum.Ward:
                             WardCount = WardCount + (int)result.ProcessedCount;
                             break;
-                        case Common.Enums.LookupNameEnum.Singles:
+                        case Common.Enums.LookupNameEnum.Single:
                             SinglesCount = SinglesCount + (int)result.ProcessedCount;
                             break;
                     }

@@ -131,7 +131,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                                 _moduleList.Add(module);
                             }
                             break;
-                        case ModuleEnum.Washroom:
+                        case ModuleEnum.WashRoom:
                             if (AuthorizationService.IsWashRoomModuleLicenced &&
                                 SettingService.GetBooleanSetting(SettingEnum.WashroomModuleActive))
                                 {

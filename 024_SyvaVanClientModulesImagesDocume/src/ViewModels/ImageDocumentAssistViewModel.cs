@@ -584,7 +584,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                         var img = new MediaFileDTO
                         {
                             FileStream = result.ImageStream,
-                            FileType = ImageAndDocumentTypeEnum.IMAGE
+                            FileType = ImageAndDocumentTypeEnum.Image
                         };
                         PrintService.PrintAlternativeChecklist(img);
                     }

@@ -15,6 +15,13 @@ namespace SyvaVan.Common.Enums
         Restore = 4,
         Login = 5,
         LoginFailure = 6,
-        Miscellaneous = 7
+        Miscellaneous = 7,
+
+        // Members the client's screens of other versions name.
+        Add = 8,
+        CreateNew = 9,
+        Edit = 10,
+        Insert = 11,
+        Remove = 12
     }
 }

@@ -8,6 +8,18 @@ namespace SyvaVan.Common.Enums
         NotSpecified = 0,
         VacuumPackDry = 1,
         VacuumPackWet = 2,
-        Typhoon = 3
+        Typhoon = 3,
+
+        // Members the client's screens of other versions name.
+        DryPack = 4,
+        IndustrialPack = 5,
+        NotUsed = 6,
+        TyphoonPack = 7,
+        TyphoonPacking = 8,
+        Vacuum = 9,
+        VacuumDryPacking = 10,
+        VacuumPack = 11,
+        VacuumWetPacking = 12,
+        WetPack = 13
     }
 }

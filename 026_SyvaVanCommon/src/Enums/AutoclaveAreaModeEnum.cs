@@ -7,6 +7,10 @@ namespace SyvaVan.Common.Enums
     {
         LoadOnly = 0,
         UnloadOnly = 1,
-        LoadAndUnload = 2
+        LoadAndUnload = 2,
+
+        // Members the client's screens of other versions name.
+        Load = 3,
+        Unload = 4
     }
 }

@@ -15,6 +15,16 @@ namespace SyvaVan.Common.Enums
         FailLoadToIAP = 7,
         FailLoadToWasher = 8,
         AddPacksFromTrolley = 9,
-        AddPacksFromFailedLoad = 10
+        AddPacksFromFailedLoad = 10,
+
+        // Members the client's screens of other versions name.
+        AddFailedLoad = 11,
+        Cancelled = 12,
+        FailDecontam = 13,
+        FailPacking = 14,
+        FailSteriliser = 15,
+        LoadTrolley = 16,
+        Loaded = 17,
+        Unloaded = 18
     }
 }

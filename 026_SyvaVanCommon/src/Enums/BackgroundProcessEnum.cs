@@ -10,6 +10,12 @@ namespace SyvaVan.Common.Enums
         StockMultiUpdate = 2,
         StockConsolidate = 3,
         ImportConsultantPreference = 4,
-        ImportPackItemGroup = 5
+        ImportPackItemGroup = 5,
+
+        // Members the client's screens of other versions name.
+        ConsultantPreferenceImport = 6,
+        ProcessPackItemGroupImport = 7,
+        StockUpdate = 8,
+        UpdatePacks = 9
     }
 }

@@ -9,6 +9,14 @@ namespace SyvaVan.Common.Enums
         LinearBarcode = 1,
         DataMatrix = 2,
         Combined = 3,
-        Ignore = 4
+        Ignore = 4,
+
+        // Members the client's screens of other versions name.
+        Barcode = 5,
+        Barcode1D = 6,
+        Barcode2D = 7,
+        Code128 = 8,
+        Linear = 9,
+        Qr = 10
     }
 }

@@ -15,6 +15,20 @@ namespace SyvaVan.Common.Enums
         PackListUnknown = 3,
         NoPacksToAllocate = 4,
         CheckInProgress = 5,
-        BookingDeclined = 6
+        BookingDeclined = 6,
+
+        // Members the client's screens of other versions name.
+        AllSetsAvailable = 7,
+        Available = 8,
+        Cancelled = 9,
+        Declined = 10,
+        Locked = 11,
+        Reserved = 12,
+        SetListUnknown = 13,
+        SetsAvailableWithConcession = 14,
+        SetsNotAvailable = 15,
+        WaitingForClarification = 16,
+        Wip = 17,
+        Working = 18
     }
 }

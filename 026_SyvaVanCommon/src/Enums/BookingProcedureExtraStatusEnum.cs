@@ -16,6 +16,27 @@ namespace SyvaVan.Common.Enums
         ExtraReselectionRequired,       // A preference change occured after the extras had been selected, either add, removed or replacement
         ExternalKitRequired,            // External Kit required but not yet set received
         ExternalKitReceived,            // External Kit not required or set received
-        NoExtrasOrExternalKitRequired   // Doesn't relate directly to a post/preference etc. Used as a placeholder.
+        NoExtrasOrExternalKitRequired,   // Doesn't relate directly to a post/preference etc. Used as a placeholder.
+
+        // Members the client's screens of other versions name.
+        ClusterRequired,
+        ClustersRequired2,
+        ClustersSelected,
+        Default,
+        ElectronicInstruments,
+        Engraveable,
+        ExternalKitToBeSupplied,
+        ExtraKitNotRequired,
+        ExtraKitReceived,
+        ExtraKitRequired,
+        NonProcedureSpecificImplants,
+        NonSterilised,
+        None,
+        NotRequired,
+        Reduced,
+        Selected,
+        StackableSets,
+        To_Be_Reselected,
+        To_Be_Selected
     }
 }

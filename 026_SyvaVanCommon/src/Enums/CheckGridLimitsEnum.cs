@@ -149,6 +149,39 @@ namespace SyvaVan.Common.Enums
         /// <summary>
         /// This is currently the highest position, 28. The next new action would take 29.
         /// </summary>
-        DecontaminationCertificate = 28
+        DecontaminationCertificate = 28,
+
+        // Members the client's screens of other versions name.
+        AddContaminant = 29,
+        AddDecontamination = 30,
+        AddHeader = 31,
+        AddImage = 32,
+        AddItem = 33,
+        AddVideo = 34,
+        CreateDecontaminationMultiPackLimit = 35,
+        Document = 36,
+        Edit = 37,
+        Image = 38,
+        InventoryRemoval = 39,
+        Lock = 40,
+        LockOrUnlock = 41,
+        PackGridEditHeader = 42,
+        PrintChecklistAndLabel = 43,
+        PrintInventory = 44,
+        PrintPackLabel = 45,
+        PrintTagLabel = 46,
+        Print_Tag_Labels = 47,
+        Prioritise = 48,
+        Reorder = 49,
+        RemoveItem = 50,
+        ReplaceItem = 51,
+        Stock = 52,
+        StockRemoveLimit = 53,
+        StockRestockLimit = 54,
+        TemporaryPriorityLimit = 55,
+        TrayCosting = 56,
+        Unlock = 57,
+        ViewLock = 58,
+        ViewLockedSet = 59
     };
 }

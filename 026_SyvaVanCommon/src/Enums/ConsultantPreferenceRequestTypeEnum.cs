@@ -13,6 +13,16 @@ namespace SyvaVan.Common.Enums
         RemoveAlternative = 4,
         AddProcedureExtra = 5,
         EditProcedureExtra = 6,
-        RemoveProcedureExtra = 7
+        RemoveProcedureExtra = 7,
+
+        // Members the client's screens of other versions name.
+        Add = 8,
+        Alternative = 9,
+        AlternativePack = 10,
+        Edit = 11,
+        New = 12,
+        Preference = 13,
+        PreferredPack = 14,
+        Remove = 15
     }
 }

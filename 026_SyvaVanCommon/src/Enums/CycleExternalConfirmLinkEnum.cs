@@ -29,6 +29,20 @@ namespace SyvaVan.Common.Enums
         /// <summary>
         /// Cycle was declined but the IPR machine indicated a notification of possible concern
         /// </summary>
-        ProvisionalDeclined = 4
+        ProvisionalDeclined = 4,
+
+        // Members the client's screens of other versions name.
+        ConfirmProvisional = 5,
+        Link = 6,
+        ManualIgnore = 7,
+        Normal = 8,
+        RejectProvisional = 9,
+        Remove = 10,
+        RemovePrevious = 11,
+        RemoveProvisional = 12,
+        UserCancel = 13,
+        UserCancelProvisional = 14,
+        UserConfirm = 15,
+        UserConfirmProvisional = 16
     }
 }

@@ -36,6 +36,12 @@ namespace SyvaVan.Common.Enums
         /// <summary>
         /// Background job that runs on the customer server
         /// </summary>
-        Background = 5
+        Background = 5,
+
+        // Members the client's screens of other versions name.
+        EProcessEnd = 6,
+        EProcessStart = 7,
+        LinkMad = 8,
+        Load = 9
     }
 }

@@ -25,6 +25,11 @@ namespace SyvaVan.Common.Enums
 		Washer,
 		TransferPoint,
 		StorageCabinet,
+
+		// Members the client's screens of other versions name.
+		AutoclaveTrolley,
+		NonConformanceReason,
+		WasherCart,
 	}
 
 	public enum PriorityGridDisplayTypeEnum
@@ -32,6 +37,16 @@ namespace SyvaVan.Common.Enums
 		Priority,
 		Bookings,
 		PacksInArea,
+
+		// Members the client's screens of other versions name.
+		BookedPacks,
+		BookingOrderGrid,
+		BookingView,
+		Compliance,
+		Module,
+		None,
+		PackView,
+		PacksInAreaGrid,
 	}
 
 
@@ -61,7 +76,22 @@ namespace SyvaVan.Common.Enums
 	public enum RefreshTimerControlEnum
 	{
 		Stop,
-		Start
+		Start,
+
+		// Members the client's screens of other versions name.
+		Disable,
+		DisableRefresh,
+		EnableRefresh,
+		Pause,
+		PauseTimer,
+		RefreshTimerStart,
+		RefreshTimerStop,
+		Reset,
+		ResetToDefault,
+		Restart,
+		Resume,
+		ResumeTimer,
+		StartTimer
 	}
 
 	public enum RepairServiceTypeEnum
@@ -74,6 +104,17 @@ namespace SyvaVan.Common.Enums
 		Service,
 		Missing,
 		Pending,
+
+		// Members the client's screens of other versions name.
+		Decontaminate,
+		MissingItem,
+		OSU,
+		OutsideRepair,
+		Passout,
+		RepairAndSendBack,
+		Returned,
+		Send,
+		WashAreasetCheck,
 	}
 
 	public enum ReportFilterLookupsEnum
@@ -87,7 +128,41 @@ namespace SyvaVan.Common.Enums
 		Hospital,
 		Instrument,
 		Component,
-		Combined
+		Combined,
+
+		// Members the client's screens of other versions name.
+		All,
+		BudgetHolderTransferPoint,
+		CombinedPackContainers,
+		CompCount,
+		ComponentQty,
+		ComponentQuantity,
+		Components_by_type_CSSD_Site,
+		Consumables,
+		CostCentreTransferPoint,
+		CostLocation,
+		Holder,
+		InstCount,
+		InstrumentQty,
+		InstrumentQuantity,
+		Instruments_by_type_CSSD_Site,
+		IssueLineItems,
+		ItemCount,
+		Items,
+		Level1TransferPoint,
+		Level2TransferPoint,
+		NoFilters,
+		NotSet,
+		Pack,
+		PackItemWithQuantity,
+		Packs_by_type,
+		Packtype_BudgetHolder,
+		Packtype_CSSD_Site,
+		Packtype_CostCentre,
+		Packtype_Level1,
+		Packtype_Level2,
+		TotalComponents,
+		TotalInstruments
 	}
 
 	/// <summary>
@@ -174,13 +249,106 @@ namespace SyvaVan.Common.Enums
 		AppointmentStartTime,
 		AppointmentEndTime,
 		ScanResultHistory,
+
+		// Members the client's screens of other versions name.
+		AutoclaveContent,
+		BatchIssuePreview,
+		CurrentMissingReport,
+		DespatchPackTypeSummaryRptFilter,
+		DespatchProductionSummaryReport,
+		DespatchSummaryReport,
+		DespatchTransferFilter,
+		HistoryReportFilter,
+		IAPPack,
+		IAPPackingSummaryReport,
+		IAPVacuumPackingHistory,
+		ItemExpiryReport,
+		ItemNCDetailReport,
+		MachineCycleContentReportFilter,
+		OperatorProductionHoursFilter,
+		OperatorProductionReportFilter,
+		OperatorRolesReportFilter,
+		OutOfServiceReport,
+		PackCommentReport,
+		PackDurationReportFilter,
+		PackLockHistoryReportFilter,
+		PackNonConformanceCommentReport,
+		PackPriorityHistoryFilter,
+		PackProcessTimeReport,
+		PackProcessingDetailReport,
+		PackTransferActivityReport,
+		PackVersionHistory,
+		PatientSummaryReport,
+		PermissionRolesReport,
+		REPORT_FILTER_PACK_TRANSFER_DURATION,
+		REPORT_PACK_DECON_CERT,
+		ReportDespatchPrioritySummaryFilter,
+		ReportItemActionsByDate,
+		ReportLegacyTheatre,
+		ReportPackConcessionFilter,
+		ReportPackProductionThroughputDetailsFilter,
+		ReportTheatre,
+		ReportWashAreaReturnsPatientFilterDTO,
+		ReportWorkOrderHistoryFilter,
+		SLAComplianceReport,
+		SLAProcessReport,
+		ScanResultHistoryReport,
+		StockIssueSummary,
+		StockModuleExpiringReport,
+		StockModuleLocationReport,
+		StockModuleMinimumLevelReportFilter,
+		StockModuleReceiveSummaryReport,
+		StockModuleStockRejectionReportFilterViewModel,
+		TheatreImplantFilter,
+		TheatreProductType,
+		WashAreaContentHistory,
+		WashAreaManualWashReportFilter,
+		WashAreaReturnsByLocationTotalFilter,
+		WashAreaReturnsPackFilter,
+		WashAreaScopeCheckReportFilter,
+		WashAreaStatusReport,
 	}
 
 	public enum ReportFilterTypeEnum
 	{
 		Begins,
 		Contains,
-		Equals
+		Equals,
+
+		// Members the client's screens of other versions name.
+		All,
+		Alpha,
+		And,
+		Anywhere,
+		BeginsWith,
+		DoesNotContain,
+		ENDS_WITH,
+		EndWith,
+		Ends,
+		EndsWith,
+		EqualTo,
+		Exact,
+		ExactPhrase,
+		GreaterThanOrEquals,
+		Is,
+		Like,
+		LessThanOrEquals,
+		MatchCase,
+		None,
+		NotLike,
+		Null,
+		Or,
+		StartsWith,
+		STARTS_WITH,
+		ShowAllWashSummary,
+		ShowFullWashSummary,
+		ShowPartialWashSummary,
+		StartWith,
+		Starts,
+		StartsWidth,
+		TheWordContains,
+		Where,
+		Wildcard
 	}
 
 	public enum ReportNumericFilterTypeEnum
@@ -196,7 +364,10 @@ namespace SyvaVan.Common.Enums
 		/// NotSet is last, with the value 7, so an uninitialised field of this type reads as
 		/// Greater (0), not NotSet.
 		/// </summary>
-		NotSet
+		NotSet,
+
+		// Members the client's screens of other versions name.
+		PolicyNone
 	}
 
 	public enum ReportPrinterTypeEnum
@@ -213,7 +384,10 @@ namespace SyvaVan.Common.Enums
 		WashUnLoad,
 		IAP,
 		AutoclaveUnload,
-		Despatch
+		Despatch,
+
+		// Members the client's screens of other versions name.
+		Packing
 	}
 
 	public enum ReportTypeEnum
@@ -234,6 +408,14 @@ namespace SyvaVan.Common.Enums
 		StockTrayTag,
 		ItemActionLabel,
 		DRChecklist,
+
+		// Members the client's screens of other versions name.
+		AdHocChecklist,
+		AdHocPackLabel,
+		AdHocStoreTagLabel,
+		MissingItemsLabel,
+		TagLabel,
+		TrayTagLabel,
 	}
 
 	public enum ResultLevelEnum
@@ -280,14 +462,26 @@ namespace SyvaVan.Common.Enums
 		/// </summary>
 		Stop_PendingStart, // Combination of AUTOMATIC STOP + MANUAL START
 		Start_PendingStop, // Combination of MANUAL STOP + AUTOMATIC START
-		CancelRequest
+		CancelRequest,
+
+		// Members the client's screens of other versions name.
+		Default,
+		RestartRequired,
+		Running,
+		StartRequired,
+		StopRequired,
+		Stopped
 	}
 
 	public enum SLAStatusEnum
 	{
 		InSLA,
 		InJeopardy,
-		InBreach
+		InBreach,
+
+		// Members the client's screens of other versions name.
+		Breached,
+		Warning
 	}
 
 	/// <summary>
@@ -312,6 +506,33 @@ namespace SyvaVan.Common.Enums
 		EndNonConformOffsite,
 
 		Cancelled,
+
+		// Members the client's screens of other versions name.
+		CollectedMobileRoute,
+		DeliveredMobileRoute,
+		DespatchLoaded,
+		DespatchReceived,
+		DespatchTrolleyLoad,
+		Despatched,
+		DespatchedFromSSD,
+		MobileRouteDeliveredToSSD,
+		MobileRouteDeliveredToTransferPoint,
+		MobileRoutePickUpFromTransferPoint,
+		MobileRoutePickedUp,
+		Received,
+		ReceivedByTransferPoint,
+		ReceivedIntoDespatch,
+		Returned,
+		ReturnedFromTransferPoint,
+		ReturnedSSD,
+		ReturnedToSSD,
+		SSDReturn,
+		TransferReceive,
+		TransferReceived,
+		TransferReturn,
+		Transit,
+		TransitDeliveredToTransfer,
+		TransitPickUpAtTransfer,
 	}
 
 	/// <summary>
@@ -360,6 +581,42 @@ namespace SyvaVan.Common.Enums
 		TheatreBedsideClean,
 		// NonConformance
 		NonConformance,
+
+		// Members the client's screens of other versions name.
+		Autoclave,
+		DispatchTrolleyLoad,
+		IAPAlarmTest,
+		IAPAutoclaveLoad,
+		IAPAutoclaveUnLoad,
+		IAPAutomaticLoad,
+		IAPBatchRelease,
+		IAPContainerInspection,
+		IAPCoverPrint,
+		IAPMultiLabelPrint,
+		IAPOperatorUnpack,
+		IAPPrepRouting,
+		IAPRejectToWashArea,
+		IAPSupplierStock,
+		ISPCleaningRouting,
+		ISPDespatch,
+		ISPPatientRecord,
+		ISPReceiving,
+		ISPReturning,
+		LoadWashArea,
+		None,
+		ScanPackIntoTrolley,
+		TransferReturnTrolley,
+		TransferTransferTrolleyLoad,
+		WashAreaArrival,
+		WashAreaCartLoad,
+		WashAreaContainerInspection,
+		WashAreaInspection,
+		WashAreaManualWash,
+		WashAreaQarantineHandling,
+		WashAreaReturn,
+		WashAreaWasherLoad,
+		WasherCart,
+		WasherScan,
 	}
 
 	public enum ScanProcessBulkScanTypeEnum
@@ -385,7 +642,50 @@ namespace SyvaVan.Common.Enums
 	{
 		Failed,
 		Warning,
-		Success
+		Success,
+
+		// Members the client's screens of other versions name.
+		AcceptedDespatchCredit,
+		Complete,
+		ContinueWarning,
+		Correct,
+		Empty,
+		Error,
+		Fail,
+		FailOnly,
+		Failure,
+		Finish,
+		Fixed,
+		Found,
+		InUse,
+		InfoUpdated,
+		Invalid,
+		None,
+		NotFound,
+		Ok,
+		PASS_WITH_WARNING,
+		PartialSterile,
+		Pass,
+		Pass2,
+		PassOrFail,
+		PassWarning,
+		Passed,
+		PopupWarning,
+		Process,
+		RejectedDespatchCredit,
+		ScanFailed,
+		ScanIn,
+		ScanOK,
+		ScanSucceeded,
+		ScanWarning,
+		Scanned,
+		SuccessWithWarning,
+		Successful,
+		Sucessful,
+		Valid,
+		WarningDespatchCredit,
+		WarningScanned,
+		WarningWithAck
 	}
 
 	/// <summary>
@@ -406,6 +706,16 @@ namespace SyvaVan.Common.Enums
 		StockUserCode,
 		NonConformance,
 		TrolleyCode,
+
+		// Members the client's screens of other versions name.
+		Equipment,
+		Instrument,
+		Restocking,
+		ServiceIn,
+		ServiceOut,
+		SterilisationPack,
+		ToBeSterilised,
+		Ward,
 	}
 
 	/// <summary>
@@ -431,13 +741,58 @@ namespace SyvaVan.Common.Enums
 		InTransfer,
 		InTheatre,
 		InDespatchTrolley,
+
+		// Members the client's screens of other versions name.
+		AdhocSetCheck,
+		Autoclave,
+		AutoclaveLoad,
+		AutoclaveUnload,
+		BayOverview,
+		BinInput,
+		CSSD,
+		Cleaning,
+		Despatch,
+		DespatchIssue,
+		DespatchTransport,
+		DoorScan,
+		IAP,
+		IAPAutoclave,
+		IAPInspection,
+		IAPPackTimer,
+		Incoming,
+		InspectionAsCSSD,
+		InstrumentUsage,
+		LoadTrolley,
+		ManualWash,
+		Reset,
+		SetChecking,
+		Storage,
+		Theatre,
+		TheatrePatient,
+		TraceabilityOverview,
+		TransferReceive,
+		Transport,
+		WASH_UNLOAD,
+		WashArea,
+		WashInspection,
+		Washer,
+		WasherInspection,
+		WasherLoad,
+		WasherReceivingPoint,
+		WasherReturns,
+		WasherUnload,
 	}
 
 	public enum ScannedEntityTypeEnum
 	{
 		Pack,
 		DespatchTrolley,
-		DespatchInvoice
+		DespatchInvoice,
+
+		// Members the client's screens of other versions name.
+		Invoice,
+		SingleItem,
+		Trolley
 	}
 
 	/// <summary>
@@ -459,7 +814,12 @@ namespace SyvaVan.Common.Enums
 	{
 		Failure,
 		Warning,
-		Notification
+		Notification,
+
+		// Members the client's screens of other versions name.
+		Green,
+		Normal,
+		Red
 	}
 
 	/// <summary>
@@ -500,7 +860,98 @@ namespace SyvaVan.Common.Enums
 		Refresh,
 		Pause,
 		UnPause,
-		End
+		End,
+
+		// Members the client's screens of other versions name.
+		ActionEnded,
+		ActionStarted,
+		ActivateModule,
+		ActivateTransaction,
+		AllowNavigation,
+		AllowTimeOut,
+		AreaSelection,
+		BackgroundView,
+		BookingFilter,
+		CLOSE,
+		CanCheckSession,
+		ClearIdlePeriodTimer,
+		CloseSession,
+		CommonBlank,
+		CompleteAction,
+		ContinueSession,
+		ControlsOff,
+		ControlsOn,
+		DeactivateModule,
+		Default,
+		DefaultSchedule,
+		Disable,
+		DisableControl,
+		DisallowNavigation,
+		Enable,
+		EnableControl,
+		EndSession,
+		EntityCollapsed,
+		EntityExpanded,
+		ForceCheckSession,
+		FunctionsView,
+		Hide,
+		HideUserControl,
+		IAP,
+		IAPBatchIssueView,
+		Image,
+		InactiveSession,
+		LabelledImage,
+		Load,
+		LoanKitFilter,
+		LoanKitFilterDeactivated,
+		LockSession,
+		Locked,
+		Main,
+		ModuleDisabled,
+		ModuleEnabled,
+		NoTimeout,
+		NoUserControlValue,
+		None,
+		Normal,
+		OPEN,
+		OnCancelSearch,
+		OnSessionTimerEnded,
+		OnSessionTimerPaused,
+		OnSessionTimerRefreshed,
+		OnSessionTimerResumed,
+		OnStartSearch,
+		Operator,
+		Other,
+		PackReassessmentAuditControl,
+		PauseSession,
+		PostSignoff,
+		PreventLogOut,
+		Report,
+		Reporting,
+		ReportsControl,
+		ResetSession,
+		Resume,
+		SearchResults,
+		SearchView,
+		Secondary,
+		SessionEnd,
+		SessionIsActive,
+		SessionNotActive,
+		SessionPause,
+		SessionReturn,
+		SessionTimeout,
+		Show,
+		ShowUserControl,
+		SpecialScan,
+		StartIdlePeriodTimer,
+		StartSession,
+		Stop,
+		StopSession,
+		Suspend,
+		TimedOutSession,
+		Unload,
+		UnlockSession,
+		ViewUserControl
 	}
 
 	/// <summary>
@@ -511,7 +962,27 @@ namespace SyvaVan.Common.Enums
 		Checked,
 		Missing,
 		NotChecked,
-		NotRequired
+		NotRequired,
+
+		// Members the client's screens of other versions name.
+		Absent,
+		CheckedItem,
+		Error,
+		Extra,
+		Incomplete,
+		IsChecked,
+		IsMissing,
+		MissingItem,
+		None,
+		NotApplicable,
+		NotOkay,
+		Ok,
+		Okay,
+		Passed,
+		Pending,
+		UncheckedItem,
+		UnmarkedItem,
+		Warning
 	}
 
 	/// <summary>
@@ -526,6 +997,15 @@ namespace SyvaVan.Common.Enums
 		WashAreaSetPending,
 		AdHocSetCheckingFail,
 		AdHocSetCheckingPass,
+
+		// Members the client's screens of other versions name.
+		Completed,
+		Failed,
+		Finished,
+		Missing,
+		MissingItems,
+		Pending,
+		Unchecked,
 	}
 
 	/// <summary>

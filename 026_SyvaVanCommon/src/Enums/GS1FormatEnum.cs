@@ -14,6 +14,9 @@ namespace SyvaVan.Common.Enums
 
         Evole = 2,
 
-        Speciality = 3
+        Speciality = 3,
+
+        // Members the client's screens of other versions name.
+        PackSpeciality = 4
     }
 }

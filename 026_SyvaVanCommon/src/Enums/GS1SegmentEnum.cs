@@ -11,6 +11,10 @@ namespace SyvaVan.Common.Enums
         GTIN = 0,
         ExpiryDate = 1,
         BatchNumber = 2,
-        SerialNumber = 3
+        SerialNumber = 3,
+
+        // Members the client's screens of other versions name.
+        BatchLotNumber = 4,
+        ProductCode = 5
     }
 }

@@ -7,5 +7,11 @@ namespace SyvaVan.Common.Enums
         /// </summary>
         SetChecking = 0,
         TouchScreen = 1,
+
+        // Members the client's screens of other versions name.
+        Assembly = 2,
+        SetChecked = 3,
+        TouchScreenChecked = 4,
+        UnitSetChecking = 5,
     }
 }

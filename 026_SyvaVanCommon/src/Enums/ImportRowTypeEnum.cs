@@ -7,6 +7,10 @@ namespace SyvaVan.Common.Enums
     {
         Pack = 0,
         Stock = 1,
-        Comment = 2
+        Comment = 2,
+
+        // Members the client's screens of other versions name.
+        Content = 3,
+        Filter = 4
     }
 }

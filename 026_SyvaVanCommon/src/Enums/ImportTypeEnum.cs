@@ -9,6 +9,12 @@ namespace SyvaVan.Common.Enums
         Comment = 1,
         Item = 2,
         Header = 3,
-        Blank = 4
+        Blank = 4,
+
+        // Members the client's screens of other versions name.
+        Consumable = 5,
+        Gauze = 6,
+        Information = 7,
+        Instrument = 8
     }
 }

@@ -8,6 +8,10 @@ namespace SyvaVan.Common.Enums
         Text = 0,
         Checkbox = 1,
         Date = 2,
-        Number = 3
+        Number = 3,
+
+        // Members the client's screens of other versions name.
+        Check = 4,
+        Int = 5
     }
 }

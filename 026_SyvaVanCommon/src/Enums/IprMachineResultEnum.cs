@@ -18,6 +18,11 @@ namespace SyvaVan.Common.Enums
         /// <summary>
         /// Note to indicate setting has not been set
         /// </summary>
-        NotSet = 2
+        NotSet = 2,
+
+        // Members the client's screens of other versions name.
+        Failed = 3,
+        Passed = 4,
+        Success = 5
     }
 }

@@ -13,6 +13,12 @@ namespace SyvaVan.Common.Enums
         /// <summary>
         /// Cycles is complete but not yet applied pass or fail
         /// </summary>
-        Stopped = 1
+        Stopped = 1,
+
+        // Members the client's screens of other versions name.
+        Completed = 2,
+        Finished = 3,
+        StillProcessing = 4,
+        StillRunning = 5
     }
 }

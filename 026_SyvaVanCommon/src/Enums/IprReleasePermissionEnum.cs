@@ -38,6 +38,17 @@ namespace SyvaVan.Common.Enums
         /// <summary>
         /// User can release non production cycles and can assist in moving to storage locations
         /// </summary>
-        ReleaseNonProdCycle = 6
+        ReleaseNonProdCycle = 6,
+
+        // Members the client's screens of other versions name.
+        Autoclave = 7,
+        AutoclaveAndWashers = 8,
+        Fail = 9,
+        Ok = 10,
+        ReleaseAll = 11,
+        ReturnAll = 12,
+        ReturnOK = 13,
+        ReturnPassed = 14,
+        ReturnSafety = 15
     }
 }

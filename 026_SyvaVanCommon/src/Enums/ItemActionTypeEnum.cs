@@ -7,6 +7,9 @@ namespace SyvaVan.Common.Enums
     {
         Item = 0,
         ItemContents = 1,
-        DespatchTrolley = 2
+        DespatchTrolley = 2,
+
+        // Members the client's screens of other versions name.
+        Trolley = 3
     }
 }

@@ -11,7 +11,14 @@ namespace SyvaVan.Common.Enums
         Completed = 3,
         Skipped = 4,
         Abandoned = 5,
-        Cancelled = 6
+        Cancelled = 6,
+
+        // Members the client's screens of other versions name.
+        AllocatedToTransport = 7,
+        DeliveredToCustomer = 8,
+        Outstanding = 9,
+        PickedUpByTransport = 10,
+        TransportAccepted = 11
     }
 
     /// <summary>
@@ -24,6 +31,9 @@ namespace SyvaVan.Common.Enums
         Stop = 2,
         VehicleCheckEnd = 3,
         Finish = 4,
-        VehicleSwap = 5
+        VehicleSwap = 5,
+
+        // Members the client's screens of other versions name.
+        Trolley = 6
     }
 }

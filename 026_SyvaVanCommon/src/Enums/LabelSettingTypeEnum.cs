@@ -12,6 +12,16 @@ namespace SyvaVan.Common.Enums
         LB268 = 4,
         LB993 = 5,
         Tag = 6,
-        TagWide = 7
+        TagWide = 7,
+
+        // Members the client's screens of other versions name.
+        AddPackItems = 8,
+        AutomatedIssues = 9,
+        BatchPack = 10,
+        ContainerSeal = 11,
+        ContainerSealJob = 12,
+        Label378 = 13,
+        Label379 = 14,
+        Ø993ExternalStickyLabel = 15
     }
 }

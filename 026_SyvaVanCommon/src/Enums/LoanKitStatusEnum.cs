@@ -75,6 +75,37 @@ namespace SyvaVan.Common.Enums
         /// Put in so that the kit does not show as incorrect if required in a procedure to those searching for available 
         /// replacement kits
         /// </summary>
-        NotNeeded = 11
+        NotNeeded = 11,
+
+        // Members the client's screens of other versions name.
+        AmendmentMade = 12,
+        BeingBuilt = 13,
+        Boxing = 14,
+        Cleaning = 15,
+        Complete = 16,
+        Decontamination = 17,
+        Dispute = 18,
+        Issued = 19,
+        IssuedWithAddition = 20,
+        IssuedWithMissing = 21,
+        NotComplete = 22,
+        NotReady = 23,
+        OnLoan = 24,
+        OnSite = 25,
+        Overdue = 26,
+        PendingBooking = 27,
+        PendingDelivery = 28,
+        PendingOff = 29,
+        PendingSterilisation = 30,
+        Provisional = 31,
+        Ready = 32,
+        RedFlagged = 33,
+        Removed = 34,
+        ReturnPending = 35,
+        Returned = 36,
+        Scheduled = 37,
+        SigningAndContents = 38,
+        Sterilisation = 39,
+        ToSteriliser = 40
     }
 }

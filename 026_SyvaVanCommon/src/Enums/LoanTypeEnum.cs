@@ -7,6 +7,13 @@ namespace SyvaVan.Common.Enums
     {
         Internal = 0,
         External = 1,
-        NonLoan = 2
+        NonLoan = 2,
+
+        // Members the client's screens of other versions name.
+        LoanKit = 3,
+        NonLoanPack = 4,
+        Product = 5,
+        ThirdParty = 6,
+        ThirdPartyLoanPack = 7
     }
 }

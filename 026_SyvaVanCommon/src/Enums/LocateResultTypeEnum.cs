@@ -13,6 +13,11 @@ namespace SyvaVan.Common.Enums
         /// <summary>
         /// Items.
         /// </summary>
-        Item = 1
+        Item = 1,
+
+        // Members the client's screens of other versions name.
+        Content = 2,
+        ItemResult = 3,
+        PackRequisition = 4
     }
 }

@@ -17,6 +17,11 @@ namespace SyvaVan.Common.Enums
         NonConformance = 9,
         LoanKitOrder = 10,
         BookingManagement = 11,
-        LogisticsManagement = 12
+        LogisticsManagement = 12,
+
+        // Members the client's screens of other versions name.
+        TransferPoints = 13,
+        TransportManagement = 14,
+        TraySetManagement = 15
     }
 }

@@ -329,6 +329,16 @@ namespace SyvaVan.Common.Enums
         /// <summary>
         /// Email whitelist type lookup
         /// </summary>
-        EmailDomainWhitelist = 62
+        EmailDomainWhitelist = 62,
+
+        // Members the client's screens of other versions name.
+        AutoclaveProgram = 63,
+        Manufacturer = 64,
+        NCReportTo = 65,
+        PackItemSize = 66,
+        ProductCode = 67,
+        ProductionPackSetCategory = 68,
+        SterileMethod = 69,
+        WasherProgram = 70
     }
 }

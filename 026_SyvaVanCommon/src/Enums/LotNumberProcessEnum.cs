@@ -28,6 +28,9 @@ namespace SyvaVan.Common.Enums
         /// <summary>
         /// Signifies completion by standard wash method during assembly
         /// </summary>
-        Standard = 4
+        Standard = 4,
+
+        // Members the client's screens of other versions name.
+        NvalneNixable = 5
     }
 }

@@ -19,6 +19,16 @@ namespace SyvaVan.Common.Enums
         AwayForService,
         AwayForRepair,
         OffSite,
-        ReturnToSSDWashArea
+        ReturnToSSDWashArea,
+
+        // Members the client's screens of other versions name.
+        Dismantle,
+        MinicleanReturn,
+        None,
+        Other,
+        StandardClean,
+        TrayBuild,
+        TrayBuildReturn,
+        WriteOff
     }
 }

@@ -7,5 +7,8 @@ namespace SyvaVan.Common.Enums
         /// reason code that was never set.
         /// </summary>
         PackNotOnReturnTrolley = 0,
+
+        // Members the client's screens of other versions name.
+        ItemsMissingFromTrolley = 1,
     }
 }

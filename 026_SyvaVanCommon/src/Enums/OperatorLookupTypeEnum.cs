@@ -23,6 +23,32 @@ namespace SyvaVan.Common.Enums
         Decontamination,
         ScopeCheck,
         PackConcession,
-        PackDetailCreate
+        PackDetailCreate,
+
+        // Members the client's screens of other versions name.
+        Accountable,
+        AccountableOperator,
+        CSSD,
+        CreatedBy,
+        Creation,
+        DespatchPerson,
+        Epr20,
+        Filling,
+        ImplantsTheatreSurgeons,
+        OperationBy,
+        OperatorSuggested,
+        PackLockHistory,
+        ProcessEvent,
+        Returner,
+        Sender,
+        SignOff,
+        SignedOffBy,
+        SterilisationOperators,
+        SterilizingMachine,
+        TheatreInstrument,
+        Transporter,
+        WASHER,
+        Wash,
+        WashAreaOperator
     }
 }

@@ -14,5 +14,11 @@ namespace SyvaVan.Common.Enums
         RatingPost1997,
         LimitedUse,
         Implant,
+
+        // Members the client's screens of other versions name.
+        Caution,
+        Information,
+        Normal,
+        Warning,
     }
 }

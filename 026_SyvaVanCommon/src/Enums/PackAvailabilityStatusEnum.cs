@@ -9,7 +9,12 @@ namespace SyvaVan.Common.Enums
         Available,
         AvailableConcession,
         Unavailable,
-        Pending
+        Pending,
+
+        // Members the client's screens of other versions name.
+        Concession,
+        NotAvailable,
+        Unknown
 
     }
 }

@@ -8,5 +8,9 @@ namespace SyvaVan.Common.Enums
     {
         First = 0,
         Last = 1,
+
+        // Members the client's screens of other versions name.
+        After = 2,
+        Before = 3,
     }
 }

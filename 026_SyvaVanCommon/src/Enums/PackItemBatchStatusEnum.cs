@@ -10,6 +10,16 @@ namespace SyvaVan.Common.Enums
         NotRequiredConfirmed,
         NotRequiredBatchAdded,
         RequiredOutstanding,
-        RequiredBatchAdded
+        RequiredBatchAdded,
+
+        // Members the client's screens of other versions name.
+        BatchNumberChecked,
+        BatchNumberRequiredChecked,
+        BatchNumberRequiredUnchecked,
+        Checked,
+        OutOfStock,
+        Partial,
+        Substituted,
+        Unchecked
     }
 }

@@ -8,6 +8,20 @@ namespace SyvaVan.Common.Enums
     {
         Header,
         Blank,
-        Item
+        Item,
+
+        // Members the client's screens of other versions name.
+        Detail,
+        ECO,
+        ExistingStockItem,
+        GIAI,
+        Heading,
+        Instrument,
+        NORMAL,
+        Space,
+        Stock,
+        StockItem,
+        TITLE,
+        Value
     }
 }

@@ -9,6 +9,17 @@ namespace SyvaVan.Common.Enums
         NotLoaned,
         LoanedInInternal,
         LoanedOut,
-        LoanedInExternal
+        LoanedInExternal,
+
+        // Members the client's screens of other versions name.
+        Available,
+        AvailableForLoan,
+        BadgeStock,
+        InHouse,
+        NON_LOAN,
+        None,
+        On_Loan,
+        OpenStock,
+        Unavailable
     }
 }

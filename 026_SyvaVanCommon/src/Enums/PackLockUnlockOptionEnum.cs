@@ -8,6 +8,10 @@ namespace SyvaVan.Common.Enums
     {
         View,
         Lock,
-        Unlock
+        Unlock,
+
+        // Members the client's screens of other versions name.
+        Normal,
+        UnlockPack
     }
 }

@@ -8,6 +8,29 @@ namespace SyvaVan.Common.Enums
     {
         None,
         Temporary,
-        Permanent
+        Permanent,
+
+        // Members the client's screens of other versions name.
+        Active,
+        Amber,
+        Blue,
+        Emergency,
+        Expedite,
+        High,
+        Low,
+        Medium,
+        NO,
+        Normal,
+        Override,
+        Quarantined,
+        Red,
+        Regular,
+        Routine,
+        Standard,
+        Stat,
+        Urgent,
+        UrgentTheatre,
+        VeryUrgent,
+        YES
     }
 }

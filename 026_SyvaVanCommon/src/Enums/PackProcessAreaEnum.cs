@@ -49,6 +49,26 @@ namespace SyvaVan.Common.Enums
         [Description("Route Return Pick Up")]
         TransportReturnToSSD,
         [Description("Route Return Delivered")]
-        TransportDeliveredToSSD
+        TransportDeliveredToSSD,
+
+        // Members the client's screens of other versions name.
+        Assemble,
+        Available,
+        Collected,
+        Consumed,
+        Decontaminate,
+        Deliver,
+        Dismissed,
+        Dispatch,
+        Distribute,
+        ExtractorEnd,
+        In,
+        Inspect,
+        Out,
+        Receive,
+        Returned,
+        Sterilize,
+        Store,
+        Wash
     }
 }

@@ -5,6 +5,10 @@ namespace SyvaVan.Common.Enums
     /// </summary>
     public enum PackSystemPriorityEnum
     {
-        SLA
+        SLA,
+
+        // Members the client's screens of other versions name.
+        None,
+        ServiceLevel
     }
 }

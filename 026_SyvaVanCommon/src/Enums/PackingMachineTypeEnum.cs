@@ -7,6 +7,12 @@ namespace SyvaVan.Common.Enums
     public enum PackingMachineTypeEnum
     {
         VacuumPackMachine,
-        TyphoonPackMachine
+        TyphoonPackMachine,
+
+        // Members the client's screens of other versions name.
+        Typhoon,
+        TyphoonPrt_1,
+        Vacuum,
+        VacuumPkg
     }
 }

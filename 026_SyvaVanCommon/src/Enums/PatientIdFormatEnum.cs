@@ -23,6 +23,16 @@ namespace SyvaVan.Common.Enums
         /// Basic alphanumeric plus must follow rules associated with modulus 11 check-digit algorithm.
         /// NHS numbers do not contain alpha characters - this can only apply to other known id formats.
         /// </summary>
-        NHSAlphanumeric = 3
+        NHSAlphanumeric = 3,
+
+        // Members the client's screens of other versions name.
+        DDDDDDDDD = 4,
+        DDDDDDDDDD = 5,
+        DDD_DDD_DDDD = 6,
+        DD_DDD_DDDD = 7,
+        FreeText = 8,
+        NHS100 = 9,
+        NHS511 = 10,
+        NotNHS = 11
     }
 }

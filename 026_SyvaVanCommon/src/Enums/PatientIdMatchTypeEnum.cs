@@ -7,6 +7,10 @@ namespace SyvaVan.Common.Enums
     {
         Operator,
         TheatreProduct,
-        Pack
+        Pack,
+
+        // Members the client's screens of other versions name.
+        ActivePack,
+        Loan
     }
 }

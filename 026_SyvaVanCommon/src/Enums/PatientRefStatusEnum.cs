@@ -12,6 +12,14 @@ namespace SyvaVan.Common.Enums
         NotRecorded,
         RecordedIDNotAvailable,
         Recorded,
-        RecordedInTheatre
+        RecordedInTheatre,
+
+        // Members the client's screens of other versions name.
+        NotUsedOnPatient,
+        NvalneNixableItem,
+        NvalneNixablePack,
+        PatientIDNotAvailable,
+        PatientRef,
+        PatientRefTheatre
     }
 }

@@ -18,6 +18,15 @@ namespace SyvaVan.Common.Enums {
         LoanSet = 11,
         Admin = 12,
         Booking = 13,
-        StockModule = 14
+        StockModule = 14,
+
+        // Members the client's screens of other versions name.
+        Dispatch = 15,
+        GeneralSettings = 16,
+        IapSettings = 17,
+        ItemRequired = 18,
+        PrintLabels = 19,
+        SiteNonScreen = 20,
+        UserOptions = 21
     }
 }

@@ -7,6 +7,14 @@ namespace SyvaVan.Common.Enums {
         Running = 1,
         Pass = 2,
         Fail = 3,
-        Interrupted = 4
+        Interrupted = 4,
+
+        // Members the client's screens of other versions name.
+        Aborted = 5,
+        Failed = 6,
+        StillProcessing = 7,
+        StillRunning = 8,
+        Stopped_Alarm = 9,
+        Stopped_PowerFailure = 10
     }
 }

@@ -5,6 +5,10 @@ namespace SyvaVan.Common.Enums {
     public enum StockCodeDisplayEnum {
         StockCode,
         UserCode,
-        SerialNumber
+        SerialNumber,
+
+        // Members the client's screens of other versions name.
+        Code,
+        UniqueCode
     }
 }

@@ -7,6 +7,12 @@ namespace SyvaVan.Common.Enums {
         PickingInProgress = 1,
 
         Issued = 2,
-        Cancelled = 3
+        Cancelled = 3,
+
+        // Members the client's screens of other versions name.
+        Dispatched = 4,
+        New = 5,
+        Pending = 6,
+        Processed = 7
     }
 }

@@ -5,6 +5,16 @@ namespace SyvaVan.Common.Enums {
     public enum StockPrintCodeEnum {
         Code,
         ProductCode,
-        GS1Code
+        GS1Code,
+
+        // Members the client's screens of other versions name.
+        GS1,
+        GS1Barcode,
+        GS1_Code,
+        Product,
+        ProductBarcode,
+        Product_Code,
+        Unique,
+        Unique_Code
     }
 }

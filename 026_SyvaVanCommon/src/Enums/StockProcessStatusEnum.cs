@@ -13,6 +13,17 @@ namespace SyvaVan.Common.Enums {
         StockIssued = 5,
         StockIssuedExipred = 6,
         StockRejected = 7,
-        StockAddedToPickListExpired = 8
+        StockAddedToPickListExpired = 8,
+
+        // Members the client's screens of other versions name.
+        ExpiredPickList = 9,
+        Issued = 10,
+        IssuedExpiredStock = 11,
+        QuantityChange = 12,
+        ReceiveRejected = 13,
+        Received = 14,
+        Removed = 15,
+        TransferIn = 16,
+        Transferred = 17
     }
 }

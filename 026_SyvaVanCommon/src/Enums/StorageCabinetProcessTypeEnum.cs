@@ -20,6 +20,10 @@ namespace SyvaVan.Common.Enums {
         FailLoadToWasher = 8,
 
         AddPacksFromTrolley = 9,
-        AddPacksFromFailedLoad = 10
+        AddPacksFromFailedLoad = 10,
+
+        // Members the client's screens of other versions name.
+        Leave = 11,
+        NoChanges = 12
     }
 }

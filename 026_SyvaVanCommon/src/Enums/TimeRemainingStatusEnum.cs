@@ -7,6 +7,13 @@ namespace SyvaVan.Common.Enums
     {
         ValneNix = 0,
         InJeopardy = 1,
-        Overdue = 2
+        Overdue = 2,
+
+        // Members the client's screens of other versions name.
+        AlmostOut = 3,
+        Invalid = 4,
+        NotSet = 5,
+        OverTime = 6,
+        TimeRemaining = 7
     }
 }

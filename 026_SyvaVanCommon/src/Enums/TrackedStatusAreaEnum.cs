@@ -16,6 +16,15 @@ namespace SyvaVan.Common.Enums
         AutoclaveArea = 8,
         DespatchArea = 9,
         OffSite = 10,
-        TheatreArea = 11
+        TheatreArea = 11,
+
+        // Members the client's screens of other versions name.
+        Breakdown = 12,
+        CleaningPriorToDecon = 13,
+        Dispatch = 14,
+        Production = 15,
+        Returns = 16,
+        SLA = 17,
+        Sterilisation = 18
     }
 }

@@ -7,6 +7,9 @@ namespace SyvaVan.Common.Enums
     {
         SSDSite = 0,
         WorkstationDisplayLevel = 1,
-        Hospital = 2
+        Hospital = 2,
+
+        // Members the client's screens of other versions name.
+        SsdDisplayLevelDefault = 3
     }
 }

@@ -9,6 +9,11 @@ namespace SyvaVan.Common.Enums
         LeavePending = 1,
         Cancel = 2,
         ReturnToSSD = 3,
-        TransportReturnToSSD = 4
+        TransportReturnToSSD = 4,
+
+        // Members the client's screens of other versions name.
+        ConfirmTransfer = 5,
+        LeaveForDespatch = 6,
+        New = 7
     }
 }

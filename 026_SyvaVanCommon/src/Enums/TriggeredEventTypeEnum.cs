@@ -84,6 +84,9 @@ namespace SyvaVan.Common.Enums
         LoanPackAutomaticImportFailed = 22,
 
         // Loanpack Automatic Import Max failures reached
-        LoanPackImportMaximumFailuresReached = 23
+        LoanPackImportMaximumFailuresReached = 23,
+
+        // Members the client's screens of other versions name.
+        BookingEvent = 24
     }
 }

@@ -9,7 +9,13 @@ namespace SyvaVan.Common.Enums
         Outstanding = 1,
         Washed = 2,
         Overridden = 3,
-        NTPUnknown = 4
+        NTPUnknown = 4,
+
+        // Members the client's screens of other versions name.
+        ItemNotTracked = 5,
+        NoEquipment = 6,
+        None = 7,
+        NotTracked = 8
     }
 
 }

@@ -7,6 +7,12 @@ namespace SyvaVan.Common.Enums
     {
         StartOfRoute = 0,
         EndOfRoute = 1,
-        Adhoc = 2
+        Adhoc = 2,
+
+        // Members the client's screens of other versions name.
+        End = 3,
+        EndRoute = 4,
+        Start = 5,
+        StartRoute = 6
     }
 }

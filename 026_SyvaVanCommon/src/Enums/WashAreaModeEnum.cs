@@ -9,6 +9,13 @@ namespace SyvaVan.Common.Enums
         LoadOnly = 0,
         UnloadOnly = 1,
         LoadAndUnload = 2,
-        LoadWithAutomaticUnload = 3
+        LoadWithAutomaticUnload = 3,
+
+        // Members the client's screens of other versions name.
+        Both = 4,
+        Decontamination = 5,
+        Load = 6,
+        Manual = 7,
+        Unload = 8
     }
 }

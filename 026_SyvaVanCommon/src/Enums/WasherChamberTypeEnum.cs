@@ -6,6 +6,10 @@ namespace SyvaVan.Common.Enums
     public enum WasherChamberTypeEnum
     {
         Processing = 0,
-        Queue = 1
+        Queue = 1,
+
+        // Members the client's screens of other versions name.
+        Cytology = 2,
+        Garment = 3
     }
 }

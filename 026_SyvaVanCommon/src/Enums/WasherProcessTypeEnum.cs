@@ -18,6 +18,19 @@ namespace SyvaVan.Common.Enums
         AddPacksFromCart = 9,
         AddPacksFromFailedLoad = 10,
         AddPacksFromInvoice = 11,
-        AddPacksFromTrolley = 12
+        AddPacksFromTrolley = 12,
+
+        // Members the client's screens of other versions name.
+        AddFailedLoad = 13,
+        CartLoadedOnWasher = 14,
+        EmptyOutOfLoop = 15,
+        EndLoad = 16,
+        Failed = 17,
+        FinishAndStart = 18,
+        Load = 19,
+        NotSet = 20,
+        OutOfLoop = 21,
+        PauseLoad = 22,
+        ProcessFailed = 23
     }
 }

@@ -6,6 +6,9 @@ namespace SyvaVan.Common.Enums
     public enum WorkOrderStatusEnum
     {
         New = 0,
-        Processed = 1
+        Processed = 1,
+
+        // Members the client's screens of other versions name.
+        NotStarted = 2
     }
 }

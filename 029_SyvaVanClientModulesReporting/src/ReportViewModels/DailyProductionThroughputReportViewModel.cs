@@ -103,7 +103,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                         break;
                     }
 
-                case ReportProcessingAreaEnum.WashUnload:
+                case ReportProcessingAreaEnum.WashUnLoad:
                     {
                         title = "Wash Unload";
                         break;
@@ -232,7 +232,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                         break;
                     }
 
-                case ReportProcessingAreaEnum.WashUnload:
+                case ReportProcessingAreaEnum.WashUnLoad:
                     {
                         title1 = "Wash Unload";
                         break;

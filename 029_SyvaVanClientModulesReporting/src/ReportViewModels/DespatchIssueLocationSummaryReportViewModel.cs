@@ -75,7 +75,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // and the count defaults to packs.
             Filter.ProcessingSiteIds = new List<Guid>();
             Filter.ProcessingSiteIds.Add(AuthorizationService.DefaultSiteLocationId);
-            Filter.SummaryCount = ReportFilterLookupsEnum.Packs;
+            Filter.SummaryCount = ReportFilterLookupsEnum.Pack;
 
         }
 

@@ -1895,9 +1895,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 _summaryContentCountList.Add(
                     new SelectedItemViewModel("Combined", ReportFilterLookupsEnum.All.ToString(), true));
                 _summaryContentCountList.Add(
-                    new SelectedItemViewModel("Instruments", ReportFilterLookupsEnum.Instruments.ToString(), true));
+                    new SelectedItemViewModel("Instruments", ReportFilterLookupsEnum.Instrument.ToString(), true));
                 _summaryContentCountList.Add(
-                    new SelectedItemViewModel("Components", ReportFilterLookupsEnum.Components.ToString(), true));
+                    new SelectedItemViewModel("Components", ReportFilterLookupsEnum.Component.ToString(), true));
             }
             if (_summaryGroupList == null)
             {

@@ -795,7 +795,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 _summaryGroupList = new ObservableCollection<SelectedItemViewModel>();
                 _summaryGroupList.Add(new SelectedItemViewModel("Transfer Point", ReportFilterLookupsEnum.TransferPoint.ToString(), true));
-                _summaryGroupList.Add(new SelectedItemViewModel("Cost Centre", ReportFilterLookupsEnum.Costcentre.ToString(), true));
+                _summaryGroupList.Add(new SelectedItemViewModel("Cost Centre", ReportFilterLookupsEnum.CostCentre.ToString(), true));
                 _summaryGroupList.Add(new SelectedItemViewModel("Budget Holder", ReportFilterLookupsEnum.BudgetHolder.ToString(), true));
                 _summaryGroupList.Add(new SelectedItemViewModel("Level 1", ReportFilterLookupsEnum.Level1.ToString(), true));
                 _summaryGroupList.Add(new SelectedItemViewModel("Level 2", ReportFilterLookupsEnum.Level2.ToString(), true));

@@ -1382,9 +1382,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 _summaryContentCountList.Add(new SelectedItemViewModel(
                     "Combined", ReportFilterLookupsEnum.CombinedPackContainers.ToString(), true));
                 _summaryContentCountList.Add(new SelectedItemViewModel(
-                    "Instruments", ReportFilterLookupsEnum.Instruments.ToString(), true));
+                    "Instruments", ReportFilterLookupsEnum.Instrument.ToString(), true));
                 _summaryContentCountList.Add(new SelectedItemViewModel(
-                    "Components", ReportFilterLookupsEnum.Components.ToString(), true));
+                    "Components", ReportFilterLookupsEnum.Component.ToString(), true));
             }
 
             // Each lookup arrives through a callback. Until a callback has run, its list field is

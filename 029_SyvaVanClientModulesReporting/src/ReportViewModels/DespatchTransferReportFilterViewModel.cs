@@ -625,13 +625,13 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // current selection stays bound to them.
             if (_descriptionFilterList == null) {
                 _descriptionFilterList = new ObservableCollection<ReportFilterTypeEnum>();
-                _descriptionFilterList.Add(ReportFilterTypeEnum.LIKE);
+                _descriptionFilterList.Add(ReportFilterTypeEnum.Like);
                 _descriptionFilterList.Add(ReportFilterTypeEnum.BeginsWith);
                 _descriptionFilterList.Add(ReportFilterTypeEnum.EndsWith);
             }
             if (_requestorFilterList == null) {
                 _requestorFilterList = new ObservableCollection<ReportFilterTypeEnum>();
-                _requestorFilterList.Add(ReportFilterTypeEnum.LIKE);
+                _requestorFilterList.Add(ReportFilterTypeEnum.Like);
                 _requestorFilterList.Add(ReportFilterTypeEnum.BeginsWith);
                 _requestorFilterList.Add(ReportFilterTypeEnum.EndsWith);
             }

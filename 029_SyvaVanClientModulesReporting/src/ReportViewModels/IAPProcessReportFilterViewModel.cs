@@ -960,9 +960,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             if (_descriptionFilterList == null)
             {
                 _descriptionFilterList = new ObservableCollection<ReportFilterTypeEnum>();
-                _descriptionFilterList.Add(ReportFilterTypeEnum.CONTAINS);
-                _descriptionFilterList.Add(ReportFilterTypeEnum.STARTSWITH);
-                _descriptionFilterList.Add(ReportFilterTypeEnum.EQUALS);
+                _descriptionFilterList.Add(ReportFilterTypeEnum.Contains);
+                _descriptionFilterList.Add(ReportFilterTypeEnum.StartsWith);
+                _descriptionFilterList.Add(ReportFilterTypeEnum.Equals);
             }
             _dataService.GetAllCombinedPackItemTypes(list => {
                 _itemTypeList = new List<LookupHeaderDTO>(list);

@@ -636,7 +636,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             if (_descriptionFilterList == null)
             {
                 _descriptionFilterList = new ObservableCollection<ReportFilterTypeEnum>();
-                _descriptionFilterList.Add(ReportFilterTypeEnum.Equal);
+                _descriptionFilterList.Add(ReportFilterTypeEnum.Equals);
                 _descriptionFilterList.Add(ReportFilterTypeEnum.Contains);
                 _descriptionFilterList.Add(ReportFilterTypeEnum.StartsWith);
             }

@@ -61,10 +61,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             var qtyType = "ITEM";
             switch (Filter.SummaryCount)
             {
-                case ReportFilterLookupsEnum.Instruments:
+                case ReportFilterLookupsEnum.Instrument:
                     qtyType = "INST";
                     break;
-                case ReportFilterLookupsEnum.Components:
+                case ReportFilterLookupsEnum.Component:
                     qtyType = "COMP";
                     break;
             }
@@ -261,7 +261,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
             switch (Filter.SummaryCount)
             {
-                case (ReportFilterLookupsEnum.Instruments):
+                case (ReportFilterLookupsEnum.Instrument):
                     ReportCommonDataViewModel.StringOne = "Inst Qty";
 
                     // This changes ItemQty on the result objects themselves, so GetDataTable and
@@ -284,7 +284,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                         }
                     }
                     break;
-                case (ReportFilterLookupsEnum.Components):
+                case (ReportFilterLookupsEnum.Component):
                     ReportCommonDataViewModel.StringOne = "Comp Qty";
 
                     if (Filter.SummaryCountIncludeMissing)

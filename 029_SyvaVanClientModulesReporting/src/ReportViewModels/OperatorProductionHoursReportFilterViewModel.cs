@@ -711,7 +711,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 _descriptionFilterList = new ObservableCollection<ReportFilterTypeEnum>();
                 _descriptionFilterList.Add(ReportFilterTypeEnum.Like);
                 _descriptionFilterList.Add(ReportFilterTypeEnum.StartsWidth);
-                _descriptionFilterList.Add(ReportFilterTypeEnum.Equal);
+                _descriptionFilterList.Add(ReportFilterTypeEnum.Equals);
             }
 
             // Each lookup is loaded asynchronously and replaces its list when it arrives. The Show

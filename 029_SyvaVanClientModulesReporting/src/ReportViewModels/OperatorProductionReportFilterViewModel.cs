@@ -759,8 +759,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 this._summaryContentCountList = new ObservableCollection<SelectedItemViewModel>();
                 this._summaryContentCountList.Add(new SelectedItemViewModel("Combined", ReportFilterLookupsEnum.Combined.ToString(), true));
-                this._summaryContentCountList.Add(new SelectedItemViewModel("Instruments", ReportFilterLookupsEnum.Instruments.ToString(), true));
-                this._summaryContentCountList.Add(new SelectedItemViewModel("Components", ReportFilterLookupsEnum.Components.ToString(), true));
+                this._summaryContentCountList.Add(new SelectedItemViewModel("Instruments", ReportFilterLookupsEnum.Instrument.ToString(), true));
+                this._summaryContentCountList.Add(new SelectedItemViewModel("Components", ReportFilterLookupsEnum.Component.ToString(), true));
             }
 
             this._dataService.GetAllProcessingSiteLocations((list) =>

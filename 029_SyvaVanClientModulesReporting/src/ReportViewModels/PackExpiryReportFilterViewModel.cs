@@ -1387,7 +1387,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
                 _summaryContentCountList.Add(new SelectedItemViewModel(
                     "Instruments", 
-                    ReportFilterLookupsEnum.Instruments.ToString(),
+                    ReportFilterLookupsEnum.Instrument.ToString(),
                     true));
 
                 // The option labelled Components carries the Consumables enum name, so the name,

@@ -1279,7 +1279,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         this._descriptionFilterList = new ObservableCollection<ReportFilterTypeEnum>();
         this._descriptionFilterList.Add(ReportFilterTypeEnum.STARTS_WITH);
         this._descriptionFilterList.Add(ReportFilterTypeEnum.ENDS_WITH);
-        this._descriptionFilterList.Add(ReportFilterTypeEnum.CONTAINS);
+        this._descriptionFilterList.Add(ReportFilterTypeEnum.Contains);
       }
       // These three values are the only priorities offered. Their enum names become the item names
       // that UpdatePriorityFilter parses back.

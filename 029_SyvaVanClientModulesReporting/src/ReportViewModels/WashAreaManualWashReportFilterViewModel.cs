@@ -671,7 +671,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 			{
 				_commentFilterList = new ObservableCollection<ReportFilterTypeEnum>();
 				_commentFilterList.Add(ReportFilterTypeEnum.None);
-				_commentFilterList.Add(ReportFilterTypeEnum.Equal);
+				_commentFilterList.Add(ReportFilterTypeEnum.Equals);
 				_commentFilterList.Add(ReportFilterTypeEnum.Like);
 			}
 
@@ -679,7 +679,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 			{
 				_descriptionFilterList = new ObservableCollection<ReportFilterTypeEnum>();
 				_descriptionFilterList.Add(ReportFilterTypeEnum.None);
-				_descriptionFilterList.Add(ReportFilterTypeEnum.Equal);
+				_descriptionFilterList.Add(ReportFilterTypeEnum.Equals);
 				_descriptionFilterList.Add(ReportFilterTypeEnum.Like);
 			}
 
