@@ -39,6 +39,10 @@ namespace SyvaVan.Tests.Infrastructure
 
             var locator = new MefServiceLocatorAdapter(Container);
             ServiceLocator.SetLocatorProvider(() => locator);
+
+            // The client's response cache lives for the process: each test starts without it.
+            Get<IDispatcherService>().Invalidate("SiteSettingsClient");
+            Get<IDispatcherService>().Invalidate("LookupsClient");
         }
 
         public CompositionContainer Container { get; private set; }

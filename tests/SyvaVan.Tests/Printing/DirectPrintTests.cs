@@ -67,6 +67,7 @@ namespace SyvaVan.Tests.PrintingModule
 
         public void Dispose()
         {
+            _parts.Get<ISettingsService>().ClearSettingsCache();
             StandInServer.Reset();
         }
 
@@ -115,7 +116,7 @@ namespace SyvaVan.Tests.PrintingModule
         public void ChecklistPrintsOnTheTemplateTheSiteNamesWithThePackAndItsItems()
         {
             SiteSettings("LinearBarcode", "SSD_CL_Std");
-            var pack = new MainLabelDataSourceDTO { UniqueCode = "TRAY01", Lot = 7, Items = new List<MainLabelPackItemDTO> { new MainLabelPackItemDTO { StockUserCode = "FORC1" } } };
+            var pack = new MainLabelDataSourceDTO { UniqueCode = "TRAY01", Lot = 7, PackSterileMethod = LookupNameEnum.LTS_Formaldehyde, Items = new List<MainLabelPackItemDTO> { new MainLabelPackItemDTO { StockUserCode = "FORC1" } } };
 
             _print.PrintChecklist(pack, "Office", 1);
 
