@@ -10,7 +10,6 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.CrossModule.Services;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Inventory;
-using SyvaVan.Common.Services;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;

@@ -5,7 +5,6 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Theatre;
 using SyvaVan.Common.Validation;
-using SyvaVan.Client.Infrastructure.Constants;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common.Enums;
 

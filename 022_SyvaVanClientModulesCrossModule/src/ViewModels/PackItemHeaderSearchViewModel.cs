@@ -3,7 +3,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Constants.UI;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Requests.Inventory;

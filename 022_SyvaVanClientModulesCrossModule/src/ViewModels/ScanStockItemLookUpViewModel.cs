@@ -7,7 +7,6 @@ using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.ExtensionMethods;
 using SyvaVan.Common.Requests.Stock;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Stock;

@@ -27,7 +27,6 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Stock;
 using SyvaVan.Common.Validation.Stock;
 using SyvaVan.Common.Validation;
-using SyvaVan.Common.Validation.Rules;
 using System.Windows;
 
 namespace SyvaVan.Client.Modules.CrossModule.ViewModels

@@ -10,11 +10,8 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Inventory;
-using SyvaVan.Common.Requests.Sterilisation;
 using SyvaVan.Common.Responses.Inventory;
-using SyvaVan.Common.Responses.Sterilisation;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.TransferObjects.Sterilisation;
 
 namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 {

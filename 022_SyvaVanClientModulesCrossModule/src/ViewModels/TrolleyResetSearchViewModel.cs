@@ -2,7 +2,6 @@ using FluentValidation;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Constants.UI;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Requests.Despatch;
 using SyvaVan.Common.Responses.Despatch;

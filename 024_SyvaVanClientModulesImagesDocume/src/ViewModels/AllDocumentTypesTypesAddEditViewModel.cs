@@ -5,7 +5,6 @@ using System.Linq;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Notification;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.Util;
 using SyvaVan.Client.Infrastructure.ViewModels;

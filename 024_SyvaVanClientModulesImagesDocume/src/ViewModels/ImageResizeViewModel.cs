@@ -16,7 +16,6 @@ using System.IO;
 using Microsoft.Win32;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Infrastructure.UserControls.Shadow;
 using SyvaVan.Common.Requests.Report;
 using System.Text;
 using SyvaVan.Common.Enums;

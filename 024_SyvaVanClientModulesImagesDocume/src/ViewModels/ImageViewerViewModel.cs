@@ -17,7 +17,6 @@ using Microsoft.Win32;
 using SyvaVan.Client.Infrastructure.Services;
 using Microsoft.Practices.Prism.Events;
 using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Infrastructure.UserControls.Shadow;
 using SyvaVan.Client.Infrastructure.Util;
 using SyvaVan.Common;
 using SyvaVan.Common.TransferObjects.Admin;

@@ -1,7 +1,6 @@
 #region
 
 using System;
-using SyvaVan.Client.Infrastructure.ViewModels.Filtering;
 using SyvaVan.Common.TransferObjects.Inventory;
 
 #region
@@ -11,11 +10,9 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Windows;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Enums;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
-using SyvaVan.Common.TransferObjects.Filtering;
 
 #endregion
 

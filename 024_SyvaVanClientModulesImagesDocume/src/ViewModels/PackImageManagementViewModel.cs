@@ -13,7 +13,6 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
     using SyvaVan.Client.Infrastructure;
     using SyvaVan.Client.Infrastructure.Events;
     using SyvaVan.Client.Infrastructure.Util;
-    using SyvaVan.Client.Infrastructure.Validation;
     using SyvaVan.Client.Infrastructure.ViewModels;
     using SyvaVan.Client.Infrastructure.Views;
     using SyvaVan.Common.Enums;

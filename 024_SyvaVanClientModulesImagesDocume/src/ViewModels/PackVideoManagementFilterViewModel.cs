@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Infrastructure.ViewModels.Filtering;
 using SyvaVan.Common.TransferObjects.Inventory;
 
 #endregion

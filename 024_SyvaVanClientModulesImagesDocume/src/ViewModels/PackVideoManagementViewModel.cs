@@ -14,14 +14,11 @@ using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.Util;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Infrastructure.ViewModels.BulkUpdate;
-using SyvaVan.Client.Infrastructure.ViewModels.Filtering;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Admin;
-using SyvaVan.Common.TransferObjects.Filtering;
 using SyvaVan.Common.TransferObjects.Inventory;
 
 #endregion

@@ -13,13 +13,10 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.Util;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
-using SyvaVan.Common.Requests.Organisation;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Admin;
-using SyvaVan.Common.Responses.Organisation;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.TransferObjects.Org;
 
 namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
-using SyvaVan.Client.Infrastructure.Attributes;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Inventory;

@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using SyvaVan.Client.Infrastructure.Attributes;
-using SyvaVan.Client.Infrastructure.AttachedProperties;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Inventory;

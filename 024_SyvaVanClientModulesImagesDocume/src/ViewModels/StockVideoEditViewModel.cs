@@ -15,7 +15,6 @@ using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.TransferObjects.Inventory.Composites;
 using SyvaVan.Common.Validation.Inventory;
 using SyvaVan.Client.Infrastructure.Util;
 namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
