@@ -9,13 +9,9 @@ using System.Windows.Input;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common;
-using SyvaVan.Common.Config;
-using SyvaVan.Common.Entities;
-using SyvaVan.Common.ReportingSupport;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Compliance;
-using SyvaVan.Common.Services;
 using SyvaVan.Common.Enums;
 using System.IO;
 using System.Xml.Serialization;
@@ -312,14 +308,14 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
 			//get the Transfer Point 
 			_dataService.GetAllTransferSLA(list =>
 			{
-				// Hidden transfer points are fetched too (excludedHidden: false) so the pick-list
-				// can show them; the list is sorted by description for display.
+				// Hidden transfer points come in the list too, so the pick-list can show them; the
+				// list is sorted by description for display.
 				_transferPointList = new List<ForeignKeyItemWithCode>(list.OrderBy(y => y.Description));
 				// Any entry whose Code equals the text of true ("True") marks the flag, which the
 				// view reads to know whether hidden transfer-point packs exist at all.
 				_isHiddenTransferPointPacks = list.Any(x => x.Code == true.ToString());
 				RaisePropertyChanged(() => IsHiddenTransferPointPacks);
-			}, excludedHidden: false);
+			}, false);
 
 			#endregion
 		}
