@@ -20,6 +20,11 @@ namespace SyvaVan.Client.Infrastructure.ViewModels.Ribbon
 
         public string Header { get; set; }
 
+        /// <summary>
+        /// The tab the ribbon shows selected when it opens.
+        /// </summary>
+        public bool IsSelected { get; set; }
+
         public ObservableCollection<ControlGroupViewModel> ControlGroups
         {
             get { return _controlGroups; }
