@@ -10,7 +10,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Constants;
+using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
@@ -21,7 +21,6 @@ using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Bookings;
 using SyvaVan.Common.TransferObjects.Bookings;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Client.Infrastructure.Views.Bookings;
 
 
 namespace SyvaVan.Client.Modules.Booking.ViewModels
@@ -547,7 +546,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             UriQuery query = new UriQuery();
             query.Add("FromFunction", "BookingModule");
 
-            NavigateToView(RegionNames.PopupRegion, CrossModuleViewNames.ScanPackLookUpView, query, filter);
+            NavigateToView(RegionNames.PopupRegion, ViewNames.ScanPackLookUpView, query, filter);
         }
 
         public void ProducePickList()

@@ -4,7 +4,6 @@ using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Extensions;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Views;
-using SyvaVan.Client.Infrastructure.Window;
 using SyvaVan.Client.Modules.Booking.ViewModels;
 
 namespace SyvaVan.Client.Modules.Booking.Views

@@ -58,6 +58,7 @@ namespace SyvaVan.Common.TransferObjects.Bookings
         public List<Guid> ConsultantIds { get; set; }
 
         public List<Guid> HospitalIds { get; set; }
+        public List<Guid> SiteLocationIds { get; set; }
 
         public DisplayOrderEnum GridDisplaySortOrder { get; set; }
     }
