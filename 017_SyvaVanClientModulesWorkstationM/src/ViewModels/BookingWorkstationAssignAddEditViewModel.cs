@@ -140,7 +140,7 @@ namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
                         // The unlink row is offered only when there is an existing link to remove;
                         // it sits first, ahead of the sorted hospitals.
                         if (_originalHospitalId != Guid.Empty)
-                            HospitalList.Insert(0, new ForeignKeyItem(Guid.Empty, "*** REMOVE EXISTING LINK ***", readonlyProperty: true));
+                            HospitalList.Insert(0, new ForeignKeyItem(Guid.Empty, "*** REMOVE EXISTING LINK ***", true));
                     });
         }
 

@@ -141,11 +141,11 @@ namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
         {
             // Each list is sorted by Description before it is wrapped, so the view shows entries
             // alphabetically whatever order the service returns.
-            _dataService.GetAllTransferPointsByDefaultSite(list => { TransferPointList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description)); });
+            _dataService.GetAllTransferPointsByDefaultSite(list => { TransferPointList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description)); }, false);
 
-            _dataService.GetAllLoginsForSite(list => LoginList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description)));
+            _dataService.GetAllLoginsForSite(list => LoginList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description)), false);
 
-            _dataService.GetAllHospitals(list => HospitalList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description)));
+            _dataService.GetAllHospitals(list => HospitalList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description)), false);
         }
 
 

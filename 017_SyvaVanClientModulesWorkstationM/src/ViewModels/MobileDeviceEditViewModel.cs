@@ -9,9 +9,7 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Extensions;
-using SyvaVan.Common.G2;
 using SyvaVan.Common.Requests.Core;
-using SyvaVan.Common.Requests.Lookups;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Core;
@@ -272,7 +270,7 @@ namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
         protected override void OnNavigateToViewForEditing(Guid id, Action callback)
         {
             Title = "Edit Mobile Device";
-            DataService.DispatchRequest(new GetWorkstationDeviceRequest { EntityId = id }, r =>
+            DataService.DispatchRequest<GetWorkstationDeviceRequest, WorkstationDeviceResponse>(new GetWorkstationDeviceRequest { EntityId = id }, r =>
             {
                 Model = r.Entity;
                 callback();
@@ -289,13 +287,13 @@ namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
 
             // Sorted by Description so the combo boxes list entries alphabetically; a selected id
             // stays in Model even before its list arrives.
-            _dataService.GetAllLoginsForSite(list => SiteLogins = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x=> x.Description)));
+            _dataService.GetAllLoginsForSite(list => SiteLogins = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x=> x.Description)), false);
 
-            _dataService.GetAllHospitals(list => HospitalList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x=> x.Description)));
+            _dataService.GetAllHospitals(list => HospitalList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x=> x.Description)), false);
 
             // Only transfer points of the default site are offered, so an id saved against another
             // site will have no matching entry in this list.
-            _dataService.GetAllTransferPointsByDefaultSite(list => TransferPointList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x=> x.Description)));
+            _dataService.GetAllTransferPointsByDefaultSite(list => TransferPointList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x=> x.Description)), false);
         }
 
         protected override PermissionEnum GetSavePermission()
@@ -307,7 +305,7 @@ namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
         {
             // The saved entity from the response, not the local Model, is handed on, so
             // server-assigned values reach the caller.
-            DataService.DispatchRequest(new SaveWorkstationDeviceRequest {Entity = Model}, r => onSaved(r.Entity));
+            DataService.DispatchRequest<SaveWorkstationDeviceRequest, WorkstationDeviceResponse>(new SaveWorkstationDeviceRequest {Entity = Model}, r => onSaved(r.Entity));
         }
 
         protected override void CreateDefaultModel()

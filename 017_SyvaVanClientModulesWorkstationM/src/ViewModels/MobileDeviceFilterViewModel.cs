@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Specifications.Builders.Core;
 using SyvaVan.Common.TransferObjects.Core;
 
 namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels

@@ -2,6 +2,7 @@ using FluentValidation;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
+using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using Microsoft.Practices.Prism.Regions;
@@ -13,9 +14,7 @@ using System.Windows.Input;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Responses;
-using SyvaVan.Common.Consts;
 using Microsoft.Practices.Prism;
-using SyvaVan.Client.Infrastructure.Requests;
 
 namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
 {

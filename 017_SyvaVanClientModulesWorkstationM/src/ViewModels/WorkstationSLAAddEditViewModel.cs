@@ -4,7 +4,6 @@ using Microsoft.Practices.Prism.Regions;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq.Expressions;
-using SyvaVan.Client.Infrastructure.Interfaces;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.WorkstationManagement.Services;
