@@ -9,9 +9,7 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Theatre;
 using System.Windows;
 using System.Windows.Threading;
-using SyvaVan.Client.Infrastructure.Helpers;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Requests.Config;
 
 namespace SyvaVan.Client.Modules.Theatre.Services
 {

@@ -1,9 +1,11 @@
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using System;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
+using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.Theatre.Views;
@@ -103,6 +105,16 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
         /// theatre and is the theatre editable.
         /// </summary>
         private bool _isNormalMode;
+
+        private const string PopupRegion = RegionNames.PopupRegion;
+
+        /// <summary>
+        /// The name a view is exported under: its class name.
+        /// </summary>
+        private static string NameOf<TView>()
+        {
+            return typeof(TView).Name;
+        }
 
         private void FilterItem()
         {
@@ -493,7 +505,7 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                    {
                        // Sorted by Description so pickers show theatres alphabetically.
                        _theatreList = list.OrderBy(x => x.Description).ToList();
-                   });
+                   }, false);
         }
 
         protected override void OnViewGotFocus()

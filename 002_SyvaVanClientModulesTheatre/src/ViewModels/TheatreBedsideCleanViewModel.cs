@@ -15,8 +15,6 @@ using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Theatre;
 using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Modules.Theatre.ViewModels.Theatre;
-using SyvaVan.Client.Modules.Theatre.ViewModels.TheatreBedsideClean;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,7 +25,6 @@ using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.Requests.Core;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Modules.Theatre.Navigation.Guide;
 
 namespace SyvaVan.Client.Modules.Theatre.ViewModels
 {
@@ -311,6 +308,15 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
             this.Save();
             _alreadyAddedItemIds.Clear();
             _itemsForBedsideClean.Clear();
+        }
+
+        /// <summary>
+        /// Opens the pack look-up; the pack chosen there is scanned as if its code had been typed.
+        /// </summary>
+        private void LocateScanPacks()
+        {
+            EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Subscribe(SetSelectedScannedCode);
+            NavigateToView("PopupRegion", "ScanPackLookUpView", null, new ScanPackLookUpFilterDTO());
         }
 
         void SetSelectedScannedCode(ScanPackLookUpResultDTO result)

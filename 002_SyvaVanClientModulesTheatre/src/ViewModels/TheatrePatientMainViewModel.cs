@@ -17,7 +17,6 @@ using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 
-using SyvaVan.Common.Core;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Inventory;
@@ -37,7 +36,6 @@ using SyvaVan.Common.TransferObjects.Stock;
 using SyvaVan.Common.TransferObjects.Theatre;
 using SyvaVan.Common.Validation;
 using System.Text;
-using SyvaVan.Client.Infrastructure.Enums;
 using System.Globalization;
 
 namespace SyvaVan.Client.Modules.Theatre.ViewModels
@@ -440,6 +438,15 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                 parameters.Add("TheatreId", Model.TheatreId.ToString());
 
             this.NavigateToView("PopupRegion", "NonConformanceAddView", parameters, null);
+        }
+
+        /// <summary>
+        /// Opens the pack look-up; the pack chosen there is scanned as if its code had been typed.
+        /// </summary>
+        private void LocateScanPacks()
+        {
+            EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Subscribe(SetSelectedScannedCode);
+            NavigateToView("PopupRegion", "ScanPackLookUpView", null, new ScanPackLookUpFilterDTO());
         }
 
         private void SetSelectedScannedCode(ScanPackLookUpResultDTO result)

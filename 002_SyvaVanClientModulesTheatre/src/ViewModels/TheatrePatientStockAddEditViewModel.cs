@@ -3,10 +3,8 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.CustomEvents;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.TransferObjects.Stock;
-using SyvaVan.Common.TransferObjects.Stock.MajorStock;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Regions;
 

@@ -122,7 +122,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             // Subscribers receive null rather than the saved note, so they have to reload their
             // own data instead of reading it from the event.
-            DataService.DispatchRequest(new SavePatientItemNoteRequest { Entity = Model },
+            DataService.DispatchRequest<SavePatientItemNoteRequest, SyvaVan.Common.Responses.Theatre.PatientItemNoteResponse>(new SavePatientItemNoteRequest { Entity = Model },
                 response =>
                 {
                     GoBack();

@@ -12,7 +12,6 @@ using SyvaVan.Common.Requests.Theatre;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Theatre;
-using SyvaVan.Common.UserInterface;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Modules.Theatre.ViewModels;
@@ -272,7 +271,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             Filter.IncludeInactive = false;
             // Blocks shortcuts against stale Results while the new search is in flight.
             _acceptKeyboardInput = false;
-            DataService.DispatchRequest(new SearchTheatreProductTypeRequest { EntityFilter = Filter, },
+            DataService.DispatchRequest<SearchTheatreProductTypeRequest, SyvaVan.Common.Responses.Theatre.TheatreProductTypeSearchResponse>(new SearchTheatreProductTypeRequest { EntityFilter = Filter, },
                 response =>
                 {
                     callback.Invoke(response);

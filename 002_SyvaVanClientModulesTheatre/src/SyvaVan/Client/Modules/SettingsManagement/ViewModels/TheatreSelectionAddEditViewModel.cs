@@ -17,7 +17,6 @@ using SyvaVan.Client.Modules.Theatre.Services;
 using SyvaVan.Client.Modules.Theatre.ViewModels;
 using System.Linq.Expressions;
 using System.Collections.Generic;
-using SyvaVan.Common.TransferObjects.Cleaning;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Common.TransferObjects.Theatre;
 
@@ -224,7 +223,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         protected override void DispatchSaveRequest(Action<PatientTheatreDTO> onSaved)
         {
-            DataService.DispatchRequest(new SavePatientTheatreRequest { Entity = Model },
+            DataService.DispatchRequest<SavePatientTheatreRequest, SyvaVan.Common.Responses.Theatre.PatientTheatreResponse>(new SavePatientTheatreRequest { Entity = Model },
                 response =>
                 {
                     GoBack();

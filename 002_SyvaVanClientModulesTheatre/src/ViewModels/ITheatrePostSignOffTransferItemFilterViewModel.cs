@@ -1,0 +1,12 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects.Theatre;
+
+namespace SyvaVan.Client.Modules.Theatre.ViewModels
+{
+    /// <summary>
+    /// The theatre post sign off transfer item filter screen, as its view imports it.
+    /// </summary>
+    public interface ITheatrePostSignOffTransferItemFilterViewModel : IEditFilterSearchViewModel<PatientRecordFilterDTO>
+    {
+    }
+}
