@@ -6,7 +6,6 @@ using Microsoft.Practices.Prism.ViewModel;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Helpers;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.Requests.Core;
@@ -352,7 +351,7 @@ namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
             Title = "Theatre Module Settings";
             // The Theatre group limits the request to theatre settings, so the switch cases in
             // SettingsViewModel only ever see codes from that group.
-            DataService.DispatchRequest(new GetSiteSettingsUpdateRequest { EntityId = AuthorizationService.DefaultSiteLocationId, GroupType = SettingGroupEnum.Theatre }, response =>
+            DataService.DispatchRequest<GetSiteSettingsUpdateRequest, SiteSettingsUpdateResponse>(new GetSiteSettingsUpdateRequest { EntityId = AuthorizationService.DefaultSiteLocationId, GroupType = SettingGroupEnum.Theatre }, response =>
             {
                 Model = response.Entity;
 
@@ -375,7 +374,7 @@ namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
         {
             Title = "Theatre Module Settings";
 
-            DataService.DispatchRequest(new GetSiteSettingsUpdateRequest { EntityId = id, GroupType = SettingGroupEnum.Theatre }, response =>
+            DataService.DispatchRequest<GetSiteSettingsUpdateRequest, SiteSettingsUpdateResponse>(new GetSiteSettingsUpdateRequest { EntityId = id, GroupType = SettingGroupEnum.Theatre }, response =>
             {
                 Model = response.Entity;
                 Setting = new SettingsViewModel(Model);
@@ -407,7 +406,7 @@ namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
             // empty Settings list also takes this branch.
             if (Setting.Model.Settings.Any(x => x.IsChanged))
             {
-                DataService.DispatchRequest(new SaveSiteSettingsUpdateRequest { Entity = Setting.Model }, response =>
+                DataService.DispatchRequest<SaveSiteSettingsUpdateRequest, SiteSettingsUpdateResponse>(new SaveSiteSettingsUpdateRequest { Entity = Setting.Model }, response =>
                 {
                     // The cached client-side site settings are dropped once the save returns, so
                     // later reads fetch the values that were just stored instead of stale ones.

@@ -183,7 +183,7 @@ namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
             // The callback arrives asynchronously, so SupplierList stays null until it returns and
             // the picker is empty in the meantime.
             _dataService.GetSuppliers(suppliers => SupplierList = 
-                new ObservableCollection<ForeignKeyItem>(suppliers), doCache: false);
+                new ObservableCollection<ForeignKeyItem>(suppliers), false);
         }
 
         protected override void DispatchSaveRequest(Action<TheatreProductDTO> onSaved)

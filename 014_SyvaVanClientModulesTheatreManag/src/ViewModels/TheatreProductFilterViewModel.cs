@@ -156,7 +156,7 @@ namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
         {
             base.InitViewData();
             _dataService.GetAllTheatreProductTypes(list => ProductTypeList =
-                new ObservableCollection<ForeignKeyItem>(list), doCache: false);
+                new ObservableCollection<ForeignKeyItem>(list), false);
         }
     }
 }

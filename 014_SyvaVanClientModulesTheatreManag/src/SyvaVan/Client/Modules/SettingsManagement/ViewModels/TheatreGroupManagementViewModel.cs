@@ -322,13 +322,13 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                     MaxQuickTextLength = 50,
                     QuickText = string.Empty
                 },
-                async (confirmed, content) =>
+                (confirmed, content) =>
                 {
                     // When the user cancels the prompt, no deactivate request is sent at all.
                     if (!confirmed)
                         return;
 
-                    await DataService.DispatchRequestAsync<DeactivateTheatreGroupRequest, EmptyResponse>(
+                    DataService.DispatchRequest<DeactivateTheatreGroupRequest, EmptyResponse>(
                         new DeactivateTheatreGroupRequest
                         {
                             EntityId = SelectedResult.Id,

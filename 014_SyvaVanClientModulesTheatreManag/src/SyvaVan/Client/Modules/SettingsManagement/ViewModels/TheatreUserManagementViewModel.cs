@@ -181,14 +181,14 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                     MaxQuickTextLength = 50,
                     QuickText = string.Empty
                 },
-                async (confirmed, content) =>
+                (confirmed, content) =>
                 {
                     // When the user cancels the reason prompt, the user stays active and nothing
                     // is sent.
                     if (!confirmed) 
                         return;
 
-                    await DataService.DispatchRequestAsync<DeactivateTheatreUserRequest, EmptyResponse>(
+                    DataService.DispatchRequest<DeactivateTheatreUserRequest, EmptyResponse>(
                         new DeactivateTheatreUserRequest
                         {
                             EntityId = SelectedResult.Id,

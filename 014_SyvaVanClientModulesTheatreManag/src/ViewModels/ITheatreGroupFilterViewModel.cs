@@ -1,0 +1,12 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects.Theatre;
+
+namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
+{
+    /// <summary>
+    /// The theatre group filter screen, as its view imports it.
+    /// </summary>
+    public interface ITheatreGroupFilterViewModel : IEditFilterSearchViewModel<TheatreGroupFilterDTO>
+    {
+    }
+}

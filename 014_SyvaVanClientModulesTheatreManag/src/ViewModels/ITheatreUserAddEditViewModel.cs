@@ -1,0 +1,13 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.TransferObjects.Theatre;
+
+namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
+{
+    /// <summary>
+    /// The theatre user add edit screen, as its view imports it.
+    /// </summary>
+    public interface ITheatreUserAddEditViewModel : IAddEditViewModel<TheatreUserFullDTO>
+    {
+    }
+}

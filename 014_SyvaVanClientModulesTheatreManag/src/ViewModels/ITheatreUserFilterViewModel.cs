@@ -1,0 +1,12 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects.Theatre;
+
+namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
+{
+    /// <summary>
+    /// The theatre user filter screen, as its view imports it.
+    /// </summary>
+    public interface ITheatreUserFilterViewModel : IEditFilterSearchViewModel<TheatreUserFilterDTO>
+    {
+    }
+}
