@@ -17,6 +17,13 @@ namespace SyvaVan.Client.Infrastructure.Events
     // publishers send and its subscribers' handlers take.
 
     /// <summary>
+    /// Published with a record that has been updated, after its save.
+    /// </summary>
+    public sealed class UpdateEvent<TPayload> : CompositePresentationEvent<TPayload>
+    {
+    }
+
+    /// <summary>
     /// Published with the id of a pack that has been scanned and processed, or Guid.Empty.
     /// </summary>
     public sealed class PackScannedEvent : CompositePresentationEvent<Guid>

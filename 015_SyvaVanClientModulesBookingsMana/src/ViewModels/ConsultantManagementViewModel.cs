@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using SyvaVan.Common.Enums;
 using System.ComponentModel.Composition;
-using SyvaVan.Client.Infrastructure.Commands;
-using SyvaVan.Client.Infrastructure.EventArgsType;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.TransferObjects.Admin;

@@ -55,13 +55,13 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         [ImportingConstructor]
         public ConsultantPreferencesAddViewModel(
             IDispatcherService dataService,
-            IConsultantPreferenceHospitalValidator consultantPreferenceTransferPointValidator,
+            IConsultantPreferenceHospitalValidator consultantPreferenceTransferPointValidator, IConsultantPreferenceVariantValidator consultantPreferenceVariantValidator,
             ILookupsDataService lookupsDataService)
         {
             DataService = dataService;
             // The validator is built here rather than imported, so the hospital validator must be
             // supplied for it to wrap.
-            Validator = new ConsultantPreferenceValidator(consultantPreferenceTransferPointValidator);
+            Validator = new ConsultantPreferenceValidator(consultantPreferenceVariantValidator, consultantPreferenceTransferPointValidator);
             _lookupsDataService = lookupsDataService;
         }
 

@@ -6,6 +6,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
 using FluentValidation.Results;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
@@ -329,9 +330,9 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             DataService.DispatchRequest<GetAllProcedureRequest, ProcedureListResponse>(new GetAllProcedureRequest(),
                 response => LoadProcedures(response));
 
-            // Hospitals are ordered by description and loaded without the busy indicator.
+            // Hospitals are ordered by description; inactive ones are left out.
             _lookupsDataService.GetAllHospitals(list => Hospitals = new ObservableCollection<ForeignKeyItem>(list.OrderBy(t => t.Description)),
-                                                   showBusyIndicator: false);
+                                                   false);
         }
 
         protected override PermissionEnum GetSavePermission()

@@ -11,9 +11,6 @@ using SyvaVan.Client.Modules.BookingsManagement.Services;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Bookings;
-using SyvaVan.Common.TransferObjects.Customers;
-using SyvaVan.Common.TransferObjects.Locations;
-using SyvaVan.Common.TransferObjects.Users;
 
 namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
 {

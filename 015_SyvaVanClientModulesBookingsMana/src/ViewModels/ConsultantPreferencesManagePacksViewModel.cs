@@ -1,4 +1,5 @@
 using FluentValidation;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
@@ -8,13 +9,14 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
+using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Bookings;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.Validation.Bookings;
-using SyvaVan.Client.Infrastructure.Services.Authorization;
 using SyvaVan.Common.Requests.Bookings;
 using SyvaVan.Common.Responses.Bookings;
 using SyvaVan.Client.Modules.BookingsManagement.Models;
@@ -85,7 +87,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         readonly InteractionRequest<Confirmation> _addLoanKitRequirement = new InteractionRequest<Confirmation>();
 
         [ImportingConstructor]
-        public ConsultantPreferencesManagePacksViewModel(ISettingsService settingsService, IBookingsManagementDataService bookingsManagementDataService, IConsultantPreferenceHospitalValidator consultantPreferenceHospitalValidator)
+        public ConsultantPreferencesManagePacksViewModel(ISettingsService settingsService, IBookingsManagementDataService bookingsManagementDataService, IConsultantPreferenceHospitalValidator consultantPreferenceHospitalValidator, IConsultantPreferenceVariantValidator consultantPreferenceVariantValidator)
             : base()
         {
 
@@ -108,7 +110,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             ProcedureExtraChildSelectedCommand = new DelegateCommand<ConsultantPreferenceProcedureExtraDTO>(ProcedureExtraChildSelected);
             ProcedureExtraChildDefaultCommand = new DelegateCommand<ConsultantPreferenceProcedureExtraDTO>(ProcedureExtraChildDefault);
 
-            Validator = new ConsultantPreferenceValidator(consultantPreferenceHospitalValidator);
+            Validator = new ConsultantPreferenceValidator(consultantPreferenceVariantValidator, consultantPreferenceHospitalValidator);
         }
 
         public bool IsLoanKitModuleEnabled { get { return AuthorizationService.IsLoanKitModuleLicenced; } }

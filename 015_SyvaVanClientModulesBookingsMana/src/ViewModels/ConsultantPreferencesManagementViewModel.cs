@@ -9,7 +9,6 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.FrameworkUtils;
 using SyvaVan.Common.Requests.Bookings;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Bookings;

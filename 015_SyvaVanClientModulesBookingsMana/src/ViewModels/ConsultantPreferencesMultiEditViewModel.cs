@@ -11,7 +11,7 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Modules.BookingsManagement.Interactivity.SelectProcedureExtraChildWindowAction;
+using static SyvaVan.Client.Modules.BookingsManagement.Interactivity.SelectProcedureExtraChildWindowAction;
 using SyvaVan.Client.Modules.BookingsManagement.Services;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Bookings;
@@ -1008,7 +1008,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             {
                 ConsultantPreferenceIds = _consultantPreferenceIds,
                 Packs = PreferredPacks,
-                ProcedureExtras = ProcedureExtraParents.AddRange(ProcedureExtraChildren)
+                ProcedureExtras = ProcedureExtraParents.Concat(ProcedureExtraChildren).ToList()
             };
 
             // The save is sent for every id in _consultantPreferenceIds at once; the view only

@@ -13,7 +13,6 @@ using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.BookingsManagement.Services;
-using SyvaVan.Common.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Bookings;
 using SyvaVan.Common.Responses;
@@ -882,12 +881,12 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             // Subscribed only while the view is active and unsubscribed on deactivation, so popup
             // results reach only the active screen and the handler does not stay attached after
             // the view goes away.
-            EventAggregator.GetEvent<Events.PackProcedureExtraSearchEvent>().Subscribe(OnPacksSelected);
+            EventAggregator.GetEvent<Infrastructure.Events.PackProcedureExtraSearchEvent>().Subscribe(OnPacksSelected);
         }
 
         protected override void OnViewDeactivated()
         {
-            EventAggregator.GetEvent<Events.PackProcedureExtraSearchEvent>().Unsubscribe(OnPacksSelected);
+            EventAggregator.GetEvent<Infrastructure.Events.PackProcedureExtraSearchEvent>().Unsubscribe(OnPacksSelected);
 
             base.OnViewDeactivated();
         }

@@ -3,7 +3,6 @@ using System.Linq;
 using SyvaVan.Common.Enums;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using SyvaVan.Client.Infrastructure.EventArgsType;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.TransferObjects.Bookings;
 using SyvaVan.Common.Requests.Bookings;

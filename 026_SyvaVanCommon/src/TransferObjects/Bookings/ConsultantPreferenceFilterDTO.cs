@@ -19,6 +19,10 @@ namespace SyvaVan.Common.TransferObjects.Bookings
 
         public String ProcedureDescription { get; set; }
 
+        public String PreferredPackCode { get; set; }
+
+        public String AlternativePackCode { get; set; }
+
         /// <summary>
         /// The id lists are not initialised; each is null until set.
         /// </summary>

@@ -1,0 +1,15 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Bookings;
+
+namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
+{
+    /// <summary>
+    /// The consultant preferences duplicate screen, as its view imports it.
+    /// </summary>
+    public interface IConsultantPreferencesDuplicateViewModel : IAddEditViewModel<ConsultantPreferenceDuplicateDTO>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Bookings;
+
+namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
+{
+    /// <summary>
+    /// The procedure extra filter screen, as its view imports it.
+    /// </summary>
+    public interface IProcedureExtraFilterViewModel : IEditFilterSearchViewModel<ProcedureExtraFilterDTO>
+    {
+    }
+}
