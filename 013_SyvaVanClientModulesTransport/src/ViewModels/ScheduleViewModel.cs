@@ -10,7 +10,6 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Transport.Events;
-using SyvaVan.Common.Dispatching;
 using SyvaVan.Common.Enums;
 using Microsoft.Practices.Prism;
 using SyvaVan.Common.Responses.Logistics;

@@ -3,8 +3,6 @@ using System.Linq;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Constants.Event;
-using SyvaVan.Common.Constants.View;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Logistics;
 using SyvaVan.Common.TransferObjects.Logistics;

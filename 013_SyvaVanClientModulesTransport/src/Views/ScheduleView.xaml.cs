@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using SyvaVan.Client.Modules.Transport.ViewModels;
 using SyvaVan.Client.Infrastructure.Extensions;
-using SyvaVan.Common.TransferObjects.MasterData;
 using SyvaVan.Common.Enums;
 
 namespace SyvaVan.Client.Modules.Transport.Views
