@@ -408,7 +408,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                             MultiSiteWarningDetails = new MultiSiteWarningDTO
                             {
                                 PackId = result.ScanPackResult.Pack.Id,
-                                ErrorType = EnumeratedValueEnum.PackScannedFromDifferentTp,
+                                ErrorType = EnumeratedValueEnum.MultiSiteWarningPackProcessing,
                                 ChangedById = AuthorizationService.OperatorId.Value
                             }
                         });

@@ -34,7 +34,6 @@ using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.Validation;
-using SyvaVan.Client.Modules.Printing.Models;
 
 namespace SyvaVan.Client.Modules.Despatch.ViewModels
 {

@@ -11,7 +11,6 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
     using Microsoft.Practices.Prism.Regions;
     using SyvaVan.Common.TransferObjects;
     using SyvaVan.Common.TransferObjects.Admin;
-    using SyvaVan.Common.Interfaces;
     using SyvaVan.Common.Requests;
     using SyvaVan.Common.Responses;
     using SyvaVan.Client.Modules.Despatch.Services;

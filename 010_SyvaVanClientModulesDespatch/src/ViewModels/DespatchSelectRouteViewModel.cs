@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.ViewModels;
@@ -217,7 +218,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                     filter.SiteLocationId = AuthorizationService.DefaultSiteLocationId;
                     // Filters to today's date in the region's time zone, stored as a date with
                     // unspecified kind.
-                    filter.ForDate = GetCurrentDateAndTimeInRegion().Date.ToUTCDateUnspecified();
+                    filter.ForDate = DateTime.SpecifyKind(GetCurrentDateAndTimeInRegion().Date, DateTimeKind.Unspecified);
                     // Excludes schedules already despatched, since those appear in
                     // DespatchedRoutes instead.
                     filter.ExcludeAlreadyDespatched = true;

@@ -1,3 +1,4 @@
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using System.Windows.Input;

@@ -14,16 +14,15 @@ using Microsoft.Practices.Prism.Regions;
 
 using SyvaVan.Client.Infrastructure.Interactivity;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Client.Infrastructure.Validation;
 using SyvaVan.Client.Infrastructure.ValueConverters;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Modules.Despatch.ViewModels.Interfaces;
-using SyvaVan.Client.Modules.Despatch.Views.Interfaces;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Extensions;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Despatch;
+using SyvaVan.Common.Responses;
+using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Despatch;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -638,7 +637,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             }
             else
             {// insert into the grid
-                var transportPack = new DespatchIssueViewModel.PackViewModel(newPackToAdd, updateModel: true);              
+                var transportPack = new DespatchIssueViewModel.PackViewModel(newPackToAdd, isLastScan: true);              
                 transportPack.Id = Guid.NewGuid();
 
                 // The newest row goes to the top of the grid.
@@ -887,7 +886,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                     {
                         foreach (var item in this.Model.Packs)
                         {                            
-                            _packsToIssue.Add(new DespatchIssueViewModel.PackViewModel(item, updateModel: false));
+                            _packsToIssue.Add(new DespatchIssueViewModel.PackViewModel(item, isLastScan: false));
                             this._addedPackIds.Add(item.Id);
                         }
                         this.RaisePropertyChanged(() => this.PacksToIssue);

@@ -16,7 +16,6 @@ using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.Despatch.Models;
 using SyvaVan.Client.Modules.Despatch.Services;
-using SyvaVan.Common.Authorisation;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Despatch;
@@ -34,7 +33,6 @@ using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Logistics;
-using SyvaVan.Client.Infrastructure.ValueModifiers;
 
 
 namespace SyvaVan.Client.Modules.Despatch.ViewModels
@@ -1946,7 +1944,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
                     trolleys.ForEach(t => t.VehicleId = _vehicleId);
 
-                    Trolleys.AddRange(trolleys);
+                    trolleys.ForEach(Trolleys.Add);
                     _addedTrolleyIds = new List<Guid>(Trolleys.Select(t => t.Id));
                     _originalAddedTrolleyIds = new List<Guid>(Trolleys.Select(t => t.Id));
                     UpdateTrolleys();

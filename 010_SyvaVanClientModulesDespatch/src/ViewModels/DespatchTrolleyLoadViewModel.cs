@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
@@ -13,11 +13,9 @@ using Microsoft.Practices.Prism.ViewModel;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Interactivity;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Client.Infrastructure.UserControls;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.ValueConverters;
 using SyvaVan.Client.Modules.Despatch.Interactivity;
-using SyvaVan.Client.Modules.Despatch.Interfaces;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
@@ -824,7 +822,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             // The pack's default point is offered even when the trolley does not yet allow it.
             if (availablePacktransferPoints.FirstOrDefault(x => x.Id == SelectedPack.DefaultTransferPointId) == null)
             {
-                availablePacktransferPoints.Insert(0, new ForeignKeyItem(SelectedPack.DefaultTransferPointId, SelectedPack.DefaultTransferPoint));
+                availablePacktransferPoints.Insert(0, new ForeignKeyItem(SelectedPack.DefaultTransferPointId, SelectedPack.DefaultTransferPoint, true));
             }
 
             _selectTransferPoint.Raise(new Confirmation
@@ -847,7 +845,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                            // trolley and for later scan requests.
                            if (Model.AllowedDespatchTransferPoints.FirstOrDefault(x => x.Id == SelectedPack.DespatchTransferPointId) == null)
                            {
-                               Model.AllowedDespatchTransferPoints.Add(new ForeignKeyItem(SelectedPack.DespatchTransferPointId.Value, SelectedPack.DespatchTransferPointName));
+                               Model.AllowedDespatchTransferPoints.Add(new ForeignKeyItem(SelectedPack.DespatchTransferPointId.Value, SelectedPack.DespatchTransferPointName, true));
                                _allowedTransferPointIds.Add(SelectedPack.DespatchTransferPointId.Value);
                            }
 
@@ -1136,7 +1134,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             {
                 Model.TrolleyTransferPointId = result.Pack.DefaultTransferPointId;
                 Model.TrolleyTransferPointName = result.Pack.DefaultTransferPointName;
-                Model.AllowedDespatchTransferPoints.Add(new ForeignKeyItem(Model.TrolleyTransferPointId.Value, Model.TrolleyTransferPointName));
+                Model.AllowedDespatchTransferPoints.Add(new ForeignKeyItem(Model.TrolleyTransferPointId.Value, Model.TrolleyTransferPointName, true));
                 _allowedTransferPointIds.Add(Model.TrolleyTransferPointId.Value);
                 SetIssueLabel();
             }
@@ -1207,7 +1205,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             {
                 // The pack's own despatch point is put first in the list, so choosing it adds a
                 // new allowed point to the trolley.
-                availableTransferPoints.Insert(0, new ForeignKeyItem(result.Pack.DespatchTransferPointId.Value, result.Pack.DespatchTransferPointName));
+                availableTransferPoints.Insert(0, new ForeignKeyItem(result.Pack.DespatchTransferPointId.Value, result.Pack.DespatchTransferPointName, true));
                 message = string.Format("The Trolley is not yet set to go to the Item's default transfer point of {0}.  Please select which transfer point this Item should be despatched to.", result.Pack.DefaultTransferPointName);
             }
 
@@ -1230,7 +1228,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                            // later scan request.
                            if (Model.AllowedDespatchTransferPoints.FirstOrDefault(x => x.Id == result.Pack.DespatchTransferPointId) == null)
                            {
-                               Model.AllowedDespatchTransferPoints.Add(new ForeignKeyItem(selectedPoint.Id, selectedPoint.Description));
+                               Model.AllowedDespatchTransferPoints.Add(new ForeignKeyItem(selectedPoint.Id, selectedPoint.Description, true));
                                _allowedTransferPointIds.Add(selectedPoint.Id);
                            }
 
