@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using SyvaVan.Client.Modules.Despatch.CustomValidation;
+using SyvaVan.Client.Modules.Despatch.Services;
+using SyvaVan.Client.Modules.Despatch.ViewModels;
+using SyvaVan.Client.Modules.Printing.DataServices;
+using SyvaVan.Client.Modules.Printing.Services;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Requests.Despatch;
+using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Requests.Logistics;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.Responses.Despatch;
+using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.Responses.Logistics;
+using SyvaVan.Common.TransferObjects.Core;
+using SyvaVan.Common.TransferObjects.Despatch;
+using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVan.Common.TransferObjects.Logistics;
+using SyvaVan.Common.TransferObjects.Logistics.Schedule;
+using SyvaVan.Tests.Infrastructure;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.DespatchJobs
+{
+    /// <summary>
+    /// The despatch jobs through their view models, composed by MEF from the real parts with the
+    /// real dispatcher and the server stand-in, which signs nobody in and grants no licence: the
+    /// screens are opened by name as the despatch screen opens them once an operator has scanned.
+    /// </summary>
+    public sealed class DespatchTests : IDisposable
+    {
+        private readonly ClientParts _parts;
+        private readonly List<ShowNotificationEventArgs> _notices = new List<ShowNotificationEventArgs>();
+        private readonly List<OperatorRequirements> _scans = new List<OperatorRequirements>();
+
+        public DespatchTests()
+        {
+            StandInServer.Reset();
+            _parts = new ClientParts(new[]
+            {
+                typeof(DespatchDataService), typeof(DespatchPrintService), typeof(DirectPrintService), typeof(LocalReportDataService),
+                typeof(EmbeddedPrintService), typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService),
+                typeof(PackAlertService), typeof(LookupsDataService), typeof(CommonViewModel), typeof(DespatchStoreLocationDescriptionValidator),
+                typeof(MenuItemViewModel), typeof(DespatchViewModel), typeof(DespatchMainViewModel),
+                typeof(DespatchTransferLocationViewModel), typeof(DespatchSelectRouteViewModel), typeof(DespatchPacksInAreaViewModel),
+                typeof(DespatchStoreManagementViewModel), typeof(DespatchStoreAddEditViewModel), typeof(DespatchPrintSettingsEditViewModel),
+                typeof(DespatchReprintViewModel), typeof(FilterInvoiceViewModel)
+            }, "MainRegion", "PopupRegion", "DespatchMainDisplayRegion", "DespatchPriorityDisplayRegion", "DespatchPrioritySummaryDisplayRegion");
+            SiteSettings();
+            _parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => _notices.Add(n));
+            _parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => _scans.Add(r));
+        }
+
+        public void Dispose()
+        {
+            _parts.Get<ISettingsService>().ClearSettingsCache();
+            StandInServer.Reset();
+        }
+
+        /// <summary>
+        /// The site stores only the named settings, switched on: every other takes its default.
+        /// </summary>
+        private void SiteSettings(params SettingEnum[] on)
+        {
+            _parts.Get<ISettingsService>().ClearSettingsCache();
+            var settings = on.Select(s => new SettingDTO { BooleanValue = true, SettingDefinition = new SettingDefinitionDTO { ReferenceCode = s } }).ToList();
+            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = settings, SystemSettings = new List<SystemSettingDTO>() } });
+        }
+
+        private static T Sent<T>()
+        {
+            return StandInServer.ReceivedRequests.OfType<T>().Single();
+        }
+
+        private T Open<T>(string viewName, UriQuery query = null)
+        {
+            var viewModel = _parts.AddView(viewName, _parts.Get<T>());
+            _parts.Navigate("PopupRegion", viewName + (query == null ? string.Empty : query.ToString()));
+            return viewModel;
+        }
+
+        [Fact]
+        public void TheMenuItemOpensDespatchOnlyWithTheDespatchLicence()
+        {
+            var despatch = _parts.AddView("DespatchView");
+            var menuItem = (MenuItemViewModel)_parts.Get<IMenuItemViewModel>();
+
+            menuItem.ShowDespatchAreaCommand.Execute(null);
+
+            Assert.Empty(despatch.NavigatedTo);
+            Assert.Equal("Module Not Licensed", Assert.Single(_notices).Title);
+        }
+
+        [Fact]
+        public void TheDespatchScreenShowsItsMainViewAndOpensItsPopupsOnlyForAnOperatorWithThePermission()
+        {
+            var main = _parts.AddView("DespatchMainView");
+            var reprint = _parts.AddView("DespatchReprintView");
+            var despatch = (DespatchViewModel)_parts.AddView("DespatchView", _parts.Get<IDespatchViewModel>());
+            _parts.Navigate("MainRegion", "DespatchView");
+
+            despatch.ReprintCommand.Execute(null);
+            despatch.PrintSettingsCommand.Execute(null);
+            despatch.PacksInAreaCommand.Execute(null);
+
+            Assert.Single(main.NavigatedTo);
+            Assert.Equal(new[] { PermissionEnum.DespatchPrintingEdit, PermissionEnum.DespatchPrintingEdit, PermissionEnum.PacksInArea },
+                         _scans.Select(s => s.PermissionsRequired.Single()).ToArray());
+            _scans[0].Callback(false);
+            Assert.Empty(reprint.NavigatedTo);
+        }
+
+        [Fact]
+        public void IssueReceiveCreditTransferAndRoutesOpenOnlyForAnOperatorWithTheirPermission()
+        {
+            SiteSettings(SettingEnum.IsDefaultTransferPointAllowed, SettingEnum.IsSelectCostCentreAllowed, SettingEnum.IsSelectTransferPointAllowed,
+                         SettingEnum.IsReceivePackAllowed, SettingEnum.IsCreditPackAllowed, SettingEnum.IsTransferLocationAllowed);
+            var issue = _parts.AddView("DespatchIssuePackView");
+            var main = (DespatchMainViewModel)_parts.AddView("DespatchMainView", _parts.Get<IDespatchMainViewModel>());
+            _parts.Navigate("DespatchMainDisplayRegion", "DespatchMainView");
+
+            foreach (var command in new[] { main.DefaultTransferPointCommand, main.SelectCostCentreCommand, main.SelectTransferPointCommand,
+                                            main.ReceivePackInDespatchCommand, main.CreditPackCommand, main.TransferLocationCommand, main.TransportRouteCommand })
+            {
+                command.Execute(null);
+            }
+
+            Assert.Equal(new[] { PermissionEnum.IssueToDefaultTransferPoint, PermissionEnum.SelectCostCentre, PermissionEnum.SelectTransferPoint,
+                                 PermissionEnum.ReceivePack, PermissionEnum.CreditPack, PermissionEnum.TransferPack, PermissionEnum.TransportRoutes },
+                         _scans.Select(s => s.PermissionsRequired.Single()).ToArray());
+            _scans[0].Callback(false);
+            Assert.Empty(issue.NavigatedTo);
+        }
+
+        [Fact]
+        public void TheSiteSettingsHideTheIssueReceiveCreditAndTransferButtons()
+        {
+            var main = (DespatchMainViewModel)_parts.AddView("DespatchMainView", _parts.Get<IDespatchMainViewModel>());
+            _parts.Navigate("DespatchMainDisplayRegion", "DespatchMainView");
+
+            Assert.False(main.DefaultTransferPointCommand.CanExecute(null));
+            Assert.False(main.ReceivePackInDespatchCommand.CanExecute(null));
+            Assert.False(main.CreditPackCommand.CanExecute(null));
+            Assert.False(main.TransferLocationCommand.CanExecute(null));
+            Assert.Throws<InvalidOperationException>(() => main.CreditPackCommand.Execute(null));
+            Assert.Empty(_scans);
+        }
+
+        [Fact]
+        public void APickedTrolleyIsScannedForLoadingOnlyForAnOperatorWithIssueToTrolley()
+        {
+            var trolleyId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetAvailableTrolleyListForSiteRequest>(new TrolleyListResponse
+            {
+                Entities = new List<TrolleyHeaderDTO> { new TrolleyHeaderDTO { Id = trolleyId, UniqueCode = "TR01" } }
+            });
+            var load = _parts.AddView("DespatchTrolleyLoadView");
+            var main = (DespatchMainViewModel)_parts.AddView("DespatchMainView", _parts.Get<IDespatchMainViewModel>());
+            _parts.Navigate("DespatchMainDisplayRegion", "DespatchMainView");
+            main.SelectTrolley.Raised += (sender, e) =>
+            {
+                var picked = (Confirmation)e.Context;
+                picked.Confirmed = true;
+                picked.Content = trolleyId;
+                e.Callback();
+            };
+
+            main.SelectTrolleyCommand.Execute(null);
+
+            Assert.Single(StandInServer.ReceivedRequests.OfType<GetAvailableTrolleyListForSiteRequest>());
+            Assert.Equal("TR01", main.ScannedCode);
+            Assert.Equal(new[] { PermissionEnum.IssueToTrolley }, Assert.Single(_scans).PermissionsRequired);
+            _scans[0].Callback(false);
+            Assert.Equal("Access Denied", Assert.Single(_notices).Title);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<GetTrolleyScanRequest>());
+            Assert.Empty(load.NavigatedTo);
+        }
+
+        [Fact]
+        public void TransferSendsTheScannedPackForTheChosenLocation()
+        {
+            var point = Guid.NewGuid();
+            var failed = new ScanPackResultDTO { Status = ScanStatusEnum.Error, Information = "Wrong site" };
+            StandInServer.SetAnswer<GetPackForDespatchTransferRequest>(new ScannedPackResponse { ScanPackResult = failed });
+            var transfer = (DespatchTransferLocationViewModel)Open<IDespatchTransferLocationViewModel>("DespatchTransferLocationView",
+                new UriQuery { { "id", point.ToString() }, { "TPName", "Store 2" }, { "RequestedBy", "Ward" } });
+
+            transfer.ScannedCode = "PK005";
+            transfer.DoScan.Execute(null);
+
+            Assert.Equal("PK005", Sent<GetPackForDespatchTransferRequest>().ScanRequest.ScannedCode);
+            Assert.Same(failed, transfer.LastScanResult);
+            Assert.Equal("Items to be transferred to Store 2", transfer.TransferTypeLabel);
+        }
+
+        [Fact]
+        public void TheRouteListSearchesTodaysSchedulesOfTheSiteNotYetDespatched()
+        {
+            var schedule = new ScheduleHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchScheduleRequest>(new ScheduleSearchResponse { Entities = new List<ScheduleHeaderDTO> { schedule }, TotalNumberOfRecords = 1 });
+            StandInServer.SetAnswer<GetDepatchedScheduledRoutesRequest>(new GetDepatchedScheduledRoutesResponse { Entities = new List<ScheduledRouteHeaderDTO>() });
+            var routes = (DespatchSelectRouteViewModel)Open<IDespatchSelectRouteViewModel>("DespatchSelectRouteView");
+
+            var filter = Sent<SearchScheduleRequest>().EntityFilter;
+            Assert.Equal(DateTime.Today, filter.ForDate);
+            Assert.True(filter.ExcludeAlreadyDespatched);
+            Assert.Same(schedule, routes.Results.Single());
+        }
+
+        [Fact]
+        public void PacksInTheDespatchAreaAreSearchedAndFiltered()
+        {
+            var packs = (DespatchPacksInAreaViewModel)Open<IDespatchPacksInAreaViewModel>("DespatchPacksInAreaView");
+            var filterView = _parts.AddView("DespatchPacksInAreaFilterView");
+
+            packs.FilterCommand.Execute(null);
+
+            Assert.Single(StandInServer.ReceivedRequests.OfType<SearchPacksInDespatchAreaRequest>());
+            Assert.Single(filterView.NavigatedTo);
+            Assert.False(packs.AddPackToStoreLocationCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void StoreLocationsAreSearchedAndANewOneIsSavedForTheSite()
+        {
+            var store = (DespatchStoreManagementViewModel)Open<IDespatchStoreManagementViewModel>("DespatchStoreManagementView");
+            Assert.Single(StandInServer.ReceivedRequests.OfType<SearchDespatchStoreLocationRequest>());
+
+            var addEdit = (DespatchStoreAddEditViewModel)Open<IDespatchStoreAddEditViewModel>("DespatchStoreAddEditView");
+            addEdit.Description = "Bay 1";
+            addEdit.SaveCommand.Execute(null);
+
+            Assert.Equal("Add Store Location", addEdit.Title);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveDespatchStoreLocationRequest>());
+            Assert.Equal(new[] { PermissionEnum.Despatch_AddDespatchStoreLocation }, Assert.Single(_scans).PermissionsRequired);
+            Assert.NotNull(store);
+        }
+
+        [Fact]
+        public void PrintSettingsAreLoadedForTheSiteAndSavingAsksForAnOperatorWithSiteSettingsEdit()
+        {
+            StandInServer.SetAnswer<GetSiteSettingsUpdateRequest>(new SiteSettingsUpdateResponse { Entity = new SiteSettingsUpdateDTO { Settings = new List<SettingDTO>() } });
+            var settings = (DespatchPrintSettingsEditViewModel)Open<IDespatchPrintSettingsEditViewModel>("DespatchPrintSettingsEditView");
+
+            settings.SaveCommand.Execute(null);
+
+            Assert.Equal(SettingGroupEnum.Despatch, Sent<GetSiteSettingsUpdateRequest>().GroupType);
+            Assert.NotNull(settings.Setting);
+            Assert.Equal(new[] { PermissionEnum.SiteSettingsEdit }, Assert.Single(_scans).PermissionsRequired);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveSiteSettingsUpdateRequest>());
+        }
+
+        [Fact]
+        public void ReprintOpensTheInvoiceFilterAndSearchesWithTheFilterItGetsBack()
+        {
+            var invoice = new DespatchInvoiceHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchInvoiceRequest>(new InvoiceSearchResponse { Entities = new List<DespatchInvoiceHeaderDTO> { invoice } });
+            var filterView = _parts.AddView("FilterInvoiceView");
+            var reprint = (DespatchReprintViewModel)Open<IDespatchReprintViewModel>("DespatchReprintView");
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SearchInvoiceRequest>());
+
+            reprint.FilterCommand.Execute(null);
+            reprint.OnFilterChanged(new DespatchInvoiceFilterDTO { UniqueCode = "INV9" });
+
+            Assert.Single(filterView.NavigatedTo);
+            Assert.Equal("INV9", Sent<SearchInvoiceRequest>().EntityFilter.UniqueCode);
+            Assert.Same(invoice, reprint.Results.Single());
+            Assert.False(reprint.PrintDespatchCommand.CanExecute(null));
+        }
+    }
+}
