@@ -20,6 +20,7 @@ using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Despatch;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.Responses.Logistics;
+using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVan.Common.TransferObjects.Inventory;
@@ -51,7 +52,7 @@ namespace SyvaVan.Tests.DespatchJobs
                 typeof(EmbeddedPrintService), typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService),
                 typeof(PackAlertService), typeof(LookupsDataService), typeof(CommonViewModel), typeof(DespatchStoreLocationDescriptionValidator),
                 typeof(MenuItemViewModel), typeof(DespatchViewModel), typeof(DespatchMainViewModel),
-                typeof(DespatchTransferLocationViewModel), typeof(DespatchSelectRouteViewModel), typeof(DespatchPacksInAreaViewModel),
+                typeof(DespatchTransferLocationViewModel), typeof(DespatchSelectRouteViewModel), typeof(DespatchSelectVehicleViewModel), typeof(DespatchPacksInAreaViewModel),
                 typeof(DespatchStoreManagementViewModel), typeof(DespatchStoreAddEditViewModel), typeof(DespatchPrintSettingsEditViewModel),
                 typeof(DespatchReprintViewModel), typeof(FilterInvoiceViewModel)
             }, "MainRegion", "PopupRegion", "DespatchMainDisplayRegion", "DespatchPriorityDisplayRegion", "DespatchPrioritySummaryDisplayRegion");
@@ -111,9 +112,13 @@ namespace SyvaVan.Tests.DespatchJobs
             despatch.ReprintCommand.Execute(null);
             despatch.PrintSettingsCommand.Execute(null);
             despatch.PacksInAreaCommand.Execute(null);
+            despatch.ActiveDespatchTrolleyCommand.Execute(null);
+            despatch.ResetTrolleyCommand.Execute(null);
+            despatch.PackExtraProcessCommand.Execute(null);
 
             Assert.Single(main.NavigatedTo);
-            Assert.Equal(new[] { PermissionEnum.DespatchPrintingEdit, PermissionEnum.DespatchPrintingEdit, PermissionEnum.PacksInArea },
+            Assert.Equal(new[] { PermissionEnum.DespatchPrintingEdit, PermissionEnum.DespatchPrintingEdit, PermissionEnum.PacksInArea,
+                                 PermissionEnum.ActiveDespatchTrolleySearch, PermissionEnum.ResetTrolley, PermissionEnum.PackExtraProcessFromDespatchWorkingArea },
                          _scans.Select(s => s.PermissionsRequired.Single()).ToArray());
             _scans[0].Callback(false);
             Assert.Empty(reprint.NavigatedTo);
@@ -214,6 +219,28 @@ namespace SyvaVan.Tests.DespatchJobs
             Assert.Equal(DateTime.Today, filter.ForDate);
             Assert.True(filter.ExcludeAlreadyDespatched);
             Assert.Same(schedule, routes.Results.Single());
+            routes.SelectedResult = schedule;
+            Assert.False(routes.StartRouteCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheVehicleChosenForARouteOpensItsLoading()
+        {
+            var schedule = Guid.NewGuid();
+            var van = Guid.NewGuid();
+            StandInServer.SetAnswer<GetVehiclesNotOnRouteRequest>(new VehicleListResponse { Entities = new List<ForeignKeyItem> { new ForeignKeyItem(van, "Van", true) } });
+            var loading = _parts.AddView("DespatchTransportRouteView");
+            var vehicles = (DespatchSelectVehicleViewModel)Open<IDespatchSelectVehicleViewModel>("DespatchSelectVehicleView",
+                new UriQuery { { "id", schedule.ToString() }, { "RouteId", "R1" }, { "CollectionOnly", "False" } });
+            Assert.False(vehicles.OKCommand.CanExecute(null));
+
+            vehicles.VehicleId = vehicles.Vehicles.Single().Id;
+            vehicles.OKCommand.Execute(null);
+
+            Assert.Single(StandInServer.ReceivedRequests.OfType<GetVehiclesNotOnRouteRequest>());
+            var opened = Assert.Single(loading.NavigatedTo).Parameters;
+            Assert.Equal(schedule.ToString(), opened["id"]);
+            Assert.Equal(van.ToString(), opened["VehicleId"]);
         }
 
         [Fact]
