@@ -206,7 +206,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 		protected override void DispatchSaveRequest(Action<BulkUpdatePackDocumentDTO> onSaved)
         {
 		    // On failure the view stays open and no refresh event is published.
-		    DataService.DispatchRequest(new BulkUpdatePackDocumentRequest { Entity = Model }, response =>
+		    DataService.DispatchRequest<BulkUpdatePackDocumentRequest, EmptyResponse>(new BulkUpdatePackDocumentRequest { Entity = Model }, response =>
             {
                 if (response.IsSuccess)
                 {

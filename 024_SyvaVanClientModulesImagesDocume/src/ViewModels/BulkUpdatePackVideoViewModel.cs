@@ -224,7 +224,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                 Model.VideoName = MediaUploader.Upload(this.VideoStream, Model.OriginalVideoName);
             }
 
-            DataService.DispatchRequest(new BulkUpdatePackVideoRequest { Entity = this.Model }, response =>
+            DataService.DispatchRequest<BulkUpdatePackVideoRequest, EmptyResponse>(new BulkUpdatePackVideoRequest { Entity = this.Model }, response =>
             {
                 if (response.IsSuccess)
                 {

@@ -186,9 +186,9 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
             // All three entries use the Document record type as their key, so the key does not
             // tell them apart; the enum value does.
             DocumentTypes = new ObservableCollection<KeyValuePair<int, DocumentTypeEnum>>();
-            DocumentTypes.Add(new KeyValuePair<int, DocumentTypeEnum>((int)RecTypeEnum.Document, DocumentTypeEnum.Document));
-            DocumentTypes.Add(new KeyValuePair<int, DocumentTypeEnum>((int)RecTypeEnum.Document, DocumentTypeEnum.Manual));
-            DocumentTypes.Add(new KeyValuePair<int, DocumentTypeEnum>((int)RecTypeEnum.Document, DocumentTypeEnum.Procedure));
+            DocumentTypes.Add(new KeyValuePair<int, DocumentTypeEnum>((int)ImageAndDocumentTypeEnum.Document, DocumentTypeEnum.Document));
+            DocumentTypes.Add(new KeyValuePair<int, DocumentTypeEnum>((int)ImageAndDocumentTypeEnum.Document, DocumentTypeEnum.Manual));
+            DocumentTypes.Add(new KeyValuePair<int, DocumentTypeEnum>((int)ImageAndDocumentTypeEnum.Document, DocumentTypeEnum.Procedure));
         }
 
         protected override void CreateDefaultModel()
@@ -235,7 +235,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 
         protected override void DispatchSaveRequest(Action<BulkUpdateStockDocumentDTO> onSaved)
         {
-            DataService.DispatchRequest(new BulkUpdateStockDocumentRequest { Entity = Model }, response =>
+            DataService.DispatchRequest<BulkUpdateStockDocumentRequest, EmptyResponse>(new BulkUpdateStockDocumentRequest { Entity = Model }, response =>
             {
                 if (response.IsSuccess)
                 {

@@ -259,7 +259,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 
         protected override void DispatchSaveRequest(Action<BulkUpdateStockImageDTO> onSaved)
         {
-            DataService.DispatchRequest(new BulkUpdateStockImageRequest{ Entity = Model }, response =>
+            DataService.DispatchRequest<BulkUpdateStockImageRequest, EmptyResponse>(new BulkUpdateStockImageRequest{ Entity = Model }, response =>
             {
                 if (response.IsSuccess)
                 {

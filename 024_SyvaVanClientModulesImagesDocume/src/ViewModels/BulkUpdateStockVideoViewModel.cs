@@ -238,7 +238,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                 Model.VideoName = MediaUploader.Upload(VideoStream, Model.OriginalVideoName);
             }
 
-            DataService.DispatchRequest(new BulkUpdateStockVideoRequest { Entity = Model }, response =>
+            DataService.DispatchRequest<BulkUpdateStockVideoRequest, EmptyResponse>(new BulkUpdateStockVideoRequest { Entity = Model }, response =>
             {
                 if (response.IsSuccess)
                 {

@@ -20,7 +20,6 @@ using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Inventory;
-using SyvaVan.Common.Resources;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Inventory;

@@ -3,11 +3,11 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
     using System;
     using System.ComponentModel.Composition;
     using System.Linq;
+    using Microsoft.Practices.Prism;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Events;
     using Microsoft.Practices.Prism.Regions;
     using SyvaVan.Client.Infrastructure;
-    using SyvaVan.Client.Infrastructure.Enums;
     using SyvaVan.Client.Infrastructure.Events;
     using SyvaVan.Client.Infrastructure.Util;
     using SyvaVan.Client.Infrastructure.ViewModels;

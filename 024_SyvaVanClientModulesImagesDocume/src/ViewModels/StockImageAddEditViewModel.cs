@@ -245,7 +245,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 			ImageNotes = SelectedImage.ImageNote;
 			IsDefault = SelectedImage.IsDefault;
 			FileName = SelectedImage.OriginalImageName;
-			OldImage = SelectedImage.ImageStream.GetBitmapImage();
+			OldImage = ImageDocumentHelper.GetBitmapImage(SelectedImage.ImageStream);
 			// The backing field is set directly and NewImage is raised below, so NewImageVisible
 			// is left unrefreshed.
 			_newImage = null;
@@ -370,7 +370,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 			// Reset the stock image details
 			if (IsEditing)
 			{
-				DataService.DispatchRequest(new SearchStockImageRequest
+				DataService.DispatchRequest<SearchStockImageRequest, StockImageSearchResponse>(new SearchStockImageRequest
 				{
 					EntityFilter = new StockImageFilterDTO
 					{
@@ -482,7 +482,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 					pc = 100;
 				}
 
-				ResizeImageCompleted(Model.PictureStream.ResizeImage(pc));
+				ResizeImageCompleted(ImageDocumentHelper.ResizeImage(Model.PictureStream, pc));
 			}
 		}
 
@@ -506,7 +506,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 			if (newImage != null)
 			{
 				Model.PictureStream = newImage;
-				NewImage = newImage.GetBitmapImage();
+				NewImage = ImageDocumentHelper.GetBitmapImage(newImage);
 				_isDirty = true;
 			}
 			// Set even when newImage is null, so a cancelled or failed resize is not offered again
@@ -548,7 +548,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 			data.Read(buffer, 0, (int)data.Length);
 			Model.PictureStream = buffer;
 			FileName = filename;
-			NewImage = buffer.GetBitmapImage();
+			NewImage = ImageDocumentHelper.GetBitmapImage(buffer);
 			_isDirty = true;
 			_assignImageCommand.RaiseCanExecuteChanged();
 			_removeImageCommand.RaiseCanExecuteChanged();
@@ -612,7 +612,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 			// listed.
 			Model.StockIDList = IdList.ToList();
 
-			DataService.DispatchRequest(new SaveImageToStockRequest
+			DataService.DispatchRequest<SaveImageToStockRequest, SaveImageToStockResponse>(new SaveImageToStockRequest
 			{
 				Entity = Model,
 				Action = _actionType
