@@ -1,20 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.Prism;
-using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Client.Modules.ImagesDocumentsManagement.Services;
 using SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
-using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Responses.Admin;
-using SyvaVan.Common.Responses.Core;
-using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Tests.Infrastructure;
 using SyvaVanServer;
 using Xunit;
 
@@ -22,44 +13,21 @@ namespace SyvaVan.Tests.ImagesDocuments
 {
     /// <summary>
     /// The pack image, document and video management popups that Inventory management (018) opens
-    /// with the chosen packs in the region's context, and their bulk-update popups, through the
-    /// real view models and the server stand-in. Nobody is signed in, so replace, remove and the
-    /// bulk save stop at their permission.
+    /// with the chosen packs in the region's context, and their bulk-update popups. Nobody is
+    /// signed in, so replace, remove and the bulk save stop at their permission.
     /// </summary>
     public sealed class PackMediaManagementTests : IDisposable
     {
-        private readonly ClientParts _parts;
-        private readonly List<ShowNotificationEventArgs> _notices = new List<ShowNotificationEventArgs>();
-        private readonly List<OperatorRequirements> _scans = new List<OperatorRequirements>();
-        private readonly List<Guid> _packs = new List<Guid> { Guid.NewGuid(), Guid.NewGuid() };
+        private readonly MediaScreens _screens = new MediaScreens(
+            typeof(PackImageManagementViewModel), typeof(PackImageManagementFilterViewModel),
+            typeof(PackDocumentManagementViewModel), typeof(BulkUpdatePackDocumentViewModel),
+            typeof(PackVideoManagementViewModel), typeof(BulkUpdatePackVideoViewModel));
 
-        public PackMediaManagementTests()
-        {
-            StandInServer.Reset();
-            _parts = new ClientParts(new[]
-            {
-                typeof(PackImageManagementViewModel), typeof(PackImageManagementFilterViewModel),
-                typeof(PackDocumentManagementViewModel), typeof(BulkUpdatePackDocumentViewModel),
-                typeof(PackVideoManagementViewModel), typeof(BulkUpdatePackVideoViewModel),
-                typeof(InventoryManagementDataService), typeof(LookupsDataService), typeof(MediaUploader)
-            });
-            // The shell's popup region is an ItemsControl: every popup opened stays active.
-            _parts.Regions.Regions.Add(new AllActiveRegion { Name = "PopupRegion" });
-            _parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => _notices.Add(n));
-            _parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => _scans.Add(r));
-        }
+        private readonly List<Guid> _packs = new List<Guid> { Guid.NewGuid(), Guid.NewGuid() };
 
         public void Dispose()
         {
             StandInServer.Reset();
-        }
-
-        private T Open<T>(string viewName, object context, UriQuery query = null)
-        {
-            var screen = _parts.AddView(viewName, _parts.Get<T>());
-            _parts.Regions.Regions["PopupRegion"].Context = context;
-            _parts.Navigate("PopupRegion", viewName + (query != null ? query.ToString() : string.Empty));
-            return screen;
         }
 
         [Fact]
@@ -69,7 +37,7 @@ namespace SyvaVan.Tests.ImagesDocuments
             StandInServer.SetAnswer<SearchBulkPackImageRequest>(new BulkPackImageSearchResponse { Entities = new[] { image }, TotalNumberOfRecords = 1 });
             StandInServer.SetAnswer<GetPackImageRequest>(new GetPackImageResponse { FailureReason = "Image removed" });
 
-            var screen = (PackImageManagementViewModel)Open<IPackImageManagementViewModel>("PackImageManagementView", new PackImageFilterDTO { PackIds = _packs });
+            var screen = _screens.Open<IPackImageManagementViewModel, PackImageManagementViewModel>("PackImageManagementView", new PackImageFilterDTO { PackIds = _packs });
 
             Assert.Equal(_packs, StandInServer.ReceivedRequests.OfType<SearchBulkPackImageRequest>().Single().EntityFilter.PackIds);
             Assert.Equal(new[] { image }, screen.Results);
@@ -78,7 +46,7 @@ namespace SyvaVan.Tests.ImagesDocuments
             screen.ViewImageCommand.Execute(null);
 
             Assert.Equal(image.Id, StandInServer.ReceivedRequests.OfType<GetPackImageRequest>().Single().EntityId);
-            var notice = Assert.Single(_notices);
+            var notice = Assert.Single(_screens.Notices);
             Assert.Equal("Image not found", notice.Title);
             Assert.Equal("Image removed", notice.Content);
             // Replacing and removing need BulkReplaceImage / BulkRemoveImage, which nobody holds.
@@ -89,11 +57,11 @@ namespace SyvaVan.Tests.ImagesDocuments
         [Fact]
         public void AFilterFromTheFilterPopupSearchesAllPacksWithTheUsersCriteria()
         {
-            var screen = (PackImageManagementViewModel)Open<IPackImageManagementViewModel>("PackImageManagementView", new PackImageFilterDTO { PackIds = _packs });
-            var filterPopup = _parts.AddView("PackImageManagementFilterView", (PackImageManagementFilterViewModel)_parts.Get<IPackImageManagementFilterViewModel>());
+            var screen = _screens.Open<IPackImageManagementViewModel, PackImageManagementViewModel>("PackImageManagementView", new PackImageFilterDTO { PackIds = _packs });
+            var filterPopup = _screens.Parts.AddView("PackImageManagementFilterView", (PackImageManagementFilterViewModel)_screens.Parts.Get<IPackImageManagementFilterViewModel>());
 
             screen.FilterCommand.Execute(null);
-            Assert.Contains(filterPopup, _parts.ViewsIn("PopupRegion"));
+            Assert.Contains(filterPopup, _screens.Parts.ViewsIn("PopupRegion"));
             filterPopup.ImageName = "tray.jpg";
             filterPopup.SearchCommand.Execute(null);
 
@@ -109,22 +77,23 @@ namespace SyvaVan.Tests.ImagesDocuments
             StandInServer.SetAnswer<SearchPackDocumentRequest>(new PackDocumentSearchResponse { Entities = new[] { ifu }, TotalNumberOfRecords = 1 });
             StandInServer.SetAnswer<GetPackDocumentRequest>(new GetDocumentResponse { IsSuccess = true });
 
-            var screen = (PackDocumentManagementViewModel)Open<IPackDocumentManagementViewModel>("PackDocumentManagementView", new PackDocumentFilterDTO { PackIds = _packs });
+            var screen = _screens.Open<IPackDocumentManagementViewModel, PackDocumentManagementViewModel>("PackDocumentManagementView", new PackDocumentFilterDTO { PackIds = _packs });
             Assert.Equal(_packs, StandInServer.ReceivedRequests.OfType<SearchPackDocumentRequest>().Single().EntityFilter.PackIds);
 
             screen.SetSelectedResults(new object[] { ifu });
             screen.ViewDocumentCommand.Execute(null);
 
             Assert.Equal(ifu.Id, StandInServer.ReceivedRequests.OfType<GetPackDocumentRequest>().Single().EntityId);
-            Assert.Equal("Document not found", Assert.Single(_notices).Content);
+            // A success without the document counts as not found, in the default words.
+            Assert.Equal("Document not found", Assert.Single(_screens.Notices).Content);
             Assert.False(screen.ReplaceDocumentCommand.CanExecute(null));
             Assert.False(screen.RemoveDocumentCommand.CanExecute(null));
         }
 
         [Fact]
-        public void ViewingADocumentNeedsExactlyOneSelected()
+        public void WithoutPacksInItsContextNothingIsSearchedAndViewingNeedsExactlyOneDocument()
         {
-            var screen = (PackDocumentManagementViewModel)Open<IPackDocumentManagementViewModel>("PackDocumentManagementView", null);
+            var screen = _screens.Open<IPackDocumentManagementViewModel, PackDocumentManagementViewModel>("PackDocumentManagementView", null);
 
             Assert.Empty(StandInServer.ReceivedRequests);
             screen.SetSelectedResults(new object[] { new PackDocumentDTO(), new PackDocumentDTO() });
@@ -136,9 +105,9 @@ namespace SyvaVan.Tests.ImagesDocuments
         public void BulkDocumentUpdateTakesTheDocumentsAndTypeAndAsksForAnOperatorWithTheBulkUpdatePermission()
         {
             var docs = new[] { Guid.NewGuid(), Guid.NewGuid() };
-            var query = new UriQuery { { "id", docs[0].ToString() }, { "id", docs[1].ToString() }, { "DocumentOperationDocumentType", "IFU" } };
 
-            var update = (BulkUpdatePackDocumentViewModel)Open<IBulkUpdatePackDocumentViewModel>("BulkUpdatePackDocumentView", null, query);
+            var update = _screens.Open<IBulkUpdatePackDocumentViewModel, BulkUpdatePackDocumentViewModel>("BulkUpdatePackDocumentView", null,
+                MediaScreens.Ids(docs, "DocumentOperationDocumentType", "IFU"));
 
             Assert.Equal(docs, update.Model.PackDocumentIds);
             Assert.Equal(DocumentTypeEnum.IFU, update.DocumentType);
@@ -148,7 +117,7 @@ namespace SyvaVan.Tests.ImagesDocuments
             update.IsDefault = true;
             update.UpdateCommand.Execute(null);
 
-            Assert.Equal(new[] { PermissionEnum.ItemDocumentBulkUpdate }, Assert.Single(_scans).PermissionsRequired);
+            Assert.Equal(new[] { PermissionEnum.ItemDocumentBulkUpdate }, Assert.Single(_screens.Scans).PermissionsRequired);
             Assert.Empty(StandInServer.ReceivedRequests.OfType<BulkUpdatePackDocumentRequest>());
         }
 
@@ -157,19 +126,15 @@ namespace SyvaVan.Tests.ImagesDocuments
         {
             var external = new PackVideoDTO { Id = Guid.NewGuid(), IsExternal = true, ExternalUrl = "http://videos.invalid/tray" };
             StandInServer.SetAnswer<SearchPackVideoRequest>(new PackVideoSearchResponse { Entities = new[] { external }, TotalNumberOfRecords = 1 });
-            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse
-            {
-                Entity = new SiteSettingsDTO { Settings = new List<SettingDTO>(), SystemSettings = new List<SystemSettingDTO>() }
-            });
+            MediaScreens.NoSiteSettings();
 
-            var screen = (PackVideoManagementViewModel)Open<IPackVideoManagementViewModel>("PackVideoManagementView", new PackVideoFilterDTO { PackIds = _packs });
+            var screen = _screens.Open<IPackVideoManagementViewModel, PackVideoManagementViewModel>("PackVideoManagementView", new PackVideoFilterDTO { PackIds = _packs });
             Assert.Equal(_packs, StandInServer.ReceivedRequests.OfType<SearchPackVideoRequest>().Single().EntityFilter.PackIds);
 
             screen.SetSelectedResults(new object[] { external });
             screen.ViewVideoCommand.Execute(null);
 
-            var notice = Assert.Single(_notices);
-            Assert.Equal("External Media", notice.Title);
+            Assert.Equal("External Media", Assert.Single(_screens.Notices).Title);
             Assert.False(screen.ReplaceVideoCommand.CanExecute(null));
             Assert.False(screen.RemoveVideoCommand.CanExecute(null));
         }
@@ -178,7 +143,7 @@ namespace SyvaVan.Tests.ImagesDocuments
         public void BulkVideoUpdateWithALinkNeedsATitleThenAsksForAnOperator()
         {
             var videos = new[] { Guid.NewGuid() };
-            var update = (BulkUpdatePackVideoViewModel)Open<IBulkUpdatePackVideoViewModel>("BulkUpdatePackVideoView", null, new UriQuery { { "id", videos[0].ToString() } });
+            var update = _screens.Open<IBulkUpdatePackVideoViewModel, BulkUpdatePackVideoViewModel>("BulkUpdatePackVideoView", null, MediaScreens.Ids(videos));
 
             Assert.Equal(videos, update.Model.PackVideoIds);
             Assert.False(update.UpdateCommand.CanExecute(null));
@@ -188,7 +153,7 @@ namespace SyvaVan.Tests.ImagesDocuments
             update.VideoTitle = "Tray assembly";
             update.UpdateCommand.Execute(null);
 
-            Assert.Equal(new[] { PermissionEnum.ItemDocumentBulkUpdate }, Assert.Single(_scans).PermissionsRequired);
+            Assert.Equal(new[] { PermissionEnum.ItemDocumentBulkUpdate }, Assert.Single(_screens.Scans).PermissionsRequired);
             Assert.Empty(StandInServer.ReceivedRequests.OfType<BulkUpdatePackVideoRequest>());
         }
     }
