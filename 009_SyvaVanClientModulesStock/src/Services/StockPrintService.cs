@@ -73,7 +73,7 @@ namespace SyvaVan.Client.Modules.Stock.Services
                                 //this enableds us to re-use the same view
                                 NavigateToView(
                                     "PopupRegion",
-                                    nameof(Views.DisplayStockTagView),
+                                    "DisplayStockTagView",
                                     query,
                                     response.Entities);
                             }

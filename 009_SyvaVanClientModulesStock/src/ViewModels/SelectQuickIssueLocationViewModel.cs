@@ -7,7 +7,6 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
   using Microsoft.Practices.Prism.Commands;
   using Microsoft.Practices.Prism.Regions;
   using SyvaVan.Client.Infrastructure;
-  using SyvaVan.Client.Infrastructure.Factories;
   using SyvaVan.Client.Infrastructure.Services;
   using SyvaVan.Client.Infrastructure.ViewModels;
   using SyvaVan.Common.Requests.Stock;

@@ -243,7 +243,7 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
                 });
         }
 
-        protected override CSSD.Common.Enums.PermissionEnum GetSavePermission()
+        protected override PermissionEnum GetSavePermission()
         {
             return PermissionEnum.StockAreaModuleManagementView;
         }

@@ -10,7 +10,6 @@ using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
-using SyvaVan.Common.Authorization;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Stock;
 using SyvaVan.Common.Responses;

@@ -18,13 +18,11 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.CrossModule;
 using SyvaVan.Client.Modules.CrossModule.Interactivity;
 using SyvaVan.Client.Modules.CrossModule.Services;
-using SyvaVan.Client.Modules.CrossModule.Validation;
 using SyvaVan.Client.Modules.Stock.Services;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Stock;
 using SyvaVan.Common.Responses.Stock;
-using SyvaVan.Common.Services;
 using SyvaVan.Common.TransferObjects.Stock;
 using SyvaVan.Common.Validation.Stock;
 

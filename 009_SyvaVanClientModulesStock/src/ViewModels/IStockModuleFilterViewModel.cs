@@ -1,0 +1,13 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.TransferObjects.Stock;
+
+namespace SyvaVan.Client.Modules.Stock.ViewModels
+{
+    /// <summary>
+    /// The stock module filter screen, as its view imports it.
+    /// </summary>
+    public interface IStockModuleFilterViewModel : IEditFilterSearchViewModel<StockInventoryFilterDTO>
+    {
+    }
+}
