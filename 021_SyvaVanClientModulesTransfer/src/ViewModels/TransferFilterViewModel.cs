@@ -14,7 +14,6 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Transfer;
-using SyvaVan.Common.ViewModels;
 
 namespace SyvaVan.Client.Modules.Transfer.ViewModels
 {

@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Text;
 using System.Windows.Input;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
@@ -51,6 +52,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
         private DelegateCommand _scanCommand;
         private DelegateCommand _addItemToStoreLocationCommand;
         private DelegateCommand _filterCommand;
+        private DelegateCommand _clearFilterAndSearchCommand;
         private TimerInstance _refreshTimer;
         private bool _backgroundSearch;
         private readonly InteractionRequest<Confirmation> _selectTrolley;
@@ -128,6 +130,14 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
         public ICommand ClearQuickFilterCommand
         {
             get { return _clearQuickFilterCommand; }
+        }
+
+        /// <summary>
+        /// Starts again from the default filter and searches with it.
+        /// </summary>
+        public ICommand ClearFilterAndSearchCommand
+        {
+            get { return _clearFilterAndSearchCommand ?? (_clearFilterAndSearchCommand = new DelegateCommand(() => CreateDefaultFilter(filter => Search()))); }
         }
 
         public ICommand SelectTrolleyCommand

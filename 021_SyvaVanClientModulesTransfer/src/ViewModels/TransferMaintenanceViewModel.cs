@@ -8,16 +8,10 @@ using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Requests.Department;
-using SyvaVan.Common.Responses.Department;
-using SyvaVan.Common.EntityObjects.Department;
-using SyvaVan.Common.TransferObjects.Department;
-using SyvaVan.Common.TransferObjects.EquipmentWork;
 using SyvaVan.Common.TransferObjects.Transfer;
 using SyvaVan.Common.Requests.Transfer;
 using SyvaVan.Common.Responses.Transfer;
 using Microsoft.Practices.Prism.Events;
-using SyvaVan.Common.TransferObjects.Trolley;
 
 namespace SyvaVan.Client.Modules.Transfer.ViewModels
 {

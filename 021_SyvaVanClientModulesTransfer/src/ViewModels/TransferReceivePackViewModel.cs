@@ -315,6 +315,14 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
         #region SetSelectedScannedCode
 
+        private void LocateScanPacks()
+        {
+            // Subscribed before the lookup popup opens; SetSelectedScannedCode takes the one result.
+            EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Subscribe(SetSelectedScannedCode);
+            var filter = new ScanPackLookUpFilterDTO { IsTrackable = null };
+            NavigateToView("PopupRegion", "ScanPackLookUpView", null, filter);
+        }
+
         /// <summary>
         ///     Publish to this event will return scanned pack
         /// </summary>
@@ -723,7 +731,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
         private void CheckForNTPOnTrolleys(IList<Guid> trolleysToCheck)
         {
-            DataService.DispatchRequest(
+            DataService.DispatchRequest<GetTrolleysWithNvalneNixablePacksRequest, NvalneNixablePacksTransferReceiveResponse>(
                 new GetTrolleysWithNvalneNixablePacksRequest() { TrolleyIds = trolleysToCheck},
                 response => 
                 {
@@ -776,7 +784,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                 ExistingTrackablePackIds = PacksToReceive.Where(x => x.Pack.IsTrackable).Select(x => x.PackId).ToList()
             };
 
-            DataService.DispatchRequest(
+            DataService.DispatchRequest<GetPackForTransferReceiveRequest, TransferReceiveScannedPackResponse>(
                 new GetPackForTransferReceiveRequest()
                 {
                     ScanRequest = packRequest
@@ -863,7 +871,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
         private void Warning(ScanPackTransferReceiveDTO result, bool multiImport)
         {
-            DataService.DispatchRequest(
+            DataService.DispatchRequest<GetWarningsRequest, GetWarningResponse>(
                 new GetWarningsRequest
                 {
                     EntityFilter = new EnumeratedValuesFilterDTO
@@ -942,7 +950,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 	        if (_warningDTO != null)
 	        {
 		        _warningDTO.Module = AuthorizationService.ActiveModule;
-		        DataService.DispatchRequest(
+		        DataService.DispatchRequest<SaveWarningRequest, EmptyResponse>(
 			        new SaveWarningRequest
 			        {
 				        Entity = _warningDTO
@@ -1162,14 +1170,14 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             // Guid.Empty are both ignored.
             if (scanId.HasValue && scanId != Guid.Empty)
             {
-	            DataService.DispatchRequest(
-		            sendBusyNotifications: true,
+	            DataService.DispatchRequest<UpdateScanResultRequest, EmptyResponse>(
+		            isBackgroundTask: false,
 		            request: new UpdateScanResultRequest()
 		            {
 			            EntityId = scanId.Value,
 			            AdditionalInformation = additionalInformation
 		            },
-		            onResults: response => { });
+		            callback: response => { });
             }
         }
 
@@ -1540,7 +1548,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 	        if(string.IsNullOrWhiteSpace(trolleyCode))
 				return;
 			
-            DataService.DispatchRequest(
+            DataService.DispatchRequest<GetTrolleyForRecieveRequest, TrolleyScanResponse>(
                 new GetTrolleyForRecieveRequest
                 {
                     ScannedCode = trolleyCode
@@ -1737,7 +1745,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
         private void TrolleyWarning(ScanTrolleyResultDTO result)
         {
-            DataService.DispatchRequest(
+            DataService.DispatchRequest<GetWarningsRequest, GetWarningResponse>(
                 new GetWarningsRequest
                 {
                     EntityFilter = new EnumeratedValuesFilterDTO
@@ -1782,7 +1790,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             if (dto != null)
             {
 				//Save to history
-                DataService.DispatchRequest(
+                DataService.DispatchRequest<SaveTrolleyWarningRequest, EmptyResponse>(
                     new SaveTrolleyWarningRequest
                     {
                         Entity = dto
@@ -1868,7 +1876,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             //Get setting for whether we check a location at all
             _checkLocation = this.SettingService.GetBooleanSetting(SettingEnum.ReceiveTransferCheckLocation);
 
-            DataService.DispatchRequest(
+            DataService.DispatchRequest<GetAvailableTrolleyListForTransferReceiveRequest, TrolleyListResponse>(
                     new GetAvailableTrolleyListForTransferReceiveRequest { TransferPointId = this._transferWorkstation.TransferPointId },
                     response =>
                     {
@@ -1929,7 +1937,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
         protected override void DispatchSaveRequest(Action<TransferReceiveDTO> onSaved)
         {
-            DataService.DispatchRequest(
+            DataService.DispatchRequest<SaveTransferReceiveRequest, TransferReceiveResponse>(
                 new SaveTransferReceiveRequest
                 {
 	                Entity = Model,

@@ -246,6 +246,14 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             get { return _packsToReceive; }
         }
 
+        private void LocateScanPacks()
+        {
+            // Subscribed before the lookup popup opens; SetSelectedScannedCode takes the one result.
+            EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Subscribe(SetSelectedScannedCode);
+            var filter = new ScanPackLookUpFilterDTO { IsTrackable = null };
+            NavigateToView("PopupRegion", "ScanPackLookUpView", null, filter);
+        }
+
         private void SetSelectedScannedCode(ScanPackLookUpResultDTO result)
         {
             // This handler is a one-shot: it unsubscribes on first use. A null result means the

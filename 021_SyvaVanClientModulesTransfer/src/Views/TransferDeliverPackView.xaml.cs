@@ -5,8 +5,6 @@ using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
 using Microsoft.Practices.ServiceLocation;
-using SyvaVan.Client.Infrastructure.Helpers;
-using SyvaVan.Common.Security;
 using SyvaVan.Common.Enums;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Infrastructure;

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
-using SyvaVan.Client.Infrastructure.Helpers;
 
 namespace SyvaVan.Client.Modules.Transfer.Views
 {

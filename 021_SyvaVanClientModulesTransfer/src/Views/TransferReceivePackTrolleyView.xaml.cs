@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-using SyvaVan.Client.Modules.Transfer.Views.Windows;
 using SyvaVan.Client.Infrastructure;
 
 namespace SyvaVan.Client.Modules.Transfer.Views

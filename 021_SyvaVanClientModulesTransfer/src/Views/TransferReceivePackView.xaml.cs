@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Modules.Transfer.Resources;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
 
 namespace SyvaVan.Client.Modules.Transfer.Views

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
-using SyvaVan.Client.Modules.Transfer.Views.Windows;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure;
 

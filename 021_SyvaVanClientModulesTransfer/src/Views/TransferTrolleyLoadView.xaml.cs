@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
 using System.Windows.Input;
-using SyvaVan.Client.Modules.Transfer.Views.Windows;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.Commands;
 
 namespace SyvaVan.Client.Modules.Transfer.Views
 {

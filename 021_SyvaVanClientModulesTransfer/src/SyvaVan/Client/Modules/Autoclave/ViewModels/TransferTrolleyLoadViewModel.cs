@@ -24,7 +24,6 @@ using SyvaVan.Common.Requests.Despatch;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Despatch;
-using SyvaVan.Common.Responses.EntityLoader;
 using SyvaVan.Common.Responses.Washer;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -260,6 +259,14 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         public ObservableCollection<PackViewModel> Packs
         {
             get { return _packs; }
+        }
+
+        private void LocateScanPacks()
+        {
+            // Subscribed before the lookup popup opens; SetSelectedScannedCode takes the one result.
+            EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Subscribe(SetSelectedScannedCode);
+            var filter = new ScanPackLookUpFilterDTO { IsTrackable = null };
+            NavigateToView("PopupRegion", "ScanPackLookUpView", null, filter);
         }
 
         private void SetSelectedScannedCode(ScanPackLookUpResultDTO result)
