@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
-using SyvaVan.Client.Infrastructure.Constants;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.LoanKit.Services;

@@ -442,6 +442,22 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
         }
 
         /// <summary>
+        /// Opens the selected loan kit order in the edit screen.
+        /// </summary>
+        private void Edit()
+        {
+            if (!CanEdit()) return;
+
+            var editParameters = new UriQuery();
+            editParameters.Add("id", SelectedResults.First().Id.ToString());
+
+            NavigateToViewWithOperatorScan("PopupRegion", "LoanKitOrderEditView", new[]
+            {
+                PermissionEnum.LoanKitOrderView
+            }, editParameters);
+        }
+
+        /// <summary>
         /// Method to check if the current result set can be edited.
         /// </summary>
         /// <returns>

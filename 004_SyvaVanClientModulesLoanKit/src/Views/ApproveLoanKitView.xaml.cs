@@ -3,9 +3,6 @@ namespace SyvaVan.Client.Modules.LoanKit.Views
     using System.ComponentModel.Composition;
     using System.Windows.Controls;
 
-    using SyvaVan.Client.Infrastructure.Controls;
-    using SyvaVan.Client.Infrastructure.Messaging;
-    using SyvaVan.Client.Infrastructure.Messaging.DataContracts;
     using SyvaVan.Client.Infrastructure.Views;
     using SyvaVan.Client.Modules.LoanKit.ViewModels;
 

@@ -1,9 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 
-using SyvaVan.Client.Infrastructure.Controls;
-using SyvaVan.Client.Infrastructure.Messaging;
-using SyvaVan.Client.Infrastructure.Messaging.DataContracts;
 using SyvaVan.Client.Infrastructure.Views;
 using SyvaVan.Client.Modules.LoanKit.ViewModels;
 using SyvaVan.Common.TransferObjects;

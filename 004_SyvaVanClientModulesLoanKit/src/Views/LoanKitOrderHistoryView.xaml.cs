@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using SyvaVan.Common.TransferObjects;
-using SyvaVan.Client.Infrastructure.Messaging.DataContracts;
 using SyvaVan.Client.Modules.LoanKit.ViewModels;
 using SyvaVan.Client.Infrastructure.Views;
 using System.ComponentModel.Composition;
