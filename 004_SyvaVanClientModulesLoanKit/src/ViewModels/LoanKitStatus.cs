@@ -45,6 +45,30 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
                     case LoanKitStatusEnum.Returned:
                         // Returned is shown as "Closed", not "Returned".
                         return "Closed";
+                    case LoanKitStatusEnum.PendingBooking:
+                        return "Pending booking";
+                    case LoanKitStatusEnum.PendingDelivery:
+                        return "Pending delivery";
+                    case LoanKitStatusEnum.OnLoan:
+                        return "On loan";
+                    case LoanKitStatusEnum.Overdue:
+                        return "Overdue";
+                    case LoanKitStatusEnum.PendingSterilisation:
+                        return "Pending sterilisation";
+                    case LoanKitStatusEnum.PendingOff:
+                        return "Pending off";
+                    case LoanKitStatusEnum.Decontamination:
+                        return "Decontamination";
+                    case LoanKitStatusEnum.Cleaning:
+                        return "Cleaning";
+                    case LoanKitStatusEnum.Boxing:
+                        return "Boxing";
+                    case LoanKitStatusEnum.BeingBuilt:
+                        return "Being built";
+                    case LoanKitStatusEnum.ToSteriliser:
+                        return "To steriliser";
+                    case LoanKitStatusEnum.Sterilisation:
+                        return "Sterilisation";
                     // Pending shares the default branch, so any enum value without its own case,
                     // including ones added later, also reads "Pending" rather than throwing.
                     case LoanKitStatusEnum.Pending:

@@ -40,6 +40,26 @@ namespace SyvaVan.Common.Extensions
                     return "Ready for return";
                 case LoanKitStatusEnum.Closed:
                     return "Closed";
+                case LoanKitStatusEnum.Provisional:
+                    return "Provisional";
+                case LoanKitStatusEnum.RedFlagged:
+                    return "Red flagged";
+                case LoanKitStatusEnum.SigningAndContents:
+                    return "Signing and contents";
+                case LoanKitStatusEnum.OnSite:
+                    return "On site";
+                case LoanKitStatusEnum.Dispute:
+                    return "Dispute";
+                case LoanKitStatusEnum.Issued:
+                    return "Issued";
+                case LoanKitStatusEnum.AmendmentMade:
+                    return "Amendment made";
+                case LoanKitStatusEnum.ReturnPending:
+                    return "Return pending";
+                case LoanKitStatusEnum.Complete:
+                    return "Complete";
+                case LoanKitStatusEnum.NotComplete:
+                    return "Not complete";
                 // Members missing from this switch, and integers cast to the enum that match no
                 // member, show as "Pending". A new status needs its own case here.
                 default:
