@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.TransferObjects.Core;
+using SyvaVan.Tests.Infrastructure;
+using SyvaVanServer;
+
+namespace SyvaVan.Tests.Transfer
+{
+    /// <summary>
+    /// A module's screens composed by MEF from their real parts, the real services and the server
+    /// stand-in: the site settings the screens read, the notices, confirmations and operator scans
+    /// they raise (confirmations are answered as the test says), and the requests they send.
+    /// </summary>
+    public sealed class ScreenKit : IDisposable
+    {
+        public ScreenKit(Type[] parts, params string[] regionNames)
+        {
+            StandInServer.Reset();
+            Parts = new ClientParts(parts, regionNames);
+            Parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => Notices.Add(n));
+            Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(c =>
+            {
+                Confirmations.Add(c);
+                c.CallbackWithConfirmation(ConfirmAnswer);
+            });
+            Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => OperatorScans.Add(r));
+            Settings();
+        }
+
+        public ClientParts Parts { get; private set; }
+
+        public List<ShowNotificationEventArgs> Notices { get; } = new List<ShowNotificationEventArgs>();
+
+        public List<ShowConfirmationEventArgs> Confirmations { get; } = new List<ShowConfirmationEventArgs>();
+
+        public List<OperatorRequirements> OperatorScans { get; } = new List<OperatorRequirements>();
+
+        /// <summary>
+        /// The answer the user gives to every confirmation.
+        /// </summary>
+        public bool ConfirmAnswer { get; set; } = true;
+
+        /// <summary>
+        /// The site's settings: the system settings given, the grid sizes and refresh rates the
+        /// screens read, and the site settings given (flags, or text for a string).
+        /// </summary>
+        public void Settings(IDictionary<SettingEnum, object> settings = null, IDictionary<SystemSettingEnum, string> system = null)
+        {
+            var systemSettings = new Dictionary<SystemSettingEnum, string>
+            {
+                { SystemSettingEnum.DataGridPageSize, "25" },
+                { SystemSettingEnum.TransferGridRefreshRate, "300" },
+                { SystemSettingEnum.SessionUserTimeout, "15" },
+                { SystemSettingEnum.IsLongDescription, "False" }
+            };
+            foreach (var pair in system ?? new Dictionary<SystemSettingEnum, string>())
+            {
+                systemSettings[pair.Key] = pair.Value;
+            }
+
+            var siteSettings = new Dictionary<SettingEnum, object>
+            {
+                { SettingEnum.ReceiveTransferPointLevelCode, "CostCentre" },
+                { SettingEnum.TransferPointLocationLevel, "CostCentre" }
+            };
+            foreach (var pair in settings ?? new Dictionary<SettingEnum, object>())
+            {
+                siteSettings[pair.Key] = pair.Value;
+            }
+
+            Parts.Get<ISettingsService>().ClearSettingsCache();
+            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse
+            {
+                Entity = new SiteSettingsDTO
+                {
+                    SystemSettings = systemSettings.Select(s => new SystemSettingDTO { SystemSetting = s.Key, Value = s.Value }).ToList(),
+                    Settings = siteSettings.Select(s => new SettingDTO
+                    {
+                        TextValue = s.Value as string,
+                        BooleanValue = s.Value as bool?,
+                        SettingDefinition = new SettingDefinitionDTO { ReferenceCode = s.Key }
+                    }).ToList()
+                }
+            });
+        }
+
+        /// <summary>
+        /// Exports the screen's view model under its view name and navigates the region to it,
+        /// with data as the region context (what the opening screen hands over).
+        /// </summary>
+        public T Open<T>(string region, string viewName, object data = null, string query = "")
+        {
+            var screen = Parts.AddView(viewName, Parts.Get<T>());
+            Parts.Regions.Regions[region].Context = data;
+            Parts.Navigate(region, viewName + query);
+            return screen;
+        }
+
+        /// <summary>
+        /// The requests of that type received since the last call to Forget.
+        /// </summary>
+        public static T[] Sent<T>()
+        {
+            return StandInServer.ReceivedRequests.OfType<T>().ToArray();
+        }
+
+        /// <summary>
+        /// The permissions each operator scan asked for, in order.
+        /// </summary>
+        public PermissionEnum[] ScannedFor()
+        {
+            return OperatorScans.SelectMany(r => r.PermissionsRequired).ToArray();
+        }
+
+        public void Dispose()
+        {
+            Parts.Get<ISettingsService>().ClearSettingsCache();
+            StandInServer.Reset();
+        }
+    }
+}
