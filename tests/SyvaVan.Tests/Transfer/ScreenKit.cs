@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Drawing;
 using System.Linq;
+using Microsoft.Reporting.WinForms;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common.Enums;
@@ -30,10 +33,16 @@ namespace SyvaVan.Tests.Transfer
                 c.CallbackWithConfirmation(ConfirmAnswer);
             });
             Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => OperatorScans.Add(r));
+            Parts.Container.ComposeExportedValue<IEmbeddedPrintDirectService>(Printer);
             Settings();
         }
 
         public ClientParts Parts { get; private set; }
+
+        /// <summary>
+        /// The printer the print services send to, in place of the one that renders and prints.
+        /// </summary>
+        public PrintsKept Printer { get; } = new PrintsKept();
 
         public List<ShowNotificationEventArgs> Notices { get; } = new List<ShowNotificationEventArgs>();
 
@@ -67,7 +76,8 @@ namespace SyvaVan.Tests.Transfer
             var siteSettings = new Dictionary<SettingEnum, object>
             {
                 { SettingEnum.ReceiveTransferPointLevelCode, "CostCentre" },
-                { SettingEnum.TransferPointLocationLevel, "CostCentre" }
+                { SettingEnum.TransferPointLocationLevel, "CostCentre" },
+                { SettingEnum.FACILITY_ITEM_TRANSFERS_FRONT_DESK_RECEIVE_LOCATION_CHECK, "CostCentre" }
             };
             foreach (var pair in settings ?? new Dictionary<SettingEnum, object>())
             {
@@ -122,6 +132,34 @@ namespace SyvaVan.Tests.Transfer
         {
             Parts.Get<ISettingsService>().ClearSettingsCache();
             StandInServer.Reset();
+        }
+    }
+
+    /// <summary>
+    /// Keeps the printer and copies of each report sent to print (nothing is rendered).
+    /// </summary>
+    public sealed class PrintsKept : IEmbeddedPrintDirectService
+    {
+        public List<string> Jobs { get; } = new List<string>();
+
+        public void Print(LocalReport report, string printer, int noCopies, bool hidePrintDialog, Action callback)
+        {
+            Jobs.Add(printer + "|" + noCopies);
+        }
+
+        public void Print(LocalReport report, string printer, int noCopies, bool hidePrintDialog, bool isLabel, Size? labelSettingSize, Size? labelReportSize, Action callback)
+        {
+            Jobs.Add(printer + "|" + noCopies);
+        }
+
+        public void Print(ref IEnumerable<LocalReport> reports, string printer, int noCopies, bool hidePrintDialog, Action callback)
+        {
+            Jobs.AddRange(reports.Select(r => printer + "|" + noCopies));
+        }
+
+        public void Print(ref IEnumerable<LocalReport> reports, string printer, int noCopies, bool hidePrintDialog, bool isLabel, Size? labelSettingSize, Size? labelReportSize, Action callback)
+        {
+            Jobs.AddRange(reports.Select(r => printer + "|" + noCopies));
         }
     }
 }

@@ -8,7 +8,10 @@ using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Transfer.Services;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Despatch;
 using SyvaVan.Common.Requests.Logistics;
+using SyvaVan.Common.Responses.Despatch;
+using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVan.Common.Requests.Transfer;
 using SyvaVan.Common.Responses.Transfer;
 using SyvaVan.Common.TransferObjects.Transfer;
@@ -178,6 +181,46 @@ namespace SyvaVan.Tests.Transfer
                 PermissionEnum.ActiveDespatchTrolley, PermissionEnum.TrolleyReset
             }, _kit.ScannedFor());
             Assert.Empty(_kit.Parts.ViewsIn("PopupRegion"));
+        }
+        [Fact]
+        public void LoadingATrolleyPicksItFromTheSitesTrolleysScansItAndAsksForTheOperator()
+        {
+            var trolley = new TrolleyHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "TR4" };
+            StandInServer.SetAnswer<GetAvailableTrolleyListForSiteRequest>(new TrolleyListResponse { Entities = new List<TrolleyHeaderDTO> { trolley } });
+            StandInServer.SetAnswer<GetTrolleyScanRequest>(new TrolleyScanResponse { ScanTrolleyResult = new ScanTrolleyResultDTO { Status = ScanStatusEnum.Success, Trolley = trolley } });
+            OpenWorkspace();
+            var load = _kit.Parts.AddView("TransferTrolleyLoadView");
+            ((InteractionRequest<Confirmation>)Main.SelectTrolley).Raised += (s, e) =>
+            {
+                var choice = (Confirmation)e.Context;
+                choice.Content = trolley.Id;
+                choice.Confirmed = true;
+                e.Callback();
+            };
+
+            Main.SelectTrolleyCommand.Execute(null);
+
+            Assert.Equal(TransferPoint, ScreenKit.Sent<GetAvailableTrolleyListForSiteRequest>().Single().TransferSiteId);
+            var scan = ScreenKit.Sent<GetTrolleyScanRequest>().Single();
+            Assert.Equal("TR4", scan.ScannedCode);
+            Assert.Equal(ScanProcessAreaEnum.TransferTransferTrolleyLoad, scan.Process);
+            Assert.Equal(new[] { PermissionEnum.TransferTrolleyLoadPack }, _kit.ScannedFor());
+            Assert.Empty(load.NavigatedTo);
+        }
+
+        [Fact]
+        public void AWorkstationWithPacksLeftPendingOffersToFinishTheReturn()
+        {
+            StandInServer.SetAnswer<GetTransferWorkstationRequest>(new TransferWorkstationResponse
+            {
+                Entity = new TransferWorkstationDTO { Id = Guid.NewGuid(), TransferPointId = TransferPoint, IsReturn = true, IsReturnPending = true }
+            });
+
+            OpenWorkspace();
+
+            Assert.True(Main.IsTransferReturnPending);
+            Assert.False(Main.IsTransferReturn);
+            Assert.False(Main.IsTrolleyVisible);
         }
     }
 }

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.Printing.DataServices;
+using SyvaVan.Client.Modules.Printing.Services;
+using SyvaVan.Client.Modules.Transfer.Events;
+using SyvaVan.Client.Modules.Transfer.Services;
+using SyvaVan.Client.Modules.Transfer.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Transfer;
+using SyvaVan.Common.Responses.Transfer;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Despatch;
+using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVan.Common.TransferObjects.Transfer;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.Transfer
+{
+    /// <summary>
+    /// The popups the receive, deliver and transfer screens open: a trolley's or a delivery
+    /// note's packs checked against this transfer point, and the transfer note printed after a
+    /// transfer. (The receive, deliver, transfer, return and trolley load screens themselves set
+    /// WPF colour converters as they are built, so they are not built here.)
+    /// </summary>
+    public sealed class PackMovementTests : IDisposable
+    {
+        private static readonly TransferWorkstationDTO Workstation = new TransferWorkstationDTO { Id = Guid.NewGuid(), TransferPointId = Guid.NewGuid(), TransferPointName = "Ward 7" };
+        private readonly ScreenKit _kit;
+
+        public PackMovementTests()
+        {
+            _kit = new ScreenKit(new[]
+            {
+                typeof(TransferReceivePackTrolleyViewModel), typeof(ConfirmDeliveryNoteReceiveViewModel), typeof(LookupsDataService),
+                typeof(TransferPrintViewModel), typeof(TransferPrintService), typeof(DirectPrintService), typeof(LocalReportDataService),
+                typeof(EmbeddedPrintService), typeof(EmbeddedPrintDisplayService), typeof(BarcodeService)
+            }, "PopupRegion");
+        }
+
+        public void Dispose()
+        {
+            _kit.Dispose();
+        }
+
+        private static ScanPackTransferReceiveDTO PackFor(Guid transferPoint, string code)
+        {
+            return new ScanPackTransferReceiveDTO
+            {
+                Status = ScanStatusEnum.Success,
+                SendToTransferPointId = transferPoint,
+                Pack = new PackTrackingTransferReceiveDTO { PackId = Guid.NewGuid(), UniqueCode = code, IsTrackable = true, Quantity = 1 }
+            };
+        }
+
+        [Fact]
+        public void ATrolleysPacksAreListedAndThoseForThisTransferPointAreReceived()
+        {
+            var trolleyId = Guid.NewGuid();
+            var here = PackFor(Workstation.TransferPointId, "PK1");
+            var elsewhere = PackFor(Guid.NewGuid(), "PK2");
+            StandInServer.SetAnswer<GetPacksForTransferReceiveByTrolleyRequest>(new TransferReceiveTrolleyResponse
+            {
+                IsSuccess = true,
+                Results = new ScanPackTransferReceiveTrolleyListDTO { Trolley = new TrolleyFullDTO { Description = "Trolley 4", AssociatedTransferPoints = new List<ForeignKeyItem>() }, InvoiceRef = "DN7", PacksToAdd = new List<ScanPackTransferReceiveDTO> { here, elsewhere }, FailedPacks = new List<PackBasicInfoDTO>() }
+            });
+            _kit.Settings(new Dictionary<SettingEnum, object> { { SettingEnum.FACILITY_ITEM_TRANSFERS_FRONT_DESK_RECEIVE_LOCATION_CHECK_ENABLED, true } });
+            ScanPackTransferReceiveTrolleyListDTO received = null;
+            _kit.Parts.Events.GetEvent<TransferReceiveTrolleyEvent>().Subscribe(r => received = r);
+
+            var trolley = (TransferReceivePackTrolleyViewModel)_kit.Open<ITransferReceivePackTrolleyViewModel>("PopupRegion", "TransferReceivePackTrolleyView", Workstation, "?id=" + trolleyId);
+
+            Assert.Equal(trolleyId, ScreenKit.Sent<GetPacksForTransferReceiveByTrolleyRequest>().Single().TrolleyId);
+            Assert.Equal("DN7", trolley.InvoiceRef);
+            Assert.Equal(2, trolley.Packs.Count);
+            Assert.Equal("Not all Items have this location as their default location", _kit.Notices.Single().Content);
+            Assert.True(trolley.ShowReceiveForCurrentLocButton);
+
+            trolley.ReceiveCurrentlocationCommand.Execute(null);
+
+            Assert.Same(here, received.PacksToAdd.Single());
+            Assert.Equal("Trolley 4", received.Trolley.Description);
+        }
+
+        [Fact]
+        public void ADeliveryNotesValidPacksAreReceivedAndTheUserIsToldWhenSomeAreForElsewhere()
+        {
+            var here = PackFor(Workstation.TransferPointId, "PK1");
+            var elsewhere = PackFor(Guid.NewGuid(), "PK2");
+            StandInServer.SetAnswer<GetPacksForTransferReceiveByInvoiceRequest>(new TransferReceiveScannedInvoiceResponse
+            {
+                IsSuccess = true,
+                Results = new ScanPackTransferReceiveListDTO
+                {
+                    ReferenceCode = "DN7",
+                    PacksToAdd = new List<ScanPackTransferReceiveDTO> { here, elsewhere },
+                    FailedPacks = new List<PackBasicInfoDTO> { new PackBasicInfoDTO { UniqueCode = "PK3", Comment = "Not despatched" } }
+                }
+            });
+            ScanPackTransferReceiveListDTO received = null;
+            _kit.Parts.Events.GetEvent<DeliveryNoteSelectionEvent>().Subscribe(r => received = r);
+
+            var note = (ConfirmDeliveryNoteReceiveViewModel)_kit.Open<IConfirmDeliveryNoteReceiveViewModel>("PopupRegion", "ConfirmDeliveryNoteReceiveView", Workstation, "?Notes=DN7");
+
+            Assert.Equal("DN7", ScreenKit.Sent<GetPacksForTransferReceiveByInvoiceRequest>().Single().ReferenceCode);
+            Assert.Equal(3, note.Packs.Count);
+            Assert.Contains(_kit.Notices, n => n.Content.ToString() == "Not all Items sent to this location");
+
+            note.ReceiveCommand.Execute(null);
+
+            Assert.Equal(new[] { here, elsewhere }, received.PacksToAdd);
+            Assert.Equal("DN7", received.ReferenceCode);
+        }
+
+        [Fact]
+        public void AnUnknownDeliveryNoteIsReportedAndNothingIsReceived()
+        {
+            StandInServer.SetAnswer<GetPacksForTransferReceiveByInvoiceRequest>(new TransferReceiveScannedInvoiceResponse { IsSuccess = false, FailureReason = "No delivery note DN9" });
+            var received = false;
+            _kit.Parts.Events.GetEvent<DeliveryNoteSelectionEvent>().Subscribe(r => received = true);
+
+            var note = (ConfirmDeliveryNoteReceiveViewModel)_kit.Open<IConfirmDeliveryNoteReceiveViewModel>("PopupRegion", "ConfirmDeliveryNoteReceiveView", Workstation, "?Notes=DN9");
+
+            var notice = _kit.Notices.Single();
+            Assert.Equal("Reference Check Failed", notice.Title);
+            Assert.Equal("No delivery note DN9", notice.Content);
+            Assert.Empty(note.Packs);
+            Assert.False(note.ShowReceiveAllButton);
+            Assert.False(received);
+        }
+
+        [Fact]
+        public void TheTransferNoteIsLoadedForPrintingAndShownOnScreenWhenNoPrinterIsChosen()
+        {
+            var transfer = new TransferDTO { Id = Guid.NewGuid(), UniqueCode = "TRF1", DeliveryCopies = 2 };
+            StandInServer.SetAnswer<GetTransferRequest>(new TransferResponse { Entity = transfer });
+            var note = new TransferPrintDTO { Transfer = new TransferDTO { Id = transfer.Id, SelectedPrinter = "Screen" } };
+            StandInServer.SetAnswer<GetTransferPrintRequest>(new TransferPrintResponse { IsSuccess = true, Entity = note });
+            var display = _kit.Parts.AddView("DisplayTransferNoteView");
+
+            var print = (TransferPrintViewModel)_kit.Open<ITransferPrintViewModel>("PopupRegion", "TransferPrintView", null, "?id=" + transfer.Id);
+            Assert.Equal(transfer.Id, ScreenKit.Sent<GetTransferRequest>().Single().EntityId);
+            Assert.Equal(2, print.DeliveryNoteCopies);
+
+            _kit.Parts.Get<ITransferPrintService>().PrintTransferNote(transfer.Id);
+
+            Assert.Equal(transfer.Id, ScreenKit.Sent<GetTransferPrintRequest>().Single().EntityId);
+            Assert.Equal("True", display.NavigatedTo.Single().Parameters["DataInContext"]);
+            Assert.Same(note, _kit.Parts.Regions.Regions["PopupRegion"].Context);
+        }
+    }
+}
