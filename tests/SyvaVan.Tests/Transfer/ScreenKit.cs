@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Drawing;
 using System.Linq;
+using Microsoft.Practices.Prism.Regions;
 using Microsoft.Reporting.WinForms;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
@@ -25,7 +26,12 @@ namespace SyvaVan.Tests.Transfer
         public ScreenKit(Type[] parts, params string[] regionNames)
         {
             StandInServer.Reset();
-            Parts = new ClientParts(parts, regionNames);
+            // The shell's popup region shows every popup opened, one over the other.
+            Parts = new ClientParts(parts, regionNames.Where(r => r != "PopupRegion").ToArray());
+            if (regionNames.Contains("PopupRegion"))
+            {
+                Parts.Regions.Regions.Add(new AllActiveRegion { Name = "PopupRegion" });
+            }
             Parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => Notices.Add(n));
             Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(c =>
             {
@@ -65,6 +71,7 @@ namespace SyvaVan.Tests.Transfer
             {
                 { SystemSettingEnum.DataGridPageSize, "25" },
                 { SystemSettingEnum.TransferGridRefreshRate, "300" },
+                { SystemSettingEnum.TRANSFER_GRID_REFRESH_RATE, "300" },
                 { SystemSettingEnum.SessionUserTimeout, "15" },
                 { SystemSettingEnum.IsLongDescription, "False" }
             };
