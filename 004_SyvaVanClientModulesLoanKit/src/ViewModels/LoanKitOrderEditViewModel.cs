@@ -83,6 +83,41 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
         private readonly InteractionRequest<Confirmation> _editLoanKitStatus;
         private readonly InteractionRequest<Confirmation> _printQuantityRequest;
 
+        [ImportingConstructor]
+        public LoanKitOrderEditViewModel(ILookupsDataService lookupsDataService, ISettingsService settingsService, ILoanKitDataService loanKitDataService, ILoanKitPrintService loanKitPrintService)
+        {
+            _lookupsDataService = lookupsDataService;
+            _loanKitDataService = loanKitDataService;
+            _settingsService = settingsService;
+            _loanKitPrintService = loanKitPrintService;
+
+            _isLongDescription = _settingsService.GetSystemSetting<bool>(SystemSettingEnum.IsLongDescription);
+
+            _addSetCommand = new DelegateCommand(AddSet, CanAddSet);
+            _editSetCommand = new DelegateCommand(EditSet, CanEditSet);
+            _removeSetCommand = new DelegateCommand(RemoveSet, CanRemoveSet);
+            _approveSetCommand = new DelegateCommand(ApproveSet, CanApproveSet);
+            _editPackCommand = new DelegateCommand(EditPack, CanEditPack);
+            _editPackContentsCommand = new DelegateCommand(EditPackContents, CanEditPackContents);
+            _itemActionCommand = new DelegateCommand(ItemAction, CanItemAction);
+            _imageAssignCommand = new DelegateCommand(AssignImage, CanAssignImage);
+            _imageManageCommand = new DelegateCommand(EditImage, CanEditImage);
+            _documentAssignCommand = new DelegateCommand(AssignDocument, CanAssignDocument);
+            _documentManageCommand = new DelegateCommand(EditDocument, CanEditDocument);
+            _videoAssignCommand = new DelegateCommand(AssignVideo, CanAssignVideo);
+            _videoManageCommand = new DelegateCommand(EditVideo, CanEditVideo);
+            _imageAndDocAssistCommand = new DelegateCommand(DocumentAssist, CanDocumentAssist);
+            _changeStatusCommand = new DelegateCommand(ChangeStatus);
+            _printTagLabelCommand = new DelegateCommand(PrintTagLabel, CanPrintTagLabel);
+            _printPaperworkCommand = new DelegateCommand(PrintPaperwork, CanPrintPaperwork);
+            _saveStayOpenCommand = new DelegateCommand(SaveAndStayOpen, CanSave);
+
+            _addEditSet = new InteractionRequest<Confirmation>();
+            _editLoanKitStatus = new InteractionRequest<Confirmation>();
+            _printQuantityRequest = new InteractionRequest<Confirmation>();
+            Validator = new Common.Validation.Loan.LoanKitValidator();
+        }
+
         #region Commands
         public ICommand AddSetCommand
         {
