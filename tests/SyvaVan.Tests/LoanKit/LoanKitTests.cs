@@ -49,7 +49,7 @@ namespace SyvaVan.Tests.LoanKit
             {
                 typeof(LoanKitModuleViewModel), typeof(LoanKitModuleFilterViewModel), typeof(LoanKitOrderAddViewModel),
                 typeof(LoanKitOrderEditViewModel), typeof(ApproveLoanKitViewModel), typeof(LoanKitOrderHistoryViewModel),
-                typeof(LoanKitDataService), typeof(LoanKitPrintService), typeof(LookupsDataService), typeof(CommonViewModel),
+                typeof(LoanKitDataService), typeof(LoanKitPrintService), typeof(LookupsDataService), typeof(CommonViewModel), typeof(MenuItemViewModel),
                 typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
                 typeof(EmbeddedPrintDisplayService), typeof(BarcodeService)
             }, "MainRegion", "PopupRegion");
@@ -87,6 +87,17 @@ namespace SyvaVan.Tests.LoanKit
                 user((Confirmation)e.Context);
                 e.Callback();
             };
+        }
+
+        [Fact]
+        public void WithoutTheLoanKitLicenceTheMenuDoesNotOpenTheOrderList()
+        {
+            var orders = _kit.Parts.AddView("LoanKitModuleView");
+
+            _kit.Parts.Get<IMenuItemViewModel>().ShowLoanKitCommand.Execute(null);
+
+            Assert.Empty(orders.NavigatedTo);
+            Assert.Equal("Module Not Licensed", _kit.Notices.Single().Title);
         }
 
         [Fact]

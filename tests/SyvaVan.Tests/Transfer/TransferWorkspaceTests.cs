@@ -34,7 +34,7 @@ namespace SyvaVan.Tests.Transfer
             _kit = new ScreenKit(new[]
             {
                 typeof(TransferViewModel), typeof(TransferMainViewModel), typeof(TransferDataService),
-                typeof(LookupsDataService), typeof(CommonViewModel)
+                typeof(LookupsDataService), typeof(CommonViewModel), typeof(MenuItemViewModel)
             }, "MainRegion", "TransferMainDisplayRegion", "PopupRegion");
             StandInServer.SetAnswer<GetTransferWorkstationRequest>(new TransferWorkstationResponse
             {
@@ -57,6 +57,18 @@ namespace SyvaVan.Tests.Transfer
         private TransferMainViewModel Main
         {
             get { return (TransferMainViewModel)_kit.Parts.Get<ITransferMainViewModel>(); }
+        }
+
+        [Fact]
+        public void WithoutTheTransferLicenceTheMenuDoesNotOpenTheWorkspace()
+        {
+            var workspace = _kit.Parts.AddView("TransferView");
+
+            _kit.Parts.Get<IMenuItemViewModel>().ShowTransferCommand.Execute(null);
+
+            Assert.Empty(workspace.NavigatedTo);
+            Assert.Equal("Module Not Licensed", _kit.Notices.Single().Title);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<GetTransferWorkstationRequest>());
         }
 
         [Fact]
