@@ -26,6 +26,7 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Loan;
+using SyvaVan.Common.TransferObjects.Report;
 using SyvaVan.Common.TransferObjects.Transfer;
 using SyvaVan.Tests.Transfer;
 using SyvaVanServer;
@@ -189,6 +190,9 @@ namespace SyvaVan.Tests.LoanKit
             Assert.False(edit.RemoveSetCommand.CanExecute(null));
             Assert.False(edit.ApproveSetCommand.CanExecute(null));
             Assert.False(edit.PrintPaperworkCommand.CanExecute(null));
+            set.ApprovalDate = DateTime.Today;
+            set.PackId = Guid.NewGuid();
+            Assert.False(edit.PrintTagLabelCommand.CanExecute(null));
         }
 
         [Fact]
@@ -245,6 +249,21 @@ namespace SyvaVan.Tests.LoanKit
 
             Assert.Equal(orderId, ScreenKit.Sent<GetLoanKitPaperworkRequest>().Single().EntityId);
             Assert.Equal("2", display.NavigatedTo.Single().Parameters["NumberOfCopies"]);
+        }
+
+        [Fact]
+        public void TheTrayTagsOfTheChosenPacksAreFetchedAndShownOnScreenWhenTheWorkstationHasNoTagPrinter()
+        {
+            var packId = Guid.NewGuid();
+            var tags = new List<PackTagLabelDTO> { new PackTagLabelDTO() };
+            StandInServer.SetAnswer<GetPackTagLabelRequest>(new PackTagLabelResponse { IsSuccess = true, Entities = tags });
+            var display = _kit.Parts.AddView("DisplayTrayTagView");
+
+            _kit.Parts.Get<ILoanKitPrintService>().DisplayTagLabels(new[] { packId }, 3);
+
+            Assert.Equal(new[] { packId }, ScreenKit.Sent<GetPackTagLabelRequest>().Single().PackIds);
+            Assert.Equal("3", display.NavigatedTo.Single().Parameters["NumberOfCopies"]);
+            Assert.Same(tags, _kit.Parts.Regions.Regions["PopupRegion"].Context);
         }
 
         [Fact]

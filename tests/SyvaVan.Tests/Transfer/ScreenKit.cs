@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Drawing;
 using System.Linq;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Reporting.WinForms;
 using SyvaVan.Client.Infrastructure.Events;
@@ -137,6 +138,12 @@ namespace SyvaVan.Tests.Transfer
 
         public void Dispose()
         {
+            // The screens are closed, so no refresh timer of theirs outlives the test.
+            foreach (var screen in Parts.Regions.Regions.SelectMany(r => r.Views.Cast<object>()).OfType<IActiveAware>())
+            {
+                screen.IsActive = false;
+            }
+
             Parts.Get<ISettingsService>().ClearSettingsCache();
             StandInServer.Reset();
         }
