@@ -2,13 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Printing.DataServices;
 using SyvaVan.Client.Modules.Printing.Services;
 using SyvaVan.Client.Modules.Transfer.Events;
 using SyvaVan.Client.Modules.Transfer.Services;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Transfer;
+using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Transfer;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Despatch;
@@ -20,10 +23,11 @@ using Xunit;
 namespace SyvaVan.Tests.Transfer
 {
     /// <summary>
-    /// The popups the receive, deliver and transfer screens open: a trolley's or a delivery
-    /// note's packs checked against this transfer point, and the transfer note printed after a
-    /// transfer. (The receive, deliver, transfer, return and trolley load screens themselves set
-    /// WPF colour converters as they are built, so they are not built here.)
+    /// The popups around the receive, deliver and transfer screens: the next transfer point
+    /// chosen before a transfer, a trolley's or a delivery note's packs checked against this
+    /// transfer point, and the transfer note printed. (The receive, deliver, transfer, return and
+    /// trolley load screens themselves set WPF colour converters as they are built, so they are
+    /// not built here.)
     /// </summary>
     public sealed class PackMovementTests : IDisposable
     {
@@ -35,6 +39,7 @@ namespace SyvaVan.Tests.Transfer
             _kit = new ScreenKit(new[]
             {
                 typeof(TransferReceivePackTrolleyViewModel), typeof(ConfirmDeliveryNoteReceiveViewModel), typeof(LookupsDataService),
+                typeof(SelectTransferPointViewModel),
                 typeof(TransferPrintViewModel), typeof(TransferPrintService), typeof(DirectPrintService), typeof(LocalReportDataService),
                 typeof(EmbeddedPrintService), typeof(EmbeddedPrintDisplayService), typeof(BarcodeService)
             }, "PopupRegion");
@@ -129,6 +134,30 @@ namespace SyvaVan.Tests.Transfer
             Assert.Empty(note.Packs);
             Assert.False(note.ShowReceiveAllButton);
             Assert.False(received);
+        }
+
+        [Fact]
+        public void TransferringOnFirstPicksAnotherTransferPointThenOpensTheTransferScreenForIt()
+        {
+            var onward = new ForeignKeyItem(Guid.NewGuid(), "Theatres", true);
+            StandInServer.SetAnswer<GetAllTransferPointsAssociatedToTransferModuleTransferPointDisplayLevelRequest>(new TransferPointListResponse
+            {
+                Entities = new List<ForeignKeyItem> { new ForeignKeyItem(Workstation.TransferPointId, "Ward 7", true), onward }
+            });
+            var transferScreen = _kit.Parts.AddView("TransferTransferPackView");
+            var select = _kit.Open<ISelectTransferPointViewModel>("PopupRegion", "SelectTransferPointView", Workstation,
+                "?SelectionType=Transfer&FunctionType=TransferOnwards&ThisTP=" + Workstation.TransferPointId);
+            var screen = (SelectTransferPointViewModel)select;
+
+            Assert.Equal(new[] { onward }, screen.TransferPointList);
+            Assert.False(screen.OKCommand.CanExecute(null));
+            screen.TransferPointId = onward.Id;
+            screen.OKCommand.Execute(null);
+
+            var opened = transferScreen.NavigatedTo.Single().Parameters;
+            Assert.Equal(onward.Id.ToString(), opened["id"]);
+            Assert.Equal("Theatres", opened["TPName"]);
+            Assert.Same(Workstation, _kit.Parts.Regions.Regions["PopupRegion"].Context);
         }
 
         [Fact]
