@@ -214,6 +214,38 @@ namespace SyvaVan.Tests.LoanKit
         }
 
         [Fact]
+        public void ANewOrderIsMarkedCompleteOnlyOnceEveryDetailTheOrderNeedsIsGiven()
+        {
+            var add = (LoanKitOrderAddViewModel)_kit.Open<ILoanKitOrderAddViewModel>("PopupRegion", "LoanKitOrderAddView");
+            EditLoanKitStatusData offered = null;
+            string shown = null;
+            Answer(add.EditLoanKitStatus, dialog =>
+            {
+                offered = (EditLoanKitStatusData)dialog.Content;
+                shown = offered.Selected;
+                offered.Selected = offered.Statuses.Single();
+                dialog.Confirmed = true;
+            });
+            add.Description = "Hip set";
+            add.ReasonForLoanId = Guid.NewGuid();
+            add.SupplierId = Guid.NewGuid();
+            add.ExternalReference = "EXT1";
+            add.RequiredDate = DateTime.Today;
+            add.PONumber = "PO1";
+            add.ExpectedReturnDate = DateTime.Today.AddDays(7);
+            add.TransferPointId = TransferPoint;
+            Assert.False(add.ChangeStatusCommand.CanExecute(null));
+
+            add.TheatreDate = DateTime.Today.AddDays(1);
+            add.ChangeStatusCommand.Execute(null);
+
+            Assert.Equal("Not complete", shown);
+            Assert.Equal(new[] { "Complete" }, offered.Statuses);
+            Assert.Equal(LoanKitStatusEnum.Complete, add.Status);
+            Assert.Equal("Complete", add.StatusDescription);
+        }
+
+        [Fact]
         public void ApprovingASetSearchesPacksWithTheirLoanKitsAndShowsTheChosenPacksItems()
         {
             var order = new LoanKitFullDTO { Id = Guid.NewGuid(), Packs = new List<LoanKitPackDTO> { new LoanKitPackDTO { Id = Guid.NewGuid() } } };
