@@ -13,12 +13,8 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.StorageCabinet.Events;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Requests.Administration;
-using SyvaVan.Common.Requests.Location;
 using SyvaVan.Common.Requests.StorageCabinet;
 using SyvaVan.Common.Requests.Washer;
-using SyvaVan.Common.Responses.Administration;
-using SyvaVan.Common.Responses.Location;
 using SyvaVan.Common.Responses.StorageCabinet;
 using SyvaVan.Common.Responses.Washer;
 using SyvaVan.Common.TransferObjects;
@@ -279,7 +275,7 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
 
         private void ExtraProcessFailedCheck(Action passedCallback)
         {
-            if (Model.Status == StorageCabinetStatusEnum.StorageCabinetExtraProcessFailedAbandoned)
+            if (Model.Status == TrackedEntityStatusEnum.StorageCabinetExtraProcessFail)
             {
                 StringBuilder message = new StringBuilder();
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
-using SyvaVan.Client.Infrastructure.ApplicationTypes;
+using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Interactivity;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ValueConverters;

@@ -87,7 +87,7 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
             if (cabinetHeader.NoOfActiveSessions != 0) { return false; }
 
             //if cabinet failed extra process -> can't do
-            if (cabinetHeader.Status == StorageCabinetStatusEnum.StorageCabinetExtraProcessFailedAbandoned) { return false; }
+            if (cabinetHeader.Status == TrackedEntityStatusEnum.StorageCabinetExtraProcessFail) { return false; }
 
             return true;
         }
@@ -123,7 +123,7 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
 
         private Boolean AcceptButtonClick(StorageCabinetHeaderDTO cabinet)
         {
-            if (cabinet.Status == StorageCabinetStatusEnum.StorageCabinetLoaded)
+            if (cabinet.Status == TrackedEntityStatusEnum.StorageCabinetLoaded)
             {
                 return false; //unload
             }
