@@ -283,7 +283,7 @@ namespace SyvaVan.Client.Modules.WashRoom.Services
 
         private void PrintLabelControl(MainLabelDataSourceDTO data)
         {
-            this.DirectPrintService.PrintLabelCollection(data, base.PrinterService.DefaultLabelPrinter, _noOfMainLabels, _noOfSecondaryLabels, _noOfHeavyLabel, _noOfPriorityLabel, _noOfFreeFormatLabel, _noOfMissingItemLabel, _hasItemActionLabels);
+            this.DirectPrintService.PrintLabelCollection(data, base.PrinterService.DefaultLabelPrinter, _noOfMainLabels, _noOfSecondaryLabels, _noOfHeavyLabel, _noOfPriorityLabel, _noOfFreeFormatLabel, _noOfMissingItemLabel, _hasItemActionLabels, false);
         }
 
         private void PrintMultiChecklistControl(MainLabelDataSourceDTO baseData, int fromLotNumber)
@@ -294,7 +294,7 @@ namespace SyvaVan.Client.Modules.WashRoom.Services
 
         private void PrintMultiLabelControl(MainLabelDataSourceDTO baseData, int fromLotNumber)
         {
-            this.DirectPrintService.PrintLabelCollectionMultiLot(baseData, base.PrinterService.DefaultLabelPrinter, fromLotNumber, _noOfMainLabels, _noOfSecondaryLabels, _noOfHeavyLabel, _noOfPriorityLabel, _noOfFreeFormatLabel, _noOfMissingItemLabel, _hasItemActionLabels);
+            this.DirectPrintService.PrintLabelCollectionMultiLot(baseData, base.PrinterService.DefaultLabelPrinter, fromLotNumber, _noOfMainLabels, _noOfSecondaryLabels, _noOfHeavyLabel, _noOfPriorityLabel, _noOfFreeFormatLabel, _noOfMissingItemLabel, _hasItemActionLabels, false);
         }
     }
 }

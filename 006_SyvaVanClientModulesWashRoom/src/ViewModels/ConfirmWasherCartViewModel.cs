@@ -5,7 +5,6 @@ using System.Linq;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.ViewModel;
-using SyvaVan.Client.Infrastructure.Constants;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.WashRoom.Events;
@@ -13,7 +12,6 @@ using SyvaVan.Common.Requests.Washer;
 using SyvaVan.Common.Responses.Washer;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Washer;
-using SyvaVan.Common.TransferObjects.Work;
 
 namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 {

@@ -396,7 +396,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             // The popup gets its own new filter object, not the Filter field, so later changes to
             // Filter do not reach the popup.
             this.NavigateToView("PopupRegion", "ScanPackLookUpView",
-                           context: new ScanPackLookUpFilterDTO { IsTrackable = false, SetCycleId = null });
+                           parameter: new ScanPackLookUpFilterDTO { IsTrackable = false });
         }
         /// <summary>
         /// Get result from pop-up

@@ -19,7 +19,6 @@ using SyvaVan.Client.Modules.WashRoom.Services;
 using SyvaVan.Common.TransferObjects;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using SyvaVan.Client.Infrastructure.Validation;
 using SyvaVan.Common.Validation;
 using Microsoft.Practices.Prism.ViewModel;
 using SyvaVan.Client.Infrastructure.ViewModels;

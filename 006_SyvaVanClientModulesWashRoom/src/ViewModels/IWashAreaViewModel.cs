@@ -1,10 +1,8 @@
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Navigation;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.WashRoom.Services;
-using SyvaVan.Client.ViewModels.ViewModels;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 

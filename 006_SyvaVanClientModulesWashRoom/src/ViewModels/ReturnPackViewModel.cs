@@ -25,7 +25,6 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
     using SyvaVan.Client.Modules.Washer.Events;
     using SyvaVan.Common;
     using SyvaVan.Common.Enums;
-    using SyvaVan.Common.Packing;
     using SyvaVan.Common.Requests.Admin;
     using SyvaVan.Common.Requests.Core;
     using SyvaVan.Common.Requests.Despatch;
@@ -358,7 +357,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 UniqueCode = SelectedPack.UniqueCode,
                 Description = SelectedPack.Description
             };
-            NavigateToView(DefaultRegionNames.PopupRegion, "WashAreaPatientIdAddEditView", null, addEdit);
+            NavigateToView(RegionNames.PopupRegion, "WashAreaPatientIdAddEditView", null, addEdit);
         }
 
         /// <summary>
@@ -820,8 +819,8 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             dto.PackLot = scanPack.Pack.Lot.ToString();
             SoundPlayerService.PlaySound("Failure.wav");
             EventAggregator.GetEvent<WarningEvent>().Subscribe(WarningConfirmed);
-            RegionManager.Regions[DefaultRegionNames.PopupRegion].Context = dto;
-            RegionManager.RequestNavigate(DefaultRegionNames.PopupRegion.ToString(), "WarningView".ToString());
+            RegionManager.Regions[RegionNames.PopupRegion].Context = dto;
+            RegionManager.RequestNavigate(RegionNames.PopupRegion.ToString(), "WarningView".ToString());
         }
 
         /// <summary>
@@ -1056,7 +1055,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                             UniqueCode = result.Pack.UniqueCode,
                             Description = result.Pack.Description
                         };
-                        NavigateToView(DefaultRegionNames.PopupRegion, "WashAreaPatientIdAddEditView", null, addEdit);
+                        NavigateToView(RegionNames.PopupRegion, "WashAreaPatientIdAddEditView", null, addEdit);
                     }
                     else
                     {
@@ -1200,7 +1199,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             var unique = new QuickScanDTO { UserPrompt = "Please enter the Delivery Note reference", ScanValue = string.Empty };
 
             EventAggregator.GetEvent<QuickScanValueEvent>().Subscribe(InvoiceSelected);
-            NavigateToView(DefaultRegionNames.PopupRegion, "QuickScanView", null, unique);
+            NavigateToView(RegionNames.PopupRegion, "QuickScanView", null, unique);
         }
 
         private void InvoiceSelected(QuickScanDTO dto)
@@ -1253,7 +1252,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             }
 
             EventAggregator.GetEvent<ReturnConfirmPacksEvent>().Subscribe(OnInvoiceConfirmPacks);
-            NavigateToView(DefaultRegionNames.PopupRegion, "ReturnConfirmPacksView", null, results);
+            NavigateToView(RegionNames.PopupRegion, "ReturnConfirmPacksView", null, results);
         }
 
         private void OnInvoiceConfirmPacks(ReturnPackResultListDTO results)
@@ -1343,7 +1342,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             var unique = new QuickScanDTO { UserPrompt = "Please scan the Trolley barcode", ScanValue = string.Empty, ButtonText = "Select Despatch Trolley" };
 
             EventAggregator.GetEvent<QuickScanValueEvent>().Subscribe(ScanTrolleySelected);
-            NavigateToView(DefaultRegionNames.PopupRegion, "QuickScanWithButtonView", null, unique);
+            NavigateToView(RegionNames.PopupRegion, "QuickScanWithButtonView", null, unique);
         }
 
         private void ScanTrolleySelected(QuickScanDTO dto)
@@ -1562,7 +1561,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
             EventAggregator.GetEvent<ReturnConfirmPacksEvent>().Subscribe(OnTrolleyContentsResponse);
 
-            NavigateToView(DefaultRegionNames.PopupRegion, "ReturnConfirmPacksView", null, results);
+            NavigateToView(RegionNames.PopupRegion, "ReturnConfirmPacksView", null, results);
         }
 
         private void OnTrolleyContentsResponse(ReturnPackResultListDTO results)
@@ -1704,8 +1703,8 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             }
             SoundPlayerService.PlaySound("Failure.wav");
             EventAggregator.GetEvent<TrolleyWarningEvent>().Subscribe(TrolleyWarningConfirmed);
-            RegionManager.Regions[DefaultRegionNames.PopupRegion].Context = warning;
-            RegionManager.RequestNavigate(DefaultRegionNames.PopupRegion.ToString(), "TrolleyWarningView".ToString());
+            RegionManager.Regions[RegionNames.PopupRegion].Context = warning;
+            RegionManager.RequestNavigate(RegionNames.PopupRegion.ToString(), "TrolleyWarningView".ToString());
         }
 
         /// <summary>

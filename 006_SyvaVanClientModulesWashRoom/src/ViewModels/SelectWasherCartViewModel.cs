@@ -240,7 +240,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                                                         // listed. Other carts still come back from the
                                                         // server but are filtered out here.
                                                         WasherCarts = new ObservableCollection<WasherCartHeaderDTO>(
-                                                            response.Entities.Where(wc => wc.Status == Common.Enums.WasherCartStatusEnum.Activated
+                                                            response.Entities.Where(wc => wc.Status == Common.Enums.TrackedEntityStatusEnum.WasherCartLoaded
                                                                 && wc.NoOfActiveSessions == 0).ToList());
                                                     });
         }

@@ -179,11 +179,11 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             {
                 foreach (var washerHeaderDto in washers)
                 {
-                    if (washerHeaderDto.Status == TriggerWasherStatus.ProcessingExtraTask)
+                    if (washerHeaderDto.Status == TrackedEntityStatusEnum.WasherExtraProcessProcessing)
                     {
                         washerHeaderDto.Name += " (Processing)";
                     }
-                    else if (washerHeaderDto.Status == TriggerWasherStatus.FailedExtraWasherTask)
+                    else if (washerHeaderDto.Status == TrackedEntityStatusEnum.WasherExtraProcessFail)
                     {
                         washerHeaderDto.Name += " (Failed)";
                     }

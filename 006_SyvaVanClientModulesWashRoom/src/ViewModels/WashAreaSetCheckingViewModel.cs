@@ -16,7 +16,7 @@ using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Requests.Washer;
 using SyvaVan.Common.Requests.Core;
-
+using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Inventory;

@@ -401,7 +401,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 AddedPackIds = _alreadyAddedPackIds
             };
 
-            NavigateToView("PopupRegion", "ScanPackLookUpView", param: filterDto);
+            NavigateToView("PopupRegion", "ScanPackLookUpView", parameter: filterDto);
         }
 
         /// <summary>

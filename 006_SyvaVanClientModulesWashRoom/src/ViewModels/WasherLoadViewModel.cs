@@ -25,7 +25,6 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 	using SyvaVan.Client.Infrastructure.ValueConverters;
 	using SyvaVan.Client.Infrastructure.ViewModels;
 	using SyvaVan.Client.Modules.WashRoom.Events;
-	using SyvaVan.Common.Resources;
     using SyvaVan.Common.Requests;
     using SyvaVan.Common.Requests.Admin;
     using SyvaVan.Common.Requests.Core;
@@ -1853,7 +1852,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 			var allWashCarts = new ObservableCollection<WasherCartHeaderDTO>(
 				DataService.DispatchRequest<GetAllWasherCartRequest, WasherCartListResponse>(
 				new GetAllWasherCartRequest()).Entities.Where(
-				wc => wc.Status == WasherCartStatusEnum.Active 
+				wc => wc.Status == TrackedEntityStatusEnum.WasherCartLoaded 
 				&& wc.NoOfActiveSessions == 0).ToList());
 			if (allWashCarts != null && allWashCarts.Count > 0)
 			{

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Regions;
 using SyvaVan.Client.Modules.WashRoom.ViewModels;
 
 namespace SyvaVan.Client.Modules.WashRoom.Views
