@@ -6,8 +6,6 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.StockModuleManagement.Services;
-using SyvaVan.Common.Events;
-using SyvaVan.Common.Requests.CrossModule;
 using SyvaVan.Common.Requests.Stock;
 using SyvaVan.Common.Responses.Stock;
 using SyvaVan.Common.TransferObjects;
@@ -16,7 +14,6 @@ using SyvaVan.Common.Validation.Stock;
 using SyvaVan.Common.Validation.Stock.CustomValidation;
 using Microsoft.Practices.Prism.Events;
 using SyvaVan.Common.Enums;
-using Common.TransferObjects.Partials;
 
 #endregion
 

@@ -131,7 +131,7 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
             {
                 // Sorted by Description so the dropdown lists sites alphabetically.
                 _siteLocationList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
-            });
+            }, false);
         }
 
         /// <summary>

@@ -158,7 +158,7 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
                 {
                     if (confirmed) GetTransferPoint(response.SelectedValue);
                 });
-            });
+            }, false);
         }
 
         private void GetTransferPoint(Guid id)
@@ -238,7 +238,7 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
                 {
                     if (confirmed) GetTheatre(response.SelectedValue);
                 });
-            });
+            }, false);
         }
 
         private void GetTheatre(Guid id)

@@ -7,7 +7,6 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Regions;
     using SyvaVan.Client.Infrastructure.ViewModels;
-    using SyvaVan.Client.Modules.StockModuleManagement.SearchQuery;
     using SyvaVan.Common.Enums;
     using SyvaVan.Common.Requests.Admin;
     using SyvaVan.Common.Responses;

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
-using SyvaVan.Client.Infrastructure.Events.Base;
-using SyvaVan.Client.Infrastructure.Misc;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Infrastructure.Views.Misc;
 using SyvaVan.Client.Modules.StockModuleManagement.Services;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Admin;

@@ -5,8 +5,6 @@ using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using Common.TransferObjects.Partials;
-using SyvaVan.Common.Requests.CrossModule;
 using SyvaVan.Common.Requests.Stock;
 using SyvaVan.Common.Responses.Stock;
 using SyvaVan.Common.TransferObjects;
@@ -14,7 +12,6 @@ using SyvaVan.Common.TransferObjects.Stock;
 using SyvaVan.Common.Validation.Stock;
 using SyvaVan.Common.Validation.Stock.CustomValidation;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Reflection;
 using FluentValidation;
 
 #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using System.ComponentModel.Composition;
 
@@ -10,7 +11,6 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Stock;
 using SyvaVan.Common.Responses.Stock;
-using ErrorManagement;
 
 namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
 {
@@ -62,7 +62,7 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
         {
             // The live Filter object is passed, so edits in the popup change this screen's filter
             // directly.
-            NavigateToView("PopupRegion", "StockManufacturerFilterView", parameters: Filter);
+            NavigateToView("PopupRegion", "StockManufacturerFilterView", parameter: Filter);
         }
 
         #region Add

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Entities;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Inventory;

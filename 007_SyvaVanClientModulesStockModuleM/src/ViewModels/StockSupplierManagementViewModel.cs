@@ -4,10 +4,10 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
     using System.ComponentModel.Composition;
     using System.Windows.Input;
 
+    using Microsoft.Practices.Prism;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Regions;
     using SyvaVan.Client.Infrastructure.ViewModels;
-    using SyvaVan.Client.Modules.StockModuleManagement.SearchQuery;
     using SyvaVan.Common.Enums;
     using SyvaVan.Common.Requests.Stock;
     using SyvaVan.Common.Responses;

@@ -1,0 +1,14 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Stock;
+
+namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
+{
+    /// <summary>
+    /// The stock item filter screen, as its view imports it.
+    /// </summary>
+    public interface IStockItemFilterViewModel : IEditFilterSearchViewModel<StockItemFilterDTO>
+    {
+    }
+}

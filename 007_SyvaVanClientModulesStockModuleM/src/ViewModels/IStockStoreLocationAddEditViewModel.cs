@@ -1,0 +1,15 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Stock;
+
+namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
+{
+    /// <summary>
+    /// The stock store location add edit screen, as its view imports it.
+    /// </summary>
+    public interface IStockStoreLocationAddEditViewModel : IAddEditViewModel<StoreLocationFullDTO>
+    {
+    }
+}
