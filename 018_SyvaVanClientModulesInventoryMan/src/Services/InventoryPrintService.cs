@@ -10,6 +10,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.Services
     using Client.Infrastructure.ViewModels;
     using Common.Requests.Admin;
     using Common.Requests.Report;
+    using Common.Responses;
     using Common.Responses.Admin;
     using Common.Responses.Report;
     using Common.Validation;

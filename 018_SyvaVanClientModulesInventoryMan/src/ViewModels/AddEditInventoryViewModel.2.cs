@@ -9,12 +9,9 @@ using System.Windows.Controls;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.Data;
 using SyvaVan.Client.Infrastructure.Models;
-using SyvaVan.Client.Infrastructure.Printing;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.ExtensionMethods;
 using SyvaVan.Common.TransferObjects.Inventory;
 
 namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels

@@ -5,14 +5,7 @@ using System.Linq;
 using System.ComponentModel.Composition;
 using System.Linq.Expressions;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Common.Domain.Helpers;
-using SyvaVan.Common.Domain.Validation.Codes;
-using SyvaVan.Common.Resources.Strings;
-using SyvaVan.Common.TransferObjects.Base;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Client.Infrastructure.DataService;
-using SyvaVan.Client.Infrastructure.Enums;
-using SyvaVan.Client.Infrastructure.Events.WCF;
 using SyvaVan.Client.Infrastructure.ViewModels;
 
 using Microsoft.Practices.Prism.Commands;

@@ -13,18 +13,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
     using Microsoft.Practices.Prism;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Regions;
-    using SyvaVan.Client.Data;
     using SyvaVan.Client.Infrastructure;
-    using SyvaVan.Client.Infrastructure.Commands;
     using SyvaVan.Client.Infrastructure.Extensions;
     using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Client.Infrastructure.ViewModels;
-    using SyvaVan.Client.Models;
-    using SyvaVan.Client.Modules.CrossModule.Commands;
-    using SyvaVan.Client.Modules.CrossModule.Extensions;
     using SyvaVan.Client.Modules.CrossModule.ViewModels;
-    using SyvaVan.Client.Modules.InventoryManagement.Behaviors;
-    using SyvaVan.Client.Modules.InventoryManagement.Policies;
     using SyvaVan.Common;
     using SyvaVan.Common.Enums;
     using SyvaVan.Common.Exceptions;
@@ -37,8 +30,6 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
     #region Public Implementation
     //----------------------------------------------------------------------------------------------------------
-    [Export(typeof(IAddEditInventoryViewModel))]
-    [RegionMemberLifetime(KeepAlive = false)]
     public sealed partial class AddEditInventoryViewModel : AddEditRecordViewModel<PackFullDTO>, IAddEditInventoryViewModel, IPackItemTypeDependent
     {
         public ObservableCollection<LookupHeaderDTO> PackSterileMethods
@@ -378,7 +369,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         private void FindNextAvailableUserCode(LookupDTO packType)
         {
             var request = new GetNextUserCodeRequest { UserCodeType = packType.Name.Value, TransferPointId = DefaultTransferPointId };
-            this.DataService.DispatchRequest(request, (response) =>
+            this.DataService.DispatchRequest<GetNextUserCodeRequest, ScanCodeResponse>(request, (response) =>
             {
 
                 if (response.IsSuccess)
@@ -426,7 +417,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         private void FindNextAvailableGIAICode()
         {
             var request = new GetNextGIAICodeRequest();
-            this.DataService.DispatchRequest(request, (response) =>
+            this.DataService.DispatchRequest<GetNextGIAICodeRequest, ScanCodeResponse>(request, (response) =>
             {
                 if (response.IsSuccess)
                 {
@@ -734,7 +725,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         {
             if (_isViewVersion)
             {
-                DataService.DispatchRequest(new GetPackVersionRequest { EntityId = id }, response =>
+                DataService.DispatchRequest<GetPackVersionRequest, PackResponse>(new GetPackVersionRequest { EntityId = id }, response =>
                 {
                     Model = response.Entity;
                     SetViewValues();

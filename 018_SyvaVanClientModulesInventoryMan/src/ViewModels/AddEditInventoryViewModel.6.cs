@@ -11,7 +11,6 @@ using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Requests.Common;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects;

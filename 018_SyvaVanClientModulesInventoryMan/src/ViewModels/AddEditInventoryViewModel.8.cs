@@ -284,7 +284,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     },
                     (transferPointId, addToList) =>
                     {
-                        DataService.DispatchRequest(new GetTransferPointRequest { EntityId = transferPointId },
+                        DataService.DispatchRequest<GetTransferPointRequest, SyvaVan.Common.Responses.Admin.TransferPointResponse>(new GetTransferPointRequest { EntityId = transferPointId },
                             (response) =>
                             {
                                 // Location becomes the item's description, so a transfer point
@@ -355,7 +355,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     },
                     (supplierId, addToList) =>
                     {
-                        DataService.DispatchRequest(new GetSupplierRequest { EntityId = supplierId },
+                        DataService.DispatchRequest<GetSupplierRequest, SyvaVan.Common.Responses.Admin.SupplierResponse>(new GetSupplierRequest { EntityId = supplierId },
                             (response) =>
                             {
                                 // ToForeignKeyItem puts the fetched supplier into the same shape

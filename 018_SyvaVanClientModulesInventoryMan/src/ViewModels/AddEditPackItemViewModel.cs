@@ -24,9 +24,6 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
     using SyvaVan.Common.TransferObjects.Inventory;
     using SyvaVan.Common.Validation.Inventory;
     using SyvaVan.Common.Validation.Inventory.CustomValidation;
-    using SyvaVan.Common.ValueObjects;
-    using SyvaVan.Client.Infrastructure.Controllers;
-    using SyvaVan.Common.Services.DataVerification;
 
     [Export(typeof(IAddEditPackItemViewModel))]
     [RegionMemberLifetime(KeepAlive = false)]
@@ -371,7 +368,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         private void InitItemHeaderLookUp()
         {
-            PackItemHeaderLookupsLoaded(_lookupDataService.GetPackItemHeaderLookups().ToList());
+            _lookupDataService.GetAllPackItemHeaders(list => PackItemHeaderLookupsLoaded(list.ToList()), false);
         }
 
         private void PackItemHeaderLookupsLoaded(IList<LookupHeaderDTO> list)

@@ -17,7 +17,6 @@ using SyvaVan.Client.Infrastructure.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using System.Collections.ObjectModel;
 using System.Windows;
-using SyvaVan.Common.Statics;
 using SyvaVan.Client.Infrastructure.Interactivity;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Inventory;

@@ -355,7 +355,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
             if (Model.IsPatientNumberRequired)
             {
-                NavigateToView("PopupRegion", "DuplicateInventoryPatientListView", uriQuery: null, additionalInfo: Model);
+                NavigateToView("PopupRegion", "DuplicateInventoryPatientListView", query: null, parameter: Model);
             }
             else
             {
@@ -365,7 +365,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 // saving here.
                 if (Model.IsTrackable && (_settingsService.GetBooleanSetting(SettingEnum.TrackAllGIAndItemLifecycles) || _settingsService.GetBooleanSetting(SettingEnum.RecordGIAndItemMovement)) && !Model.AutoAssignGIAICode)
                 {
-                    NavigateToView("PopupRegion", "DuplicateInventoryGIAIListView", uriQuery: null, additionalInfo: Model);
+                    NavigateToView("PopupRegion", "DuplicateInventoryGIAIListView", query: null, parameter: Model);
                 }
                 else
                 {

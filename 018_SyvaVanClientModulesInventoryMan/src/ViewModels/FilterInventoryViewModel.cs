@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.Commands;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.InventoryManagement.Services;

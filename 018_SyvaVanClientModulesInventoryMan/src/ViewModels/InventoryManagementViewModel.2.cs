@@ -6,21 +6,15 @@ using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.Messages;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Modules.CrossModule.Constants;
-using SyvaVan.Client.Modules.CrossModule.Interfaces;
-using SyvaVan.Client.Modules.InventoryManagement.Constants;
 using SyvaVan.Client.Modules.InventoryManagement.Services;
-using SyvaVan.Client.Modules.UserRoleManagement.Services;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.TransferObjects.Quality;
 using SyvaVan.Common.Validation;
 
 namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels

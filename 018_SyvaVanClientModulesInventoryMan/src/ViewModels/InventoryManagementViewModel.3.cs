@@ -14,11 +14,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
     using Microsoft.Practices.Prism.Regions;
     using Microsoft.Practices.Prism.Commands;
 
-    using SyvaVan.Client.Infrastructure.Enums;
     using SyvaVan.Client.Infrastructure.ViewModels;
     using SyvaVan.Common.Enums;
     using SyvaVan.Common.TransferObjects.Inventory;
-    using SyvaVan.Client.Infrastructure.Security;
     using SyvaVan.Client.Infrastructure.Services;
 
     #endregion

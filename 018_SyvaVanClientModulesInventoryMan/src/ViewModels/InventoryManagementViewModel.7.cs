@@ -10,27 +10,19 @@ using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Exporter;
-using SyvaVan.Common.Printing;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Bookings;
-using SyvaVan.Common.Requests.Edi;
 using SyvaVan.Common.Requests.Inventory;
-using SyvaVan.Common.Requests.Orders;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Bookings;
-using SyvaVan.Common.Responses.Edi;
 using SyvaVan.Common.Responses.Inventory;
-using SyvaVan.Common.Responses.Orders;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.Utils;
 
 namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
-	[Export(typeof(IInventoryManagementViewModel))]
-	[RegionMemberLifetime(KeepAlive = false)]
 	public sealed partial class InventoryManagementViewModel : SearchResultsViewModel<PackFilterDTO, InventoryGridDTO>, IInventoryManagementViewModel {
 	    /// <summary>
 	    /// No search runs on load. Results appear only once a filter is applied through

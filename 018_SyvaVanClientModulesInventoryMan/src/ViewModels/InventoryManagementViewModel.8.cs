@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.Enums;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Interactivity;
 using SyvaVan.Client.Infrastructure.Services;
@@ -21,7 +20,6 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.Utility;
 
 namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 {

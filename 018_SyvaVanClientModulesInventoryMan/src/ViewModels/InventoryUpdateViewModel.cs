@@ -17,13 +17,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
     using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
     using Microsoft.Practices.Prism.Regions;
     using SyvaVan.Client.Infrastructure;
-    using SyvaVan.Client.Infrastructure.Constants;
     using SyvaVan.Client.Infrastructure.Interactivity;
     using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Client.Infrastructure.ViewModels;
     using SyvaVan.Client.Modules.InventoryManagement.Services;
     using SyvaVan.Common;
-    using SyvaVan.Common.Constants;
     using SyvaVan.Common.Enums;
     using SyvaVan.Common.Requests;
     using SyvaVan.Common.Requests.Inventory;
@@ -2221,7 +2219,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         protected override FluentValidation.Results.ValidationResult Validate()
         {
-            return Validator.Validate(Model, null, ValidationLevel.Error.ToString());
+            return Validator.Validate(Model, (FluentValidation.Internal.IValidatorSelector)null, ValidationLevel.Error.ToString());
         }
 
         private void SetSLASettings()

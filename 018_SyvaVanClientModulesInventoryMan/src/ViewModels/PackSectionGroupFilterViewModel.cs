@@ -173,9 +173,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         {
             base.InitViewData();
 
-            // Groups are shown in lookup SortOrder; the busy indicator is suppressed for this
-            // load.
-            this._dataService.GetAllPackSectionGroups(list => GetAvailableGroups(new ObservableCollection<LookupHeaderDTO>(list.OrderBy(l=> l.SortOrder))), showBusyIndicator: false);
+            // Groups are shown in lookup SortOrder; only active groups are loaded.
+            this._dataService.GetAllPackSectionGroups(list => GetAvailableGroups(new ObservableCollection<LookupHeaderDTO>(list.OrderBy(l=> l.SortOrder))), includeInactiveRecords: false);
         }
 
         #endregion

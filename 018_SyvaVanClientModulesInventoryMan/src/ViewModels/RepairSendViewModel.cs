@@ -9,7 +9,6 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Renderer.Printing;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses;
@@ -18,7 +17,6 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.Validation.Inventory;
 using Microsoft.Practices.Prism.Events;
-using SyvaVan.Client.Infrastructure.Events.Common;
 
 namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 {

@@ -348,7 +348,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 {
                     // The popup is left before the request is sent, and the report opens in the
                     // same popup region once the server replies.
-                    GoBackCommand.Execute();
+                    GoBackCommand.Execute(null);
                     DataService.DispatchRequest<ReplaceStockFromPacksRequest, EmptyResponse>(
                         new ReplaceStockFromPacksRequest
                         {
@@ -381,7 +381,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 new VersionConfirmation
                 {
                     Title = "Version Information",
-                    Content = new VersioningViewModel(new PackFullDTO(), SettingService, AuthorizationService, isForceEdit: true)
+                    Content = new VersioningViewModel(new PackFullDTO(), SettingService, AuthorizationService, forceVersionUpdate: true)
                 }, (confirmation) =>
                 {
                     if (!confirmation.IsCancelProcess)

@@ -16,12 +16,9 @@ using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Printing.Services;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Inventory;
-using SyvaVan.Common.Responses.BaseInformation.BaseManagementData;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects;
-using SyvaVan.Common.TransferObjects.BaseInformation.BaseManagementData;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.Utility;
 using SyvaVan.Common.Validation.Inventory;
 
 #endregion
