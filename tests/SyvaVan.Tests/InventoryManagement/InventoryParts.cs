@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using SyvaVan.Client.Modules.InventoryManagement.CustomValidation;
+using SyvaVan.Client.Modules.InventoryManagement.Services;
+using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
+using SyvaVan.Client.Modules.Printing.DataServices;
+using SyvaVan.Client.Modules.Printing.Services;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.TransferObjects.Core;
+using SyvaVan.Tests.Infrastructure;
+using SyvaVanServer;
+
+namespace SyvaVan.Tests.InventoryScreens
+{
+    /// <summary>
+    /// The inventory screens and the real services they import, composed by MEF with the server
+    /// stand-in; regions as the shell names them.
+    /// </summary>
+    public abstract class InventoryParts : IDisposable
+    {
+        protected static readonly Type[] Services =
+        {
+            typeof(LookupsDataService), typeof(SyncLookupsDataService), typeof(PackItemTypeService),
+            typeof(InventoryPrintService), typeof(InventoryManagementDataService), typeof(InventoryLeavePendingService),
+            typeof(CommonViewModel), typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
+            typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService),
+            typeof(LookupValidator), typeof(PackUserCodeValidator), typeof(PackGIAICodeValidator), typeof(PackItemGIAICodeValidator),
+            typeof(PackDescriptionLengthValidator), typeof(DuplicatePackDescriptionLengthValidator)
+        };
+
+        protected readonly ClientParts Parts;
+
+        protected InventoryParts(params Type[] screens)
+        {
+            StandInServer.Reset();
+            Parts = new ClientParts(Services.Concat(screens).ToArray(), "MainRegion", "PopupRegion");
+            Parts.Get<ISettingsService>().ClearSettingsCache();
+            SiteSettings();
+        }
+
+        /// <summary>
+        /// The site keeps only the settings given (and short item descriptions); every other one takes
+        /// its default.
+        /// </summary>
+        protected void SiteSettings(params SettingDTO[] settings)
+        {
+            Parts.Get<ISettingsService>().ClearSettingsCache();
+            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse
+            {
+                Entity = new SiteSettingsDTO { Settings = settings.ToList(), SystemSettings = new List<SystemSettingDTO> { new SystemSettingDTO { SystemSetting = SystemSettingEnum.LongPackDescription, Value = "False" } } }
+            });
+        }
+
+        protected static SettingDTO Setting(SettingEnum setting, string text = null, bool? boolean = null)
+        {
+            return new SettingDTO { TextValue = text, BooleanValue = boolean, SettingDefinition = new SettingDefinitionDTO { ReferenceCode = setting } };
+        }
+
+        public void Dispose()
+        {
+            Parts.Get<ISettingsService>().ClearSettingsCache();
+            StandInServer.Reset();
+        }
+
+        protected static T Sent<T>()
+        {
+            return StandInServer.ReceivedRequests.OfType<T>().Single();
+        }
+
+        /// <summary>
+        /// The screen as MEF builds it, exported under its view name so navigations reach it.
+        /// </summary>
+        protected T Screen<T>(string viewName)
+        {
+            return Parts.AddView(viewName, Parts.Get<T>());
+        }
+    }
+}

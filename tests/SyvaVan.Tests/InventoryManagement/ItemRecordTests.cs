@@ -1,0 +1,129 @@
+using System;
+using System.Linq;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.InventoryScreens
+{
+    /// <summary>
+    /// The screens that open one item: edit, duplicate, repair and service send and return, cost
+    /// adjustments. Nobody is signed in, so each save stops at the operator scan it needs.
+    /// </summary>
+    public sealed class ItemRecordTests : InventoryParts
+    {
+        private static readonly Guid PackId = Guid.NewGuid();
+        private OperatorRequirements _operatorAsked;
+
+        public ItemRecordTests()
+            : base(typeof(AddEditInventoryViewModel), typeof(DuplicateInventoryViewModel), typeof(RepairSendViewModel),
+                   typeof(ServiceSendViewModel), typeof(RepairServiceReturnViewModel), typeof(CostAdjustmentManagementViewModel))
+        {
+            Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => _operatorAsked = r);
+        }
+
+        private static string WithId(string view)
+        {
+            return view + "?id=" + PackId;
+        }
+
+        [Fact]
+        public void EditingAnItemLoadsItFromTheServer()
+        {
+            var screen = Screen<IAddEditInventoryViewModel>("AddEditInventoryView");
+            var pack = new PackFullDTO { PackId = PackId, Description = "Ortho Tray" };
+            StandInServer.SetAnswer<GetPackRequest>(new PackResponse { Entity = pack });
+
+            Parts.Navigate("PopupRegion", WithId("AddEditInventoryView"));
+
+            Assert.Equal(PackId, Sent<GetPackRequest>().EntityId);
+            var editor = (AddEditInventoryViewModel)screen;
+            Assert.Same(pack, editor.Model);
+            Assert.Equal("Edit Tray Set", editor.Title);
+        }
+
+        [Fact]
+        public void DuplicatingLoadsTheItemsDuplicateOptionsNumberedAfterTheLastSuffix()
+        {
+            var screen = (DuplicateInventoryViewModel)Screen<IDuplicateInventoryViewModel>("DuplicateInventoryView");
+            var options = new PackDuplicateOptionsDTO { Description = "Ortho Tray" };
+            StandInServer.SetAnswer<GetPackForDuplicateRequest>(new PackForDuplicateResponse { Entity = options });
+
+            Parts.Navigate("PopupRegion", WithId("DuplicateInventoryView") + "&AdditionalInfo=3");
+
+            Assert.Equal(PackId, Sent<GetPackForDuplicateRequest>().EntityId);
+            Assert.Same(options, screen.Model);
+            Assert.Equal(4, screen.SuffixStartNumber);
+        }
+
+        [Fact]
+        public void SendingForRepairLoadsTheItemAsARepairAndTheSaveWaitsForAnOperator()
+        {
+            var screen = (RepairSendViewModel)Screen<IRepairSendViewModel>("RepairSendView");
+            StandInServer.SetAnswer<GetPackForRepairServiceSendRequest>(new RepairServiceSendResponse { Entity = new PackSendToRepairServiceDTO { Description = "Ortho Tray" } });
+
+            Parts.Navigate("PopupRegion", WithId("RepairSendView") + "&IsEditing=false");
+
+            Assert.Equal(PackId, Sent<GetPackForRepairServiceSendRequest>().EntityId);
+            Assert.Equal(RepairServiceTypeEnum.RepairAndSendBack, screen.Model.Type);
+
+            screen.Model.Reason = "Hinge loose";
+            screen.Model.RepairServiceLocationId = Guid.NewGuid();
+            screen.Save();
+
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<RepairServiceSendRequest>());
+            Assert.Equal(new[] { PermissionEnum.UpdatePackStatusToRepair }, _operatorAsked.PermissionsRequired);
+        }
+
+        [Fact]
+        public void SendingForServiceLoadsTheItemAsAServiceSend()
+        {
+            var screen = (ServiceSendViewModel)Screen<IServiceSendViewModel>("ServiceSendView");
+            StandInServer.SetAnswer<GetPackForRepairServiceSendRequest>(new RepairServiceSendResponse { Entity = new PackSendToRepairServiceDTO() });
+
+            Parts.Navigate("PopupRegion", WithId("ServiceSendView"));
+
+            Assert.Equal(PackId, Sent<GetPackForRepairServiceSendRequest>().EntityId);
+            Assert.Equal(RepairServiceTypeEnum.Send, screen.Model.Type);
+        }
+
+        [Fact]
+        public void ReturningFromRepairLoadsTheItemsReturnAndOnlyOpensForAnItem()
+        {
+            var screen = (RepairServiceReturnViewModel)Screen<IRepairServiceReturnViewModel>("RepairServiceReturnView");
+            var back = new PackReturnFromRepairServiceDTO();
+            StandInServer.SetAnswer<GetPackForRepairServiceReturnRequest>(new RepairServiceReturnResponse { Entity = back });
+
+            Parts.Navigate("PopupRegion", WithId("RepairServiceReturnView"));
+
+            Assert.Equal(PackId, Sent<GetPackForRepairServiceReturnRequest>().EntityId);
+            Assert.Same(back, screen.Model);
+            Assert.ThrowsAny<Exception>(() => Parts.Navigate("MainRegion", "RepairServiceReturnView"));
+        }
+
+        [Fact]
+        public void CostAdjustmentsAreSearchedAndAddingNeedsThePermission()
+        {
+            var screen = (CostAdjustmentManagementViewModel)Screen<ICostAdjustmentManagementViewModel>("CostAdjustmentManagementView");
+            var adjustment = new CostAdjustmentHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchCostAdjustmentRequest>(new CostAdjustmentSearchResponse { Entities = new[] { adjustment }, TotalNumberOfRecords = 1 });
+
+            Parts.Navigate("PopupRegion", "CostAdjustmentManagementView");
+            screen.SearchCommand.Execute(null);
+
+            Assert.Same(screen.Filter, StandInServer.ReceivedRequests.OfType<SearchCostAdjustmentRequest>().Last().EntityFilter);
+            Assert.Equal(new[] { adjustment }, screen.Results);
+            Assert.False(screen.AddCommand.CanExecute(null));
+        }
+    }
+}
