@@ -28,7 +28,7 @@ namespace SyvaVan.Tests.InventoryScreens
             typeof(LookupsDataService), typeof(SyncLookupsDataService), typeof(PackItemTypeService),
             typeof(InventoryPrintService), typeof(InventoryManagementDataService), typeof(InventoryLeavePendingService),
             typeof(CommonViewModel), typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
-            typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService),
+            typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService), typeof(BackgroundProcessService),
             typeof(LookupValidator), typeof(PackUserCodeValidator), typeof(PackGIAICodeValidator), typeof(PackItemGIAICodeValidator),
             typeof(PackDescriptionLengthValidator), typeof(DuplicatePackDescriptionLengthValidator)
         };
@@ -52,7 +52,12 @@ namespace SyvaVan.Tests.InventoryScreens
             Parts.Get<ISettingsService>().ClearSettingsCache();
             StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse
             {
-                Entity = new SiteSettingsDTO { Settings = settings.ToList(), SystemSettings = new List<SystemSettingDTO> { new SystemSettingDTO { SystemSetting = SystemSettingEnum.LongPackDescription, Value = "False" } } }
+                Entity = new SiteSettingsDTO { Settings = settings.ToList(), SystemSettings = new List<SystemSettingDTO>
+                {
+                    new SystemSettingDTO { SystemSetting = SystemSettingEnum.LongPackDescription, Value = "False" },
+                    new SystemSettingDTO { SystemSetting = SystemSettingEnum.InstLongDescription, Value = "False" }
+                }
+            }
             });
         }
 
