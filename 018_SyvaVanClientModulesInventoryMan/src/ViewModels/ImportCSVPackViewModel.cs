@@ -821,6 +821,15 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             base.OnNavigatedToView(navigationContext, callback);
         }
 
+        /// <summary>
+        /// Loads the transfer points of this site, one of which a version 1 file is imported into.
+        /// </summary>
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllTransferPointsByDefaultSite(callback, false), SetTransferPoints);
+        }
+
         protected override void OnNavigateToViewForEditing(Guid id, Action callback)
         {
             

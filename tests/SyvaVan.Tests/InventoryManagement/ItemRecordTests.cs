@@ -27,7 +27,8 @@ namespace SyvaVan.Tests.InventoryScreens
 
         public ItemRecordTests()
             : base(typeof(AddEditInventoryViewModel), typeof(DuplicateInventoryViewModel), typeof(RepairSendViewModel),
-                   typeof(ServiceSendViewModel), typeof(RepairServiceReturnViewModel), typeof(CostAdjustmentManagementViewModel))
+                   typeof(ServiceSendViewModel), typeof(RepairServiceReturnViewModel), typeof(CostAdjustmentManagementViewModel),
+                   Type.GetType("SyvaVan.Client.Modules.InventoryManagement.ViewModels.ImportCSVPackViewModel, SyvaVan.Client.Modules.InventoryManagement"))
         {
             Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => _operatorAsked = r);
         }
@@ -124,6 +125,25 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.Same(screen.Filter, StandInServer.ReceivedRequests.OfType<SearchCostAdjustmentRequest>().Last().EntityFilter);
             Assert.Equal(new[] { adjustment }, screen.Results);
             Assert.False(screen.AddCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheCsvImportListsThisSitesTransferPointsAndHasNothingToSaveBeforeAFileIsLoaded()
+        {
+            var screen = Screen<IImportCSVPackViewModel>("ImportCSVPackView");
+            var theatres = new ForeignKeyItem(Guid.NewGuid(), "Theatres", true);
+            var cssd = new ForeignKeyItem(Guid.NewGuid(), "CSSD", true);
+            StandInServer.SetAnswer<GetAllTransferPointByDefaultSiteRequest>(new TransferPointListResponse { Entities = new[] { theatres, cssd } });
+
+            Parts.Navigate("PopupRegion", "ImportCSVPackView");
+            screen.IsVersionOne = true;
+            screen.ImportTransferPointId = cssd.Id;
+
+            Assert.False(Sent<GetAllTransferPointByDefaultSiteRequest>().IncludeInactiveRecords);
+            Assert.Equal(new[] { cssd, theatres }, screen.TransferPoints);
+            Assert.StartsWith("Version 1", screen.VersionNote);
+            Assert.False(screen.CanSave());
+            Assert.False(screen.SaveCommand.CanExecute(null));
         }
     }
 }
