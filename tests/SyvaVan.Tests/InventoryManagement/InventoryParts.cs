@@ -39,31 +39,25 @@ namespace SyvaVan.Tests.InventoryScreens
         {
             StandInServer.Reset();
             Parts = new ClientParts(Services.Concat(screens).ToArray(), "MainRegion", "PopupRegion");
-            Parts.Get<ISettingsService>().ClearSettingsCache();
             SiteSettings();
         }
 
         /// <summary>
-        /// The site keeps only the settings given (and short item descriptions); every other one takes
-        /// its default.
+        /// The site keeps no settings of its own (every one takes its default) and short item
+        /// descriptions.
         /// </summary>
-        protected void SiteSettings(params SettingDTO[] settings)
+        private void SiteSettings()
         {
             Parts.Get<ISettingsService>().ClearSettingsCache();
+            var systemSettings = new List<SystemSettingDTO>
+            {
+                new SystemSettingDTO { SystemSetting = SystemSettingEnum.LongPackDescription, Value = "False" },
+                new SystemSettingDTO { SystemSetting = SystemSettingEnum.InstLongDescription, Value = "False" }
+            };
             StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse
             {
-                Entity = new SiteSettingsDTO { Settings = settings.ToList(), SystemSettings = new List<SystemSettingDTO>
-                {
-                    new SystemSettingDTO { SystemSetting = SystemSettingEnum.LongPackDescription, Value = "False" },
-                    new SystemSettingDTO { SystemSetting = SystemSettingEnum.InstLongDescription, Value = "False" }
-                }
-            }
+                Entity = new SiteSettingsDTO { Settings = new List<SettingDTO>(), SystemSettings = systemSettings }
             });
-        }
-
-        protected static SettingDTO Setting(SettingEnum setting, string text = null, bool? boolean = null)
-        {
-            return new SettingDTO { TextValue = text, BooleanValue = boolean, SettingDefinition = new SettingDefinitionDTO { ReferenceCode = setting } };
         }
 
         public void Dispose()

@@ -11,6 +11,7 @@ using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVan.Common.Validation;
 using SyvaVanServer;
 using Xunit;
 
@@ -144,6 +145,21 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.StartsWith("Version 1", screen.VersionNote);
             Assert.False(screen.CanSave());
             Assert.False(screen.SaveCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheItemValidatorsCountALookupActiveOnlyWhenTheServerKnowsItAsActive()
+        {
+            var lookups = Parts.Get<ILookupValidator>();
+            var group = Guid.NewGuid();
+            Assert.False(lookups.IsPackGroupActive(group));
+            Assert.Equal(group, Sent<GetLookupRequest>().EntityId);
+
+            StandInServer.SetAnswer<GetLookupRequest>(new LookupResponse { Entity = new LookupHeaderDTO { Id = group, IsActive = true } });
+            Assert.True(lookups.IsPackGroupActive(group));
+
+            StandInServer.SetAnswer<GetSupplierRequest>(new SupplierResponse { Entity = new SupplierFullDTO { IsActive = false } });
+            Assert.False(lookups.IsSupplierActive(Guid.NewGuid()));
         }
     }
 }
