@@ -28,8 +28,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         }
 
         /// <summary>
-        /// Opens the bulk update screen with the active selected items; it reads them from the
-        /// region context.
+        /// Opens the bulk update screen with the active selected items: their ids go in the query
+        /// (one "id" each) and the grid rows in the region context, for the failure messages.
         /// </summary>
         private void BulkUpdate()
         {
@@ -39,7 +39,13 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             if (CheckGridLimits(CheckGridLimitsEnum.MultiUpdate))
             {
                 IList<InventoryGridDTO> packs = SelectedResults.Where(p => p.IsActive).ToList();
-                NavigateToView(RegionNames.PopupRegion, "InventoryUpdateView", null, packs);
+                var query = new UriQuery();
+                foreach (InventoryGridDTO pack in packs)
+                {
+                    query.Add("id", pack.Id.ToString());
+                }
+
+                NavigateToView(RegionNames.PopupRegion, "InventoryUpdateView", query, packs);
             }
         }
 
