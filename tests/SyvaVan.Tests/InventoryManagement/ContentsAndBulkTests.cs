@@ -5,6 +5,7 @@ using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Interactivity;
+using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.InventoryManagement.Services;
 using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
 using SyvaVan.Common.Enums;
@@ -13,6 +14,7 @@ using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.Responses.Report;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
@@ -33,7 +35,8 @@ namespace SyvaVan.Tests.InventoryScreens
         private readonly List<PackFullDTO> _packsChanged = new List<PackFullDTO>();
 
         public ContentsAndBulkTests()
-            : base(typeof(PackSectionGroupFilterViewModel), typeof(AddEditPackItemViewModel), typeof(AddStockViewModel), typeof(ReplacePackDescriptionViewModel))
+            : base(typeof(PackSectionGroupFilterViewModel), typeof(AddEditPackItemViewModel), typeof(AddStockViewModel), typeof(ReplacePackDescriptionViewModel),
+                   typeof(PackItemBatchAddViewModel))
         {
             Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(q => _questions.Add(q));
             Parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => _notices.Add(n));
@@ -109,6 +112,31 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.Equal(3, sent.StockList.Single().Quantity);
             Assert.False(sent.packVersionChange.IsNewVersionRequired);
             Assert.Equal(new PackFullDTO[] { null }, _packsChanged);
+        }
+
+        [Fact]
+        public void BatchBuildingListsTheItemsContentsWithTheirBatchStatusAndTheSaveWaitsForAnOperator()
+        {
+            var screen = (PackItemBatchAddViewModel)Screen<IPackItemBatchAddViewModel>("PackItemBatchAddView");
+            OperatorRequirements asked = null;
+            Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => asked = r);
+            var implant = new PackItemDTO { LineType = PackItemLineTypeEnum.StockItem, IsBatchNumberRequired = true, SubComponents = new List<StockSubComponentHeaderDTO>() };
+            var forceps = new PackItemDTO { LineType = PackItemLineTypeEnum.StockItem, SubComponents = new List<StockSubComponentHeaderDTO>() };
+            var header = new PackItemDTO { LineType = PackItemLineTypeEnum.Header, SubComponents = new List<StockSubComponentHeaderDTO>() };
+            var pack = new PackFullDTO { PackId = Guid.NewGuid(), Items = new List<PackItemDTO> { header, implant, forceps } };
+            StandInServer.SetAnswer<GetPackRequest>(new PackResponse { Entity = pack });
+
+            Parts.Navigate("PopupRegion", "PackItemBatchAddView?id=" + pack.PackId);
+
+            Assert.Equal(pack.PackId, Sent<GetPackRequest>().EntityId);
+            Assert.Equal(new[] { implant, forceps }, screen.PackItems.Select(i => i.Item));
+            Assert.Equal(PackItemBatchStatusEnum.BatchNumberRequiredUnchecked, implant.BatchStatus);
+            Assert.Equal(PackItemBatchStatusEnum.Unchecked, forceps.BatchStatus);
+
+            screen.SaveBuildPackCommand.Execute(null);
+
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SavePackRequest>());
+            Assert.Equal(new[] { PermissionEnum.PackBuildEdit }, asked.PermissionsRequired);
         }
 
         private ReplacePackDescriptionViewModel ReplaceDescriptions(params PackReplaceDescriptionDTO[] packs)
