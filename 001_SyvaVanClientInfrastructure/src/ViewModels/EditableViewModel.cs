@@ -167,7 +167,7 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
             }
 
             var permission = GetSavePermission();
-            if (permission == PermissionEnum.NotSet || permission == PermissionEnum.NoneRequired || AuthorizationService.HasPermission(permission))
+            if (permission == PermissionEnum.NotSet || permission == PermissionEnum.None || permission == PermissionEnum.NoneRequired || AuthorizationService.HasPermission(permission))
             {
                 DispatchSaveRequest(OnSaved);
             }

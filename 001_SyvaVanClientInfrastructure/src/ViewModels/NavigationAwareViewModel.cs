@@ -115,16 +115,27 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
             NavigationContext = navigationContext;
-            IsActive = true;
 
             if (_isNavigatingBack && _hasNavigatedTo)
             {
+                IsActive = true;
                 OnNavigatedBackToView(navigationContext);
             }
             else
             {
+                // The first navigation reads its parameters and settings before the view model
+                // activates (a region may have set IsActive already; activation waits for this).
+                var isFirst = !_hasNavigatedTo;
                 _hasNavigatedTo = true;
                 OnNavigatedToView(navigationContext, OnViewGotFocus);
+                if (isFirst && _isActive)
+                {
+                    OnActiveChanged();
+                }
+                else
+                {
+                    IsActive = true;
+                }
             }
         }
 
@@ -716,21 +727,32 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
                 {
                     _isActive = value;
 
-                    if (value)
+                    // Activation before the first navigation waits for it (see OnNavigatedTo).
+                    if (value && !_hasNavigatedTo)
                     {
-                        OnViewActivated();
-                    }
-                    else
-                    {
-                        OnViewDeactivated();
+                        return;
                     }
 
-                    var handler = IsActiveChanged;
-                    if (handler != null)
-                    {
-                        handler(this, EventArgs.Empty);
-                    }
+                    OnActiveChanged();
                 }
+            }
+        }
+
+        private void OnActiveChanged()
+        {
+            if (_isActive)
+            {
+                OnViewActivated();
+            }
+            else
+            {
+                OnViewDeactivated();
+            }
+
+            var handler = IsActiveChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
             }
         }
 
