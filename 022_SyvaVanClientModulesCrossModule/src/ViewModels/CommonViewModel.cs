@@ -861,7 +861,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private void PrintAdHocChecklist()
         {
             var parameters = new UriQuery();
-            parameters.Add("LabelType", ReportTypeEnum.AdHocChecklist.ToString());
+            parameters.Add("LabelType", ReportTypeEnum.CheckList.ToString());
             // The Module parameter is the enum name of the active module. The command runs only on
             // Recon, so this is "Recon".
             parameters.Add("Module", AuthorizationService.ActiveModule.ToString());
@@ -893,7 +893,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private void PrintAdHocLabel()
         {
             var parameters = new UriQuery();
-            parameters.Add("LabelType", ReportTypeEnum.AdHocPackLabel.ToString());
+            parameters.Add("LabelType", ReportTypeEnum.MainLabel.ToString());
             parameters.Add("Module", AuthorizationService.ActiveModule.ToString());
 
                         this.NavigateToViewWithOperatorScan("PopupRegion",
@@ -931,7 +931,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             var parameters = new UriQuery();
             // Tag labels use their own permission, CSSADPrintAdHocTagLbl, not the checklist and
             // label permission.
-            parameters.Add("LabelType", ReportTypeEnum.AdHocStoreTagLabel.ToString());
+            parameters.Add("LabelType", ReportTypeEnum.TrayTagLabel.ToString());
             parameters.Add("Module", AuthorizationService.ActiveModule.ToString());
 
                         this.NavigateToViewWithOperatorScan("PopupRegion",

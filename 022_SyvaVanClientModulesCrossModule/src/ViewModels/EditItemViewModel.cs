@@ -387,6 +387,24 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             Model = new PackItemActionEditDTO();
         }
 
+        /// <summary>
+        /// The actions a pending item can take (their codes are the RepairServiceTypeEnum names
+        /// SetActionType matches), then the repair and service locations.
+        /// </summary>
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            ActionList = new ObservableCollection<ForeignKeyItemWithCode>(
+                new[] { RepairServiceTypeEnum.Missing, RepairServiceTypeEnum.Repair, RepairServiceTypeEnum.Service, RepairServiceTypeEnum.Pending }
+                    .Select(t => new ForeignKeyItemWithCode(Guid.NewGuid(), t.ToString(), true, t.ToString())));
+            if (IsPending)
+            {
+                SetActionType();
+            }
+
+            _dataService.GetAllRepairServiceLocations(OnRepairServiceLocationsLoaded, false);
+        }
+
         protected override void OnNavigateToViewForAdding()
         {
             // This screen only edits existing items; navigating to it for adding always throws.
@@ -410,8 +428,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     if (Model.Type == RepairServiceTypeEnum.Pending)
                     {
                         IsPending = true;                        
-                        // SetActionType does nothing unless ActionList is already loaded, so the
-                        // pending action is only selected if the lookup arrived first.
+                        // SetActionType does nothing until InitViewData has filled ActionList,
+                        // which selects the pending action then.
                         SetActionType();
                     }
                     else

@@ -358,6 +358,19 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             Model.RemovableQuantity = 1;
         }
 
+        /// <summary>
+        /// The actions an item can be removed for (their codes are the RepairServiceTypeEnum names
+        /// SelectedActionType reads), then the repair and service locations, which Initialise takes.
+        /// </summary>
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            ActionList = new ObservableCollection<ForeignKeyItemWithCode>(
+                new[] { RepairServiceTypeEnum.Missing, RepairServiceTypeEnum.Repair, RepairServiceTypeEnum.Service, RepairServiceTypeEnum.Pending }
+                    .Select( t => new ForeignKeyItemWithCode( Guid.NewGuid(), t.ToString(), true, t.ToString() ) ) );
+            _dataService.GetAllRepairServiceLocations( Initialise, false );
+        }
+
         public override void OnNavigatedToView( NavigationContext navigationContext, Action callback )
         {
             // The lot arrives as a navigation parameter set by the search screen. It is kept as

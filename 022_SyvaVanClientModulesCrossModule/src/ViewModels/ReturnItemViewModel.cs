@@ -281,7 +281,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         protected override PermissionEnum GetSavePermission()
         {
             // No permission is needed to save a return.
-            return PermissionEnum.None;
+            return PermissionEnum.NoneRequired;
         }
 
         /// <summary>

@@ -1,0 +1,293 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Practices.Prism;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.CrossModule.Services;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using SyvaVan.Client.Modules.Printing.DataServices;
+using SyvaVan.Client.Modules.Printing.Services;
+using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Core;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVan.Tests.Infrastructure;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.CrossModuleModule
+{
+    /// <summary>
+    /// The cross-module screens under test composed by MEF from the real parts (with the module's
+    /// data and print services), the server stand-in, and what the screens ask of the shell:
+    /// notices, confirmations and operator scans (which nobody answers, so none is granted).
+    /// </summary>
+    internal sealed class CrossModuleScreens : IDisposable
+    {
+        public CrossModuleScreens(params Type[] parts)
+        {
+            StandInServer.Reset();
+            Parts = new ClientParts(parts.Concat(new[] { typeof(CrossModuleDataService), typeof(LookupsDataService) }).ToArray(), "PopupRegion");
+            Settings();
+            Parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => Notices.Add(n));
+            Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(c => Confirmations.Add(c));
+            Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => Scans.Add(r));
+            Parts.Events.GetEvent<TheatreOperatorScanRequiredEvent>().Subscribe(r => TheatreScans.Add(r));
+        }
+
+        /// <summary>
+        /// The printing module's parts the module's print service imports.
+        /// </summary>
+        public static readonly Type[] PrintParts =
+        {
+            typeof(CrossModulePrintService), typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
+            typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService)
+        };
+
+        public ClientParts Parts { get; }
+
+        /// <summary>
+        /// The site's settings: the switches named are on, every other setting is missing.
+        /// </summary>
+        public void Settings(params SettingEnum[] switchedOn)
+        {
+            Parts.Get<ISettingsService>().ClearSettingsCache();
+            var settings = switchedOn.Select(s => new SettingDTO { BooleanValue = true, SettingDefinition = new SettingDefinitionDTO { ReferenceCode = s } }).ToList();
+            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = settings, SystemSettings = new List<SystemSettingDTO>() } });
+        }
+
+        public List<ShowNotificationEventArgs> Notices { get; } = new List<ShowNotificationEventArgs>();
+
+        public List<ShowConfirmationEventArgs> Confirmations { get; } = new List<ShowConfirmationEventArgs>();
+
+        public List<OperatorRequirements> Scans { get; } = new List<OperatorRequirements>();
+
+        public List<OperatorRequirements> TheatreScans { get; } = new List<OperatorRequirements>();
+
+        /// <summary>
+        /// Exports the screen's view model under its view name and navigates the popup region to
+        /// it, with the query and the region context the opener gives.
+        /// </summary>
+        public T Open<T>(string viewName, UriQuery query = null, object data = null)
+        {
+            var screen = Parts.AddView(viewName, Parts.Get<T>());
+            Parts.Regions.Regions["PopupRegion"].Context = data;
+            Parts.Navigate("PopupRegion", viewName + (query == null ? string.Empty : query.ToString()));
+            return screen;
+        }
+
+        public static T Sent<T>()
+        {
+            return StandInServer.ReceivedRequests.OfType<T>().Single();
+        }
+
+        public static PermissionEnum[] Permissions(OperatorRequirements scan)
+        {
+            return scan.PermissionsRequired.ToArray();
+        }
+
+        public void Dispose()
+        {
+            Parts.Get<ISettingsService>().ClearSettingsCache();
+            StandInServer.Reset();
+        }
+    }
+
+    /// <summary>
+    /// Report missing items in a pack, then edit, remove or return an item action.
+    /// </summary>
+    public sealed class MissingItemsTests : IDisposable
+    {
+        private static readonly Type Search = typeof(IMissingSearchResultViewModel).Assembly.GetType("SyvaVan.Client.Modules.CrossModule.ViewModels.MissingSearchResultViewModel");
+
+        private readonly CrossModuleScreens _screens = new CrossModuleScreens(CrossModuleScreens.PrintParts.Concat(new[]
+        {
+            Search, typeof(MissingPackDetailViewModel), typeof(EditItemViewModel), typeof(RemoveItemViewModel), typeof(ReturnItemViewModel)
+        }).ToArray());
+
+        public MissingItemsTests()
+        {
+            StandInServer.SetAnswer<GetAllRepairServiceLocationRequest>(new RepairServiceLocationListResponse { Entities = new List<ForeignKeyItem> { new ForeignKeyItem(Guid.NewGuid(), "Outside Repairs", true) } });
+        }
+
+        public void Dispose()
+        {
+            _screens.Dispose();
+        }
+
+        private static PackItemActionRecordDTO Missing(string reason)
+        {
+            return new PackItemActionRecordDTO { Id = Guid.NewGuid(), ItemActionType = RepairServiceTypeEnum.Missing, Reason = reason };
+        }
+
+        [Fact]
+        public void ASingleFoundPackOpensItsDetailsWithTheLotTakenFromTheScannedCode()
+        {
+            var pack = new PackHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "TRAY0001", Lot = 3 };
+            StandInServer.SetAnswer<SearchPackRequest>(new PackSearchResponse { Entities = new List<PackHeaderDTO> { pack } });
+            var details = _screens.Parts.AddView("MissingPackDetailView");
+            var search = _screens.Open<IMissingSearchResultViewModel>("MissingSearchResultView");
+
+            search.SearchText = "TRAY000100012";
+            search.LocateRecordCommand.Execute(null);
+
+            var filter = CrossModuleScreens.Sent<SearchPackRequest>().EntityFilter;
+            Assert.Equal("TRAY000100012", filter.QuickFind);
+            Assert.False(filter.IsLoanedOut);
+            var opened = details.NavigatedTo.Single().Parameters;
+            Assert.Equal(pack.Id.ToString(), opened["id"]);
+            Assert.Equal("12", opened["LotNumber"]);
+        }
+
+        [Fact]
+        public void SearchNeedsTwoCharactersAndANoMatchSearchIsReported()
+        {
+            var search = _screens.Open<IMissingSearchResultViewModel>("MissingSearchResultView");
+            search.SearchText = "T";
+            Assert.False(search.LocateRecordCommand.CanExecute(null));
+
+            search.SearchText = "TR";
+            search.LocateRecordCommand.Execute(null);
+
+            Assert.Equal("Search", _screens.Notices.Single().Title);
+            Assert.False(search.MissingItemCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void PackDetailsGroupLikeActionRecordsAndMarkingAnItemMissingOpensTheRemovePopup()
+        {
+            var packId = Guid.NewGuid();
+            var stockId = Guid.NewGuid();
+            var item = new PackItemDTO
+            {
+                Id = Guid.NewGuid(), StockId = stockId, StockCode = "FORC1", Quantity = 3, MissingQuantity = 2, SortOrder = 5,
+                ItemActionRecords = new List<PackItemActionRecordDTO> { Missing("lost"), Missing("lost") }
+            };
+            StandInServer.SetAnswer<PackForItemActionRequest>(new PackForItemActionResponse { Entity = new PackForItemActionDTO { Lot = 1, Items = new List<PackItemDTO> { item } } });
+            var remove = _screens.Parts.AddView("RemoveItemView");
+
+            var details = (MissingPackDetailViewModel)_screens.Open<IMissingPackDetailViewModel>("MissingPackDetailView", new UriQuery { { "id", packId.ToString() }, { "LotNumber", "7" } });
+
+            Assert.Equal(packId, CrossModuleScreens.Sent<PackForItemActionRequest>().EntityId);
+            Assert.Equal("none", details.Comment);
+            var row = details.PackItemList.Single();
+            Assert.Equal(1, row.SortOrder);
+            Assert.Equal(1, row.ActualQuantity);
+            var record = details.RecordList.Single();
+            Assert.Equal(2, record.Quantity);
+            Assert.Equal("Item Missing", record.RecordActionText);
+
+            details.SelectedItem = row;
+            details.MissingItemCommand.Execute(null);
+
+            var opened = remove.NavigatedTo.Single().Parameters;
+            Assert.Equal(item.Id.ToString(), opened["id"]);
+            Assert.Equal("7", opened["LotNumber"]);
+        }
+
+        [Fact]
+        public void ClosingAPendingRecordAsksFirstAndOtherRecordsOpenTheReturnPopup()
+        {
+            var item = new PackItemDTO
+            {
+                Id = Guid.NewGuid(), StockId = Guid.NewGuid(), Quantity = 1,
+                ItemActionRecords = new List<PackItemActionRecordDTO> { new PackItemActionRecordDTO { Id = Guid.NewGuid(), ItemActionType = RepairServiceTypeEnum.Pending }, Missing("lost") }
+            };
+            StandInServer.SetAnswer<PackForItemActionRequest>(new PackForItemActionResponse { Entity = new PackForItemActionDTO { Items = new List<PackItemDTO> { item } } });
+            var returns = _screens.Parts.AddView("ReturnItemView");
+            var details = (MissingPackDetailViewModel)_screens.Open<IMissingPackDetailViewModel>("MissingPackDetailView", new UriQuery { { "id", Guid.NewGuid().ToString() } });
+            Assert.Equal(1, details.PackItemList.Single().PendingQuantity);
+
+            details.SelectedRecord = details.RecordList[0];
+            var asked = false;
+            ((Microsoft.Practices.Prism.Interactivity.InteractionRequest.InteractionRequest<Microsoft.Practices.Prism.Interactivity.InteractionRequest.Confirmation>)details.MissingCommentRequest)
+                .Raised += (s, e) => asked = true;
+            details.ReturnItemCommand.Execute(null);
+            Assert.True(asked);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<ClosePendingItemActionRequest>());
+
+            details.SelectedRecord = details.RecordList[1];
+            details.ReturnItemCommand.Execute(null);
+            var opened = returns.NavigatedTo.Single().Parameters;
+            Assert.Equal(item.ItemActionRecords[1].Id.ToString(), opened["id"]);
+            Assert.Equal("1", opened["MaxQuantity"]);
+        }
+
+        [Fact]
+        public void AReturnLoadsTheRecordForOneItemAndSendsIt()
+        {
+            var recordId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetItemForActionReturnRequest>(new ReturnItemResponse { Entity = new PackItemActionReturnDTO { Id = recordId, IsActive = true, Quantity = 4, Type = RepairServiceTypeEnum.Missing } });
+            PackItemActionReturnDTO published = null;
+            _screens.Parts.Events.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<PackItemActionReturnDTO>>().Subscribe(r => published = r);
+
+            var screen = (ReturnItemViewModel)_screens.Open<IReturnItemViewModel>("ReturnItemView", new UriQuery { { "id", recordId.ToString() }, { "MaxQuantity", "2" } });
+
+            Assert.Equal(recordId, CrossModuleScreens.Sent<GetItemForActionReturnRequest>().EntityId);
+            Assert.Equal(1, screen.Model.Quantity);
+            Assert.Equal("Missing", screen.Action);
+
+            screen.SaveCommand.Execute();
+
+            Assert.Same(screen.Model, CrossModuleScreens.Sent<ReturnItemRequest>().Entity);
+            Assert.Empty(_screens.Scans);
+            Assert.DoesNotContain(screen, _screens.Parts.ViewsIn("PopupRegion"));
+        }
+
+        [Fact]
+        public void ARecordChangedByAnotherOperatorIsReported()
+        {
+            StandInServer.SetAnswer<GetItemForActionReturnRequest>(new ReturnItemResponse { Entity = new PackItemActionReturnDTO { IsActive = false } });
+
+            _screens.Open<IReturnItemViewModel>("ReturnItemView", new UriQuery { { "id", Guid.NewGuid().ToString() } });
+
+            Assert.Equal("Data Error", _screens.Notices.Single().Title);
+        }
+
+        [Fact]
+        public void RemovingAnItemOffersTheActionsAndLocationsAndNeedsAnOperatorWhoMayRemoveStock()
+        {
+            var itemId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetItemForActionRemoveRequest>(new RemoveItemResponse { Entity = new PackItemActionRemoveDTO { Id = itemId, Quantity = 2, RemovableQuantity = 2, QuantityToRemove = 1 } });
+
+            var screen = (RemoveItemViewModel)_screens.Open<IRemoveItemViewModel>("RemoveItemView", new UriQuery { { "id", itemId.ToString() }, { "LotNumber", "7" } });
+
+            Assert.Equal(itemId, CrossModuleScreens.Sent<GetItemForActionRemoveRequest>().EntityId);
+            Assert.Single(StandInServer.ReceivedRequests.OfType<SyvaVan.Common.Requests.Admin.GetAllRepairServiceLocationRequest>());
+            Assert.Equal(new[] { "Missing", "Repair", "Service", "Pending" }, screen.ActionList.Select(a => a.Code));
+            Assert.False(screen.CanSave());
+
+            screen.SelectedActionType = screen.ActionList.First();
+            Assert.Equal(RepairServiceTypeEnum.Missing, screen.Model.Type);
+            screen.SaveCommand.Execute();
+
+            Assert.Equal(new[] { PermissionEnum.CanRemoveStock }, CrossModuleScreens.Permissions(_screens.Scans.Single()));
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<RemoveItemRequest>());
+        }
+
+        [Fact]
+        public void EditingAPendingActionSelectsItAndNeedsAnOperatorWhoManagesStock()
+        {
+            var recordId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetItemForActionEditRequest>(new EditItemResponse { Entity = new PackItemActionEditDTO { Id = recordId, Type = RepairServiceTypeEnum.Pending, Reason = "check" } });
+
+            var screen = (EditItemViewModel)_screens.Open<IEditItemViewModel>("EditItemView", new UriQuery { { "id", recordId.ToString() } });
+
+            Assert.Equal(recordId, CrossModuleScreens.Sent<GetItemForActionEditRequest>().EntityId);
+            Assert.True(screen.IsPending);
+            Assert.Equal("Pending", screen.SelectedActionType.Code);
+            screen.SaveCommand.Execute();
+
+            Assert.Equal(new[] { PermissionEnum.ManageCSSDStock }, CrossModuleScreens.Permissions(_screens.Scans.Single()));
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<EditItemRequest>());
+        }
+    }
+}
