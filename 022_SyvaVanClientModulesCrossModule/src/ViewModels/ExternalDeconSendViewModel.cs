@@ -176,6 +176,15 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 });
         }
 
+        /// <summary>
+        /// The transfer points the pack can be sent to, for OnTransferPointsLoaded.
+        /// </summary>
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            _dataService.GetAllTransferPoints(OnTransferPointsLoaded, false);
+        }
+
         protected override void OnNavigateToViewForAdding()
         {
             // Throws on any add navigation; this screen needs an existing pack.

@@ -290,4 +290,125 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Empty(StandInServer.ReceivedRequests.OfType<EditItemRequest>());
         }
     }
+
+    /// <summary>
+    /// Fail a pack with a non-conformance in bulk (opened by the wash and autoclave unload
+    /// screens, so a module is active), and send a pack for external decontamination or take it
+    /// back.
+    /// </summary>
+    public sealed class PackFailAndDeconTests : IDisposable
+    {
+        private readonly CrossModuleScreens _screens = new CrossModuleScreens(
+            typeof(NonConformanceBulkPackFailViewModel), typeof(ExternalDeconSendViewModel), typeof(ExternalDeconReturnViewModel));
+
+        public PackFailAndDeconTests()
+        {
+            StandInServer.SetAnswer<GetNonConformanceModuleReasonRequest>(new NonConformanceReasonListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetNCRootCauseLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetNCActionStatusLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetAllOperatorRequest>(new OperatorListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetAllTransferPointRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem> { new ForeignKeyItem(Guid.NewGuid(), "Theatres", true), new ForeignKeyItem(Guid.NewGuid(), "Decon Ltd", true) } });
+        }
+
+        public void Dispose()
+        {
+            _screens.Dispose();
+        }
+
+        [Fact]
+        public void FailingOnePackListsItsTrackedItemsAndTakesAScannedReason()
+        {
+            _screens.Parts.Authorization.OnModuleLoaded(ModuleEnum.Autoclave);
+            var packId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetPackHeaderWithContentsRequest>(new PackHeaderWithContentsResponse
+            {
+                Entity = new PackHeaderDTO { Id = packId, UniqueCode = "TRAY0001" },
+                PackItems = new List<PackItemHeaderDTO> { new PackItemHeaderDTO { LineType = PackItemLineTypeEnum.GIAI, GIAI = "G1" }, new PackItemHeaderDTO { LineType = PackItemLineTypeEnum.Item } }
+            });
+            var reason = new NonConformanceReasonHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "DAMAGED" };
+            StandInServer.SetAnswer<ScanReasonForNonConformanceRequest>(new ScannedNonConformanceReasonResponse
+            {
+                ScanReasonResult = new ScanNonConformanceReasonResultDTO { Status = ScanStatusEnum.Success, NonConformanceReason = reason, Information = "Damaged" }
+            });
+
+            var screen = (NonConformanceBulkPackFailViewModel)_screens.Open<INonConformanceBulkPackFailViewModel>("NonConformanceBulkPackFailView", null,
+                new NonConformanceBulkPackFailDTO { PackId = packId, ModuleReference = ModuleEnum.Autoclave });
+
+            Assert.Equal(packId, CrossModuleScreens.Sent<GetPackHeaderWithContentsRequest>().EntityId);
+            Assert.Equal("Add non-conformance", screen.Title);
+            Assert.Equal("TRAY0001", screen.PackUniqueCode);
+            Assert.True(screen.PackItemsCommand.CanExecute(null));
+
+            screen.ReasonCode = "damaged";
+            screen.DoReasonScan.Execute(null);
+
+            var scan = CrossModuleScreens.Sent<ScanReasonForNonConformanceRequest>();
+            Assert.Equal("DAMAGED", scan.ScannedCode);
+            Assert.Equal(ModuleEnum.Autoclave, scan.Module);
+            Assert.Equal(reason.Id, screen.Model.NonConformanceReasonId);
+            Assert.Equal("Damaged", screen.ReasonResult);
+            Assert.False(screen.CanSave());
+        }
+
+        [Fact]
+        public void FailingAllPacksLoadsNoContentsAndABlankReasonIsNotScanned()
+        {
+            _screens.Parts.Authorization.OnModuleLoaded(ModuleEnum.WashArea);
+            bool? saved = null;
+            _screens.Parts.Events.GetEvent<SyvaVan.Client.Modules.CrossModule.Events.PackNonConformanceForFailEvent>().Subscribe(s => saved = s);
+
+            var screen = (NonConformanceBulkPackFailViewModel)_screens.Open<INonConformanceBulkPackFailViewModel>("NonConformanceBulkPackFailView", null,
+                new NonConformanceBulkPackFailDTO { ParentId = Guid.NewGuid(), FailAll = true });
+            screen.ReasonCode = "  ";
+            screen.DoReasonScan.Execute(null);
+
+            Assert.True(screen.IsFailAll);
+            Assert.Equal("Bulk add non-conformance", screen.Title);
+            Assert.False(screen.PackItemsCommand.CanExecute(null));
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<GetPackHeaderWithContentsRequest>());
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<ScanReasonForNonConformanceRequest>());
+
+            screen.GoBackCommand.Execute(null);
+            Assert.False(saved);
+        }
+
+        [Fact]
+        public void SendingForExternalDeconOffersTheTransferPointsAndNeedsAnOperatorWhoMaySend()
+        {
+            var packId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetPackForExternalDeconRequest>(new PackExternalDeconResponse { Entity = new PackExternalDeconDTO { Id = packId, PackId = packId, UniqueCode = "TRAY0001" } });
+
+            var screen = (ExternalDeconSendViewModel)_screens.Open<IExternalDeconSendViewModel>("ExternalDeconSendView", new UriQuery { { "id", packId.ToString() }, { "LotNumber", "3" } });
+
+            Assert.Equal(packId, CrossModuleScreens.Sent<GetPackForExternalDeconRequest>().EntityId);
+            Assert.Equal("TRAY0001", screen.UniqueCode);
+            Assert.Equal(new[] { "Decon Ltd", "Theatres" }, screen.TransferPoints.Select(t => t.Description));
+
+            screen.SendComment = new string('x', 251);
+            screen.SaveCommand.Execute();
+            Assert.Empty(_screens.Scans);
+
+            screen.SendComment = "to Decon Ltd";
+            screen.SaveCommand.Execute();
+            Assert.Equal(new[] { PermissionEnum.EditExternalDecon }, CrossModuleScreens.Permissions(_screens.Scans.Single()));
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SavePackForExternalDeconRequest>());
+        }
+
+        [Fact]
+        public void AReturnFromExternalDeconIsAskedForAsOneAndNeedsAnOperatorWhoManagesDecon()
+        {
+            var packId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetPackForExternalDeconRequest>(new PackExternalDeconResponse { Entity = new PackExternalDeconDTO { Id = packId, TransferPointName = "Decon Ltd" } });
+
+            var screen = (ExternalDeconReturnViewModel)_screens.Open<IExternalDeconReturnViewModel>("ExternalDeconReturnView", new UriQuery { { "id", packId.ToString() } });
+
+            Assert.True(CrossModuleScreens.Sent<GetPackForExternalDeconRequest>().IsReturnFromExternalDecon);
+            Assert.True(screen.Model.IsReturnFromExternalDecon);
+            Assert.Equal("Decon Ltd", screen.TransferPointName);
+
+            screen.SaveCommand.Execute();
+
+            Assert.Equal(new[] { PermissionEnum.ManageDecon }, CrossModuleScreens.Permissions(_screens.Scans.Single()));
+        }
+    }
 }
