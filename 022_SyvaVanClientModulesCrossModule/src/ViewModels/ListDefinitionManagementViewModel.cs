@@ -253,7 +253,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             get
             {
-                if (_selectedTitle == LookupTypeEnum.SterileMethod)
+                if (_selectedTitle == LookupTypeEnum.PackSterileMethod)
                 {
                     return "Icon Type";
                 }
@@ -276,7 +276,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 if (AuthorizationService.ActiveModule.HasValue)
                 {
-                    if (AuthorizationService.ActiveModule.Value == ModuleEnum.CSSD)
+                    if (AuthorizationService.ActiveModule.Value == ModuleEnum.Administration)
                     {
                         _functionList.Add(new FunctionViewModel("Tray Set Management", LookupFunctionalAreaEnum.TraySetManagement));
                         _functionList.Add(new FunctionViewModel("Transfer Points", LookupFunctionalAreaEnum.TransferPoints));
@@ -322,7 +322,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 if (AuthorizationService.ActiveModule.HasValue)
                 {
-                    if (AuthorizationService.ActiveModule.Value == ModuleEnum.CSSD)
+                    if (AuthorizationService.ActiveModule.Value == ModuleEnum.Administration)
                     {
                         _fullTitleList.Add(new TitleViewModel("Speciality", LookupTypeEnum.PackSpeciality, LookupFunctionalAreaEnum.TraySetManagement));
                         _fullTitleList.Add(new TitleViewModel("Group ID", LookupTypeEnum.PackGroup, LookupFunctionalAreaEnum.TraySetManagement));
@@ -353,7 +353,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                         // is filtered by area.
                         _fullTitleList.Add(new TitleViewModel("Extra Process Action", LookupTypeEnum.StorageCabinetExtraProcessAction, LookupFunctionalAreaEnum.StorageCabinetManagement));
                         _fullTitleList.Add(new TitleViewModel("Extra Process Action", LookupTypeEnum.AutoclaveExtraProcessAction, LookupFunctionalAreaEnum.AutoclaveManagement));
-                        _fullTitleList.Add(new TitleViewModel("Sterile Method", LookupTypeEnum.SterileMethod, LookupFunctionalAreaEnum.AutoclaveManagement));
+                        _fullTitleList.Add(new TitleViewModel("Sterile Method", LookupTypeEnum.PackSterileMethod, LookupFunctionalAreaEnum.AutoclaveManagement));
                         if (AuthorizationService.HasMachineProgramFunction)
                         {
                             _fullTitleList.Add(new TitleViewModel("Program", LookupTypeEnum.AutoclaveProgram, LookupFunctionalAreaEnum.AutoclaveManagement));
@@ -416,7 +416,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         /// </summary>
         private void SetShowBaseType()
         {
-            if (_selectedTitle == LookupTypeEnum.PackItemType || _selectedTitle == LookupTypeEnum.SterileMethod)
+            if (_selectedTitle == LookupTypeEnum.PackItemType || _selectedTitle == LookupTypeEnum.PackSterileMethod)
             {
                 _showBaseType = true;
             }
@@ -485,7 +485,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     functions.RemoveLookupType = typeof(RemoveLookupPackGroupRequest);
                     functions.RecoverLookupType = typeof(RecoverLookupPackGroupRequest);
                     break;
-                case LookupTypeEnum.SterileMethod:
+                case LookupTypeEnum.PackSterileMethod:
                     functions.GetListFunction = new Action<Action<IList<LookupHeaderDTO>>, bool>(_crossModuleDataService.GetPackSterileMethods);
                     functions.RemoveLookupType = typeof(RemoveLookupPackSterileMethodRequest);
                     functions.RecoverLookupType = typeof(RecoverLookupPackSterileMethodRequest);
@@ -686,7 +686,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private bool HasBaseType(LookupTypeEnum lookupType)
         {
             if (lookupType == LookupTypeEnum.PackItemType
-                || lookupType == LookupTypeEnum.SterileMethod)
+                || lookupType == LookupTypeEnum.PackSterileMethod)
             {
                 return true;
             }
@@ -699,7 +699,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         /// </summary>
         private bool CanEditLookup()
         {
-            if (SelectedResult.LookupType == LookupTypeEnum.SterileMethod && SelectedResult.Name == LookupNameEnum.ITTesting)
+            if (SelectedResult.LookupType == LookupTypeEnum.PackSterileMethod && SelectedResult.Name == LookupNameEnum.ITTesting)
             {
                 return false;
             }
@@ -847,7 +847,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 case LookupTypeEnum.PackItemType:
                     navQuery.Add("CanEditBaseType", true.ToString());
                     break;
-                case LookupTypeEnum.SterileMethod:
+                case LookupTypeEnum.PackSterileMethod:
                     navQuery.Add("CanEditBaseType", true.ToString());
                     break;
                 default:
