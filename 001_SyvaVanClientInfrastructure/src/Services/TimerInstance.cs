@@ -14,12 +14,15 @@ namespace SyvaVan.Client.Infrastructure.Services
         private readonly System.Timers.Timer _timer;
         private readonly Action _callback;
         private readonly SynchronizationContext _context;
+        private readonly bool _isTicking;
 
         public TimerInstance(double interval, Action callback)
         {
             _callback = callback;
             _context = SynchronizationContext.Current;
-            _timer = new System.Timers.Timer(interval) { AutoReset = true };
+            // A timer with no positive interval (a refresh rate never set) never ticks.
+            _timer = new System.Timers.Timer(interval > 0 ? interval : TimerService.DefaultInterval) { AutoReset = true };
+            _isTicking = interval > 0;
             _timer.Elapsed += OnElapsed;
         }
 
@@ -30,7 +33,10 @@ namespace SyvaVan.Client.Infrastructure.Services
 
         public void Start()
         {
-            _timer.Start();
+            if (_isTicking)
+            {
+                _timer.Start();
+            }
         }
 
         public void Stop()

@@ -57,7 +57,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                             SystemSettingEnum.SterilisationBookedPackPriorityRefreshInterval);
                         _area = TrackedStatusAreaEnum.Sterilisation;
                         break;
-                    case ModuleEnum.Dispatch:
+                    case ModuleEnum.Despatch:
                         _prioritySummaryStatusesRefreshRate = SettingService.GetSystemSettingInteger(
                             SystemSettingEnum.DispatchBookedPackPriorityRefreshInterval);
                         _area = TrackedStatusAreaEnum.Dispatch;

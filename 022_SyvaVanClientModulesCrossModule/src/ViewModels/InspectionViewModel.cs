@@ -632,7 +632,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
             // Wash area and IAP use different server requests; only the IAP branch sends lot
             // information.
-            if (AuthorizationService.ActiveModule == ModuleEnum.WashArea)
+            if (AuthorizationService.ActiveModule == ModuleEnum.WashRoom)
             {
                 DataService.DispatchRequest<GetPackForWashAreaInspectionRequest, WashAreaInspectionScannedPackResponse>(
                 new GetPackForWashAreaInspectionRequest
@@ -928,7 +928,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             if ((result.Pack.IsAlertOrFlagAssigned))
             {
                 SoundPlayerService.PlaySound("Failure.wav");
-                var area = AuthorizationService.ActiveModule == ModuleEnum.WashArea ? ScannedAreaEnum.WashArea : ScannedAreaEnum.IAP;
+                var area = AuthorizationService.ActiveModule == ModuleEnum.WashRoom ? ScannedAreaEnum.WashArea : ScannedAreaEnum.IAP;
                 PackAlertService.GetPackAlerts(new PackAlertRequirement
                 {
                     PackDetailId = result.Pack.PackDetailId,

@@ -66,8 +66,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                         _title = "IAP Priorities";
                         break;
 
-                    // SCT reuses the IAP refresh-rate setting.
-                    case ModuleEnum.SCT:
+                    // Storage cabinets reuse the IAP refresh-rate setting.
+                    case ModuleEnum.StorageCabinet:
 
                         _priorityGridRefreshRate = SettingService.GetSystemSettingInteger(SystemSettingEnum.PriorityBoardIAPRefreshRate);
                         _title = "Storage Cabinet Priorities";

@@ -42,7 +42,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // Modules not listed keep the "Items In Area" title and a refresh rate of 0.
             switch (_currentModule)
             {
-                case ModuleEnum.WashArea:
+                case ModuleEnum.WashRoom:
                     _priorityGridRefreshRate = SettingService.GetSystemSettingInteger(SystemSettingEnum.SetONScreenGridRefresh);
                     _title = "Wash Area Priorities";
                     break;
@@ -54,8 +54,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     _priorityGridRefreshRate = SettingService.GetSystemSettingInteger(SystemSettingEnum.IAPReturnOptionGridRefresh);
                     _title = "IAP Priorities";
                     break;
-                case ModuleEnum.StorageArea:
-                    // Storage Area reads the same refresh setting as IAP.
+                case ModuleEnum.StorageCabinet:
+                    // Storage cabinets read the same refresh setting as IAP.
                     _priorityGridRefreshRate = SettingService.GetSystemSettingInteger(SystemSettingEnum.IAPReturnOptionGridRefresh);
                     _title = "Storage Cabinet Priorities";
                     break;

@@ -35,7 +35,7 @@ namespace SyvaVan.Tests.CrossModuleModule
         public CrossModuleScreens(params Type[] parts)
         {
             StandInServer.Reset();
-            Parts = new ClientParts(parts.Concat(new[] { typeof(CrossModuleDataService), typeof(LookupsDataService) }).ToArray(), "PopupRegion");
+            Parts = new ClientParts(parts.Concat(new[] { typeof(CrossModuleDataService), typeof(LookupsDataService) }).ToArray(), "PopupRegion", "PriorityDisplayRegion", "PrioritySummaryDisplayRegion");
             Settings();
             Parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => Notices.Add(n));
             Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(c => Confirmations.Add(c));
@@ -59,9 +59,18 @@ namespace SyvaVan.Tests.CrossModuleModule
         /// </summary>
         public void Settings(params SettingEnum[] switchedOn)
         {
+            Settings(new Dictionary<SystemSettingEnum, string>(), switchedOn);
+        }
+
+        /// <summary>
+        /// As Settings, with the system settings given.
+        /// </summary>
+        public void Settings(IDictionary<SystemSettingEnum, string> system, params SettingEnum[] switchedOn)
+        {
             Parts.Get<ISettingsService>().ClearSettingsCache();
             var settings = switchedOn.Select(s => new SettingDTO { BooleanValue = true, SettingDefinition = new SettingDefinitionDTO { ReferenceCode = s } }).ToList();
-            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = settings, SystemSettings = new List<SystemSettingDTO>() } });
+            var systemSettings = system.Select(s => new SystemSettingDTO { SystemSetting = s.Key, Value = s.Value }).ToList();
+            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = settings, SystemSettings = systemSettings } });
         }
 
         public List<ShowNotificationEventArgs> Notices { get; } = new List<ShowNotificationEventArgs>();
@@ -76,11 +85,11 @@ namespace SyvaVan.Tests.CrossModuleModule
         /// Exports the screen's view model under its view name and navigates the popup region to
         /// it, with the query and the region context the opener gives.
         /// </summary>
-        public T Open<T>(string viewName, UriQuery query = null, object data = null)
+        public T Open<T>(string viewName, UriQuery query = null, object data = null, string region = "PopupRegion")
         {
             var screen = Parts.AddView(viewName, Parts.Get<T>());
-            Parts.Regions.Regions["PopupRegion"].Context = data;
-            Parts.Navigate("PopupRegion", viewName + (query == null ? string.Empty : query.ToString()));
+            Parts.Regions.Regions[region].Context = data;
+            Parts.Navigate(region, viewName + (query == null ? string.Empty : query.ToString()));
             return screen;
         }
 
