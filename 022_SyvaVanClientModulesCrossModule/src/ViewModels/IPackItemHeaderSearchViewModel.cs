@@ -1,3 +1,4 @@
+using System.Windows.Input;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.TransferObjects.Inventory;
 
@@ -8,5 +9,14 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
     /// </summary>
     public interface IPackItemHeaderSearchViewModel : ISearchResultsViewModel<PackItemHeaderFilterDTO, PackItemHeaderHeaderDTO>
     {
+        ICommand SelectHeaderCommand { get; }
+
+        ICommand LocateRecordCommand { get; }
+
+        ICommand GridSelectCommand { get; }
+
+        string SearchText { get; set; }
+
+        string SearchMessage { get; set; }
     }
 }

@@ -93,6 +93,15 @@ namespace SyvaVan.Tests.CrossModuleModule
             return screen;
         }
 
+        /// <summary>
+        /// Navigates the popup region to a view already exported by Open.
+        /// </summary>
+        public void OpenAgain(string viewName, UriQuery query = null, object data = null)
+        {
+            Parts.Regions.Regions["PopupRegion"].Context = data;
+            Parts.Navigate("PopupRegion", viewName + (query == null ? string.Empty : query.ToString()));
+        }
+
         public static T Sent<T>()
         {
             return StandInServer.ReceivedRequests.OfType<T>().Single();

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Events;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using SyvaVan.Common.Requests.Despatch;
+using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Requests.Stock;
+using SyvaVan.Common.Responses.Despatch;
+using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.Responses.Stock;
+using SyvaVan.Common.TransferObjects.Despatch;
+using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVan.Common.TransferObjects.Stock;
+using SyvaVan.Common.TransferObjects.Core;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.CrossModuleModule
+{
+    /// <summary>
+    /// The shared pickers other screens open for a pack, trolley, supplier or item header, and
+    /// the quick scan prompt; each hands its choice back through an event (null when cancelled).
+    /// </summary>
+    public sealed class PickersTests : IDisposable
+    {
+        private static readonly Type HeaderSearch = typeof(IPackItemHeaderSearchViewModel).Assembly.GetType("SyvaVan.Client.Modules.CrossModule.ViewModels.PackItemHeaderSearchViewModel");
+
+        private readonly CrossModuleScreens _screens = new CrossModuleScreens(
+            typeof(ScanPackLookUpViewModel), typeof(ScanTrolleyLookUpViewModel), typeof(ScanStockSupplierLookUpViewModel), typeof(QuickScanViewModel), HeaderSearch);
+
+        private readonly List<object> _chosen = new List<object>();
+
+        public void Dispose()
+        {
+            _screens.Dispose();
+        }
+
+        private void Chosen<T>()
+        {
+            _screens.Parts.Events.GetEvent<CompositePresentationEvent<T>>().Subscribe(c => _chosen.Add(c));
+        }
+
+        [Fact]
+        public void ThePackFoundForAScannedCodeAndLotIsHandedBackWithTheCallersCriteriaSent()
+        {
+            var pack = new PackScanLookUpResultDTO { Id = Guid.NewGuid(), UniqueCode = "TRAY0001" };
+            StandInServer.SetAnswer<ScanPackLookUpViewRequest>(new PackScanLookupResponse { Entities = new List<PackScanLookUpResultDTO> { pack } });
+            Chosen<ScanPackLookUpResultDTO>();
+            var added = new List<Guid> { Guid.NewGuid() };
+            var picker = (ScanPackLookUpViewModel)_screens.Open<IScanPackLookUpViewModel>("ScanPackLookUpView",
+                new UriQuery { { "FromFunction", "NonConformance" } }, new ScanPackLookUpFilterDTO { IsTrackable = true, AddedPackIds = added });
+
+            picker.SearchText = "TRAY000100042";
+            picker.LocateRecordCommand.Execute(null);
+
+            var filter = CrossModuleScreens.Sent<ScanPackLookUpViewRequest>().EntityFilter;
+            Assert.Equal("TRAY000100042", filter.SearchText);
+            Assert.True(filter.IsTrackable);
+            Assert.Same(added, filter.AddedPackIds);
+            var chosen = (ScanPackLookUpResultDTO)_chosen.Single();
+            Assert.Equal("TRAY0001", chosen.UniqueCode);
+            Assert.Equal(42, chosen.LotNumber);
+            Assert.DoesNotContain(picker, _screens.Parts.ViewsIn("PopupRegion"));
+        }
+
+        [Fact]
+        public void FromTheBookingModuleAPackOpensItsScheduleAndNothingIsHandedBack()
+        {
+            var pack = new PackScanLookUpResultDTO { Id = Guid.NewGuid(), UniqueCode = "TRAY0001" };
+            StandInServer.SetAnswer<ScanPackLookUpViewRequest>(new PackScanLookupResponse { Entities = new List<PackScanLookUpResultDTO> { pack } });
+            Chosen<ScanPackLookUpResultDTO>();
+            var schedule = _screens.Parts.AddView("BookingPackScheduleView");
+            var picker = (ScanPackLookUpViewModel)_screens.Open<IScanPackLookUpViewModel>("ScanPackLookUpView",
+                new UriQuery { { "FromFunction", "BookingModule" } }, new ScanPackLookUpFilterDTO());
+            Assert.True(picker.IsHideOKButton);
+
+            picker.SearchText = "TRAY0001";
+            picker.LocateRecordCommand.Execute(null);
+            Assert.Empty(schedule.NavigatedTo);
+
+            picker.SelectedResult = picker.Results.Single();
+            picker.ScanPackCommand.Execute(null);
+            Assert.Equal(pack.Id.ToString(), schedule.NavigatedTo.Single().Parameters["id"]);
+
+            picker.CancelCommand.Execute(null);
+            Assert.Empty(_chosen);
+        }
+
+        [Fact]
+        public void APackSearchFindingNothingIsReportedAndACancelHandsBackNothing()
+        {
+            Chosen<ScanPackLookUpResultDTO>();
+            var picker = (ScanPackLookUpViewModel)_screens.Open<IScanPackLookUpViewModel>("ScanPackLookUpView", null, new ScanPackLookUpFilterDTO());
+            picker.SearchText = "T";
+            Assert.False(picker.LocateRecordCommand.CanExecute(null));
+
+            picker.SearchText = "TRAY9";
+            picker.LocateRecordCommand.Execute(null);
+            Assert.Equal("Search Results", _screens.Notices.Single().Title);
+
+            picker.CancelCommand.Execute(null);
+            Assert.Null(_chosen.Single());
+        }
+
+        [Fact]
+        public void AChosenTrolleyIsHandedBackAsAScannedTrolley()
+        {
+            var trolley = new TrolleyHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "TROL01" };
+            StandInServer.SetAnswer<SearchTrolleyRequest>(new TrolleySearchResponse { Entities = new List<TrolleyHeaderDTO> { trolley } });
+            ScanPackLookUpResultDTO scanned = null;
+            _screens.Parts.Events.GetEvent<TrolleyScannedEvent>().Subscribe(t => scanned = t);
+            var picker = (ScanTrolleyLookUpViewModel)_screens.Open<IScanTrolleyLookUpViewModel>("ScanTrolleyLookUpView", null, new TrolleyFilterDTO { IncludeInactive = false });
+
+            picker.SearchText = "TROL";
+            picker.LocateRecordCommand.Execute(null);
+            picker.SelectedResult = picker.Results.Single();
+            picker.ScanTrolleyCommand.Execute(null);
+
+            Assert.Equal("TROL", CrossModuleScreens.Sent<SearchTrolleyRequest>().EntityFilter.SearchText);
+            Assert.Equal(trolley.Id, scanned.Id);
+            Assert.Equal("TROL01", scanned.UniqueCode);
+        }
+
+        [Fact]
+        public void AChosenSupplierIsHandedBack()
+        {
+            var supplier = new StockSupplierHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchStockSupplierLookupRequest>(new StockSupplierSearchResponse { Entities = new List<StockSupplierHeaderDTO> { supplier } });
+            Chosen<StockSupplierHeaderDTO>();
+            var picker = (ScanStockSupplierLookUpViewModel)_screens.Open<IScanStockSupplierLookUpViewModel>("ScanStockSupplierLookUpView", null, new StockSupplierLookupFilterDTO());
+
+            picker.SearchText = "Acme";
+            picker.LocateRecordCommand.Execute(null);
+            picker.SelectedResult = picker.Results.Single();
+            picker.ScanStockSupplierCommand.Execute(null);
+
+            Assert.Equal("Acme", StandInServer.ReceivedRequests.OfType<SearchStockSupplierLookupRequest>().Last().EntityFilter.SearchText);
+            Assert.Same(supplier, _chosen.Single());
+        }
+
+        [Fact]
+        public void TheQuickScanHandsBackTheScanOrTheButtonChoiceAndIgnoresABlankScan()
+        {
+            QuickScanDTO value = null;
+            var answers = 0;
+            _screens.Parts.Events.GetEvent<QuickScanValueEvent>().Subscribe(v => { value = v; answers++; });
+            var prompt = new QuickScanDTO { UserPrompt = "Scan the trolley", ButtonText = "No trolley" };
+            var scan = (QuickScanViewModel)_screens.Open<IQuickScanViewModel>("QuickScanView", null, prompt);
+
+            scan.ScanValue = " ";
+            scan.OKCommand.Execute(null);
+            Assert.Equal(0, answers);
+
+            scan.ScanValue = "TROL01";
+            scan.OKCommand.Execute(null);
+            Assert.Equal("TROL01", value.ScanValue);
+
+            _screens.OpenAgain("QuickScanView", null, new QuickScanDTO());
+            scan.ButtonSelectedCommand.Execute(null);
+            Assert.True(value.ButtonSelected);
+            Assert.Equal(string.Empty, value.ScanValue);
+        }
+
+        [Fact]
+        public void TheOneItemHeaderFoundIsHandedBackAndNoneFoundIsReported()
+        {
+            var header = new PackItemHeaderHeaderDTO { Id = Guid.NewGuid(), Description = "Retractors" };
+            StandInServer.SetAnswer<SearchPackItemHeaderUsedRequest>(new SearchPackItemHeaderUsedResponse { Entities = new List<PackItemHeaderHeaderDTO> { header } });
+            Chosen<PackItemHeaderHeaderDTO>();
+            var search = _screens.Open<IPackItemHeaderSearchViewModel>("PackItemHeaderSearchView", new UriQuery { { "FromFunction", "InventoryDetailAdd" } });
+            Assert.Equal("Enter description to find Header and add to the Item contents", search.SearchMessage);
+
+            search.SearchText = "Retr";
+            search.LocateRecordCommand.Execute(null);
+
+            Assert.Equal("Retr", CrossModuleScreens.Sent<SearchPackItemHeaderUsedRequest>().EntityFilter.Description);
+            Assert.Same(header, _chosen.Single());
+
+            StandInServer.SetAnswer<SearchPackItemHeaderUsedRequest>(new SearchPackItemHeaderUsedResponse { Entities = new List<PackItemHeaderHeaderDTO>() });
+            _screens.OpenAgain("PackItemHeaderSearchView");
+            search.SearchText = "Zz";
+            search.LocateRecordCommand.Execute(null);
+            Assert.Equal("Search", _screens.Notices.Single().Title);
+        }
+    }
+}
