@@ -29,7 +29,8 @@ namespace SyvaVan.Tests.CrossModuleModule
         private static readonly Type HeaderSearch = typeof(IPackItemHeaderSearchViewModel).Assembly.GetType("SyvaVan.Client.Modules.CrossModule.ViewModels.PackItemHeaderSearchViewModel");
 
         private readonly CrossModuleScreens _screens = new CrossModuleScreens(
-            typeof(ScanPackLookUpViewModel), typeof(ScanTrolleyLookUpViewModel), typeof(ScanStockSupplierLookUpViewModel), typeof(QuickScanViewModel), HeaderSearch);
+            typeof(ScanPackLookUpViewModel), typeof(ScanTrolleyLookUpViewModel), typeof(ScanStockSupplierLookUpViewModel), typeof(QuickScanViewModel), HeaderSearch,
+            typeof(ScanStockLookUpViewModel), typeof(ScanStoreLocationLookUpViewModel));
 
         private readonly List<object> _chosen = new List<object>();
 
@@ -184,6 +185,47 @@ namespace SyvaVan.Tests.CrossModuleModule
             search.SearchText = "Zz";
             search.LocateRecordCommand.Execute(null);
             Assert.Equal("Search", _screens.Notices.Single().Title);
+        }
+
+        [Fact]
+        public void StockAlreadyAddedByTheCallerIsLeftOutAndTheChosenStockCodeIsHandedBack()
+        {
+            var added = new StockHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "FORC1" };
+            var other = new StockHeaderDTO { Id = Guid.NewGuid(), UserCode = "SCIS2" };
+            StandInServer.SetAnswer<SearchStockRequest>(new StockSearchResponse { Entities = new List<StockHeaderDTO> { added, other } });
+            Chosen<string>();
+            var picker = (ScanStockLookUpViewModel)_screens.Open<IScanStockLookUpViewModel>("ScanStockLookUpView", null, new StockFilterDTO { IsBatchDataRequired = true });
+            Assert.Equal("Stock with Batch Info Search Results", picker.Title);
+            _screens.Parts.Events.GetEvent<CompositePresentationEvent<List<StockHeaderDTO>>>().Publish(new List<StockHeaderDTO> { added });
+
+            picker.SearchText = "FO";
+            picker.LocateRecordCommand.Execute(null);
+
+            var filter = StandInServer.ReceivedRequests.OfType<SearchStockRequest>().Last().EntityFilter;
+            Assert.Equal("FO", filter.QuickFind);
+            Assert.True(filter.IsBatchDataRequired);
+            Assert.Same(other, picker.Results.Single());
+            picker.SelectedResult = other;
+            picker.ScanStockCommand.Execute(null);
+            Assert.Equal("SCIS2", _chosen.Single());
+        }
+
+        [Fact]
+        public void AChosenStoreLocationIsHandedBack()
+        {
+            var location = new StoreLocationHeaderDTO { Id = Guid.NewGuid(), StoreLocation = "A-01-02" };
+            StandInServer.SetAnswer<SearchStoreLocationLookupRequest>(new StoreLocationSearchResponse { Entities = new List<StoreLocationHeaderDTO> { location } });
+            StoreLocationLookupDTO chosen = null;
+            _screens.Parts.Events.GetEvent<CompositePresentationEvent<StoreLocationLookupDTO>>().Subscribe(l => chosen = l);
+            var picker = (ScanStoreLocationLookUpViewModel)_screens.Open<IScanStoreLocationLookUpViewModel>("ScanStoreLocationLookUpView", null, new StoreLocationLookupFilterDTO());
+
+            picker.SearchText = "A-01";
+            picker.LocateRecordCommand.Execute(null);
+            picker.SelectedResult = picker.Results.Single();
+            picker.ScanStoreLocationCommand.Execute(null);
+
+            Assert.Equal(location.Id, chosen.StoreLocationId);
+            Assert.Equal("A-01-02", chosen.StoreLocation);
         }
     }
 }
