@@ -240,6 +240,26 @@ namespace SyvaVan.Tests.CrossModuleModule
         }
 
         [Fact]
+        public void AnActionRecordsLabelIsPreviewedOnTheScreenPrinter()
+        {
+            var record = Missing("lost");
+            var item = new PackItemDTO { Id = Guid.NewGuid(), StockId = Guid.NewGuid(), Quantity = 1, ItemActionRecords = new List<PackItemActionRecordDTO> { record } };
+            StandInServer.SetAnswer<PackForItemActionRequest>(new PackForItemActionResponse { Entity = new PackForItemActionDTO { Items = new List<PackItemDTO> { item } } });
+            var label = new SyvaVan.Common.TransferObjects.Report.ItemActionLabelDTO();
+            StandInServer.SetAnswer<SyvaVan.Common.Requests.Report.GetItemActionLabelDataRequest>(new SyvaVan.Common.Responses.Report.ItemActionLabelDataResponse { IsSuccess = true, Entity = label });
+            var preview = _screens.Parts.AddView("DisplayItemActionLabelView");
+            var details = (MissingPackDetailViewModel)_screens.Open<IMissingPackDetailViewModel>("MissingPackDetailView", new UriQuery { { "id", Guid.NewGuid().ToString() } });
+            Assert.False(details.PrintLabelCommand.CanExecute(null));
+
+            details.SelectedRecord = details.RecordList.Single();
+            details.PrintLabelCommand.Execute(null);
+
+            Assert.Equal(record.Id, CrossModuleScreens.Sent<SyvaVan.Common.Requests.Report.GetItemActionLabelDataRequest>().EntityId);
+            Assert.Single(preview.NavigatedTo);
+            Assert.Same(label, _screens.Parts.Regions.Regions["PopupRegion"].Context);
+        }
+
+        [Fact]
         public void AReturnLoadsTheRecordForOneItemAndSendsIt()
         {
             var recordId = Guid.NewGuid();

@@ -160,6 +160,30 @@ namespace SyvaVan.Tests.CrossModuleModule
         }
 
         [Fact]
+        public void AConfirmedTrayTagForTheScreenIsPreviewed()
+        {
+            var tags = new List<PackTagLabelDTO> { new PackTagLabelDTO() };
+            StandInServer.SetAnswer<GetPackTagLabelRequest>(new PackTagLabelResponse { IsSuccess = true, Entities = tags });
+            var preview = _screens.Parts.AddView("DisplayTrayTagView");
+            var print = (AdHocPrintSearchResultViewModel)_screens.Open<IAdHocPrintSearchResultViewModel>("AdHocPrintSearchResultView",
+                new UriQuery { { "LabelType", ReportTypeEnum.TrayTagLabel.ToString() } });
+            ((InteractionRequest<Confirmation>)print.PrintOptionsRequest).Raised += (s, e) =>
+            {
+                var confirmation = (Confirmation)e.Context;
+                ((SyvaVan.Client.Modules.CrossModule.Interactivity.SelectPrintOptionParams)confirmation.Content).SelectedPrinter = "Screen";
+                confirmation.Confirmed = true;
+                e.Callback();
+            };
+            Found(_pack);
+            print.SearchText = "TRAY0001";
+            print.LocateRecordCommand.Execute(null);
+
+            Assert.Equal(new[] { _pack.Id }, CrossModuleScreens.Sent<GetPackTagLabelRequest>().PackIds);
+            Assert.Single(preview.NavigatedTo);
+            Assert.Same(tags, _screens.Parts.Regions.Regions["PopupRegion"].Context);
+        }
+
+        [Fact]
         public void AnAdHocPrintNeedsALabelType()
         {
             Assert.ThrowsAny<Exception>(() => _screens.Open<IAdHocPrintSearchResultViewModel>("AdHocPrintSearchResultView"));
