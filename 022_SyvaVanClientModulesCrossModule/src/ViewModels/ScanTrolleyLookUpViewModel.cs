@@ -275,6 +275,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                response =>
                {
                    callback(response);
+                   this.NoSearchResults();
                });
 
         }

@@ -123,6 +123,18 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Equal("TROL", CrossModuleScreens.Sent<SearchTrolleyRequest>().EntityFilter.SearchText);
             Assert.Equal(trolley.Id, scanned.Id);
             Assert.Equal("TROL01", scanned.UniqueCode);
+            Assert.Empty(_screens.Notices);
+        }
+
+        [Fact]
+        public void ATrolleySearchFindingNothingIsReported()
+        {
+            var picker = (ScanTrolleyLookUpViewModel)_screens.Open<IScanTrolleyLookUpViewModel>("ScanTrolleyLookUpView", null, new TrolleyFilterDTO());
+
+            picker.SearchText = "NONE";
+            picker.LocateRecordCommand.Execute(null);
+
+            Assert.Equal("Search Results", _screens.Notices.Single().Title);
         }
 
         [Fact]
