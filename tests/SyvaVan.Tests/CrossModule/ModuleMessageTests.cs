@@ -140,13 +140,17 @@ namespace SyvaVan.Tests.CrossModuleModule
         }
 
         [Fact]
-        public void HelpAboutOpensWithoutAScan()
+        public void HelpAboutAndRemoteAssistanceOpenWithoutAScan()
         {
             var about = _screens.Parts.AddView("HelpAboutView");
+            var assistance = _screens.Parts.AddView("RemoteAssistanceView");
+            var ribbon = Ribbon(null);
 
-            Ribbon(null).HelpAboutCommand.Execute(null);
+            ribbon.HelpAboutCommand.Execute(null);
+            ribbon.RemoteAssistanceCommand.Execute(null);
 
             Assert.Single(about.NavigatedTo);
+            Assert.Single(assistance.NavigatedTo);
             Assert.Empty(_screens.Scans);
         }
     }
