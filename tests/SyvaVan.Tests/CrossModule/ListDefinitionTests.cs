@@ -19,7 +19,7 @@ namespace SyvaVan.Tests.CrossModuleModule
     /// </summary>
     public sealed class ListDefinitionTests : IDisposable
     {
-        private readonly CrossModuleScreens _screens = new CrossModuleScreens(typeof(ListDefinitionManagementViewModel), typeof(ListDefinitionAddEditViewModel));
+        private readonly CrossModuleScreens _screens = new CrossModuleScreens(typeof(ListDefinitionManagementViewModel), typeof(ListDefinitionAddEditViewModel), typeof(ListDefinitionFilterViewModel));
 
         public ListDefinitionTests()
         {
@@ -75,6 +75,25 @@ namespace SyvaVan.Tests.CrossModuleModule
             lists.FilterListDefinitionCommand.Execute(null);
             Assert.Single(filter.NavigatedTo);
             Assert.Same(lists.Filter, _screens.Parts.Regions.Regions["PopupRegion"].Context);
+        }
+
+        [Fact]
+        public void TheFilterNarrowsTheListByDescriptionAndCanShowInactiveEntries()
+        {
+            var lists = OpenLists();
+            _screens.Parts.AddView("ListDefinitionFilterView", _screens.Parts.Get<IListDefinitionFilterViewModel>());
+            lists.FilterListDefinitionCommand.Execute(null);
+            var filter = (ListDefinitionFilterViewModel)_screens.Parts.Get<IListDefinitionFilterViewModel>();
+            Assert.Same(lists.Filter, filter.Filter);
+
+            filter.Description = "ORTH";
+            filter.IncludeInactive = true;
+            filter.SearchCommand.Execute(null);
+
+            Assert.Contains(lists, _screens.Parts.ViewsIn("PopupRegion"));
+            Assert.Equal(new[] { "Orthopaedics" }, lists.Results.Select(r => r.Description));
+            Assert.True(lists.ShowActiveColumn);
+            Assert.Equal("Showing 1 of 3. Filtering descriptions by \"ORTH\"", lists.FilterMessage);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.Services;
@@ -35,7 +36,10 @@ namespace SyvaVan.Tests.CrossModuleModule
         public CrossModuleScreens(params Type[] parts)
         {
             StandInServer.Reset();
-            Parts = new ClientParts(parts.Concat(new[] { typeof(CrossModuleDataService), typeof(LookupsDataService) }).ToArray(), "PopupRegion", "PriorityDisplayRegion", "PrioritySummaryDisplayRegion");
+            Parts = new ClientParts(parts.Concat(new[] { typeof(CrossModuleDataService), typeof(LookupsDataService) }).ToArray(), "PriorityDisplayRegion", "PrioritySummaryDisplayRegion");
+
+            // The shell's popup region is an ItemsControl: popups stack, each staying active.
+            Parts.Regions.Regions.Add(new AllActiveRegion { Name = "PopupRegion" });
             Settings();
             Parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => Notices.Add(n));
             Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(c => Confirmations.Add(c));
