@@ -16,6 +16,7 @@ using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
+using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Inventory;
@@ -412,6 +413,45 @@ namespace SyvaVan.Tests.CrossModuleModule
 
             screen.GoBackCommand.Execute(null);
             Assert.False(saved);
+        }
+
+        [Fact]
+        public void AReasonChosenFromTheListIsLookedUpAndAPackItemChoiceIsKept()
+        {
+            _screens.Parts.Authorization.OnModuleLoaded(ModuleEnum.Autoclave);
+            var reasonId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetNonConformanceReasonRequest>(new NonConformanceReasonResponse { Entity = new NonConformanceReasonFullDTO { Id = reasonId, UniqueCode = "WET", Description = "Wet pack" } });
+            StandInServer.SetAnswer<GetPackHeaderWithContentsRequest>(new PackHeaderWithContentsResponse
+            {
+                Entity = new PackHeaderDTO(),
+                PackItems = new List<PackItemHeaderDTO> { new PackItemHeaderDTO { LineType = PackItemLineTypeEnum.GIAI, GIAI = "G1" } }
+            });
+            var screen = (NonConformanceBulkPackFailViewModel)_screens.Open<INonConformanceBulkPackFailViewModel>("NonConformanceBulkPackFailView", null,
+                new NonConformanceBulkPackFailDTO { PackId = Guid.NewGuid() });
+            ((InteractionRequest<Confirmation>)screen.SelectReasonRequest).Raised += (s, e) =>
+            {
+                var choice = (Confirmation)e.Context;
+                choice.Confirmed = true;
+                choice.Content = reasonId;
+                e.Callback();
+            };
+            List<NonConformancePackItemDTO> offered = null;
+            ((InteractionRequest<Confirmation>)screen.SelectPackItemRequest).Raised += (s, e) =>
+            {
+                var choice = (Confirmation)e.Context;
+                offered = (List<NonConformancePackItemDTO>)choice.Content;
+                offered.Single().IsSelected = true;
+                choice.Confirmed = true;
+                e.Callback();
+            };
+
+            screen.SelectReasonCommand.Execute(null);
+            screen.PackItemsCommand.Execute(null);
+
+            Assert.Equal(reasonId, CrossModuleScreens.Sent<GetNonConformanceReasonRequest>().EntityId);
+            Assert.Equal("WET", screen.ReasonCode);
+            Assert.Equal("Wet pack", screen.ReasonResult);
+            Assert.Equal("G1", offered.Single().PackItemGIAI);
         }
 
         [Fact]
