@@ -7,7 +7,7 @@ namespace SyvaVan.Client.Modules.CrossModule
   /// Interaction logic for ActiveDespatchTrolleyMasterView.xaml
   /// </summary>
   [Export(typeof(IActiveDespatchTrolleyMasterView))]
-  public partial class ActiveDespatchTrolleyMasterView : UserControl
+  public partial class ActiveDespatchTrolleyMasterView : UserControl, IActiveDespatchTrolleyMasterView
   {
     /// <summary>
     /// Initializes a new instance of the <see cref="ActiveDespatchTrolleyMasterView" /> class.

@@ -545,7 +545,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 // runs before that.
                 if (this._transferPointList == null)
                 {
-                    this._transferPointList = this._syncDataService.GetAllTransferPointsAssocatedToWorkstationDisplayLevel().ToList();
+                    this._transferPointList = this._syncDataService.GetAllTransferPointsAssocatedToWorkstationDisplayLevel(false).ToList();
                 }
 
                 this.Filter.TransferPointIds = this._transferPointList.Select(x => x.Id).ToList();
@@ -655,12 +655,12 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     list =>
                 {
                     this.NCReasonList = new System.Collections.ObjectModel.ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
-                });
+                }, false);
             }
 
             if (this.IsOffsiteModuleWithTransferPointSet)
             {
-                this._transferPointList = this._syncDataService.GetAllTransferPointsAssocatedToWorkstationDisplayLevel().ToList();
+                this._transferPointList = this._syncDataService.GetAllTransferPointsAssocatedToWorkstationDisplayLevel(false).ToList();
             }
 
             // Lookups are started before the base initialisation, which may run the first search.

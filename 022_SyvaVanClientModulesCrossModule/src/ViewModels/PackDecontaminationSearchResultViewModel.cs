@@ -12,20 +12,14 @@ using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Modules.CrossModule.ValidationRules.Pack;
 using SyvaVan.Client.Modules.CrossModule.Views;
-using SyvaVan.Client.Modules.CrossModule.Presenters;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.RequestArgs;
 using SyvaVan.Common.Requests.Inventory;
-using SyvaVan.Common.Requests.Lookup;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.TransferObjects.InventoryView;
-using SyvaVan.Common.Utilities;
 
 namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 {
@@ -251,7 +245,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     // site. Exactly one of the two lists is set, and the other is cleared.
                     if (this.AuthorizationService.WorkstationTransferPointId.HasValue)
                     {
-                        var transferPoints = this._syncDataService.GetAllTransferPointsAssocatedToWorkstationDisplayLevel().ToList();
+                        var transferPoints = this._syncDataService.GetAllTransferPointsAssocatedToWorkstationDisplayLevel(false).ToList();
                         this.Filter.DefaultTransferPointIds = transferPoints.Select(x => x.Id).ToList();
                         this.Filter.OwnerSiteIds = null;
                     }

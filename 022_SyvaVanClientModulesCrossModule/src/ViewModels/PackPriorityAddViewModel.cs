@@ -752,7 +752,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             base.OnViewDeactivated();
             // Tells other screens that pack data may have changed. Reception also receives a null
             // pack through the shared event.
-            EventAggregator.GetEvent<PackChangedEvent>().Publish();
+            EventAggregator.GetEvent<PackChangedEvent>().Publish(null);
 
             if (AuthorizationService.ActiveModule == ModuleEnum.CssdReception)
             {

@@ -6,20 +6,15 @@ using System.Linq;
 using System.Windows.Input;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Inventory;
-using SyvaVan.Common.Security;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.Utility;
-using SyvaVan.Common.Business;
 using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Infrastructure.Presentation;
-using SyvaVan.Client.Infrastructure.Validators;
 using SyvaVan.Client.Infrastructure.ViewModels;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using System.Windows;
-using SyvaVan.Client.Modules.Printing.Controls;
 using SyvaVan.Common.Enums;
 
 namespace SyvaVan.Client.Modules.CrossModule.ViewModels

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.EventArgs;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
 using SyvaVan.Common.Requests.Stock;
@@ -195,7 +194,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 Filter.ToLocationId = scanfilter.ToLocationId;
                 Filter.ExcludeReceived = scanfilter.ExcludeReceived;
             }
-            DataService.DispatchRequest(new SearchPickListLookupRequest { EntityFilter = Filter },
+            DataService.DispatchRequest<SearchPickListLookupRequest, PickListSearchResponse>(new SearchPickListLookupRequest { EntityFilter = Filter },
                                 response => callback(response));
         }
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.EventArgs;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
 using SyvaVan.Common.Requests.Stock;
@@ -186,7 +185,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         }
         protected override void DispatchSearchRequest(Action<Common.Responses.SearchEntityResponse<StockManufacturerHeaderDTO>> callback)
         {
-            DataService.DispatchRequest(new SearchStockManufactureLookupRequest { EntityFilter = Filter },
+            DataService.DispatchRequest<SearchStockManufactureLookupRequest, StockManufacturerSearchResponse>(new SearchStockManufactureLookupRequest { EntityFilter = Filter },
                                 response => callback(response));
         }
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)

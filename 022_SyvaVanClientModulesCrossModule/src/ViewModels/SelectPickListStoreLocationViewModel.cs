@@ -196,7 +196,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 {
                     EntityFilter = new EnumeratedValuesFilterDTO
                     {
-                        EnumeratedValue = (int)EnumeratedValueEnum.ReceiveStock,
+                        EnumeratedValue = (int)EnumeratedValueEnum.StockIssueExpiredStock,
                         Type = EnumeratedTypeEnum.StockExpired
                     }
                 },

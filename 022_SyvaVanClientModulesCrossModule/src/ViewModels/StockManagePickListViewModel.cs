@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.EventArgs;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
@@ -121,7 +120,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 throw new InvalidOperationException();
             }
-            DataService.DispatchRequest(new GetIssueRequest { EntityId = SelectedResult.Id },
+            DataService.DispatchRequest<GetIssueRequest, StockIssueResponse>(new GetIssueRequest { EntityId = SelectedResult.Id },
                                         response =>
                                         {
                                             // A missing entity skips both navigation and printing,
@@ -156,7 +155,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         /// </summary>
         protected override void DispatchSearchRequest(Action<Common.Responses.SearchEntityResponse<StockIssueHeaderDTO>> callback)
         {
-            DataService.DispatchRequest(new SearchPickListLookupRequest { EntityFilter = Filter },
+            DataService.DispatchRequest<SearchPickListLookupRequest, PickListSearchResponse>(new SearchPickListLookupRequest { EntityFilter = Filter },
                                         response => callback(response));
         }
 
@@ -191,7 +190,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
         protected override void DispatchDeactivateRequest()
         {
-            DataService.DispatchRequest(new CancelStockIssueRequest { EntityId = SelectedResult.Id },
+            DataService.DispatchRequest<CancelStockIssueRequest, Common.Responses.EmptyResponse>(new CancelStockIssueRequest { EntityId = SelectedResult.Id },
                                 response => OnDispatchedDeactivateRequest(response));
         }
 

@@ -15,7 +15,6 @@ using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Core;
-using SyvaVan.Common.Results;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
 

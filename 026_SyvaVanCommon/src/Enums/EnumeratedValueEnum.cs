@@ -95,6 +95,12 @@ namespace SyvaVan.Common.Enums
         NoRouteFound = 0x02,                    // Used in conjunction with EnumeratedType.BookingPackUnavailableReason
         PackHasNonConformance = 0x04,           // Used in conjunction with EnumeratedType.BookingPackUnavailableReason
         PackAlreadyBooked = 0x08,               // Used in conjunction with EnumeratedType.BookingPackUnavailableReason
-        NewProcedureExtraBooking = 0x10         // Used in conjunction with EnumeratedType.BookingPackUnavailableReason
+        NewProcedureExtraBooking = 0x10,        // Used in conjunction with EnumeratedType.BookingPackUnavailableReason
+
+        /// <summary>
+        /// Multi-site warning logged when an operator is shown a pack's multi-site notices and
+        /// goes back (WarningViewModel); the next bit after the MultiSiteWarning block.
+        /// </summary>
+        Blocked = 0x80
     }
 }
