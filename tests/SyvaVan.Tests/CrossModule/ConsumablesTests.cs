@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Practices.Prism;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Requests.Stock;
+using SyvaVan.Common.Responses;
+using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.Responses.Stock;
+using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVan.Common.TransferObjects.Stock;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.CrossModuleModule
+{
+    /// <summary>
+    /// Consumables: find stock, manage pick lists and issue a scanned pick list.
+    /// </summary>
+    public sealed class ConsumablesTests : IDisposable
+    {
+        private static readonly Type StockSearch = typeof(IStockSearchResultViewModel).Assembly.GetType("SyvaVan.Client.Modules.CrossModule.ViewModels.StockSearchResultViewModel");
+
+        private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
+        {
+            typeof(CommonViewModel), StockSearch, typeof(StockManagePickListViewModel), typeof(StockIssuePickListViewModel)
+        }).ToArray());
+
+        public void Dispose()
+        {
+            _jobs.Dispose();
+        }
+
+        [Fact]
+        public void TheRibbonAsksForAnOperatorWhoMayFindManageOrIssueStock()
+        {
+            var ribbon = _jobs.Parts.Get<ICommonViewModel>();
+            var location = _jobs.Parts.AddView("SelectIssueLocationView");
+
+            ribbon.FindConsumablesCommand.Execute(null);
+            ribbon.ManageConsumablesCommand.Execute(null);
+            ribbon.IssueConsumablesCommand.Execute(null);
+
+            Assert.Equal(new[] { PermissionEnum.CSSADStockOut, PermissionEnum.CSSADStManage, PermissionEnum.CSSADStockOut },
+                _jobs.Scans.Select(s => s.PermissionsRequired.Single()).ToArray());
+            Assert.Empty(location.NavigatedTo);
+        }
+
+        [Fact]
+        public void FindingStockSendsTheTextAndHandsTheOnlyMatchBack()
+        {
+            var stock = new StockHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "GLOVE" };
+            StandInServer.SetAnswer<SearchStockRequest>(new StockSearchResponse { Entities = new List<StockHeaderDTO> { stock }, TotalNumberOfRecords = 1 });
+            StockHeaderDTO selected = null;
+            _jobs.Parts.Events.GetEvent<StockSelectedEvent>().Subscribe(s => selected = s);
+            var search = _jobs.Open<IStockSearchResultViewModel>("StockSearchResultView");
+
+            search.Filter.QuickFind = "GL";
+            search.SearchCommand.Execute(null);
+            ((System.Windows.Input.ICommand)StockSearch.GetProperty("SelectStockCommand").GetValue(search)).Execute(null);
+
+            var filter = CrossModuleJobs.Sent<SearchStockRequest>().EntityFilter;
+            Assert.Equal("GL", filter.QuickFind);
+            Assert.True(filter.ActiveStockOnly);
+            Assert.True(filter.ExcludeOldStock);
+            Assert.Same(stock, selected);
+        }
+
+        [Fact]
+        public void FindingNoStockIsReported()
+        {
+            var search = _jobs.Open<IStockSearchResultViewModel>("StockSearchResultView");
+
+            search.Filter.QuickFind = "ZZ";
+            search.SearchCommand.Execute(null);
+
+            Assert.Equal("Search", _jobs.Notices.Single().Title);
+            Assert.Null(search.SelectedResult);
+        }
+
+        [Fact]
+        public void ManagingPickListsListsNewAndIssuedOnesAndCancelsAnUnusedOne()
+        {
+            var pickList = new StockIssueHeaderDTO { Id = Guid.NewGuid(), IsActive = true, Status = StockIssueStatusEnum.New };
+            StandInServer.SetAnswer<SearchPickListLookupRequest>(new PickListSearchResponse { Entities = new List<StockIssueHeaderDTO> { pickList }, TotalNumberOfRecords = 1 });
+            StandInServer.SetAnswer<CancelStockIssueRequest>(new EmptyResponse { IsSuccess = false, FailureReason = "In use" });
+            var screen = (StockManagePickListViewModel)_jobs.Open<IStockManagePickListViewModel>("StockManagePickListView");
+
+            Assert.Equal(new[] { StockIssueStatusEnum.Issued, StockIssueStatusEnum.New }, CrossModuleJobs.Sent<SearchPickListLookupRequest>().EntityFilter.StatusList);
+            screen.SelectedResult = screen.Results.Single();
+            Assert.True(screen.ReprintPickListCommand.CanExecute(null));
+            screen.DeactivateCommand.Execute(null);
+            _jobs.Confirmations.Single().CallbackWithConfirmation(true);
+
+            Assert.Equal(pickList.Id, CrossModuleJobs.Sent<CancelStockIssueRequest>().EntityId);
+            Assert.Equal("Cancel Failed", _jobs.Notices.Single().Title);
+            Assert.Equal("In use", _jobs.Notices.Single().Content);
+        }
+
+        [Fact]
+        public void ReprintingAPickListFetchesItAndShowsIt()
+        {
+            var pickList = new StockIssueHeaderDTO { Id = Guid.NewGuid(), IsActive = true, Status = StockIssueStatusEnum.New };
+            var full = new StockIssueFullDTO { Id = pickList.Id, IssueStocks = new List<IssueStockDTO>() };
+            StandInServer.SetAnswer<SearchPickListLookupRequest>(new PickListSearchResponse { Entities = new List<StockIssueHeaderDTO> { pickList }, TotalNumberOfRecords = 1 });
+            StandInServer.SetAnswer<GetIssueRequest>(new StockIssueResponse { Entity = full });
+            var display = _jobs.Parts.AddView("DisplayStockPickListView");
+            var screen = (StockManagePickListViewModel)_jobs.Open<IStockManagePickListViewModel>("StockManagePickListView");
+
+            screen.SelectedResult = screen.Results.Single();
+            screen.ReprintPickListCommand.Execute(null);
+
+            Assert.Equal(pickList.Id, CrossModuleJobs.Sent<GetIssueRequest>().EntityId);
+            Assert.Equal("True", display.NavigatedTo.Single().Parameters["DataInContext"]);
+            Assert.Same(full, _jobs.Parts.Regions.Regions["PopupRegion"].Context);
+        }
+
+        [Fact]
+        public void AScannedPickListIsLockedLoadedAndShortStockReportedButIssuingNeedsPermission()
+        {
+            var from = Guid.NewGuid();
+            var issue = new StockIssueFullDTO
+            {
+                Id = Guid.NewGuid(), UniqueCode = "PL1",
+                IssueStocks = new List<IssueStockDTO>
+                {
+                    new IssueStockDTO
+                    {
+                        UniqueCode = "GLOVE",
+                        StoreLocations = new List<IssueStockStoreLocationDTO>
+                        {
+                            new IssueStockStoreLocationDTO { IsPrimary = true, IssueQuantity = 3, RemainingQuantity = 1 },
+                            new IssueStockStoreLocationDTO { IsPrimary = false, IssueQuantity = 5, RemainingQuantity = 5 }
+                        }
+                    }
+                }
+            };
+            StandInServer.SetAnswer<GetScannedPickListRequest>(new ScannedPickListResponse { ScanPickListResult = new ScanPickListResultDTO { Status = ScanStatusEnum.Valid, Issue = new StockIssueFullDTO { Id = issue.Id, UniqueCode = "PL1" } } });
+            StandInServer.SetAnswer<GetIssueRequest>(new StockIssueResponse { Entity = issue });
+            var screen = (StockIssuePickListViewModel)_jobs.Open<IStockIssuePickListViewModel>("StockIssuePickListView", null, new QuickIssueLocationDTO { FromLocationId = from, ToLocationId = Guid.NewGuid() });
+
+            screen.ScannedCode = "PL1";
+            screen.PickListScanCommand.Execute(null);
+
+            var scan = CrossModuleJobs.Sent<GetScannedPickListRequest>();
+            Assert.Equal("PL1", scan.UniqueCode);
+            Assert.Equal(from, scan.AreaLocationId);
+            Assert.Equal(new[] { StockIssueStatusEnum.Pending }, scan.StatusList.ToArray());
+            Assert.Equal(issue.Id, CrossModuleJobs.Sent<LockUnlockIssueRequest>().IssueId);
+            Assert.Same(issue, screen.SelectedIssue);
+            Assert.Equal(3, screen.IssueStockList.Single().TotalQuantity);
+            Assert.Equal("Stock not available", _jobs.Notices.Single().Title);
+
+            screen.IssuePickListCommand.Execute(null);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveStockIssueListRequest>());
+        }
+
+        [Fact]
+        public void APickListAlreadyOnTheScreenIsRefused()
+        {
+            var issue = new StockIssueFullDTO { Id = Guid.NewGuid(), UniqueCode = "PL1", IssueStocks = new List<IssueStockDTO>() };
+            StandInServer.SetAnswer<GetScannedPickListRequest>(new ScannedPickListResponse { ScanPickListResult = new ScanPickListResultDTO { Status = ScanStatusEnum.Valid, Issue = issue } });
+            StandInServer.SetAnswer<GetIssueRequest>(new StockIssueResponse { Entity = issue });
+            var screen = (StockIssuePickListViewModel)_jobs.Open<IStockIssuePickListViewModel>("StockIssuePickListView", null, new QuickIssueLocationDTO());
+
+            screen.ScannedCode = "PL1";
+            screen.PickListScanCommand.Execute(null);
+            screen.PickListScanCommand.Execute(null);
+
+            Assert.Single(screen.IssueList);
+            Assert.Single(StandInServer.ReceivedRequests.OfType<LockUnlockIssueRequest>());
+            Assert.Equal("Pick List already added", screen.ScanMessage);
+        }
+    }
+}
