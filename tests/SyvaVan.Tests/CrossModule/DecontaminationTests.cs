@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Practices.Prism;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.CrossModuleModule
+{
+    /// <summary>
+    /// Decontamination certificates: from a found pack, ad hoc, and viewing the active ones.
+    /// </summary>
+    public sealed class DecontaminationTests : IDisposable
+    {
+        private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
+        {
+            typeof(CommonViewModel), typeof(PackDecontaminationSearchResultViewModel), typeof(PackDecontaminationViewModel),
+            typeof(AdHocDecontaminationViewModel), typeof(PackDecontaminationActiveViewModel)
+        }).ToArray());
+
+        public void Dispose()
+        {
+            _jobs.Dispose();
+        }
+
+        [Fact]
+        public void TheRibbonAsksForAnOperatorWhoMayCreateOrViewCertificates()
+        {
+            var ribbon = (CommonViewModel)_jobs.Parts.Get<ICommonViewModel>();
+
+            ribbon.DecontaminationFromPackCommand.Execute(null);
+            ribbon.DecontaminationAdhocCommand.Execute(null);
+            ribbon.DecontaminationMultiPackCommand.Execute(null);
+            ribbon.DecontaminationViewCommand.Execute(null);
+
+            Assert.Equal(new[] { PermissionEnum.CSSADDecon, PermissionEnum.CSSADDecon, PermissionEnum.CSSADDecon, PermissionEnum.CSSADActiveDecon },
+                _jobs.Scans.Select(s => s.PermissionsRequired.Single()).ToArray());
+        }
+
+        [Fact]
+        public void TheOnlyPackFoundOpensItsCertificateWithTheLotFromTheScannedCode()
+        {
+            var pack = new PackHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "TRAY1", Lot = 3 };
+            StandInServer.SetAnswer<SearchPackRequest>(new PackSearchResponse { Entities = new List<PackHeaderDTO> { pack }, TotalNumberOfRecords = 1 });
+            var certificate = _jobs.Parts.AddView("PackDecontaminationView");
+            var search = (PackDecontaminationSearchResultViewModel)_jobs.Open<IPackDecontaminationSearchResultViewModel>("PackDecontaminationSearchResultView");
+
+            search.SearchText = "TRAY100012";
+            search.LocateRecordCommand.Execute(null);
+
+            var filter = CrossModuleJobs.Sent<SearchPackRequest>().EntityFilter;
+            Assert.Equal("TRAY100012", filter.QuickFind);
+            Assert.True(filter.QuickFindCheckForLotNumber);
+            var opened = certificate.NavigatedTo.Single().Parameters;
+            Assert.Equal(pack.Id.ToString(), opened["id"]);
+            Assert.Equal("12", opened["LotNumber"]);
+        }
+
+        [Fact]
+        public void TheCertificateAsksForThePackItWasOpenedForAndSavingNeedsPermission()
+        {
+            var pack = new PackDecontaminationDTO { PackId = Guid.NewGuid(), LotNumber = 3, UniqueCode = "TRAY1", Description = "Major set" };
+            StandInServer.SetAnswer<GetPackForDecontaminationRequest>(new PackDecontaminationResponse { Entity = pack });
+            var id = Guid.NewGuid();
+
+            var screen = (PackDecontaminationViewModel)_jobs.Open<IPackDecontaminationViewModel>("PackDecontaminationView", new UriQuery { { "id", id.ToString() }, { "LotNumber", "12" } });
+
+            Assert.Equal(id, CrossModuleJobs.Sent<GetPackForDecontaminationRequest>().EntityId);
+            Assert.False(screen.Model.IsAdhoc);
+            Assert.False(screen.SaveCommand.CanExecute());
+        }
+
+        [Fact]
+        public void AnAdHocCertificateStartsAdHocAndSavingNeedsPermission()
+        {
+            var screen = (AdHocDecontaminationViewModel)_jobs.Open<IAdHocDecontaminationViewModel>("AdHocDecontaminationView");
+
+            Assert.True(screen.Model.IsAdhoc);
+            Assert.False(screen.SaveCommand.CanExecute());
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveDecontaminationRequest>());
+        }
+
+        [Fact]
+        public void ActiveCertificatesAreSearchedWithoutDecontaminatedItemsAndViewingNeedsPermission()
+        {
+            var record = new DecontaminationHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchDecontaminationRequest>(new DecontaminationSearchResponse { Entities = new List<DecontaminationHeaderDTO> { record }, TotalNumberOfRecords = 1 });
+            var active = (PackDecontaminationActiveViewModel)_jobs.Open<IPackDecontaminationActiveViewModel>("PackDecontaminationActiveView");
+
+            active.SearchText = "TRAY1";
+            active.LocateRecordCommand.Execute(null);
+            active.SelectedResult = active.Results.Single();
+
+            var filter = StandInServer.ReceivedRequests.OfType<SearchDecontaminationRequest>().Last().EntityFilter;
+            Assert.Equal("TRAY1", filter.QuickFind);
+            Assert.Equal(FilterExclusionTypeEnum.ExcludeDecontaminatedItems, filter.AdHocFilterType);
+            Assert.Null(filter.TransferPointIds);
+            Assert.False(active.ViewItemCommand.CanExecute(null));
+            Assert.False(active.ReprintCommand.CanExecute(null));
+        }
+    }
+}
