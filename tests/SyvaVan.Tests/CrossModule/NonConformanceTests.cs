@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Events;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Modules.CrossModule.CustomValidation;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.CrossModuleModule
+{
+    /// <summary>
+    /// Raise a non-conformance (single, multi or ad hoc) and view the active ones.
+    /// </summary>
+    public sealed class NonConformanceTests : IDisposable
+    {
+        private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
+        {
+            typeof(CommonViewModel), typeof(NonConformanceAddViewModel), typeof(NonConformanceLogNumberValidator), typeof(NonConformanceActiveViewModel)
+        }).ToArray());
+
+        public void Dispose()
+        {
+            _jobs.Dispose();
+        }
+
+        [Fact]
+        public void TheRibbonAsksForAnOperatorWhoMayScanEnterOrViewNonConformances()
+        {
+            var ribbon = _jobs.Parts.Get<ICommonViewModel>();
+
+            ribbon.NonConformanceCommand.Execute(null);
+            ribbon.NonConformanceMultiCommand.Execute(null);
+            ribbon.AdhocNonConformanceCommand.Execute(null);
+            ribbon.ViewNonConformanceCommand.Execute(null);
+
+            Assert.Equal(new[] { PermissionEnum.CSSADScanNonCon, PermissionEnum.CSSADScanNonCon, PermissionEnum.CSSADEnterNonCon, PermissionEnum.CSSADActiveNonCon },
+                _jobs.Scans.Select(s => s.PermissionsRequired.Single()).ToArray());
+        }
+
+        [Fact]
+        public void ARefusedScanLeavesNoPackLookupWaiting()
+        {
+            var add = _jobs.Parts.AddView("NonConformanceAddView");
+            _jobs.Parts.Get<ICommonViewModel>().NonConformanceCommand.Execute(null);
+
+            _jobs.Parts.Events.GetEvent<OperatorScanNotAuthorisedEvent>().Publish(null);
+            _jobs.Parts.Events.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Publish(new ScanPackLookUpResultDTO { UniqueCode = "TRAY1" });
+
+            Assert.Empty(add.NavigatedTo);
+        }
+
+        [Fact]
+        public void ActiveNonConformancesForAPackAreSearchedNewestFirstAndViewingNeedsPermission()
+        {
+            var record = new NonConformancePackHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchNonConformancePackRequest>(new NonConformancePackSearchResponse { Entities = new List<NonConformancePackHeaderDTO> { record }, TotalNumberOfRecords = 1 });
+
+            var active = _jobs.Open<INonConformanceActiveViewModel>("NonConformanceActiveView", new UriQuery { { "UniqueCode", "TRAY1" } });
+            active.SelectedResult = active.Results.Single();
+
+            var filter = CrossModuleJobs.Sent<SearchNonConformancePackRequest>().EntityFilter;
+            Assert.Equal("TRAY1", filter.UniqueCode);
+            Assert.True(filter.SortNewestFirst);
+            Assert.Equal(FilterExclusionTypeEnum.NoFilter, filter.SignedOffFilterType);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<GetAllNonConformanceReasonRequest>());
+            Assert.False(((NonConformanceActiveViewModel)active).ViewItemCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void WithoutAPackTheReasonFilterIsOffered()
+        {
+            StandInServer.SetAnswer<GetAllNonConformanceReasonRequest>(new NonConformanceReasonListResponse { Entities = new List<ForeignKeyItem> { new ForeignKeyItem(Guid.NewGuid(), "Damaged", true) } });
+            var active = (NonConformanceActiveViewModel)_jobs.Open<INonConformanceActiveViewModel>("NonConformanceActiveView");
+
+            Assert.Equal("Damaged", active.NCReasonList.Single().Description);
+            Assert.Null(CrossModuleJobs.Sent<SearchNonConformancePackRequest>().EntityFilter.UniqueCode);
+        }
+    }
+}
