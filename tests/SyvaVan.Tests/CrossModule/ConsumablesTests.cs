@@ -26,7 +26,7 @@ namespace SyvaVan.Tests.CrossModuleModule
 
         private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
         {
-            typeof(CommonViewModel), StockSearch, typeof(StockManagePickListViewModel), typeof(StockIssuePickListViewModel)
+            typeof(CommonViewModel), StockSearch, typeof(StockManagePickListViewModel), typeof(StockIssuePickListViewModel), typeof(ScanPickListLookUpViewModel)
         }).ToArray());
 
         public void Dispose()
@@ -173,6 +173,28 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Single(screen.IssueList);
             Assert.Single(StandInServer.ReceivedRequests.OfType<LockUnlockIssueRequest>());
             Assert.Equal("Pick List already added", screen.ScanMessage);
+        }
+
+        [Fact]
+        public void APickListLookedUpFromTheIssueScreenIsScannedThere()
+        {
+            var from = Guid.NewGuid();
+            StandInServer.SetAnswer<SearchPickListLookupRequest>(new PickListSearchResponse { Entities = new List<StockIssueHeaderDTO> { new StockIssueHeaderDTO { UniqueCode = "PL7" } }, TotalNumberOfRecords = 1 });
+            StandInServer.SetAnswer<GetScannedPickListRequest>(new ScannedPickListResponse { ScanPickListResult = new ScanPickListResultDTO { Status = ScanStatusEnum.Failed, Warning = "Not pending" } });
+            var lookup = _jobs.Parts.AddView("ScanPickListLookUpView", _jobs.Parts.Get<IScanPickListLookUpViewModel>());
+            var screen = (StockIssuePickListViewModel)_jobs.Open<IStockIssuePickListViewModel>("StockIssuePickListView", null, new QuickIssueLocationDTO { FromLocationId = from });
+
+            screen.PickListLookupCommand.Execute(null);
+            var search = (ScanPickListLookUpViewModel)lookup;
+            search.SelectedResult = search.Results.Single();
+            search.ScanPickListCommand.Execute(null);
+
+            var filter = CrossModuleJobs.Sent<SearchPickListLookupRequest>().EntityFilter;
+            Assert.Equal(new[] { StockIssueStatusEnum.Pending }, filter.StatusList.ToArray());
+            Assert.Equal(from, filter.FromLocationId);
+            Assert.Equal("PL7", CrossModuleJobs.Sent<GetScannedPickListRequest>().UniqueCode);
+            Assert.Equal("Not pending", screen.ScanMessage);
+            Assert.Empty(screen.IssueList);
         }
     }
 }
