@@ -26,7 +26,7 @@ namespace SyvaVan.Tests.CrossModuleModule
 
         private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
         {
-            typeof(CommonViewModel), StockSearch, typeof(StockManagePickListViewModel), typeof(StockIssuePickListViewModel), typeof(ScanPickListLookUpViewModel)
+            typeof(CommonViewModel), StockSearch, typeof(StockManagePickListViewModel), typeof(StockIssuePickListViewModel), typeof(ScanPickListLookUpViewModel), typeof(StockProducePickListViewModel)
         }).ToArray());
 
         public void Dispose()
@@ -195,6 +195,50 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Equal("PL7", CrossModuleJobs.Sent<GetScannedPickListRequest>().UniqueCode);
             Assert.Equal("Not pending", screen.ScanMessage);
             Assert.Empty(screen.IssueList);
+        }
+
+        private StockProducePickListViewModel ScanStockIntoANewPickList(Guid area, int quantity)
+        {
+            var stock = new StockItemHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "GLOVE", Description = "Gloves" };
+            StandInServer.SetAnswer<SearchStockForIssueRequest>(new StockForIssueSearchResponse { ScanStockItemResult = new ScanStockItemResultDTO { Status = ScanStatusEnum.Valid, StockItem = stock } });
+            var screen = (StockProducePickListViewModel)_jobs.Open<IStockProducePickListViewModel>("StockProducePickListView", new UriQuery { { "LocationName", "Main Store" }, { "id", area.ToString() } });
+
+            screen.ScannedCode = "GLOVE";
+            screen.StockItemScanCommand.Execute(null);
+            var line = (IssueStockDTO)_jobs.Parts.Regions.Regions["PopupRegion"].Context;
+            line.StoreLocations = new List<IssueStockStoreLocationDTO> { new IssueStockStoreLocationDTO { IsPrimary = true, IssueQuantity = quantity } };
+            _jobs.Parts.Events.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<IssueStockDTO>>().Publish(line);
+            return screen;
+        }
+
+        [Fact]
+        public void ProducingAPickListScansStockAtTheAreaAndTakesTheChosenStoreLocations()
+        {
+            var area = Guid.NewGuid();
+            var locations = _jobs.Parts.AddView("SelectPickListStoreLocationView");
+
+            var screen = ScanStockIntoANewPickList(area, 3);
+
+            var scan = CrossModuleJobs.Sent<SearchStockForIssueRequest>();
+            Assert.Equal("GLOVE", scan.ScannedCode);
+            Assert.Equal(area, scan.AreaLocationId);
+            Assert.Equal("Main Store", locations.NavigatedTo.Single().Parameters["LocationName"]);
+            Assert.Equal("Gloves", screen.IssueStocks.Single().Stock.StockDescription);
+            Assert.Equal(3, screen.IssueStocks.Single().TotalQuantity);
+            Assert.Equal("OK", screen.ScanMessage);
+            Assert.True(screen.ProducePickListCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void APickListLineWithNoQuantityIsNotProduced()
+        {
+            _jobs.Parts.AddView("SelectPickListStoreLocationView");
+            var screen = ScanStockIntoANewPickList(Guid.NewGuid(), 0);
+
+            screen.ProducePickListCommand.Execute(null);
+
+            Assert.Equal("Stock Quantity", _jobs.Notices.Single().Title);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveStockPickListRequest>());
         }
     }
 }
