@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Constants;
 using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Infrastructure.Extentions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.Printing.DataServices;
@@ -15,7 +13,6 @@ using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects.Inventory;
-using SyvaVan.Common.Validation.Services;
 
 namespace SyvaVan.Client.Modules.ViewManagement.Services
 {

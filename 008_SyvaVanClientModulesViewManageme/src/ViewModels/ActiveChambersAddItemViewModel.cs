@@ -689,7 +689,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
 
 
-            var item = new ItemViewModel(packTracking, isAdded: true, isLastScan: true);
+            var item = new ItemViewModel(packTracking, isNew: true, isLastScan: true);
 
             _items.Add(item);
             _addedItems.Add(new ActiveChamberPackDTO
@@ -953,7 +953,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             // Existing packs are listed newest first and cannot be removed.
             foreach (var packTracking in Model.Packs.OrderByDescending(x => x.DateTimeLoaded))
             {
-                _items.Add(new ItemViewModel(packTracking, isAdded: false, isLastScan: false));
+                _items.Add(new ItemViewModel(packTracking, isNew: false, isLastScan: false));
                 // Only trackable packs are excluded from the lookup. Non-trackable packs can be
                 // scanned again.
                 if (packTracking.IsTrackable)

@@ -10,7 +10,6 @@ using SyvaVan.Common.Responses.Washer;
 using SyvaVan.Common.TransferObjects.Washer;
 using Microsoft.Practices.Prism.Commands;
 using System.Windows.Input;
-using SyvaVan.Client.Modules.ViewManagement.Constants;
 using Microsoft.Practices.Prism.MefExtensions.Modularity;
 using SyvaVan.Client.Infrastructure.Extensions;
 using Microsoft.Practices.Prism;

@@ -11,7 +11,6 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Modules.InventoryManagement.Events;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Inventory;

@@ -170,10 +170,8 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
         private void InitAutoclaveNoteLookUp()
         {
-            // The list is limited to autoclave notes for the current site; the status check passes
-            // whether the record is in the autoclave note correction state.
-            _lookupDataService.GetMachineFailureNotesLookup(SiteLocationId,
-                Model.Status == TrackedEntityStatusEnum.InAutoclaveNoteCorrect, false,true, MachineNoteTypeEnum.AutoclaveNote, "",
+            // The list holds the active autoclave notes.
+            _lookupDataService.GetAllAutoclaveNotes(
                 list =>
                 {
                     // The backing field is set directly so the change notification is raised once,
@@ -184,7 +182,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
                     // returns it, for example after it was retired.
                     _autoclaveNotes.AddMachineNoteIfNotInList(Model.AdditionalNoteId,
                         () => { RaisePropertyChanged(() => AutoclaveNotes); });
-                });
+                }, false);
         }
     }
 }

@@ -13,7 +13,6 @@ using Microsoft.Practices.Prism.Commands;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.Responses;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.TransferObjects.Media;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common.Extensions;
 using SyvaVan.Common.Requests;

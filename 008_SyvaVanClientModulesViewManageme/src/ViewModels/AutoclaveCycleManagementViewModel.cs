@@ -5,7 +5,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Notifications;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Requests.Autoclave;
@@ -88,7 +87,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             var uriQuery = new UriQuery();
             uriQuery.Add("id", SelectedResult.Id.ToString());
 
-            NavigateToView(RegionName.PopupRegion, Views.AutoclaveCycleEditView, uriQuery);
+            NavigateToView("PopupRegion", "AutoclaveCycleEditView", uriQuery);
         }
 
         #endregion

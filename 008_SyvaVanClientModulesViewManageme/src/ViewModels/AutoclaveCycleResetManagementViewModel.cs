@@ -49,7 +49,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             {
                 // Only autoclaves that are available for use or whose indicator failed can be
                 // reset; any other status disables the command even with permission.
-                if (SelectedResult.Status == AutoclaveStatusEnum.AvailableForUse || SelectedResult.Status == AutoclaveStatusEnum.IndicatorFailed)
+                if (SelectedResult.Status == TrackedEntityStatusEnum.AvailableForUse || SelectedResult.Status == TrackedEntityStatusEnum.IndicatorFailed)
                 {
                     return AuthorizationService.HasPermission(PermissionEnum.UpdateAutoclaveCycleAutoclaveSettings);
                 }

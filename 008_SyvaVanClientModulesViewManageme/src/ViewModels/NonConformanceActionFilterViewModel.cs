@@ -11,7 +11,6 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.ViewManagement.Services;
 using SyvaVan.Common;
-using SyvaVan.Common.Core;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;

@@ -5,7 +5,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Notifications;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Inventory;
@@ -123,7 +122,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             if(SelectedResult.IsAdHoc)
                 parms.Add("Adhoc", true.ToString());
 
-            NavigateToView(RegionName.PopupRegion, Views.NonConformanceAddView, parms);
+            NavigateToView("PopupRegion", "NonConformanceAddView", parms);
         }
 
         private Boolean CanSignOff()
@@ -160,7 +159,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
                     query.Add("Adhoc", true.ToString());
                 }
 
-                NavigateToView(RegionName.PopupRegion, Views.NonConformanceAddView, query);
+                NavigateToView("PopupRegion", "NonConformanceAddView", query);
             }
             else
             {
@@ -236,13 +235,13 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
                 query.Add("Adhoc", true.ToString());
             }
 
-            NavigateToView(RegionName.PopupRegion, Views.NonConformanceAddView, query);
+            NavigateToView("PopupRegion", "NonConformanceAddView", query);
 
         }
 
         private void FilterPack()
         {
-            NavigateToView(RegionName.PopupRegion, Views.NonConformanceActionFilterView, filterObject: this.Filter);
+            NavigateToView("PopupRegion", "NonConformanceActionFilterView", parameter: this.Filter);
         }
 
         private Boolean CanViewFiles()
@@ -260,7 +259,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
             var uriQuery = new UriQuery();
             uriQuery.Add("id", SelectedResult.Id.ToString());
-            NavigateToView(RegionName.PopupRegion, Views.NonConformanceMediaView, uriQuery);
+            NavigateToView("PopupRegion", "NonConformanceMediaView", uriQuery);
 
         }
 
@@ -278,7 +277,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
             var uriQuery = new UriQuery();
             uriQuery.Add("id", SelectedResult.Id.ToString());
-            NavigateToView(RegionName.PopupRegion, Views.NonConformanceCommentHistoryView, uriQuery);
+            NavigateToView("PopupRegion", "NonConformanceCommentHistoryView", uriQuery);
 
         }
 

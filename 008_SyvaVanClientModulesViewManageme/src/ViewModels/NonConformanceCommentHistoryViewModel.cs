@@ -3,6 +3,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
     using System;
     using System.ComponentModel.Composition;
     using System.Linq;
+    using Microsoft.Practices.Prism;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Regions;
     using SyvaVan.Client.Infrastructure;

@@ -5,7 +5,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Notifications;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Inventory;
@@ -81,7 +80,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
                 throw new InvalidOperationException();
             
             // Opened with no id query, so the add/edit popup is not pointed at an existing header.
-            NavigateToView(RegionName.PopupRegion, Views.PackItemHeaderAddEditView);
+            NavigateToView("PopupRegion", "PackItemHeaderAddEditView");
         }
         
         public System.Windows.Input.ICommand EditCommand
@@ -108,7 +107,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             var uriQuery = new UriQuery();
             uriQuery.Add("id", SelectedResult.Id.ToString());
 
-            NavigateToView(RegionName.PopupRegion, Views.PackItemHeaderAddEditView, uriQuery);
+            NavigateToView("PopupRegion", "PackItemHeaderAddEditView", uriQuery);
         }
 
         public System.Windows.Input.ICommand FilterCommand
@@ -119,7 +118,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         private void FilterPackItemHeader()
         {
             // The current filter object is handed to the filter popup.
-            NavigateToView(RegionName.PopupRegion, Views.PackItemHeaderManagementFilterView, filterObject: this.Filter);
+            NavigateToView("PopupRegion", "PackItemHeaderManagementFilterView", parameter: this.Filter);
         }
         #endregion
 

@@ -5,7 +5,6 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Authorization;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Washer;
 using SyvaVan.Common.Responses.Washer;

@@ -11,7 +11,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.Controls;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common;

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 

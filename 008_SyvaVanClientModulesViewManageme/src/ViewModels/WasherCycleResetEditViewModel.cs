@@ -172,7 +172,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         /// </summary>
         protected override ValidationResult Validate()
         {
-            return this.Validator.Validate(this.Model, null, ValidationLevel.All.ToString());
+            return this.Validator.Validate(this.Model, (FluentValidation.Internal.IValidatorSelector)null, ValidationLevel.All.ToString());
         }
 
         #endregion AddEditRecordViewModel Overrides

@@ -51,7 +51,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             // Only active or retired machines can be reset, and only by users who hold the reset
             // permission. With no selection, the answer is false.
             if (this.SelectedResult != null &&
-                (this.SelectedResult.Status == EntityStatus.Active || this.SelectedResult.Status == EntityStatus.Retired))
+                (this.SelectedResult.Status == TrackedEntityStatusEnum.Active || this.SelectedResult.Status == TrackedEntityStatusEnum.Retired))
             {
                 return this.AuthorizationService.HasPermission(PermissionEnum.WasherCycleReset);
             }

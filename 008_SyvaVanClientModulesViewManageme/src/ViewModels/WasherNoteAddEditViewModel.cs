@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Constants;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;

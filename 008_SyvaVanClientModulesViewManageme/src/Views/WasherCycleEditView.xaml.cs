@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using SyvaVan.Client.Infrastructure.Regions;
 using SyvaVan.Client.Modules.ViewManagement.ViewModels;
 
 namespace SyvaVan.Client.Modules.ViewManagement.Views

@@ -1347,5 +1347,7 @@ namespace SyvaVan.Common.Enums
         WrapperingTrolley = 1253,
         WrappingPostSterilisation = 1254,
         WrappingPreSterilisation = 1255,
+        IndicatorFailed = 1256,
+        Active = 1257,
     }
 }

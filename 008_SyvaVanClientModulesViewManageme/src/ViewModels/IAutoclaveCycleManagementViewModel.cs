@@ -1,0 +1,12 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects.Autoclave;
+
+namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
+{
+    /// <summary>
+    /// The autoclave cycle management screen, as its view imports it.
+    /// </summary>
+    public interface IAutoclaveCycleManagementViewModel : ISearchResultsViewModel<AutoclaveFilterDTO, AutoclaveHeaderDTO>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects.Admin;
+
+namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
+{
+    /// <summary>
+    /// The washer cycle additional note add edit screen, as its view imports it.
+    /// </summary>
+    public interface IWasherAdditionalNoteHistoryAddEditViewModel : IAddEditViewModel<MachineCycleNotesHistoryDTO>
+    {
+    }
+}

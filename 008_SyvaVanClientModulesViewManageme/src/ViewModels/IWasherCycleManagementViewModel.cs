@@ -1,0 +1,12 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects.Washer;
+
+namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
+{
+    /// <summary>
+    /// The washer cycle management screen, as its view imports it.
+    /// </summary>
+    public interface IWasherCycleManagementViewModel : ISearchResultsViewModel<WasherFilterDTO, WasherHeaderDTO>
+    {
+    }
+}
