@@ -108,12 +108,12 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         protected override void CreateDefaultModel()
         {
             // New notes start active with an empty description, and are always typed as washer
-            // notes so they appear in the washer list rather than another machine's.
+            // failure notes so they appear in the washer failure list rather than another's.
             Model = new MachineNoteFullDTO
             {
                 IsActive = true,
                 Description = string.Empty,
-                MachineNoteType = MachineNoteTypeEnum.WasherNote
+                MachineNoteType = MachineNoteTypeEnum.WasherFailureNote
             };
         }
 

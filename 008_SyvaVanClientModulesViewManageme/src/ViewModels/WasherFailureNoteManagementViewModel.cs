@@ -130,7 +130,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         {
             // Type and site are forced onto the filter on every search, overriding whatever the
             // shared filter held.
-            Filter.MachineNoteType = MachineNoteTypeEnum.WasherNote;
+            Filter.MachineNoteType = MachineNoteTypeEnum.WasherFailureNote;
 
             Filter.SiteLocationId = _siteLocationId;
             DataService.DispatchRequest<SearchMachineNoteRequest, SearchMachineNoteResponse>(
