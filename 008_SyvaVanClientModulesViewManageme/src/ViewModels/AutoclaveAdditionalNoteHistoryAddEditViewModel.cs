@@ -111,13 +111,13 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
             base.OnNavigatedToView(navigationContext, callback);
-            // The lookup is requested before Model is replaced, so its status and note id
-            // arguments read the model present at that point.
-            InitAutoclaveNoteLookUp();
 
             // The record comes from the region context rather than a fetch by id, which is why
             // CreateDefaultModel and the editing hook are empty.
             Model = GetDataFromRegionContext<MachineCycleNotesHistoryDTO>();
+
+            // Loaded once the model is set, as the loaded list keeps the model's note in it.
+            InitAutoclaveNoteLookUp();
 
             // Editing an existing note is always treated as one-time free text, prefilled from the
             // current note description, and the one-time toggle is hidden.

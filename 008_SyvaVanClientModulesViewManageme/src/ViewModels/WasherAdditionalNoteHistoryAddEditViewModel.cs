@@ -169,11 +169,12 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
             base.OnNavigatedToView(navigationContext, callback);
 
-            InitWasherNoteLookUp();
-
             // The model is the cycle note row passed as region context by the calling view,
             // replacing the empty default.
             Model = GetDataFromRegionContext<MachineCycleNotesHistoryDTO>();
+
+            // Loaded once the model is set, as the loaded list keeps the model's note in it.
+            InitWasherNoteLookUp();
 
             if (Model.IsNoteEdit)
             {

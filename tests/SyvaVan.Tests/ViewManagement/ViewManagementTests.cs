@@ -16,7 +16,11 @@ using SyvaVan.Common.Requests.StorageCabinet;
 using SyvaVan.Common.Requests.Washer;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.Responses.Report;
+using SyvaVan.Common.Requests.Report;
+using SyvaVan.Common.TransferObjects.Report;
 using SyvaVan.Common.Responses.Washer;
+using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Washer;
@@ -95,6 +99,258 @@ namespace SyvaVan.Tests.ViewManagement
             Assert.Single(ScreenKit.Sent<GetActiveWasherCartRequest>());
             Assert.Single(ScreenKit.Sent<GetActiveAutoclaveTrolleyRequest>());
             Assert.Contains("There are currently no active autoclaves.", _kit.Notices.Select(n => n.Content));
+        }
+        [Fact]
+        public void TheChambersBoardListsTheSitesTunnelWashersAndRefusesQueueActionsWithoutAnOperator()
+        {
+            var chamber = new WasherChamberDTO { WasherId = Guid.NewGuid(), ChamberNumber = 2, Type = WasherChamberTypeEnum.Garment, Packs = new List<ActiveMachinePackDTO> { new ActiveMachinePackDTO() } };
+            var washer = new ActiveWasherDTO { Id = chamber.WasherId, IsTunnel = true, Packs = new List<ActiveMachinePackDTO>(), WasherCarts = new List<WasherCartTrackingDTO>(), WasherChambers = new List<WasherChamberDTO> { chamber } };
+            StandInServer.SetAnswer<ActiveWashersRequest>(new ActiveWashersResponse { Entities = new List<ActiveWasherDTO> { washer } });
+
+            var board = (ActiveChambersViewModel)Open<IActiveChambersViewModel>("ActiveChambersView");
+            board.SelectedChamber = board.Chambers.Single();
+
+            Assert.True(ScreenKit.Sent<ActiveWashersRequest>().Single().EntityFilter.IsTunnel);
+            Assert.Single(board.Packs);
+            Assert.False(board.AddItemsCommand.CanExecute(null));
+            Assert.False(board.CancelQueueCommand.CanExecute(null));
+            Assert.False(board.FailChamberCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheCycleScreensSearchTheMachinesAndOfferNoVerifyOrResetWithoutAnOperator()
+        {
+            var washer = new WasherHeaderDTO { Id = Guid.NewGuid(), IsActive = true, Status = TrackedEntityStatusEnum.Active };
+            StandInServer.SetAnswer<SearchWasherRequest>(new WasherSearchResponse { Entities = new List<WasherHeaderDTO> { washer } });
+
+            var verify = Open<IWasherCycleManagementViewModel>("WasherCycleManagementView");
+            var reset = Open<IWasherCycleResetManagementViewModel>("WasherCycleResetManagementView");
+            Open<IAutoclaveCycleManagementViewModel>("AutoclaveCycleManagementView");
+            Open<IAutoclaveCycleResetManagementViewModel>("AutoclaveCycleResetManagementView");
+            verify.SetSelectedResults(new[] { washer });
+            reset.SetSelectedResults(new[] { washer });
+
+            Assert.Equal(2, ScreenKit.Sent<SearchWasherRequest>().Length);
+            Assert.Equal(2, ScreenKit.Sent<SearchAutoclaveRequest>().Length);
+            Assert.False(((WasherCycleManagementViewModel)verify).VerifyCycleCommand.CanExecute(null));
+            Assert.False(((WasherCycleResetManagementViewModel)reset).ResetCycleCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheCycleHistoryListsTheLastWeeksCyclesThenTheNotesOfTheOneChosenAndItsContents()
+        {
+            var cycle = new MachineCycleHistoryDTO { Id = Guid.NewGuid() };
+            var note = new MachineCycleNotesHistoryDTO { Id = Guid.NewGuid(), PackQuantity = 3 };
+            StandInServer.SetAnswer<GetAllMachineCyclesRequest>(new MachineCyclesResponse { MachineCycleList = new List<MachineCycleHistoryDTO> { cycle } });
+            StandInServer.SetAnswer<SearchMachineCycleNotesRequest>(new MachineCycleNoteSearchResponse { Entities = new List<MachineCycleNotesHistoryDTO> { note } });
+            var contents = _kit.Parts.AddView("MachineContentsByCycleView");
+
+            var history = (WasherCycleHistoryManagementViewModel)Open<IWasherCycleHistoryManagementViewModel>("WasherCycleHistoryManagementView");
+            var asked = ScreenKit.Sent<GetAllMachineCyclesRequest>().Single().EntityFilter;
+            Assert.Equal(7, (asked.ToDate.Value - asked.FromDate.Value).TotalDays);
+            Assert.Empty(ScreenKit.Sent<SearchMachineCycleNotesRequest>());
+
+            history.SelectedWasher = history.Washers.Single();
+            Assert.Equal(cycle.Id, ScreenKit.Sent<SearchMachineCycleNotesRequest>().Single().EntityFilter.TrackingId);
+            history.SelectedResult = note;
+            history.ViewContentsCommand.Execute(null);
+
+            Assert.Equal(note.Id.ToString(), contents.NavigatedTo.Single().Parameters["id"]);
+            Assert.False(history.AddAdditionalNotesCommand.CanExecute(null));
+            Assert.False(history.ViewImageCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void AnAdditionalWasherNoteOffersTheWasherNotesAndItsSaveAwaitsTheOperatorScan()
+        {
+            var row = new MachineCycleNotesHistoryDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<GetAllMachineNotesByTypeRequest>(new MachineNoteListResponse { Entities = new List<ForeignKeyItem>() });
+            var note = (WasherAdditionalNoteHistoryAddEditViewModel)_kit.Open<IWasherAdditionalNoteHistoryAddEditViewModel>("PopupRegion", "WasherAdditionalNoteHistoryAddEditView", row);
+
+            Assert.Equal(MachineNoteTypeEnum.WasherNote, ScreenKit.Sent<GetAllMachineNotesByTypeRequest>().Single().MachineNoteType);
+            Assert.Equal("Add Note", note.Title);
+
+            // Neither a note picked nor a one-time note written: nothing is asked.
+            note.SaveCommand.Execute(null);
+            Assert.Empty(_kit.OperatorScans);
+
+            note.IsOneTimeNote = true;
+            note.AdditionalNoteDescription = "Door seal worn";
+            note.SaveCommand.Execute(null);
+            Assert.Equal(new[] { PermissionEnum.InstrumentTypeAdd }, _kit.ScannedFor());
+            Assert.Empty(ScreenKit.Sent<AdditionalMachineNoteRequest>());
+        }
+
+        [Fact]
+        public void TheWasherNoteListsSearchTheirOwnNoteTypeAndOfferNoChangesWithoutAnOperator()
+        {
+            var notes = (WasherNoteManagementViewModel)Open<IWasherNoteManagementViewModel>("WasherNoteManagementView");
+            var failures = (WasherFailureNoteManagementViewModel)Open<IWasherFailureNoteManagementViewModel>("WasherFailureNoteManagementView");
+
+            Assert.Equal(new[] { MachineNoteTypeEnum.Washer, MachineNoteTypeEnum.WasherFailureNote },
+                ScreenKit.Sent<SearchMachineNoteRequest>().Select(r => r.EntityFilter.MachineNoteType).ToArray());
+            Assert.False(notes.AddCommand.CanExecute(null));
+            Assert.False(failures.AddCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void ANewWasherNoteNeedsItsTextBeforeItsSaveAwaitsTheOperatorScan()
+        {
+            var note = (WasherNoteAddEditViewModel)_kit.Open<IWasherNoteAddEditViewModel>("PopupRegion", "WasherNoteAddEditView");
+            Assert.Equal("Add Washer Note", note.Title);
+
+            note.SaveCommand.Execute(null);
+            Assert.Empty(_kit.OperatorScans);
+
+            note.Description = "Rinse arm cleared";
+            note.SaveCommand.Execute(null);
+            Assert.Equal(new[] { PermissionEnum.AllowAddWasherNotes }, _kit.ScannedFor());
+            Assert.Empty(ScreenKit.Sent<SaveMachineNoteRequest>());
+        }
+
+        [Fact]
+        public void AnExistingWasherNoteIsLoadedForEditing()
+        {
+            var id = Guid.NewGuid();
+            StandInServer.SetAnswer<GetMachineNoteRequest>(new MachineNoteResponse { Entity = new MachineNoteFullDTO { Id = id, Description = "Seal", IsActive = true } });
+
+            var note = (WasherNoteAddEditViewModel)_kit.Open<IWasherNoteAddEditViewModel>("PopupRegion", "WasherNoteAddEditView", null, "?id=" + id);
+
+            Assert.Equal(id, ScreenKit.Sent<GetMachineNoteRequest>().Single().EntityId);
+            Assert.Equal("Seal", note.Description);
+            Assert.Equal("Edit Washer Note", note.Title);
+        }
+
+        [Fact]
+        public void ArchivedPacksAreSearchedByQuickFindAndTheFilterGetsTheScreensFilter()
+        {
+            var pack = new PackHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchPackRequest>(new PackSearchResponse { Entities = new List<PackHeaderDTO> { pack } });
+            StandInServer.SetAnswer<GetPackRequest>(new PackResponse { Entity = new PackFullDTO { Items = new List<PackItemDTO> { new PackItemDTO() } } });
+            var archive = (ArchivedPackManagementViewModel)Open<IArchivedPackManagementViewModel>("ArchivedPackManagementView");
+            Assert.Empty(ScreenKit.Sent<SearchPackRequest>());
+
+            archive.QuickFindFilter = "TRAY1";
+            archive.QuickFindFilterCommand.Execute(null);
+            var sent = ScreenKit.Sent<SearchPackRequest>().Single().EntityFilter;
+            Assert.True(sent.GetArchivedPacksOnly);
+            Assert.Equal("TRAY1", sent.QuickFind);
+            Assert.Equal(new[] { LoanTypeEnum.Product }, sent.LoanPackTypes.ToArray());
+
+            archive.SelectedResult = pack;
+            archive.SetSelectedResults(new[] { pack });
+            Assert.Single(archive.PackItems);
+            Assert.False(archive.ActivateCommand.CanExecute(null));
+
+            var filter = _kit.Parts.AddView("ArchivedPackFilterView");
+            archive.FilterCommand.Execute(null);
+            Assert.Single(filter.NavigatedTo);
+            Assert.Same(archive.Filter, _kit.Parts.Regions.Regions["PopupRegion"].Context);
+            Assert.Equal(string.Empty, archive.Filter.QuickFind);
+        }
+
+        [Fact]
+        public void DecontaminationsAreSearchedAndTheirCertificatesNeedAnOperator()
+        {
+            var decon = new DecontaminationHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchDecontaminationRequest>(new DecontaminationSearchResponse { Entities = new List<DecontaminationHeaderDTO> { decon } });
+
+            var screen = (DecontaminationManagementViewModel)Open<IDecontaminationManagementViewModel>("DecontaminationManagementView");
+            screen.SetSelectedResults(new[] { decon });
+
+            Assert.Single(ScreenKit.Sent<SearchDecontaminationRequest>());
+            Assert.False(screen.DeconViewCommand.CanExecute(null));
+            Assert.False(screen.DeconReprintCommand.CanExecute(null));
+            var filter = _kit.Parts.AddView("DecontaminationFilterView");
+            screen.FilterCommand.Execute(null);
+            Assert.Same(screen.Filter, filter.NavigatedTo.Single().NavigationService.Region.Context);
+        }
+
+        [Fact]
+        public void TheNonConformanceListSearchesTheSiteAndOpensACommentHistoryOrItsFiles()
+        {
+            var record = new NonConformancePackHeaderDTO { Id = Guid.NewGuid(), IsActive = true, HasDocument = true };
+            StandInServer.SetAnswer<SearchNonConformancePackRequest>(new NonConformancePackSearchResponse { Entities = new List<NonConformancePackHeaderDTO> { record } });
+            var history = _kit.Parts.AddView("NonConformanceCommentHistoryView");
+            var files = _kit.Parts.AddView("NonConformanceMediaView");
+
+            var list = (NonConformanceActionManagementViewModel)Open<INonConformanceActionManagementViewModel>("NonConformanceActionManagementView");
+            var sent = ScreenKit.Sent<SearchNonConformancePackRequest>().Single().EntityFilter;
+            Assert.Equal(_kit.Parts.Authorization.DefaultSiteLocationId, sent.SiteLocationId);
+            Assert.Equal(FilterExclusionTypeEnum.Both, sent.AdHocFilterType);
+
+            list.SelectedResult = record;
+            list.SetSelectedResults(new[] { record });
+            list.CommentHistoryCommand.Execute(null);
+            list.ViewFilesCommand.Execute(null);
+
+            Assert.Equal(record.Id.ToString(), history.NavigatedTo.Single().Parameters["id"]);
+            Assert.Equal(record.Id.ToString(), files.NavigatedTo.Single().Parameters["id"]);
+            Assert.False(list.EditCommand.CanExecute(null));
+            Assert.False(list.SignOffCommand.CanExecute(null));
+            Assert.False(list.ReinstateCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void ARecordsCommentHistoryIsSearchedByTheRecordItWasOpenedFor()
+        {
+            var id = Guid.NewGuid();
+            StandInServer.SetAnswer<SearchNonConformancePackCommentRequest>(new NonConformancePackCommentSearchResponse
+            {
+                Entities = new List<NonConformanceCommentHistoryDTO> { new NonConformanceCommentHistoryDTO { NCUniqueCode = "NC7", PackDescription = "Hip tray" } }
+            });
+
+            var history = (NonConformanceCommentHistoryViewModel)_kit.Open<INonConformanceCommentHistoryViewModel>("PopupRegion", "NonConformanceCommentHistoryView", null, "?id=" + id);
+
+            Assert.Equal(id, ScreenKit.Sent<SearchNonConformancePackCommentRequest>().Single().EntityFilter.PackNonConformanceId);
+            Assert.Equal("NC7", history.NonConformanceReference);
+            Assert.Equal("Hip tray", history.PackDescription);
+        }
+
+        [Fact]
+        public void PackItemHeadersAreSearchedAndNeedAnOperatorToChange()
+        {
+            var header = new PackItemHeaderHeaderDTO { Id = Guid.NewGuid(), IsActive = true };
+            StandInServer.SetAnswer<SearchPackItemHeaderUsedRequest>(new SearchPackItemHeaderUsedResponse { Entities = new List<PackItemHeaderHeaderDTO> { header } });
+
+            var headers = (PackItemHeaderManagementViewModel)Open<IPackItemHeaderManagementViewModel>("PackItemHeaderManagementView");
+            headers.SetSelectedResults(new[] { header });
+
+            Assert.Single(ScreenKit.Sent<SearchPackItemHeaderUsedRequest>());
+            Assert.False(headers.AddCommand.CanExecute(null));
+            Assert.False(headers.EditCommand.CanExecute(null));
+            var filter = _kit.Parts.AddView("PackItemHeaderManagementFilterView");
+            headers.FilterCommand.Execute(null);
+            Assert.Same(headers.Filter, filter.NavigatedTo.Single().NavigationService.Region.Context);
+        }
+
+        [Fact]
+        public void APacksVersionsAreListedAndAnOldChecklistReprintedToTheScreen()
+        {
+            var packId = Guid.NewGuid();
+            var version = new PackVersionDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchPackVersionsRequest>(new SearchPackVersionResponse { Entities = new List<PackVersionDTO> { version } });
+            var label = new MainLabelDataSourceDTO { PrintOption = new MainLabelPrintOptionDTO { NoOfCheckLists = 3 } };
+            StandInServer.SetAnswer<GetMainLabelByPackDetailRequest>(new MainLabelDataResponse { Entity = label, IsSuccess = false });
+            var display = _kit.Parts.AddView("DisplayChecklistView");
+            var report = _kit.Parts.AddView("PackVersionHistoryReportView");
+
+            var versions = (VersionManagementViewModel)_kit.Open<IVersionManagementViewModel>("PopupRegion", "VersionManagementView", null, "?id=" + packId);
+            Assert.Equal(packId, ScreenKit.Sent<SearchPackVersionsRequest>().Single().EntityFilter.Id);
+
+            versions.SelectedResult = version;
+            versions.PrintChecklistCommand.Execute(null);
+            Assert.Equal(version.Id, ScreenKit.Sent<GetMainLabelByPackDetailRequest>().Single().EntityId);
+            Assert.Empty(display.NavigatedTo);
+
+            // Once the server finds the label data, the checklist is shown, a single copy.
+            StandInServer.SetAnswer<GetMainLabelByPackDetailRequest>(new MainLabelDataResponse { Entity = label, IsSuccess = true });
+            versions.PrintChecklistCommand.Execute(null);
+            Assert.Single(display.NavigatedTo);
+            Assert.Equal(1, label.PrintOption.NoOfCheckLists);
+
+            versions.VersionReportCommand.Execute(null);
+            Assert.Equal(packId.ToString(), report.NavigatedTo.Single().Parameters["id"]);
         }
     }
 }
