@@ -52,7 +52,9 @@ namespace SyvaVan.Tests.ViewManagement
                 typeof(WasherFailureNoteManagementViewModel), typeof(WasherFailureNoteAddEditViewModel), typeof(WasherFailureNoteTextValidator),
                 typeof(ArchivedPackManagementViewModel), typeof(DecontaminationManagementViewModel),
                 typeof(NonConformanceActionManagementViewModel), typeof(NonConformanceCommentHistoryViewModel),
-                typeof(PackItemHeaderManagementViewModel), typeof(VersionManagementViewModel),
+                typeof(PackItemHeaderManagementViewModel), typeof(PackItemHeaderAddEditViewModel), typeof(VersionManagementViewModel),
+                typeof(MachineContentsByCycleViewModel), typeof(ArchivedPackFilterViewModel), typeof(SyncLookupsDataService),
+                typeof(SyvaVan.Client.Modules.ViewManagement.Services.PackItemTypeService),
                 typeof(SyvaVan.Client.Modules.ViewManagement.Services.ViewManagementPrintService), typeof(InventoryPrintService),
                 typeof(LookupsDataService), typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
                 typeof(EmbeddedPrintDisplayService), typeof(BarcodeService)
@@ -143,7 +145,8 @@ namespace SyvaVan.Tests.ViewManagement
             var note = new MachineCycleNotesHistoryDTO { Id = Guid.NewGuid(), PackQuantity = 3 };
             StandInServer.SetAnswer<GetAllMachineCyclesRequest>(new MachineCyclesResponse { MachineCycleList = new List<MachineCycleHistoryDTO> { cycle } });
             StandInServer.SetAnswer<SearchMachineCycleNotesRequest>(new MachineCycleNoteSearchResponse { Entities = new List<MachineCycleNotesHistoryDTO> { note } });
-            var contents = _kit.Parts.AddView("MachineContentsByCycleView");
+            StandInServer.SetAnswer<GetMachineContentsHistoryRequest>(new MachineContentsHistoryResponse { Entities = new List<PackMachineContentDTO> { new PackMachineContentDTO() } });
+            var contents = (MachineContentsByCycleViewModel)_kit.Parts.AddView("MachineContentsByCycleView", _kit.Parts.Get<IMachineContentsByCycleViewModel>());
 
             var history = (WasherCycleHistoryManagementViewModel)Open<IWasherCycleHistoryManagementViewModel>("WasherCycleHistoryManagementView");
             var asked = ScreenKit.Sent<GetAllMachineCyclesRequest>().Single().EntityFilter;
@@ -155,7 +158,8 @@ namespace SyvaVan.Tests.ViewManagement
             history.SelectedResult = note;
             history.ViewContentsCommand.Execute(null);
 
-            Assert.Equal(note.Id.ToString(), contents.NavigatedTo.Single().Parameters["id"]);
+            Assert.Equal(note.Id, ScreenKit.Sent<GetMachineContentsHistoryRequest>().Single().ParentHistoryId);
+            Assert.Single(contents.Packs);
             Assert.False(history.AddAdditionalNotesCommand.CanExecute(null));
             Assert.False(history.ViewImageCommand.CanExecute(null));
         }
@@ -351,6 +355,49 @@ namespace SyvaVan.Tests.ViewManagement
 
             versions.VersionReportCommand.Execute(null);
             Assert.Equal(packId.ToString(), report.NavigatedTo.Single().Parameters["id"]);
+        }
+        [Fact]
+        public void TheArchiveFilterHandsItsFilterBackAndTheArchiveIsSearchedWithIt()
+        {
+            StandInServer.SetAnswer<GetPackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetInstrumentPackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetLimitedUsePackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetImplantPackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetAllTransferPointRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem>() });
+            var archive = (ArchivedPackManagementViewModel)Open<IArchivedPackManagementViewModel>("ArchivedPackManagementView");
+            var filter = (ArchivedPackFilterViewModel)_kit.Parts.AddView("ArchivedPackFilterView", _kit.Parts.Get<IArchivedPackFilterViewModel>());
+
+            archive.FilterCommand.Execute(null);
+            Assert.Same(archive.Filter, filter.Filter);
+            Assert.False(filter.IsLimitedUseItem);
+            filter.Filter.Description = "Hip";
+            filter.SearchCommand.Execute(null);
+
+            var sent = ScreenKit.Sent<SearchPackRequest>().Single().EntityFilter;
+            Assert.Equal("Hip", sent.Description);
+            Assert.True(sent.HasFilterChanged);
+            Assert.True(sent.GetArchivedPacksOnly);
+        }
+
+        [Fact]
+        public void AnItemContentHeaderIsLoadedForEditingAndItsSaveAwaitsTheOperatorScan()
+        {
+            var id = Guid.NewGuid();
+            StandInServer.SetAnswer<GetPackItemHeaderRequest>(new PackItemHeaderResponse { Entity = new LookupFullDTO { Id = id, Description = "Retractors", IsActive = true } });
+
+            var header = (PackItemHeaderAddEditViewModel)_kit.Open<IPackItemHeaderAddEditViewModel>("PopupRegion", "PackItemHeaderAddEditView", null, "?id=" + id);
+            Assert.Equal("Edit Item Content Header", header.Title);
+            Assert.Equal("Retractors", header.Description);
+
+            // A description past 250 characters is refused.
+            header.Description = new string('x', 251);
+            header.SaveCommand.Execute(null);
+            Assert.Empty(_kit.OperatorScans);
+
+            header.Description = "Retractors, large";
+            header.SaveCommand.Execute(null);
+            Assert.Equal(new[] { PermissionEnum.EditPackItemHeader }, _kit.ScannedFor());
+            Assert.Empty(ScreenKit.Sent<CheckHeaderIsOnlyUsedAtCurrentSiteRequest>());
         }
     }
 }
