@@ -53,6 +53,9 @@ namespace SyvaVan.Tests.ViewManagement
                 typeof(ArchivedPackManagementViewModel), typeof(DecontaminationManagementViewModel),
                 typeof(NonConformanceActionManagementViewModel), typeof(NonConformanceCommentHistoryViewModel),
                 typeof(PackItemHeaderManagementViewModel), typeof(PackItemHeaderAddEditViewModel), typeof(VersionManagementViewModel),
+                typeof(WasherCycleEditViewModel), typeof(WasherCycleResetEditViewModel),
+                typeof(SyvaVan.Client.Modules.SettingsManagement.CustomValidation.WasherNameValidator),
+                typeof(SyvaVan.Client.Modules.SettingsManagement.CustomValidation.WasherExternalNameValidator),
                 typeof(MachineContentsByCycleViewModel), typeof(ArchivedPackFilterViewModel), typeof(SyncLookupsDataService),
                 typeof(SyvaVan.Client.Modules.ViewManagement.Services.PackItemTypeService),
                 typeof(SyvaVan.Client.Modules.ViewManagement.Services.ViewManagementPrintService), typeof(InventoryPrintService),
@@ -398,6 +401,29 @@ namespace SyvaVan.Tests.ViewManagement
             header.SaveCommand.Execute(null);
             Assert.Equal(new[] { PermissionEnum.EditPackItemHeader }, _kit.ScannedFor());
             Assert.Empty(ScreenKit.Sent<CheckHeaderIsOnlyUsedAtCurrentSiteRequest>());
+        }
+        [Fact]
+        public void TheVerifyAndResetPopupsLoadTheWasherAndTheirSavesAwaitTheOperatorScan()
+        {
+            var id = Guid.NewGuid();
+            StandInServer.SetAnswer<GetWasherRequest>(new WasherResponse { Entity = new WasherFullDTO { Id = id, Name = "W1", Cycle = 48213, IsActive = true } });
+
+            var verify = (WasherCycleEditViewModel)_kit.Open<IWasherCycleEditViewModel>("PopupRegion", "WasherCycleEditView", null, "?id=" + id);
+            Assert.Equal("Verify Cycle", verify.Title);
+            Assert.Equal(48213, verify.Cycle);
+            verify.Cycle = 48214;
+            verify.SaveCommand.Execute(null);
+            Assert.Equal(new[] { PermissionEnum.CRUD_WASHER }, _kit.ScannedFor());
+
+            // The reset keeps the old counter and starts again at one.
+            StandInServer.SetAnswer<GetWasherRequest>(new WasherResponse { Entity = new WasherFullDTO { Id = id, Name = "W1", Cycle = 48213, IsActive = true } });
+            var reset = (WasherCycleResetEditViewModel)_kit.Open<IWasherCycleResetEditViewModel>("PopupRegion", "WasherCycleResetEditView", null, "?id=" + id);
+            Assert.Equal("Reset Washer Cycle", reset.Title);
+            Assert.Equal(1, reset.Cycle);
+            Assert.Equal(48213, reset.Model.OriginalCycleNumber);
+            reset.SaveCommand.Execute(null);
+            Assert.Equal(new[] { PermissionEnum.CRUD_WASHER, PermissionEnum.WasherCycleReset }, _kit.ScannedFor());
+            Assert.Empty(ScreenKit.Sent<SaveWasherRequest>());
         }
     }
 }
