@@ -260,7 +260,7 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
             AuthorizationService.RaiseOperatorScanRequest(CreateOperatorRequirements(regionName, viewName, permissions, query, wParameters));
         }
 
-        protected void NavigateToViewWithOperatorScan(string regionName, string viewName, PermissionEnum permission, UriQuery query, object data, bool completeOperatorProcess)
+        protected void NavigateToViewWithOperatorScan(string regionName, string viewName, PermissionEnum permission, UriQuery query = null, object data = null, bool completeOperatorProcess = true)
         {
             NavigateToViewWithOperatorScan(regionName, viewName, new[] { permission }, query, data, completeOperatorProcess);
         }

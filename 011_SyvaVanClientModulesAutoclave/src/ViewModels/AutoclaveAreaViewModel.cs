@@ -5,13 +5,11 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
     using System.Linq.Expressions;
     using System.Windows.Input;
 
-    using SyvaVan.Client.Infrastructure.Tracking;
     using SyvaVan.Client.Infrastructure.ViewModels;
     using SyvaVan.Client.Modules.CrossModule.ViewModels;
     using SyvaVan.Client.Modules.CrossModule.Views;
     using SyvaVan.Common;
     using SyvaVan.Common.Enums;
-    using SyvaVan.Common.Messages.Autoclave;
     using SyvaVan.Common.Requests.Admin;
     using SyvaVan.Common.Responses.Admin;
 

@@ -10,10 +10,10 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Text;
 using System.Windows.Input;
+using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.Autoclave.Events;
-using SyvaVan.Common.Constants;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Autoclave;
 using SyvaVan.Common.TransferObjects.Core;
@@ -31,7 +31,6 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.External;
 using SyvaVan.Common.Validation.Autoclave;
 using Environment = System.Environment;
-using SyvaVan.Client.Infrastructure.Constants;
 using SyvaVan.Client.Infrastructure.Extensions;
 
 namespace SyvaVan.Client.Modules.Autoclave.ViewModels
@@ -676,7 +675,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         /// </summary>
         private void ExtraProcessFailedCheck(Action passedCallback)
         {
-            if (Model.Status == AutoclaveStatusEnum.ExtraProcessFailed)
+            if (Model.Status == TrackedEntityStatusEnum.AutoclaveExtraProcessFail)
             {
                 var message = new StringBuilder();
                 message.AppendFormat("The autoclave previously failed extra process:{0}{0}", Environment.NewLine);

@@ -1319,7 +1319,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
             // RaisePropertyChanged(string.Empty) calls.
             trolleyHeaders = new ObservableCollection<AutoclaveTrolleyHeaderDTO>(DataService
                 .DispatchRequest<GetAllAutoclaveTrolleyRequest, AutoclaveTrolleyListResponse>(request)
-                .Entities.Where(at => (at.Status == AutoclaveTrolleyStatusEnum.DirtyLoaded && at.NoOfActiveSessions == 0))
+                .Entities.Where(at => (at.Status == TrackedEntityStatusEnum.AutoclaveTrolleyLoaded && at.NoOfActiveSessions == 0))
                 .ToList()
                 );
 

@@ -93,7 +93,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
             var autoclaveTrolley = AutoclaveTrolleys.Where(w => w.Id == autoclaveTrolleyId.Value).FirstOrDefault();
             // Completed and Incomplete trolleys are closed, and a trolley with any active session
             // is busy elsewhere, so both are refused.
-            return autoclaveTrolley != null && autoclaveTrolley.Status != ScheduleStatusEnum.Completed && autoclaveTrolley.Status != ScheduleStatusEnum.Incomplete && autoclaveTrolley.NoOfActiveSessions == 0;
+            return autoclaveTrolley != null && autoclaveTrolley.Status != TrackedEntityStatusEnum.AutoclaveTrolleyInAutoClave && autoclaveTrolley.Status != TrackedEntityStatusEnum.AutoclaveTrolleyAutoClaving && autoclaveTrolley.NoOfActiveSessions == 0;
         }
 
         public void LoadUnloadAutoclaveTrolley(Guid? autoclaveTrolleyId)

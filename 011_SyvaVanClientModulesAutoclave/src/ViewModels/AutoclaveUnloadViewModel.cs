@@ -38,7 +38,6 @@ using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.Validation;
 using SyvaVan.Common.Validation.Autoclave;
 using SyvaVan.Client.Modules.Autoclave.Services;
-using SyvaVan.Client.Modules.CrossModule.Messages;
 using SyvaVan.Client.Infrastructure.Views;
 
 namespace SyvaVan.Client.Modules.Autoclave.ViewModels

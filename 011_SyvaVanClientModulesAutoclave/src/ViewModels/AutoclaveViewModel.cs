@@ -77,7 +77,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
             return autoclave != null &&
                    !autoclave.OutOfService &&
                    autoclave.NoOfActiveSessions == 0 &&
-                   autoclave.Status != AutoclaveStatus.InCycle;
+                   autoclave.Status != TrackedEntityStatusEnum.AutoclaveInProgress;
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         private Boolean AcceptButtonClick(AutoclaveHeaderDTO autoclave)
         {
             // Return false if an cycle starts
-            return autoclave.Status != AutoclaveStatus.CycleStarted;
+            return autoclave.Status != TrackedEntityStatusEnum.AutoclaveInProgress;
         }
 
         /// <summary>

@@ -287,7 +287,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         private void GetAllActiveAutoclaveTrolleys()
         {
             DataService.DispatchRequest<GetAllAutoclaveTrolleyRequest, AutoclaveTrolleyListResponse>(new GetAllAutoclaveTrolleyRequest(),
-                response => AutoclaveTrolleys = new ObservableCollection<AutoclaveTrolleyHeaderDTO>(response.Entities.Where(wc => wc.Status == ScheduleStatusEnum.Scheduled && wc.NoOfActiveSessions == 0).ToList())
+                response => AutoclaveTrolleys = new ObservableCollection<AutoclaveTrolleyHeaderDTO>(response.Entities.Where(wc => wc.Status == TrackedEntityStatusEnum.AutoclaveTrolleyLoaded && wc.NoOfActiveSessions == 0).ToList())
             );
         }
 
