@@ -8,9 +8,6 @@ using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Infrastructure.RequestConfirmation;
-using SyvaVan.Client.Infrastructure.RequestNotification;
-using SyvaVan.Client.Infrastructure.RequestSelection;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
@@ -456,7 +453,7 @@ namespace SyvaVan.Client.Modules.IAP.Services
                            try
                            {
                                
-                               DirectPrintService.PrintMediaFile(mediaFile, PrinterService.DefaultLaserPrinter);
+                               DirectPrintService.PrintMediaFile(mediaFile, PrinterService.DefaultLaserPrinter, 1);
                            }
                            catch (Exception ex)
                            {
@@ -494,7 +491,7 @@ namespace SyvaVan.Client.Modules.IAP.Services
                   {
                       try
                       {
-                          DirectPrintService.PrintMediaFile(response.Entity, PrinterService.DefaultLaserPrinter);
+                          DirectPrintService.PrintMediaFile(response.Entity, PrinterService.DefaultLaserPrinter, 1);
                       }
                       catch (Exception ex)
                       {
@@ -708,7 +705,7 @@ namespace SyvaVan.Client.Modules.IAP.Services
             _isLabelPrinting = true;
             EventAggregator.GetEvent<BusyProcessBeginEvent>().Publish("");
             EventAggregator.GetEvent<PrintingLabelCompletedEvent>().Subscribe(PrintCompletedLabel);
-            DirectPrintService.PrintLabelCollection(_data, _labelPrinter, _noOfMainLabels, _noOfSecondaryLabels, _noOfHeavyLabel, _noOfPriorityLabel, _noOfFreeFormatLabel, _noOfMissingItemLabel, _hasItemActionLabels);
+            DirectPrintService.PrintLabelCollection(_data, _labelPrinter, _noOfMainLabels, _noOfSecondaryLabels, _noOfHeavyLabel, _noOfPriorityLabel, _noOfFreeFormatLabel, _noOfMissingItemLabel, _hasItemActionLabels, _isSupplementary);
         }
 
         private void PrintCompletedLaser(MainLabelDataSourceDTO data)
@@ -1302,7 +1299,7 @@ namespace SyvaVan.Client.Modules.IAP.Services
             _isLabelPrinting = true;
             EventAggregator.GetEvent<BusyProcessBeginEvent>().Publish("");
             EventAggregator.GetEvent<PrintingMultiLabelCompletedEvent>().Subscribe(PrintMultiLabelCompleted);
-            DirectPrintService.PrintLabelCollectionMultiLot(_baseData, _labelPrinter, _fromLotNumber, _noOfMainLabels, _noOfSecondaryLabels, _noOfHeavyLabel, _noOfPriorityLabel, _noOfFreeFormatLabel, _noOfMissingItemLabel, _hasItemActionLabels);
+            DirectPrintService.PrintLabelCollectionMultiLot(_baseData, _labelPrinter, _fromLotNumber, _noOfMainLabels, _noOfSecondaryLabels, _noOfHeavyLabel, _noOfPriorityLabel, _noOfFreeFormatLabel, _noOfMissingItemLabel, _hasItemActionLabels, _isSupplementary);
         }
 
         private void PrintMultiChecklistCompleted(MainLabelDataSourceDTO data)

@@ -1,3 +1,4 @@
+using Microsoft.Practices.Prism;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
@@ -7,8 +8,6 @@ using Microsoft.Practices.Prism.Regions;
 using System.Linq.Expressions;
 using System.Windows.Input;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.Attributes;
-using SyvaVan.Client.Infrastructure.Constants;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Responses;
@@ -17,7 +16,6 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Common.Requests.IAP;
-using SyvaVan.Client.Modules.IAP.Interfaces;
 
 namespace SyvaVan.Client.Modules.IAP.ViewModels
 {

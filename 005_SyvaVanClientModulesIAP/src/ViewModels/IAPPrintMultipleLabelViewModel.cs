@@ -14,14 +14,10 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.IAP.Services;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.IAP;
-using SyvaVan.Common.Requests.Location;
 using SyvaVan.Common.Requests.Report;
-using SyvaVan.Common.Requests.Validation;
 using SyvaVan.Common.Requests.Washer;
 using SyvaVan.Common.Responses.IAP;
-using SyvaVan.Common.Responses.Location;
 using SyvaVan.Common.Responses.Report;
-using SyvaVan.Common.Responses.Validation;
 using SyvaVan.Common.Responses.Washer;
 using SyvaVan.Common.TransferObjects.IAP;
 using SyvaVan.Common.TransferObjects.Inventory;
@@ -218,7 +214,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Subscribe(SetSelectedScannedCode);
             Filter.IsTrackable = false;
             UriQuery stateQuery = new UriQuery { { "FromFunction", "MultiLabel" } };
-            NavigateToView(RegionNames.PopupRegion, PopupViewNames.ScanPackLookUpView, stateQuery, Filter);
+            NavigateToView(RegionNames.PopupRegion, ViewNames.ScanPackLookUpView, stateQuery, Filter);
         }
 
         private void SetSelectedScannedCode(ScanPackLookUpResultDTO result)

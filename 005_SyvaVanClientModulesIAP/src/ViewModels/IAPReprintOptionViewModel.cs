@@ -13,7 +13,6 @@ using SyvaVan.Common.Extensions;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Report;
-using SyvaVan.Common.Services;
 using SyvaVan.Common.TransferObjects.Report;
 
 namespace SyvaVan.Client.Modules.IAP.ViewModels
@@ -535,7 +534,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         {
             get
             {
-                return Model != null && Model.PriorityType != PriorityEnum.Regular;
+                return Model != null && Model.PriorityType != PackPriorityEnum.Regular;
             }
         }
         /// <summary>

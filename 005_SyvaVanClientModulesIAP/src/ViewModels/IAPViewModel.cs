@@ -679,6 +679,15 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             NavigateToViewWithOperatorScan("PopupRegion", "PackSearchResultView", new[] { PermissionEnum.CoreDecontaminationSend }, navigationQuery);
         }
 
+        /// <summary>
+        /// Opens the pack comment search, as the common pack comment command does, after an
+        /// operator scan with the pack comment permission.
+        /// </summary>
+        private void EditComments()
+        {
+            NavigateToViewWithOperatorScan("PopupRegion", "PackCommentEditSearchResultView", new[] { PermissionEnum.CSSADEnterPackComnt });
+        }
+
         private void MultipleLabels()
         {
             NavigateToViewWithOperatorScan("PopupRegion", "IAPPrintMultipleLabelView", new[] { PermissionEnum.CoreIAPLabelPrinting });

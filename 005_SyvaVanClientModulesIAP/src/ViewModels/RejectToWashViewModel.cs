@@ -5,7 +5,6 @@ using System.Linq;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
-using SyvaVan.Common.Responses.EntityManagement;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -23,12 +22,11 @@ using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.IAP;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses;
+using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.TransferObjects.Despatch;
 using Microsoft.Practices.Prism.Regions;
 using System.Windows.Input;
 using SyvaVan.Client.Infrastructure.ValueConverters;
-using SyvaVan.Common.Constants;
-using SyvaVan.Common.Utility;
 
 namespace SyvaVan.Client.Modules.IAP.ViewModels 
 {
@@ -791,7 +789,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                     scanRequest.ExistingNTPs = ItemsToReject.Where(x => x.RejectPack != null && !x.RejectPack.IsTrackable).Select(x => new PackIdAndLotDTO { Id = x.Id, Lot = x.RejectPack.LotNumber }).ToList();
                 }
 
-                DataService.DispatchRequest(new GetPackForIAPRejectRequest
+                DataService.DispatchRequest<GetPackForIAPRejectRequest, IAPRejectScannedPackResponse>(new GetPackForIAPRejectRequest
                     {
                          ScanRequest = scanRequest
                     }, response =>
@@ -917,7 +915,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                 {
                     // This request is fire and forget; a failure here must not change the outcome
                     // of a scan that has already been handled.
-                    DataService.DispatchRequest(true, new UpdateScanResultRequest { EntityId = scanId.Value, AdditionalInformation = additionalInformation }, response =>
+                    DataService.DispatchRequest<UpdateScanResultRequest, EmptyResponse>(true, new UpdateScanResultRequest { EntityId = scanId.Value, AdditionalInformation = additionalInformation }, response =>
                         {
                             // do nothing
                         });
@@ -1085,7 +1083,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         {
             // Only pack Ids are sent. Trolleys added to Model.Trollies are not part of this
             // request.
-            DataService.DispatchRequest(new RejectItemsRequest
+            DataService.DispatchRequest<RejectItemsRequest, EmptyResponse>(new RejectItemsRequest
             {
                 PackIds = Model.Packs.Select(x => x.Id).ToList(),
                 Reason = _rejectReason
@@ -1154,7 +1152,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
 
         private void Warning(ScanPackInspectionDTO result)
         {
-            DataService.DispatchRequest(new GetWarningsRequest { EntityFilter = new EnumeratedValuesFilterDTO { EnumeratedValue = (long)result.EnumeratedWarningValue, Type = EnumeratedTypeEnum.TrackedEntityEnumWarnings, Notifications = result.Notifications } }, response => 
+            DataService.DispatchRequest<GetWarningsRequest, GetWarningResponse>(new GetWarningsRequest { EntityFilter = new EnumeratedValuesFilterDTO { EnumeratedValue = (long)result.EnumeratedWarningValue, Type = EnumeratedTypeEnum.TrackedEntityEnumWarnings, Notifications = result.Notifications } }, response => 
             {
                 // The result is stored for RaiseWarningScreen and WarningConfirmed, which both
                 // depend on it. A new warning arriving before the first is answered would
@@ -1210,7 +1208,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             if (_warningDTO != null)
             {
                 _warningDTO.Module = AuthorizationService.ActiveModule;
-                DataService.DispatchRequest(new SaveWarningRequest { Entity = _warningDTO }, response => { });  
+                DataService.DispatchRequest<SaveWarningRequest, EmptyResponse>(new SaveWarningRequest { Entity = _warningDTO }, response => { });  
             }
         }
         #endregion

@@ -7,15 +7,12 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Enums;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Extensions;
 using SyvaVan.Common.Requests.IAP;
-using SyvaVan.Common.Requests.Scan;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.IAP;
-using SyvaVan.Common.Responses.Scan;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.IAP;
 

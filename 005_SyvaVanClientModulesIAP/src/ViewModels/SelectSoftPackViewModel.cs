@@ -465,7 +465,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                 PackStatus = trackedEntityStatus.ToArray()
             };
 
-            NavigateToView("PopupRegion", "ScanPackLookUpView", entityFilter: entityFilter);
+            NavigateToView("PopupRegion", "ScanPackLookUpView", null, entityFilter);
         }
 
         public InteractionRequest<Notification> ScannedCodeValidated { get; private set; }

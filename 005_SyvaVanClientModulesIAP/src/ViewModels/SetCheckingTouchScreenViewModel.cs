@@ -43,9 +43,10 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
     /// KeepAlive = false makes Prism drop this view from its region once it is navigated away from.
     /// </summary>
     [Export(typeof(ISetCheckingTouchScreenViewModel))]
+    [Export(typeof(ISetCheckingTouchScreenOriginalViewModel))]
     [RegionMemberLifetime(KeepAlive = false)]
     public sealed class SetCheckingTouchScreenViewModel
-        : AddEditRecordViewModel<PackFullDTO>, ISetCheckingTouchScreenViewModel
+        : AddEditRecordViewModel<PackFullDTO>, ISetCheckingTouchScreenViewModel, ISetCheckingTouchScreenOriginalViewModel
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         #region ItemViewModel

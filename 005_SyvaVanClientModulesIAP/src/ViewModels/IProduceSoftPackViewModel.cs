@@ -1,0 +1,9 @@
+namespace SyvaVan.Client.Modules.IAP.ViewModels
+{
+    /// <summary>
+    /// Produces soft (linen) packs.
+    /// </summary>
+    public interface IProduceSoftPackViewModel
+    {
+    }
+}
