@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace SyvaVan.Client.Infrastructure.ViewModels
@@ -13,6 +14,11 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
         {
             Children = new List<SelectedItemTreeViewModel>();
         }
+
+        /// <summary>
+        /// The record the node stands for; null for a group that is no record itself.
+        /// </summary>
+        public Guid? Id { get; set; }
 
         public string Description { get; set; }
 

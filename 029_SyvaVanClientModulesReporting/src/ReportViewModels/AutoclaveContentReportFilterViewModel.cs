@@ -1,6 +1,4 @@
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Common.Authentication;
-using SyvaVan.Common.Authorisation.TransferObjects;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -16,8 +14,6 @@ using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Infrastructure.WorkflowPresentation;
-using SyvaVan.Client.Infrastructure.Modularity;
 
 namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 {
@@ -99,7 +95,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         public bool ShowOriginalRequestOption
         {
-            get { return AuthorizationService.HasHealthEdgeAdminRights; }
+            get { return AuthorizationService.HasCaldaLiaAdminRights; }
         }
 
         public bool UseOriginalRequest

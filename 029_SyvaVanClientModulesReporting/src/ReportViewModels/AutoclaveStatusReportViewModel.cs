@@ -10,10 +10,8 @@ using Microsoft.Reporting.WinForms;
 
 using SyvaVan.Common.Enums;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Client.Infrastructure.Validators;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
-using SyvaVan.Common.EntityModels;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses;

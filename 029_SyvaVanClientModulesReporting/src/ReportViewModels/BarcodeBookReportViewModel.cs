@@ -13,7 +13,6 @@ using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
 using System.IO;
 using System.Drawing.Imaging;
 using SyvaVan.Common;
-using SyvaVan.Client.Infrastructure.Settings;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Validation;
 

@@ -6,12 +6,10 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
-using SyvaVan.Client.Infrastructure.Common;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
-using SyvaVan.Common.TransferObjects.Lookups;
 using SyvaVan.Common.TransferObjects.Report;
 
 namespace SyvaVan.Client.Modules.Reporting.ReportViewModels

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Input;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.DataMessages;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -769,32 +768,31 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
             #region Get Multi Select Selections
 
-            // Every lookup is fetched with synchronous set to true, so all four lists are filled
-            // before InitViewData returns. The Show methods loop over these lists with no null
-            // check.
+            // Every lookup includes inactive records. The Show methods loop over these lists with
+            // no null check.
             _dataService.GetAllTransferPoints((list) =>
             {
                 _transferPointList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
-            }, synchronous: true);
+            }, true);
 
             // Specialities keep the order the service returns. The other three lists are sorted by
             // Description.
             _dataService.GetAllPackSpecialities((list) =>
             {
                 _specialityList = new List<LookupHeaderDTO>(list);
-            }, synchronous: true);
+            }, true);
 
             _dataService.GetAllProcessingSiteLocations((list) =>
             {
                 _processingSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
-            }, synchronous: true);
+            }, true);
 
             // IsDisplayOwnerSite depends on this list, so it is raised once the list is filled.
             _dataService.GetAllSiteLocations((list) =>
             {
                 _ownerSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
                 RaisePropertyChanged(() => IsDisplayOwnerSite);
-            }, synchronous: true);
+            }, true);
 
             #endregion
         }

@@ -8,13 +8,13 @@ using Microsoft.Reporting.WinForms;
 using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
+using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Report;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Report;
-using SyvaVan.Common.Messages;
 
 
 namespace SyvaVan.Client.Modules.Reporting.ReportViewModels

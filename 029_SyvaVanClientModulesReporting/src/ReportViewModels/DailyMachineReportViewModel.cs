@@ -7,7 +7,6 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Infrastructure.ViewModels.Search;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests;

@@ -14,7 +14,6 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Responses;
-using SyvaVan.Common.Resources;
 
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses.Report;

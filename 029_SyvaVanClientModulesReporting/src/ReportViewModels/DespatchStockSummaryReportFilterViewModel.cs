@@ -5,7 +5,6 @@ using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Common;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Responses;
-using SyvaVan.Common.Utility;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Report;
 using System;

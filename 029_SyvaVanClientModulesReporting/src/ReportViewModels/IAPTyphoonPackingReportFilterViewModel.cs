@@ -13,7 +13,6 @@ using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Authorization;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Exceptions;
 using SyvaVan.Common.Extensions;

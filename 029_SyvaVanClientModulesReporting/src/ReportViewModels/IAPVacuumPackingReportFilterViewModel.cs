@@ -769,7 +769,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #endregion
     }
 
-    public interface IIAPVacuumPackingReportFilterViewModel : IReportFilterSearchViewModel
+    public partial interface IIAPVacuumPackingReportFilterViewModel : IReportFilterSearchViewModel<ReportIAPVacuumPackingFilterDTO>
     {
     }
 }

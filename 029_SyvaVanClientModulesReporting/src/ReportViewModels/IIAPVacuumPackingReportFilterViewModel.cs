@@ -5,7 +5,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// <summary>
     /// Selection commands for the IAP vacuum packing report filter.
     /// </summary>
-    public interface IIAPVacuumPackingReportFilterViewModel
+    public partial interface IIAPVacuumPackingReportFilterViewModel
     {
         #region List selection commands
 

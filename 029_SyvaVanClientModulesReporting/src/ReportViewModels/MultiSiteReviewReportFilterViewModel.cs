@@ -198,12 +198,12 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		protected override void InitViewData()
 		{
 			base.InitViewData(); 
-			// showInactive is true so the picker can also show inactive sites without loading the
-			// list again.
+			// Inactive records are included so the picker can also show inactive sites without
+			// loading the list again.
 			_dataService.GetAllProcessingSiteLocations(list =>
 			{
 				_processingSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
-			}, showInactive:true);
+			}, true);
 		}
 
 		protected override void Search()

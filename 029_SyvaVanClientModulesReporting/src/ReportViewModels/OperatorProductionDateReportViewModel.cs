@@ -219,7 +219,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             var param = new UriQuery();
             // Passes AdditionalInfo as "True" to the shared operator production filter view.
-            param.Add(NavigationParameters.AdditionalInfo, true.ToString());
+            param.Add("AdditionalInfo", true.ToString());
             this.Filter.IsCancelSearch = false;
             this.NavigateToView(RegionNames.PopupRegion, RegionViewNames.OperatorProductionReportFilterView, param, this.Filter);
         }

@@ -5,34 +5,20 @@ using System.Data;
 using System.Linq;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Enums;
+using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Infrastructure.Events.Compound;
-using SyvaVan.Client.Infrastructure.Events.Pack;
-using SyvaVan.Client.Infrastructure.Events.SterilizationCycle;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Client.Infrastructure.UIGeneric;
-using SyvaVan.Client.Infrastructure.Utility.PrintService;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Infrastructure.ViewModels.Opd;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Extensions;
-using SyvaVan.Common.Mapper;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.TransferObjects;
-using SyvaVan.Common.TransferObjects.Compound;
-using SyvaVan.Common.TransferObjects.Pack;
 using SyvaVan.Common.TransferObjects.Report;
-using SyvaVan.Common.TransferObjects.SterilizationCycle;
 using Microsoft.Reporting.WinForms;
-using System.Printing;
-using SyvaVan.Common.Utility;
 using SyvaVan.Common.Validation;
-using SyvaVan.Common.Requests.AmscoCycle;
 using SyvaVan.Common.Requests.Report;
-using SyvaVan.Common.Responses.PackContents;
 using SyvaVan.Common.Responses.Report;
 using Color = System.Drawing.Color;
 
@@ -140,7 +126,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 			Filter.IsCancelSearch = false;
 
 			// Navigate to Filter view...base logic requires callback
-			NavigateToView(ShellViewRegionsEnum.PopupRegion.ToString(), "OperatorProductionReportFilterView", null, Filter);
+			NavigateToView(RegionNames.PopupRegion, "OperatorProductionReportFilterView", null, Filter);
 		}
 
 		/// <summary>

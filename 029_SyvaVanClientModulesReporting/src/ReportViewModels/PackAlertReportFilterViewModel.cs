@@ -8,7 +8,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Client.Modules.Reporting.ReportViewModels.Interfaces;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
 using System.Collections.ObjectModel;

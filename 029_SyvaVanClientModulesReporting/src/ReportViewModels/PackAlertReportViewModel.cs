@@ -6,7 +6,6 @@ using System.ComponentModel.Composition;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
-using SyvaVan.Common.Base;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Report;

@@ -11,7 +11,6 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
-using SyvaVan.Common.TransferObjects.Query;
 using SyvaVan.Common.TransferObjects.Report;
 
 namespace SyvaVan.Client.Modules.Reporting.ReportViewModels

@@ -202,7 +202,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // Cleared before the filter popup opens; DispatchSearchRequest skips the search while
             // this flag is set.
             this.Filter.IsCancelSearch = false;
-            this.NavigateToView(ApplicationRegions.PopupRegion, "PackExpiryReportFilterView", null, this.Filter);
+            this.NavigateToView(RegionNames.PopupRegion, "PackExpiryReportFilterView", null, this.Filter);
         }
 
         /// <summary>

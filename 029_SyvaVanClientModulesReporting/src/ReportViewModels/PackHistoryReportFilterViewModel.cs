@@ -9,7 +9,6 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
     using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Client.Infrastructure.ViewModels;
     using SyvaVan.Common.Enums;
-    using SyvaVan.Common.Sorters;
     using SyvaVan.Common.TransferObjects;
     using SyvaVan.Common.TransferObjects.Admin;
     using SyvaVan.Common.TransferObjects.Autoclave;

@@ -9,8 +9,6 @@ using FluentValidation;
 
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-using SyvaVan.Client.Infrastructure.Controls;
-using SyvaVan.Client.Infrastructure.Handlers;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common;
@@ -18,7 +16,6 @@ using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Report;
-using SyvaVan.Common.Validators;
 
 
 #endregion

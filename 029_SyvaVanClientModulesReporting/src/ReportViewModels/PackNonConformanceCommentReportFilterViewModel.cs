@@ -6,23 +6,18 @@ using System.Linq;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-using SyvaVan.Client.Infrastructure.Constants;
 using SyvaVan.Client.Infrastructure.Events;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Extensions;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Client.Infrastructure.Utils;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Reporting;
 using SyvaVan.Common.Extensions;
-using SyvaVan.Common.ResourceHandler;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Report;
-using SyvaVan.Common.ListExtensions;
 
 namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 {

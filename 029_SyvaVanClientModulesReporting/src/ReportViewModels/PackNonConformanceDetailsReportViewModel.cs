@@ -10,7 +10,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     using Microsoft.Practices.Prism.Regions;
     using Microsoft.Practices.Prism.ViewModel;
     using Microsoft.Reporting.WinForms;
-    using SyvaVan.Client.Infrastructure.Enums;
+    using SyvaVan.Client.Infrastructure;
     using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Client.Infrastructure.ViewModels;
     using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
@@ -178,7 +178,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         protected override void SetFilter()
         {
             Filter.IsCancelSearch = false;
-            NavigateToView(Regions.PopupRegion, ViewNames.PackNonConformanceReportFilterView, null, Filter);
+            NavigateToView(RegionNames.PopupRegion, "PackNonConformanceReportFilterView", null, Filter);
         }
 
         /// <summary>

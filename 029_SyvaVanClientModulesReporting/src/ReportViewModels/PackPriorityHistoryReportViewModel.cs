@@ -89,7 +89,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
         protected override void ExportData()
         {
-            DataService.DispatchRequest(new ExportReportPackPriorityRequest { EntityFilter = Filter },
+            DataService.DispatchRequest<ExportReportPackPriorityRequest, ReportPackPriorityResponse>(new ExportReportPackPriorityRequest { EntityFilter = Filter },
               response => OnExportPackPriorityHistoryResponse(response));
         }
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
@@ -131,7 +131,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // A cancelled filter popup means no request is sent and the callback is never invoked.
             if (!Filter.IsCancelSearch)
             {
-                DataService.DispatchRequest(new SearchReportPackPriorityRequest { EntityFilter = Filter }
+                DataService.DispatchRequest<SearchReportPackPriorityRequest, ReportPackPriorityResponse>(new SearchReportPackPriorityRequest { EntityFilter = Filter }
                , response => callback(response));
             }
 

@@ -13,7 +13,6 @@ using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Report;
 using SyvaVan.Common.TransferObjects.Report;
-using Res = SyvaVan.Client.Modules.Reporting.Properties.Resources;
 
 namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 {

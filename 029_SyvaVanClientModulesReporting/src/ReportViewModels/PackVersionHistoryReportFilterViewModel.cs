@@ -5,11 +5,9 @@ using System.Linq;
 using Microsoft.Practices.Prism.Commands;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Client.Infrastructure.ViewModels.Interfaces;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
-using SyvaVan.Common.TransferObjects.Filters;
 using SyvaVan.Common.TransferObjects.Report;
 
 namespace SyvaVan.Client.Modules.Reporting.ReportViewModels

@@ -337,7 +337,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
             // The default site is preselected for both lists only in multi-site mode. Otherwise
             // both lists stay as the base filter leaves them.
-            if (IsMultiSite)
+            if (AuthorizationService.IsMultiSite)
             {
                 Filter.OwnerSiteIds = new List<Guid>();
                 Filter.OwnerSiteIds.Add(AuthorizationService.DefaultSiteLocationId);

@@ -6,7 +6,6 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
 using SyvaVan.Common;
-using SyvaVan.Common.Interfaces.ViewModels;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Report;

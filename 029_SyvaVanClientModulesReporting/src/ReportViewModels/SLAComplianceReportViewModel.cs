@@ -5,7 +5,6 @@ using System.Text;
 using FluentValidation;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Reporting.WinForms;
-using SyvaVan.Client.Infrastructure.Configuration;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Requests.Report;

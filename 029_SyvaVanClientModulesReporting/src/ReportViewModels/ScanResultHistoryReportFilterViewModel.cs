@@ -408,7 +408,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 				case ScanProcessAreaEnum.ISPPatientRecord:
 					return "Theatre Patient Record";
 				default:
-					return scannedArea.ConvertToSpacedString();
+					return EnumToStringUtil.ConvertToSpacedString(scannedArea);
 			}
 		}
 

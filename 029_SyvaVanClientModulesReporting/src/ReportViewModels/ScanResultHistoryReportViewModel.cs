@@ -7,7 +7,6 @@ using Microsoft.Reporting.WinForms;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
-using SyvaVan.Client.Infrastructure.ViewModels.ValidationHelpers;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses;

@@ -1007,7 +1007,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // Multi-site users, and users with no area location, see the fixed Room/Rack/Shelf
             // labels. Otherwise the labels come from the user's own area location. Until that
             // response arrives, the labels stay empty, so the buttons read "Select ".
-            if (IsMultiSite || !AuthorizationService.StockAreaLocationId.HasValue)
+            if (AuthorizationService.IsMultiSite || !AuthorizationService.StockAreaLocationId.HasValue)
             {
                 _level1Label = "Room";
                 _level2Label = "Rack";

@@ -18,7 +18,6 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Client.Infrastructure.ViewModels.SearchData;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common;
 

@@ -853,14 +853,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                     // The display text is overwritten on the loaded DTOs themselves, so the change
                     // persists in _packWarningList. A value not listed here keeps the description
                     // it was loaded with.
-                    case EnumeratedValueEnum.NoAutoclaveRecord: packWarning.Description = "No Autoclaving record"; break;
-                    case EnumeratedValueEnum.ItemHadExpired: packWarning.Description = "Item had expired"; break;
-                    case EnumeratedValueEnum.ItemRegisteredInOffice: packWarning.Description = "Item registered in office"; break;
-                    case EnumeratedValueEnum.ItemWasLocked: packWarning.Description = "Item was locked"; break;
-                    case EnumeratedValueEnum.ConcessionExpiredNonConformance: packWarning.Description = "Concession expired - non conformance"; break;
-                    case EnumeratedValueEnum.ConcessionExpiredItemAction: packWarning.Description = "Concession expired - item action"; break;
-                    case EnumeratedValueEnum.PostSignOffPackAddedAndWouldHadAlertOnParent: packWarning.Description = "Post sign off pack added and would have triggered alert"; break;
-                    case EnumeratedValueEnum.NvalneNixableItemCannotVerifyAutoclaveRecord: packWarning.Description = "Non trackable item cannot verify autoclave record"; break;
+                    case EnumeratedValueEnum.TheatreNoAutoclaveRecord: packWarning.Description = "No Autoclaving record"; break;
+                    case EnumeratedValueEnum.TheatrePackExpired: packWarning.Description = "Item had expired"; break;
+                    case EnumeratedValueEnum.TheatrePackOutIfCirculationInOffice: packWarning.Description = "Item registered in office"; break;
+                    case EnumeratedValueEnum.TheatrePackLocked: packWarning.Description = "Item was locked"; break;
+                    case EnumeratedValueEnum.TheatreNonConformanceConcessionExpiry: packWarning.Description = "Concession expired - non conformance"; break;
+                    case EnumeratedValueEnum.TheatreItemActionConcessionExpiry: packWarning.Description = "Concession expired - item action"; break;
+                    case EnumeratedValueEnum.TheatreAlertAsWarning: packWarning.Description = "Post sign off pack added and would have triggered alert"; break;
+                    case EnumeratedValueEnum.TheatreNvalneNixableCannotVerifyAutoclaveRecord: packWarning.Description = "Non trackable item cannot verify autoclave record"; break;
                 }
                 
                 // The third argument is passed as true for every warning, unlike the entity lists,

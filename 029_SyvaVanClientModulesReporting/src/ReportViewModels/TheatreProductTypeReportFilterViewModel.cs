@@ -10,8 +10,6 @@ using System.Windows.Input;
 using SyvaVan.Common.Enums;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Common.TransferObjects;
-using SyvaVan.Common.ValidationClasses;
-using SyvaVan.Common.Messages;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Requests;
 using SyvaVan.Client.Infrastructure.Events;

@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Common.Messages;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Common.Requests;

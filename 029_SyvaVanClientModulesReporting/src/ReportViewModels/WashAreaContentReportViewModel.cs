@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.DataServices;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
@@ -14,13 +13,9 @@ using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Report;
-using SyvaVan.Common.Messages;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Report;
-using SyvaVan.Common.ExtensionMethods;
-using SyvaVan.Client.Infrastructure.ErrorHandling;
 using Microsoft.Reporting.WinForms;
-using SyvaVan.Common.Messages.Status;
 
 namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 {

@@ -9,12 +9,9 @@ using System.Windows;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-using SyvaVan.Client.Infrastructure.Logging.Extensions;
-using SyvaVan.Client.Infrastructure.Presentation;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Logging;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Report;
 

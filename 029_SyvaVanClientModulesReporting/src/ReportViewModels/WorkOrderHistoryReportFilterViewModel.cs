@@ -5,7 +5,6 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.ComponentModel.Composition;
-    using SyvaVan.Client.Infrastructure.Helpers;
     using Microsoft.Practices.Prism.Commands;
     using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Client.Infrastructure.ViewModels;

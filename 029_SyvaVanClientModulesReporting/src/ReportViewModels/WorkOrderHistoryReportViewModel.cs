@@ -3,8 +3,6 @@ using Microsoft.Reporting.WinForms;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using SyvaVan.Client.Infrastructure.NavigationAwareness;
-using SyvaVan.Client.Infrastructure.NavigationAwareness.Attributes;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using System.Windows;
-using SyvaVan.Client.Infrastructure.ServiceClients.Facades;
 using SyvaVan.Client.Modules.Reporting.ReportViewModels;
 
 namespace SyvaVan.Client.Modules.Reporting.ReportViews

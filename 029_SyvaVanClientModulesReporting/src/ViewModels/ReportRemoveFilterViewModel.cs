@@ -151,7 +151,7 @@ namespace SyvaVan.Client.Modules.Reporting.ViewModels
                     else
                     {
                         // Filters are sorted by description for display.
-                        ReportFilterList = response.Entities.OrderBy(x => x.Description);
+                        ReportFilterList = response.Entities.Select(x => x.ToForeignKeyItem()).OrderBy(x => x.Description);
                     }
                 });
         }

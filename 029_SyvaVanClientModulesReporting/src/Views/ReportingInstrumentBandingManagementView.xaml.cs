@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
-using SyvaVan.Client.Infrastructure.Enums;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.Reporting.ViewModels;
 using SyvaVan.Common.TransferObjects.Report;

@@ -40,6 +40,7 @@ namespace SyvaVan.Common.TransferObjects.Report
         public ReportFilterLookupsEnum SummaryGroup { get; set; }
         public ReportFilterLookupsEnum SummaryCount { get; set; }
         public Boolean IncludeAllItemTypes { get; set; }
+        public bool? IsCredit { get; set; }
 
         #endregion Properties
     }

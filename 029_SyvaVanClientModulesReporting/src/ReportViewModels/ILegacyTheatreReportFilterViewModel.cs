@@ -1,0 +1,14 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Report;
+
+namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
+{
+    /// <summary>
+    /// The legacy theatre report filter screen, as its view imports it.
+    /// </summary>
+    public interface ILegacyTheatreReportFilterViewModel : IReportFilterSearchViewModel<ReportLegacyTheatreFilterDTO>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Report;
+
+namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
+{
+    /// <summary>
+    /// The operator production hours report screen, as its view imports it.
+    /// </summary>
+    public interface IOperatorProductionHoursReportViewModel : IReportSearchResultsViewModel<ReportOperatorProductionHoursFilterDTO, ReportOperatorProductionHoursDTO>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Report;
+
+namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
+{
+    /// <summary>
+    /// The permission roles report screen, as its view imports it.
+    /// </summary>
+    public interface IPermissionRolesReportViewModel : IReportSearchResultsViewModel<ReportPermissionRoleFilterDTO, ReportPermissionRoleDTO>
+    {
+    }
+}

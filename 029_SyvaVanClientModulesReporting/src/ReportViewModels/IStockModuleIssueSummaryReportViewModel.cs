@@ -1,0 +1,12 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects.Stock;
+
+namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
+{
+    /// <summary>
+    /// The stock module issue summary report screen, as its view imports it.
+    /// </summary>
+    public interface IStockModuleIssueSummaryReportViewModel : IReportSearchResultsViewModel<StockReportIssueSummaryFilterDTO, StockReportIssueSummaryDTO>
+    {
+    }
+}

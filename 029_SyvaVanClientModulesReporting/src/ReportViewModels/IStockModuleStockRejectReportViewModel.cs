@@ -1,0 +1,13 @@
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Stock;
+
+namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
+{
+    /// <summary>
+    /// The stock module stock reject report screen, as its view imports it.
+    /// </summary>
+    public interface IStockModuleStockRejectReportViewModel : IReportSearchResultsViewModel<StockReportRejectionFilterDTO, StockReportRejectionDTO>
+    {
+    }
+}
