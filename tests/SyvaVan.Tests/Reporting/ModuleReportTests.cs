@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Reporting.WinForms;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
+using SyvaVan.Client.Modules.Reporting.ReportViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Report;
+using SyvaVan.Common.Requests.Stock;
+using SyvaVan.Common.Responses.Report;
+using SyvaVan.Common.TransferObjects.Report;
+using SyvaVan.Tests.Transfer;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.Reporting
+{
+    /// <summary>
+    /// The reports whose path differs from the plain one: a parameter read from the settings, one
+    /// view serving two definitions by the name it is opened with, a filter popup left without
+    /// searching, a report over the data another module hands over, and a stock report.
+    /// </summary>
+    public sealed class ModuleReportTests : IDisposable
+    {
+        private readonly ReportKit _kit = new ReportKit(
+            typeof(DespatchIssueReportViewModel), typeof(DespatchIssueReportFilterViewModel),
+            typeof(WashAreaReturnsByLocationReportViewModel), typeof(WashAreaReturnsPackReportFilterViewModel),
+            typeof(BarcodeBookReportViewModel), typeof(BarcodeService),
+            typeof(StockModuleStockCostReportViewModel), typeof(StockModuleStockCostReportFilterViewModel));
+
+        public void Dispose()
+        {
+            _kit.Dispose();
+        }
+
+        [Fact]
+        public void DespatchIssuesAndBillingsHandsItsReportTheCurrencyCultureOfTheSettings()
+        {
+            _kit.Kit.Settings(system: new Dictionary<SystemSettingEnum, string> { { SystemSettingEnum.CurrencyCulture, "en-GB" } });
+            var row = new ReportDespatchIssueDTO();
+            StandInServer.SetAnswer<SearchReportDespatchIssueRequest>(new ReportDespatchIssueResponse { Entities = new List<ReportDespatchIssueDTO> { row }, TotalNumberOfRecords = 1 });
+            var report = (DespatchIssueReportViewModel)_kit.Open<IDespatchIssueReportViewModel, IDespatchIssueReportFilterViewModel>("DespatchIssueReportView", "DespatchIssueReportFilterView", m => m.DespatchPackInvoiceCommand);
+
+            ((DespatchIssueReportFilterViewModel)_kit.Kit.Parts.Get<IDespatchIssueReportFilterViewModel>()).SearchCommand.Execute(null);
+
+            Assert.Same(report.Filter, ScreenKit.Sent<SearchReportDespatchIssueRequest>().Last().EntityFilter);
+            var viewer = _kit.AssertShown("DespatchIssueReport", "Packs", "ReportData");
+            Assert.Same(row, ((IEnumerable<ReportDespatchIssueDTO>)_kit.Data(viewer, "Packs")).Single());
+            Assert.Equal(new[] { "en-GB" }, viewer.LocalReport.GetParameters().Single(p => p.Name == "culture").Values);
+        }
+
+        [Fact]
+        public void ReturnsByLocationShowsTheGroupedDefinitionWhenOpenedAsTheSummary()
+        {
+            StandInServer.SetAnswer<SearchReportWashAreaReturnsPackRequest>(new ReportWashAreaReturnsPackResponse { Entities = new List<ReportWashAreaReturnsPackDTO>() });
+            var report = _kit.Open<IWashAreaReturnsByLocationReportViewModel, IWashAreaReturnsPackReportFilterViewModel>("WashAreaReturnsByLocationReportView", "WashAreaReturnsPackReportFilterView", m => m.WashAreaReturnsByLocationGroupedCommand);
+
+            ((WashAreaReturnsPackReportFilterViewModel)_kit.Kit.Parts.Get<IWashAreaReturnsPackReportFilterViewModel>()).SearchCommand.Execute(null);
+
+            Assert.Single(ScreenKit.Sent<SearchReportWashAreaReturnsPackRequest>());
+            var viewer = _kit.AssertShown("WashAreaReturnsByLocationGroupedReport", "Packs", "ReportData");
+            Assert.Equal("Wash Area - Department Return Items By Location Summary", ((IEnumerable<ReportCommonDataViewModel>)_kit.Data(viewer, "ReportData")).Single().ReportTitle);
+        }
+
+        [Fact]
+        public void LeavingTheFilterWithoutSearchingSendsNoSearchAndShowsNoReport()
+        {
+            _kit.Open<IDespatchIssueReportViewModel, IDespatchIssueReportFilterViewModel>("DespatchIssueReportView", "DespatchIssueReportFilterView", m => m.DespatchPackInvoiceCommand);
+
+            ((DespatchIssueReportFilterViewModel)_kit.Kit.Parts.Get<IDespatchIssueReportFilterViewModel>()).ReportGoBackCommand.Execute(null);
+
+            Assert.Empty(ScreenKit.Sent<SearchReportDespatchIssueRequest>());
+            Assert.Empty(_kit.Viewers.Made);
+        }
+
+        [Fact]
+        public void BarcodeBookShowsTheBarcodesAnotherModuleHandsOverInTheOrderAsked()
+        {
+            _kit.Kit.Settings(new Dictionary<SettingEnum, object> { { SettingEnum.Roams_BarcodeStyle, "Barcode" } });
+            var book = new ReportBarcodeBookDTO
+            {
+                ReportTitle = "Despatch Store Location",
+                OrderBy = "Code",
+                Barcodes = new List<ReportBarcodeDTO> { new ReportBarcodeDTO { Code = "B2", Description = "A" }, new ReportBarcodeDTO { Code = "A1", Description = "B" } }
+            };
+
+            _kit.Kit.Open<IBarcodeBookReportViewModel>("PopupRegion", "BarcodeBookReportView", book);
+
+            var viewer = _kit.AssertShown("BarcodeBook", "Barcodes", "ReportData");
+            var barcodes = ((IEnumerable<ReportBarcodeDTO>)_kit.Data(viewer, "Barcodes")).ToList();
+            Assert.Equal(new[] { "A1", "B2" }, barcodes.Select(b => b.Code));
+            Assert.All(barcodes, b => Assert.NotEmpty(b.BarcodeImage));
+            Assert.Equal("Despatch Store Location Barcode Book", ((IEnumerable<ReportCommonDataViewModel>)_kit.Data(viewer, "ReportData")).Single().ReportTitle);
+        }
+
+        [Fact]
+        public void StockCostReportFromTheStockModuleSearchesThroughItsFilterPopup()
+        {
+            StandInServer.SetAnswer<StockReportStockCostRequest>(new SyvaVan.Common.Responses.Stock.StockReportStockCostResponse { Entities = new List<SyvaVan.Common.TransferObjects.Stock.StockReportStockCostDTO>() });
+            _kit.Kit.Parts.AddView("StockModuleStockCostReportFilterView", _kit.Kit.Parts.Get<IStockModuleStockCostReportFilterViewModel>());
+            var report = (StockModuleStockCostReportViewModel)_kit.Kit.Open<IStockModuleStockCostReportViewModel>("PopupRegion", "StockModuleStockCostReportView");
+            var filter = _kit.Kit.Parts.Get<IStockModuleStockCostReportFilterViewModel>();
+            Assert.Same(report.Filter, filter.Filter);
+
+            filter.SearchCommand.Execute(null);
+
+            Assert.Same(report.Filter, ScreenKit.Sent<StockReportStockCostRequest>().Single().EntityFilter);
+            _kit.AssertShown("StockModuleCostReport", "Stock", "ReportData");
+        }
+    }
+}
