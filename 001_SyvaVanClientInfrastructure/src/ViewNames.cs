@@ -33,5 +33,8 @@ namespace SyvaVan.Client.Infrastructure
         public const string WasherFailureNoteManagementView = "WasherFailureNoteManagementView";
         public const string WasherFilterView = "WasherFilterView";
         public const string WasherNoteManagementView = "WasherNoteManagementView";
+        public const string TransferPointFilterView = "TransferPointFilterView";
+        public const string TransferPointAddEditView = "TransferPointAddEditView";
+        public const string UpdateTransferPointsView = "UpdateTransferPointsView";
     }
 }

@@ -568,7 +568,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         protected override ValidationResult Validate()
         {
             // Runs the rule set for the Default validation level against the model.
-            return Validator.Validate(this.Model, null, ValidationLevel.Default.ToString());
+            return Validator.Validate(this.Model, (FluentValidation.Internal.IValidatorSelector)null, ValidationLevel.Default.ToString());
         }
 
         private void UpdateIPRSelected()

@@ -14,8 +14,6 @@ using SyvaVan.Common.Requests;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Responses.Core;
-using SyvaVan.Common.Requests.Receipt;
-using SyvaVan.Common.Responses.Receipt;
 using SyvaVan.Common.Requests.Autoclave;
 using SyvaVan.Common.Responses.Autoclave;
 using SyvaVan.Common.TransferObjects.Core;
@@ -25,6 +23,8 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.Printing.DataServices;
+using AutoclaveStatusEnum = SyvaVan.Common.Enums.TrackedEntityStatusEnum;
+using Constants = SyvaVan.Client.Infrastructure.RegionNames;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 {

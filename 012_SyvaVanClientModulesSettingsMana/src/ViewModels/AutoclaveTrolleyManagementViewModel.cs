@@ -12,7 +12,6 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
     using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Client.Infrastructure.ViewModels;
     using SyvaVan.Client.Modules.Printing.DataServices;
-    using SyvaVan.Client.Modules.Printing.ViewModels;
     using SyvaVan.Common.Enums;
     using SyvaVan.Common.Requests.Autoclave;
     using SyvaVan.Common.Responses;
@@ -20,6 +19,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
     using SyvaVan.Common.TransferObjects.Autoclave;
     using SyvaVan.Common.TransferObjects.Core;
     using SyvaVan.Common.TransferObjects.Report;
+    using AutoclaveTrolleyStatusEnum = SyvaVan.Common.Enums.TrackedEntityStatusEnum;
 
 
     /// <summary>

@@ -19,6 +19,8 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
     using Printing.DataServices;
 	using Common.Responses.Despatch;
 	using System.Windows;
+	using TrolleyStatusEnum = SyvaVan.Common.Enums.TrackedEntityStatusEnum;
+	using Microsoft.Practices.Prism;
 
     [Export(typeof(IDespatchTrolleyManagementViewModel))]
     [RegionMemberLifetime(KeepAlive = false)]
@@ -222,7 +224,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             {
                 // Admin rights show reset even when the system setting turns it off. This controls
                 // visibility only; CanResetTrolley still demands the reset permission.
-                return AuthorizationService.HasHealthEdgeAdminRights || SettingService.GetSystemSetting<bool>(SystemSettingEnum.AllowDespatchTrolleyReset);
+                return AuthorizationService.HasCaldaLiaAdminRights || SettingService.GetSystemSetting<bool>(SystemSettingEnum.AllowDespatchTrolleyReset);
             }
         }
         #endregion

@@ -11,16 +11,11 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Admin;
-using SyvaVan.Common.Enums.Status;
-using SyvaVan.Client.Modules.Printing.ReportEntities;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Common.Infrastructure;
-using SyvaVan.Common.TransferObjects.Admin.Query;
-using SyvaVan.Common.Responses.Querying;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 {
@@ -2306,7 +2301,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
             Title = "General Settings";
 
-            DataService.DispatchRequest(new GetSiteSettingsUpdateRequest {EntityId  = AuthorizationService.DefaultSiteLocationId, GroupType = SettingGroupEnum.GeneralSettings   }, response =>
+            DataService.DispatchRequest<GetSiteSettingsUpdateRequest, SiteSettingsUpdateResponse>(new GetSiteSettingsUpdateRequest {EntityId  = AuthorizationService.DefaultSiteLocationId, GroupType = SettingGroupEnum.GeneralSettings   }, response =>
             {
                 // Model and Setting must wrap the same DTO instance, because saving sends
                 // Setting.Model after UpdateBaseModel has changed it in place.
@@ -2332,7 +2327,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             Title = "General Settings";
 
-            DataService.DispatchRequest(new GetSiteSettingsUpdateRequest { EntityId = id, GroupType = SettingGroupEnum.GeneralSettings }, response =>
+            DataService.DispatchRequest<GetSiteSettingsUpdateRequest, SiteSettingsUpdateResponse>(new GetSiteSettingsUpdateRequest { EntityId = id, GroupType = SettingGroupEnum.GeneralSettings }, response =>
             {
                 Model = response.Entity;
                 Setting = new SettingsViewModel(Model);
@@ -2364,7 +2359,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             if (Setting.Model.Settings.Any(x => x.IsChanged == true))
             {
-                DataService.DispatchRequest(new SaveSiteSettingsUpdateRequest { Entity = Setting.Model }, response =>
+                DataService.DispatchRequest<SaveSiteSettingsUpdateRequest, SiteSettingsUpdateResponse>(new SaveSiteSettingsUpdateRequest { Entity = Setting.Model }, response =>
                 {
                     // Clears the cached client site settings before reporting success, so other
                     // screens reload the new values instead of the old ones.

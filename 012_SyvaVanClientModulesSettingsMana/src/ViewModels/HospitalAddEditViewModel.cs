@@ -10,7 +10,6 @@ using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Validation.Admin;
 using SyvaVan.Common.Validation.Admin.CustomValidation;
-using SyvaVan.Common.Validation.Locations;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 {

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Constants;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Extensions;
 using SyvaVan.Common.Requests.Admin;
@@ -79,7 +78,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
             // Model is replaced only when the response arrives; callback runs after that so the
             // view binds to loaded data.
-            DataService.DispatchRequest(new GetPackItemGroupRequest { EntityId = id }, response =>
+            DataService.DispatchRequest<GetPackItemGroupRequest, PackItemGroupResponse>(new GetPackItemGroupRequest { EntityId = id }, response =>
                 {
                     Model = response.Entity;
                     callback.Invoke();
@@ -95,7 +94,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         protected override void DispatchSaveRequest(Action<PackItemGroupDTO> onSaved)
         {
-            DataService.DispatchRequest(new SavePackItemGroupRequest { Entity = Model }, response => onSaved.Invoke(response.Entity)
+            DataService.DispatchRequest<SavePackItemGroupRequest, PackItemGroupResponse>(new SavePackItemGroupRequest { Entity = Model }, response => onSaved.Invoke(response.Entity)
             );
         }
 

@@ -10,7 +10,6 @@ using Microsoft.Practices.Prism.Regions;
 using Microsoft.Win32;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.Constants;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Extensions;
 using SyvaVan.Common.Requests.Admin;

@@ -6,14 +6,9 @@ using Microsoft.Practices.Prism;
 using System.Linq.Expressions;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.TransferObjects.Core;
-using SyvaVan.Client.Infrastructure.Container;
-using SyvaVan.Common.DataAccessServices;
 using SyvaVan.Common;
-using SyvaVan.Common.Interfaces;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Specifications.Core;
 using SyvaVan.Common.TransferObjects.Report;
-using SyvaVan.Common.Specifications;
 using SyvaVan.Client.Infrastructure.Services;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels

@@ -6,7 +6,6 @@ using SyvaVan.Client.Infrastructure.Events;
 using System.ComponentModel.Composition;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Core;
-using SyvaVan.Client.Infrastructure.Login;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using System.Collections.ObjectModel;
 

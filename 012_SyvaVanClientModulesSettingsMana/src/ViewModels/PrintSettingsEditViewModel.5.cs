@@ -75,11 +75,11 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                     // them; otherwise they are dropped before sorting by FullDescription.
                     if (_isLongDescription)
                     {
-                        CheckList = new ObservableCollection<ReportHeaderDTO>(list.OrderBy(x => x.FullDescription));
+                        CheckListStyles = new ObservableCollection<ReportHeaderDTO>(list.OrderBy(x => x.FullDescription));
                     }
                     else
                     {
-                        CheckList = new ObservableCollection<ReportHeaderDTO>(list.Where(x => !x.IsLongDescription).OrderBy(x => x.FullDescription));
+                        CheckListStyles = new ObservableCollection<ReportHeaderDTO>(list.Where(x => !x.IsLongDescription).OrderBy(x => x.FullDescription));
                     }
 
                     // The notification names the derived CheckListStyles property rather than

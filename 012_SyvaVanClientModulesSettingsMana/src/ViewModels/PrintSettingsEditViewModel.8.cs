@@ -5,18 +5,11 @@ using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.ViewModel;
 using SyvaVan.Client.Infrastructure;
-using SyvaVan.Client.Infrastructure.Enums;
 using SyvaVan.Client.Infrastructure.Extensions;
-using SyvaVan.Client.Infrastructure.Forms;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Extensions;
-using SyvaVan.Common.Infrastructure;
 using SyvaVan.Common.TransferObjects.Core;
-using SyvaVan.Common.TransferObjects.Process;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Client.Modules.Printing.Helpers;
-using SyvaVan.Client.Modules.SettingsManagement.Properties;
-using SyvaVan.Common.Helpers;
 using System.Windows.Media.Animation;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels

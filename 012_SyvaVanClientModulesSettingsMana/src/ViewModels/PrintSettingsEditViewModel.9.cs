@@ -10,20 +10,12 @@ using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using SyvaVan.Client.Infrastructure;
 using SyvaVan.Common;
-using SyvaVan.Client.Infrastructure.Constants;
 
-using SyvaVan.Common.AuthenticationInterop;
-using SyvaVan.Client.Infrastructure.Utilities;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Core;
-using SyvaVan.Client.Modules.Printing.Views;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.TransferObjects.Request;
 using System.Windows;
-using SyvaVan.Client.Modules.SettingsManagement.Constants;
-using SyvaVan.Client.Modules.Printing.ViewModels;
 using SyvaVan.Common.TransferObjects;
-using SyvaVan.Client.Infrastructure.Utilities.Authenticator;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 {

@@ -9,10 +9,7 @@ using System.Linq;
 using System.Windows.Input;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
-using SyvaVan.Common.ApplicationRoles;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.ForeignKeyLookupLists;
-using SyvaVan.Common.Posos;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Logistics;
 using SyvaVan.Common.Responses;
@@ -21,9 +18,7 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Logistics;
 using SyvaVan.Common.Validation;
 using SyvaVan.Common.Validation.Logistics;
-using SyvaVan.Client.Modules.SettingsManagement.Extensions;
 using SyvaVan.Client.Modules.SettingsManagement.Interactivity;
-using SyvaVan.Common.Printing;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 {

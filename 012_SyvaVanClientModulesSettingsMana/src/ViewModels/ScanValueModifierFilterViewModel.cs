@@ -6,7 +6,6 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Responses.Core;
-using SyvaVan.Client.Infrastructure.ViewModels.WorkItems;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.Enums;
 

@@ -85,7 +85,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         protected override void OnNavigateToViewForEditing(Guid id, Action callback)
         {
-            DataService.DispatchRequest(new GetModuleLicenceRequest { EntityId = id }, response =>
+            DataService.DispatchRequest<GetModuleLicenceRequest, GetModuleLicenceResponse>(new GetModuleLicenceRequest { EntityId = id }, response =>
             {
                 Model = response.Entity;
                 callback();
@@ -100,7 +100,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         protected override void DispatchSaveRequest(Action<ModuleLicenceDTO> onSaved)
         {
             // Once saved, the popup navigates back; onSaved is not called.
-            DataService.DispatchRequest(new SaveModuleLicenceRequest { Entity = Model },
+            DataService.DispatchRequest<SaveModuleLicenceRequest, SaveModuleLicenceResponse>(new SaveModuleLicenceRequest { Entity = Model },
                 response =>
                 {
                     GoBack();

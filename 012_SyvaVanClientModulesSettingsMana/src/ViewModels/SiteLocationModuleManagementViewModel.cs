@@ -51,9 +51,9 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         public ICommand ApplyLicenceFileCommand => _applyLicenceFileCommand;
         public ICommand ValidateLicenceFileCommand => _validateLicenceFileCommand;
 
-        public bool IsSiteAdmin => AuthorizationService.HasHealthEdgeSiteAdminRights;
+        public bool IsSiteAdmin => AuthorizationService.HasCaldaLiaSiteAdminRights;
 
-        public bool IsSysAdmin => AuthorizationService.HasHealthEdgeSysAdminRights;
+        public bool IsSysAdmin => AuthorizationService.HasCaldaLiaSysAdminRights;
 
         public string SiteLocationName
         {
@@ -77,7 +77,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         public bool CanEditModuleLicence()
         {
             // Editing needs a selected licence and site admin rights.
-            return SelectedResult != null && AuthorizationService.HasHealthEdgeSiteAdminRights;
+            return SelectedResult != null && AuthorizationService.HasCaldaLiaSiteAdminRights;
         }
 
         private void EditModuleLicence()
@@ -98,7 +98,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         public bool CanGenerateLicenceFile()
         {
             // Generating a licence request needs a selected licence and system admin rights.
-            return SelectedResult != null && AuthorizationService.HasHealthEdgeSysAdminRights;
+            return SelectedResult != null && AuthorizationService.HasCaldaLiaSysAdminRights;
         }
 
         private void GenerateLicenceFile()
@@ -119,7 +119,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             // Applying a licence is site-wide and does not depend on the selection; it uses
             // _siteLocationId.
-            return AuthorizationService.HasHealthEdgeSysAdminRights;
+            return AuthorizationService.HasCaldaLiaSysAdminRights;
         }
 
         private void ApplyLicenceFile()
@@ -139,7 +139,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         public bool CanValidateLicenceFile()
         {
             // Validation needs only site admin rights.
-            return AuthorizationService.HasHealthEdgeSiteAdminRights;
+            return AuthorizationService.HasCaldaLiaSiteAdminRights;
         }
 
         private void ValidateLicenceFile()
@@ -164,7 +164,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                 Filter.SiteLocationId = _siteLocationId.Value;
 
                 // The extra false argument is passed through to DispatchRequest.
-                DataService.DispatchRequest(false, new SearchModuleLicencesRequest { EntityFilter = Filter },
+                DataService.DispatchRequest<SearchModuleLicencesRequest, SearchModuleLicencesResponse>(false, new SearchModuleLicencesRequest { EntityFilter = Filter },
                     response => { callback(response); });
             }
         }

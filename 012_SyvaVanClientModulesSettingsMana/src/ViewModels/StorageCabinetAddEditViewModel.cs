@@ -4,7 +4,6 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
     using System.ComponentModel.Composition;
     using System.Linq.Expressions;
     using Microsoft.Practices.Prism.Regions;
-    using SyvaVan.Client.Infrastructure.Helpers;
     using SyvaVan.Client.Infrastructure.Services;
     using SyvaVan.Client.Infrastructure.ViewModels;
     using SyvaVan.Client.Modules.SettingsManagement.Services;

@@ -8,7 +8,6 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Core;
-using SyvaVan.Client.Infrastructure.Messages;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Responses.Core;
 

@@ -265,7 +265,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         protected override void OnNavigateToViewForEditing(Guid id, Action callback)
         {
             Title = "Edit Supplier";
-            DataService.DispatchRequest(new GetSupplierRequest { EntityId = id }, response =>
+            DataService.DispatchRequest<GetSupplierRequest, SupplierResponse>(new GetSupplierRequest { EntityId = id }, response =>
             {
                 Model = response.Entity;
                 callback();
@@ -285,7 +285,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             // The saved entity returned by the server, not the local Model, is handed on, so
             // server-assigned values such as the id reach the caller.
-            DataService.DispatchRequest(new SaveSupplierRequest { Entity = Model }, response => onSaved(response.Entity));
+            DataService.DispatchRequest<SaveSupplierRequest, SupplierResponse>(new SaveSupplierRequest { Entity = Model }, response => onSaved(response.Entity));
         }
 
         protected override ValidationResult Validate()

@@ -139,7 +139,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         protected override void DispatchSearchRequest(Action<SearchEntityResponse<SupplierHeaderDTO>> callback)
         {
-            DataService.DispatchRequest(new SearchSupplierRequest { EntityFilter = Filter }, response => callback(response));
+            DataService.DispatchRequest<SearchSupplierRequest, SupplierSearchResponse>(new SearchSupplierRequest { EntityFilter = Filter }, response => callback(response));
         }
 
         protected override void OnSelectedResultChanged()
@@ -168,12 +168,12 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         protected override void DispatchDeactivateRequest()
         {
 
-            DataService.DispatchRequest(new RemoveSupplierRequest { EntityId = SelectedResult.Id }, response => OnDispatchedDeactivateRequest(response));
+            DataService.DispatchRequest<RemoveSupplierRequest, EmptyResponse>(new RemoveSupplierRequest { EntityId = SelectedResult.Id }, response => OnDispatchedDeactivateRequest(response));
         }
 
         protected override void DispatchActivateRequest(Action<EmptyResponse> callback)
         {
-            DataService.DispatchRequest(new RecoverSupplierRequest { EntityId = SelectedResult.Id }, response => callback(response));
+            DataService.DispatchRequest<RecoverSupplierRequest, EmptyResponse>(new RecoverSupplierRequest { EntityId = SelectedResult.Id }, response => callback(response));
         }
         #endregion
     }

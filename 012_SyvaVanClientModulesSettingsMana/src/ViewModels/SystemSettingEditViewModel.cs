@@ -1626,11 +1626,11 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                 {
                     switch (v)
                     {
-                        case PasswordClassTypeEnum.Lowercase:
+                        case PasswordClassTypeEnum.LowercaseCharacters:
                             _loginPasswordRequiresLowercase = true;
                             c++;
                             break;
-                        case PasswordClassTypeEnum.Uppercase:
+                        case PasswordClassTypeEnum.UppercaseCharacters:
                             _loginPasswordRequiresUppercase = true;
                             c++;
                             break;
@@ -1638,7 +1638,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                             _loginPasswordRequiresNumber = true;
                             c++;
                             break;
-                        case PasswordClassTypeEnum.PunctuationSymbols:
+                        case PasswordClassTypeEnum.SpecialCharacters:
                             _loginPasswordRequiresSpecial = true;
                             c++;
                             break;

@@ -93,7 +93,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         protected override void OnNavigateToViewForEditing(Guid id, Action callback)
         {
             Title = "Edit Theatre Stock Groups";
-            DataService.DispatchRequest(new GetTheatreItemGroupRequest
+            DataService.DispatchRequest<GetTheatreItemGroupRequest, TheatreItemGroupResponse>(new GetTheatreItemGroupRequest
             {
                 EntityId = id
             }, response =>
@@ -114,7 +114,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             // The entity returned by the save response, not the local Model, is passed on to
             // onSaved.
-            DataService.DispatchRequest(new SaveTheatreItemGroupRequest { Entity = Model }, response => { onSaved(response.Entity); });
+            DataService.DispatchRequest<SaveTheatreItemGroupRequest, TheatreItemGroupResponse>(new SaveTheatreItemGroupRequest { Entity = Model }, response => { onSaved(response.Entity); });
         }
     }
 }

@@ -52,7 +52,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         public override string Title => "Theatre Stock Group Management";
 
-        public bool IsAdminUser => AuthorizationService.HasHealthEdgeAdminRights;
+        public bool IsAdminUser => AuthorizationService.HasCaldaLiaAdminRights;
 
         public ICommand AddCommand => _addCommand;
 
@@ -153,7 +153,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             if (!IsAdminUser)
                 Filter.SiteLocationId = AuthorizationService.DefaultSiteLocationId;
 
-            DataService.DispatchRequest(new SearchTheatreItemGroupRequest { EntityFilter = Filter },
+            DataService.DispatchRequest<SearchTheatreItemGroupRequest, TheatreItemGroupSearchResponse>(new SearchTheatreItemGroupRequest { EntityFilter = Filter },
                 response => { callback(response); });
         }
 
@@ -166,7 +166,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         protected override void DispatchDeactivateRequest()
         {
-            DataService.DispatchRequest(new RemoveTheatreItemGroupReasonRequest { EntityId = SelectedResult.Id },
+            DataService.DispatchRequest<RemoveTheatreItemGroupReasonRequest, EmptyResponse>(new RemoveTheatreItemGroupReasonRequest { EntityId = SelectedResult.Id },
                 response => { OnDispatchedDeactivateRequest(response); });
         }
 
@@ -179,7 +179,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         protected override void DispatchActivateRequest(Action<EmptyResponse> callback)
         {
-            DataService.DispatchRequest(new RecoverTheatreItemGroupRequest { EntityId = SelectedResult.Id },
+            DataService.DispatchRequest<RecoverTheatreItemGroupRequest, EmptyResponse>(new RecoverTheatreItemGroupRequest { EntityId = SelectedResult.Id },
                 response => { callback(response); });
         }
 

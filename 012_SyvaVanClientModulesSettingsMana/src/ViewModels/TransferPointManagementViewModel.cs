@@ -19,6 +19,8 @@ using SyvaVan.Common.Enums;
 using System.Text;
 using System.Collections.Generic;
 using SyvaVan.Common.TransferObjects.Report;
+using UIRegionEnum = SyvaVan.Client.Infrastructure.RegionNames;
+using ViewNameEnum = SyvaVan.Client.Infrastructure.ViewNames;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 {

@@ -8,7 +8,6 @@ using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.Requests.Admin;
 using System.Windows.Input;
-using SyvaVan.Client.Infrastructure.ViewModels.SearchFilters;
 using SyvaVan.Common.Responses.Admin;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using SyvaVan.Client.Infrastructure.Requests;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common;
@@ -15,7 +14,6 @@ using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.TransferObjects;
-using SyvaVan.Client.Infrastructure.Common;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 {

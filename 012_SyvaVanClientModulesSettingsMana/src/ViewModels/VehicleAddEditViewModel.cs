@@ -8,6 +8,7 @@ using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.SettingsManagement.Services;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Logistics;
+using SyvaVan.Common.Responses.Logistics;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Logistics;
 using SyvaVan.Common.Validation.Logistics;
@@ -202,7 +203,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             // The saved entity returned by the server is passed on, not Model, so server-assigned
             // values reach the caller.
-            DataService.DispatchRequest(new SaveVehicleRequest { Entity = Model },
+            DataService.DispatchRequest<SaveVehicleRequest, VehicleResponse>(new SaveVehicleRequest { Entity = Model },
                 r => { onSaved(r.Entity); });
         }
 
@@ -230,7 +231,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
             // Model is replaced only when the response arrives. The callback runs after that, so
             // anything it triggers sees the loaded vehicle.
-            DataService.DispatchRequest(new GetVehicleRequest { EntityId = id },
+            DataService.DispatchRequest<GetVehicleRequest, VehicleResponse>(new GetVehicleRequest { EntityId = id },
                 response => { Model = response.Entity; callback(); });
         }
         #endregion

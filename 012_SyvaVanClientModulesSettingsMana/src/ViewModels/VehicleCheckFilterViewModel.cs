@@ -2,9 +2,7 @@ using Microsoft.Practices.Prism.ViewModel;
 using System;
 using System.ComponentModel.Composition;
 using SyvaVan.Client.Infrastructure.ViewModels;
-using SyvaVan.Common.TransferObjects.Studies;
 
-using SyvaVan.Common.Authentication;
 using SyvaVan.Common.TransferObjects.Logistics;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels

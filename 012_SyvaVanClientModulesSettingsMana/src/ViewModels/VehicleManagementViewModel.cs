@@ -11,6 +11,7 @@ using SyvaVan.Common.TransferObjects.Logistics;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
 using SyvaVan.Common.Enums;
+using Microsoft.Practices.Prism;
 
 namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 {
@@ -128,7 +129,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                     }, (bool confirmed, QuickTextDTO content) =>
                     {
                         if (confirmed)
-                            DataService.DispatchRequest(
+                            DataService.DispatchRequest<RemoveVehicleRequest, EmptyResponse>(
                                 new RemoveVehicleRequest
                                 {
                                     EntityId = SelectedResult.Id,
@@ -148,7 +149,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             if (CanActivate())
             {
-                    DataService.DispatchRequest(
+                    DataService.DispatchRequest<RecoverVehicleRequest, EmptyResponse>(
                         new RecoverVehicleRequest { EntityId = SelectedResult.Id },
                         response => { callback(response); });
             }

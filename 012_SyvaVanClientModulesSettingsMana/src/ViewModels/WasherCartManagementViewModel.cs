@@ -19,6 +19,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
     using SyvaVan.Common.TransferObjects.Core;
     using SyvaVan.Common.TransferObjects.Washer;
     using SyvaVan.Client.Modules.Printing.DataServices;
+    using WasherCartStatusEnum = SyvaVan.Common.Enums.TrackedEntityStatusEnum;
 
     /// <summary>
     /// Not kept alive in its region, so a fresh instance is created each time the screen is

@@ -18,11 +18,14 @@ using SyvaVan.Common.Requests.Washer;
 using SyvaVan.Common.Responses.Washer;
 using SyvaVan.Common.Exceptions;
 using SyvaVan.Common.Enums;
-using SyvaVan.Client.Infrastructure.ViewModels.Interfaces;
 using SyvaVan.Common.TransferObjects.Washer;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Report;
+using StatusEnum = SyvaVan.Common.Enums.TrackedEntityStatusEnum;
+using Regions = SyvaVan.Client.Infrastructure.RegionNames;
+using SyvaVan.Client.Infrastructure;
+using Microsoft.Practices.Prism;
 
 #endregion
 
@@ -146,7 +149,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             IList<string> existingNames = Results.Select(i => i.Name).ToList();
 
             // No id parameter is passed, which makes the shared add/edit view open in add mode.
-            NavigateToView(Regions.PopupRegion, ViewNames.WasherAddEditView, existingEntityNames: existingNames); // No ID to indicate add mode
+            NavigateToView(Regions.PopupRegion, ViewNames.WasherAddEditView, parameter: existingNames); // No ID to indicate add mode
         }
 
         #endregion
@@ -373,7 +376,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                     // the reason, up to 50 characters.
                     if (confirmed)
                     {
-                        DataService.DispatchRequest(
+                        DataService.DispatchRequest<RemoveWasherRequest, EmptyResponse>(
                             new RemoveWasherRequest()
                             {
                                 EntityId = SelectedResult.Id,
@@ -409,7 +412,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             // Unlike out of service and put in service, the response is passed to the base class
             // callback, which decides what to do after reactivation.
-            DataService.DispatchRequest(
+            DataService.DispatchRequest<RecoverWasherRequest, EmptyResponse>(
                new RecoverWasherRequest()
                {
                    EntityId = SelectedResult.Id,
@@ -472,7 +475,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                  {
                      if (confirmed)
                      {
-                         DataService.DispatchRequest(new OutOfServiceRequest()
+                         DataService.DispatchRequest<OutOfServiceRequest, EmptyResponse>(new OutOfServiceRequest()
                          {
                              EntityId = SelectedResult.Id,
                              DeactivationReason = content.QuickText
@@ -554,7 +557,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         /// </summary>
         protected void DispatchPutInServiceRequest(string reason)
         {
-            DataService.DispatchRequest(new PutInServiceRequest()
+            DataService.DispatchRequest<PutInServiceRequest, EmptyResponse>(new PutInServiceRequest()
             {
                 EntityId = SelectedResult.Id,
                 Reason = reason

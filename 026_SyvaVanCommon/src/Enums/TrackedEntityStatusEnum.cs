@@ -1347,5 +1347,11 @@ namespace SyvaVan.Common.Enums
         WrapperingTrolley = 1253,
         WrappingPostSterilisation = 1254,
         WrappingPreSterilisation = 1255,
+        Disinfecting = 1256,
+        Processed = 1257,
+        Rejected = 1258,
+        InRepair = 1259,
+        InService = 1260,
+        Unlocked = 1261,
     }
 }

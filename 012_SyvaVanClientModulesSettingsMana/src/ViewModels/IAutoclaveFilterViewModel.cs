@@ -1,0 +1,12 @@
+namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
+{
+    using SyvaVan.Client.Infrastructure.ViewModels;
+    using SyvaVan.Common.TransferObjects.Autoclave;
+
+    /// <summary>
+    /// The members of AutoclaveFilterViewModel that its view and callers use.
+    /// </summary>
+    public interface IAutoclaveFilterViewModel : IEditFilterSearchViewModel<AutoclaveFilterDTO>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
+{
+    using SyvaVan.Client.Infrastructure.ViewModels;
+    using SyvaVan.Common.TransferObjects.Despatch;
+
+    /// <summary>
+    /// The members of DespatchTrolleyServiceSendViewModel that its view and callers use.
+    /// </summary>
+    public interface IDespatchTrolleyServiceSendViewModel : IAddEditViewModel<DespatchTrolleySendToRepairServiceDTO>
+    {
+    }
+}

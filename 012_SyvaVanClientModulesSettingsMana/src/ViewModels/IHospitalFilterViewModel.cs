@@ -1,0 +1,12 @@
+namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
+{
+    using SyvaVan.Client.Infrastructure.ViewModels;
+    using SyvaVan.Common.TransferObjects.Admin;
+
+    /// <summary>
+    /// The members of HospitalFilterViewModel that its view and callers use.
+    /// </summary>
+    public interface IHospitalFilterViewModel : IEditFilterSearchViewModel<HospitalFilterDTO>
+    {
+    }
+}

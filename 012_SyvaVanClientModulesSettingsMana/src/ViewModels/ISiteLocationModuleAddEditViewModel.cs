@@ -1,0 +1,12 @@
+namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
+{
+    using SyvaVan.Client.Infrastructure.ViewModels;
+    using SyvaVan.Common.TransferObjects.Core;
+
+    /// <summary>
+    /// The members of SiteLocationModuleAddEditViewModel that its view and callers use.
+    /// </summary>
+    public interface ISiteLocationModuleAddEditViewModel : IAddEditViewModel<ModuleLicenceDTO>
+    {
+    }
+}

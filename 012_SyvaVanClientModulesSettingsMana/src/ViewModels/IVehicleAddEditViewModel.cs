@@ -1,0 +1,12 @@
+namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
+{
+    using SyvaVan.Client.Infrastructure.ViewModels;
+    using SyvaVan.Common.TransferObjects.Logistics;
+
+    /// <summary>
+    /// The members of VehicleAddEditViewModel that its view and callers use.
+    /// </summary>
+    public interface IVehicleAddEditViewModel : IAddEditViewModel<VehicleFullDTO>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
+{
+    using SyvaVan.Client.Infrastructure.ViewModels;
+    using SyvaVan.Common.TransferObjects.Core;
+
+    /// <summary>
+    /// The members of WashAreaSettingsEditViewModel that its view and callers use.
+    /// </summary>
+    public interface IWashAreaSettingsEditViewModel : IAddEditViewModel<SiteSettingsUpdateDTO>
+    {
+    }
+}
