@@ -1353,5 +1353,7 @@ namespace SyvaVan.Common.Enums
         InRepair = 1259,
         InService = 1260,
         Unlocked = 1261,
+        IndicatorFailed = 1262,
+        Active = 1263,
     }
 }
