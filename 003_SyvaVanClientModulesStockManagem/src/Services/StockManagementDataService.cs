@@ -26,6 +26,7 @@ namespace SyvaVan.Client.Modules.StockManagement.Services
         void GetShelfLocations(Action<IList<LookupHeaderDTO>> callback);
         void GetCaseNames(Action<IList<LookupHeaderDTO>> callback);
         void GetSuppliers(Action<IList<ForeignKeyItem>> callback);
+        void GetManufacturers(Action<IList<LookupHeaderDTO>> callback);
     }
 
     #endregion
@@ -109,6 +110,12 @@ namespace SyvaVan.Client.Modules.StockManagement.Services
         public void GetSuppliers(Action<IList<ForeignKeyItem>> callback)
         {
             _dataService.DispatchRequest<GetAllSupplierRequest, SupplierListResponse>(new GetAllSupplierRequest(),
+                r => callback(r.Entities));
+        }
+
+        public void GetManufacturers(Action<IList<LookupHeaderDTO>> callback)
+        {
+            _dataService.DispatchRequest<GetPackManufacturerLookupListRequest, LookupListResponse>(new GetPackManufacturerLookupListRequest(),
                 r => callback(r.Entities));
         }
 

@@ -15,7 +15,6 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
     using Views;
     using Common.TransferObjects.Inventory;
     using Common.Responses;
-    using Infrastructure.Notifications;
 
     /// <summary>
     /// Lists pack items linked to one stock item, including previous pack versions, filtered by

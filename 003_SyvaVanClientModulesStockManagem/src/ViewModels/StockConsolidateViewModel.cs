@@ -9,7 +9,6 @@ using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.ViewModel;
 using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Infrastructure.Helpers;
 using SyvaVan.Client.Infrastructure.Interactivity;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.InventoryManagement.ViewModels;

@@ -686,6 +686,15 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
         #endregion Methods
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
+            _lookupsDataService.GetCaseNames(OnCaseNameListLoaded);
+            _lookupsDataService.GetExpenseCodes(OnExpenseCodeListLoaded);
+            _lookupsDataService.GetCategorys(OnCategoryListLoaded);
+            _lookupsDataService.GetDepots(OnDepotListLoaded);
+            _lookupsDataService.GetProductCodes(OnProductCodeListLoaded);
+            _lookupsDataService.GetItemSizes(OnItemSizeListLoaded);
+            _lookupsDataService.GetItemTypes(OnItemTypeListLoaded);
+            _lookupsDataService.GetSuppliers(OnSupplierListLoaded);
+            _lookupsDataService.GetManufacturers(OnManufacturerListLoaded);
             base.OnNavigatedToView(navigationContext, callback);
 
         }
