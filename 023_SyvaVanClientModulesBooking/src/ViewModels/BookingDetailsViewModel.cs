@@ -37,6 +37,8 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
         private readonly DelegateCommand _swapFromInventoryCommand;
         private readonly DelegateCommand _swapForLoanKitOrderCommand;
         private readonly DelegateCommand _removeLoanKitOrderCommand;
+        private readonly DelegateCommand _changePreferenceCommand;
+        private readonly DelegateCommand _manageProcedureExtrasCommand;
         private PackCalendarItemDTO _selectedPack;
         private LoanKitHeaderDTO _selectedLoanKit;
         private PackCalendarItemDTO _packToSwap;
@@ -51,6 +53,8 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             _swapFromInventoryCommand = new DelegateCommand(() => ChoosePack(SelectedPack), () => SelectedPack != null);
             _swapForLoanKitOrderCommand = new DelegateCommand(SwapForLoanKitOrder, () => SelectedPack != null);
             _removeLoanKitOrderCommand = new DelegateCommand(RemoveLoanKitOrder, () => SelectedLoanKit != null);
+            _changePreferenceCommand = new DelegateCommand(ChangePreference, () => Model != null);
+            _manageProcedureExtrasCommand = new DelegateCommand(() => NavigateToView(RegionNames.PopupRegion, "BookingProcedureExtraManageView", new UriQuery { { "id", Model.Id.ToString() } }), () => Model != null);
         }
 
         public ICommand DeclineBookingCommand { get { return _declineBookingCommand; } }
@@ -61,6 +65,8 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
         public ICommand SwapFromInventoryCommand { get { return _swapFromInventoryCommand; } }
         public ICommand SwapForLoanKitOrderCommand { get { return _swapForLoanKitOrderCommand; } }
         public ICommand RemoveLoanKitOrderCommand { get { return _removeLoanKitOrderCommand; } }
+        public ICommand ChangePreferenceCommand { get { return _changePreferenceCommand; } }
+        public ICommand ManageProcedureExtrasCommand { get { return _manageProcedureExtrasCommand; } }
 
         public override string Title
         {
@@ -226,6 +232,22 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             OnNavigateToViewForEditing(Model.Id, () => { });
         }
 
+        /// <summary>
+        /// The booking's consultant preferences are listed in the change preference screen; the ids
+        /// it keeps on OK become the booking's.
+        /// </summary>
+        private void ChangePreference()
+        {
+            EventAggregator.GetEvent<CompositePresentationEvent<List<Guid>>>().Subscribe(OnPreferencesChanged);
+            NavigateToView(RegionNames.PopupRegion, "BookingDetailsChangePreferenceView", null, Model.ConsultantPreferenceIds);
+        }
+
+        private void OnPreferencesChanged(List<Guid> preferenceIds)
+        {
+            EventAggregator.GetEvent<CompositePresentationEvent<List<Guid>>>().Unsubscribe(OnPreferencesChanged);
+            Model.ConsultantPreferenceIds = preferenceIds;
+        }
+
         private void RemoveLoanKitOrder()
         {
             Model.LoanKits.Remove(SelectedLoanKit);
@@ -236,7 +258,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
 
         private void RaiseCommandsChanged()
         {
-            foreach (var command in new[] { _declineBookingCommand, _approveBookingCommand, _addExtraSetFromInventoryCommand, _addLoanKitOrderCommand, _removeSetCommand, _swapFromInventoryCommand, _swapForLoanKitOrderCommand, _removeLoanKitOrderCommand })
+            foreach (var command in new[] { _declineBookingCommand, _approveBookingCommand, _addExtraSetFromInventoryCommand, _addLoanKitOrderCommand, _removeSetCommand, _swapFromInventoryCommand, _swapForLoanKitOrderCommand, _removeLoanKitOrderCommand, _changePreferenceCommand, _manageProcedureExtrasCommand })
             {
                 command.RaiseCanExecuteChanged();
             }

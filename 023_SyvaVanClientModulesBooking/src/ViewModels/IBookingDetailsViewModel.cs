@@ -21,5 +21,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
         ICommand SwapFromInventoryCommand { get; }
         ICommand SwapForLoanKitOrderCommand { get; }
         ICommand RemoveLoanKitOrderCommand { get; }
+        ICommand ChangePreferenceCommand { get; }
+        ICommand ManageProcedureExtrasCommand { get; }
     }
 }
