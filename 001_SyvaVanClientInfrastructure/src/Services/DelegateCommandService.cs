@@ -10,7 +10,7 @@ namespace SyvaVan.Client.Infrastructure.Services
     /// <summary>
     /// Builds commands guarded by operator permissions. With requireOperatorScan the operator is
     /// asked to scan and the scan's outcome is passed to onClick; otherwise onClick gets whether
-    /// the operator already scanned holds every permission.
+    /// the operator already scanned holds every permission (PermissionEnum.None needs none).
     /// </summary>
     [Export(typeof(IDelegateCommandService))]
     public sealed class DelegateCommandService : IDelegateCommandService
@@ -61,7 +61,7 @@ namespace SyvaVan.Client.Infrastructure.Services
                     }
                     else
                     {
-                        onClick(required.All(p => _authorizationService.HasPermission(p)));
+                        onClick(required.All(p => p == PermissionEnum.None || _authorizationService.HasPermission(p)));
                     }
                 },
                 () => (canClick == null || canClick())

@@ -11,6 +11,7 @@ using SyvaVan.Client.Modules.Administration.Services;
 using SyvaVan.Client.Modules.Administration.ViewModels;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.InventoryManagement.Controllers;
+using SyvaVan.Common.Enums;
 using SyvaVan.Tests.Transfer;
 using SyvaVanServer;
 using Xunit;
@@ -117,6 +118,28 @@ namespace SyvaVan.Tests.AdministrationArea
             Assert.All(views.Values, v => Assert.Empty(v.NavigatedTo));
             Assert.Equal(5, _kit.Notices.Count(n => n.Title == "Access Denied"));
             Assert.Empty(_kit.OperatorScans);
+
+            // The system admin entries (Workstation Management among them) carry PermissionEnum.None:
+            // their command opens the screen with no operator.
+            bool? allowed = null;
+            _kit.Parts.Get<IDelegateCommandService>().CreateDelegateCommand(a => allowed = a, null, PermissionEnum.None, false).Execute();
+            Assert.True(allowed);
+        }
+
+        [Fact]
+        public void InventoryAndSharedEntriesRunTheCommandsOfTheirModules()
+        {
+            var area = Ribbon();
+            var common = _kit.Parts.Get<ICommonViewModel>();
+
+            Assert.All(area.SelectMany(t => t.Controls).Where(c => c.Label == "Create Filter"), c => Assert.Same(_inventoryCommands["get_FilterInventoryCommand"], c.Command));
+            Assert.Equal(6, area.SelectMany(t => t.Controls).Count(c => c.Label == "Create Filter"));
+            Assert.Same(_inventoryCommands["get_ImportCSVPackCommand"], Entry(area, "File Data", "Load CSV File").Command);
+            Assert.Same(_inventoryCommands["get_AddMultiNonConformanceCommand"], Entry(area, "Inventory Management", "Multiple Items").Command);
+            Assert.Same(common.ShowHelpCommand, Entry(area, "Support", "Help").Command);
+            Assert.Same(common.ListDefinitionCommand, Entry(area, "Settings Management", "List Definition").Command);
+            Assert.Same(common.ProductionSummaryCommand, Entry(area, "View Management", "Production Summary").Command);
+            Assert.Same(common.TheatreGroupSummaryCommand, Entry(area, "View Management", "Theatre Group Summary").Command);
         }
 
         private sealed class InventoryCommands : IInterceptor
