@@ -13,15 +13,19 @@ using SyvaVan.Common.Requests.Bookings;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Requests.Stock;
+using SyvaVan.Common.Requests.Transfer;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Report;
 using SyvaVan.Common.Responses.Stock;
+using SyvaVan.Common.Responses.Transfer;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Bookings;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Report;
 using SyvaVan.Common.TransferObjects.Stock;
+using SyvaVan.Common.TransferObjects.Transfer;
+using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Tests.Transfer;
 using SyvaVanServer;
 using Xunit;
@@ -39,7 +43,7 @@ namespace SyvaVan.Tests.WorkstationArea
         private readonly ScreenKit _kit = new ScreenKit(new[]
         {
             typeof(WorkstationManagementViewModel), typeof(WorkstationFilterViewModel), typeof(WorkstationSettingsAddEditViewModel),
-            typeof(BookingWorkstationAssignAddEditViewModel), typeof(WorkstationAzureLicenceManagementViewModel),
+            typeof(BookingWorkstationAssignAddEditViewModel), typeof(TransferWorkstationAssignAddEditViewModel), typeof(WorkstationAzureLicenceManagementViewModel),
             typeof(MobileDeviceManagementViewModel), typeof(MobileDeviceEditViewModel), typeof(WorkstationSLAAddEditViewModel),
             typeof(WorkstationLicenseSwapViewModel), typeof(WorkstationManagementDataService), typeof(LookupsDataService),
             typeof(SyncLookupsDataService)
@@ -117,21 +121,27 @@ namespace SyvaVan.Tests.WorkstationArea
         }
 
         [Fact]
-        public void TheWorkstationListOpensItsFilterTransferAssignmentAndAzureLicences()
+        public void TheWorkstationListSearchesWithItsFilterAndOpensTransferAssignmentAndAzureLicences()
         {
             var row = new WorkstationHeaderDTO { Id = Guid.NewGuid(), WorkstationName = "WS2", IsActive = true };
             var list = OpenWorkstations(row);
-            var filter = _kit.Parts.AddView("WorkstationFilterView");
+            var filter = _kit.Parts.AddView("WorkstationFilterView", (WorkstationFilterViewModel)_kit.Parts.Get<IWorkstationFilterViewModel>());
             var assign = _kit.Parts.AddView("TransferWorkstationAssignAddEditView");
             var licences = _kit.Parts.AddView("WorkstationAzureLicenceManagementView");
 
             list.FilterCommand.Execute(null);
-            Assert.Same(list.Filter, _kit.Parts.Regions.Regions["PopupRegion"].Context);
+            filter.WorkstationName = "WS";
+            filter.ShowLicencedOnly = true;
+            filter.SearchCommand.Execute(null);
+            var searched = ScreenKit.Sent<SearchWorkstationRequest>().Last().EntityFilter;
+            Assert.Equal("WS", searched.WorkstationName);
+            Assert.True(searched.ShowLicencedOnly);
+            Assert.False(searched.IsDefaultFilter);
+
             list.SelectedResult = row;
             list.AssignTransferLocationCommand.Execute(null);
             list.AzureLicenceManagementCommand.Execute(null);
 
-            Assert.Single(filter.NavigatedTo);
             Assert.Equal(row.Id.ToString(), assign.NavigatedTo.Single().Parameters["id"]);
             Assert.Equal("WS2", assign.NavigatedTo.Single().Parameters["WorkstationName"]);
             Assert.Single(licences.NavigatedTo);
@@ -203,6 +213,33 @@ namespace SyvaVan.Tests.WorkstationArea
             Assert.Contains("to New", _kit.Confirmations.Single().Content.ToString());
             Assert.Equal(new[] { PermissionEnum.RecordBooking }, _kit.ScannedFor());
             Assert.Empty(ScreenKit.Sent<SaveBookingWorkstationRequest>());
+        }
+
+        [Fact]
+        public void TheTransferAssignmentLoadsTheWorkstationAndItsListsAndSavesAValidOne()
+        {
+            var assignment = new TransferWorkstationDTO { Id = Guid.NewGuid(), WorkstationName = "WS2", TransferPointId = Guid.NewGuid(), DefaultCopies = 100 };
+            StandInServer.SetAnswer<GetTransferWorkstationRequest>(new TransferWorkstationResponse { Entity = assignment });
+            StandInServer.SetAnswer<GetAllTransferLocationRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem> { new ForeignKeyItem(Guid.NewGuid(), "Theatres", true) } });
+            StandInServer.SetAnswer<GetTransferPointCostCentreLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetTransferPointLevel1LookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetTransferPointLevel2LookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetTransferPointBudgetHolderLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+
+            var assign = (TransferWorkstationAssignAddEditViewModel)_kit.Open<ITransferWorkstationAssignAddEditViewModel>("PopupRegion", "TransferWorkstationAssignAddEditView", null, "?id=" + assignment.Id + "&WorkstationName=WS2");
+
+            Assert.Equal(assignment.Id, ScreenKit.Sent<GetTransferWorkstationRequest>().Single().EntityId);
+            Assert.Equal("Theatres", assign.TransferPointList.Single().Description);
+            Assert.Empty(assign.CostCentreList);
+
+            // More than 99 default copies is refused.
+            assign.TransferSaveCommand.Execute(null);
+            Assert.Empty(ScreenKit.Sent<SaveTransferWorkstationRequest>());
+
+            assignment.DefaultCopies = 2;
+            assign.TransferSaveCommand.Execute(null);
+            Assert.Same(assignment, ScreenKit.Sent<SaveTransferWorkstationRequest>().Single().Entity);
+            Assert.Empty(_kit.OperatorScans);
         }
 
         [Fact]
