@@ -281,6 +281,33 @@ namespace SyvaVan.Tests.WorkstationArea
         }
 
         [Fact]
+        public void AMobileDeviceIsLoadedByIdItsHospitalAndTransferPointGoTogetherAndTheSaveNeedsAnOperator()
+        {
+            var device = new WorkstationDeviceFullDTO { Id = Guid.NewGuid(), DefaultLoginId = Guid.NewGuid() };
+            StandInServer.SetAnswer<GetWorkstationDeviceRequest>(new WorkstationDeviceResponse { Entity = device });
+            StandInServer.SetAnswer<GetAllLoginsForSiteRequest>(new LoginListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetAllHospitalRequest>(new HospitalListResponse { Entities = new List<ForeignKeyItem> { new ForeignKeyItem(Guid.NewGuid(), "South", true), new ForeignKeyItem(Guid.NewGuid(), "North", true) } });
+            StandInServer.SetAnswer<GetAllTransferPointByDefaultSiteRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem>() });
+
+            var edit = (MobileDeviceEditViewModel)_kit.Open<IMobileDeviceEditViewModel>("PopupRegion", "MobileDeviceEditView", null, "?id=" + device.Id);
+
+            Assert.Equal(device.Id, ScreenKit.Sent<GetWorkstationDeviceRequest>().Single().EntityId);
+            Assert.Equal(new[] { "North", "South" }, edit.HospitalList.Select(h => h.Description));
+            edit.HospitalId = edit.HospitalList[0].Id;
+            edit.SaveCommand.Execute(null);
+            Assert.Empty(_kit.OperatorScans);
+
+            edit.TransferPointId = Guid.NewGuid();
+            edit.ClearSelectionCommand.Execute("PorterModule");
+            Assert.Null(device.HospitalId);
+            Assert.Null(device.TransferPointId);
+            edit.SaveCommand.Execute(null);
+
+            Assert.Equal(new[] { PermissionEnum.SaveMobileDevice }, _kit.ScannedFor());
+            Assert.Empty(ScreenKit.Sent<SaveWorkstationDeviceRequest>());
+        }
+
+        [Fact]
         public void TheSlaSettingsOfThisWorkstationShowTheTimelineInDaysAndHoursAndTheSaveNeedsAnOperator()
         {
             var workstation = ThisWorkstation();
