@@ -638,7 +638,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         private void TyphoonPacking()
         {
             var navigationQuery = new Microsoft.Practices.Prism.UriQuery()
-                                  {{"FromFunction", AlternativePackingMethodEnum.IndustrialPack.ToString()}};
+                                  {{"FromFunction", AlternativePackingMethodEnum.TyphoonPacking.ToString()}};
 
             NavigateToViewWithOperatorScan("PopupRegion", "IAPAlternativePackingSearchView", new[] { PermissionEnum.CoreIAPTyphoonPack }, navigationQuery);
         }
