@@ -389,6 +389,34 @@ namespace SyvaVan.Tests.AutoclaveArea
         }
 
         [Fact]
+        public void FailingTheWholeLoadBackToTheWashAreaMarksTheLoadThenAsksForAnOperatorToSave()
+        {
+            var screen = OpenUnload(new PackTrackingAutoclaveDTO { Id = Guid.NewGuid() });
+            var reason = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Cycle aborted" };
+            StandInServer.SetAnswer<GetAllMachineNotesByTypeRequest>(new MachineNoteListResponse { Entities = new List<ForeignKeyItem> { reason } });
+            ShowQuickOptionEventArgs route = null;
+            ShowQuickListEventArgs why = null;
+            _parts.Events.GetEvent<ShowQuickOptionEvent>().Subscribe(o => route = o);
+            _parts.Events.GetEvent<ShowQuickListEvent>().Subscribe(l => why = l);
+
+            screen.FailAllCommand.Execute(null);
+            Assert.Equal("Fail Load", _questions.Single().Title);
+            _questions.Single().CallbackWithConfirmation(true);
+            var options = (OptionsViewModel)route.Content;
+            options.QuickOptions[0].IsChecked = false;
+            options.QuickOptions[2].IsChecked = true;
+            route.Callback(true, options);
+            var list = (QuickListDTO)why.Content;
+            list.SelectedValue = reason.Id;
+            why.Callback(true, list);
+
+            Assert.Equal(AutoclaveProcessTypeEnum.FailDecontam, screen.Model.AutoclaveProcessType);
+            Assert.Equal("Cycle aborted", screen.Model.ReasonText);
+            Assert.Equal(new[] { PermissionEnum.UnpackAutoclaveLoad }, _scansAsked.Single().PermissionsRequired);
+            Assert.Empty(Sent<SaveAutoclaveLoadRequest>());
+        }
+
+        [Fact]
         public void AFailWhoseRouteIsNotConfirmedSavesNothing()
         {
             var screen = OpenUnload(new PackTrackingAutoclaveDTO { Id = Guid.NewGuid() });
