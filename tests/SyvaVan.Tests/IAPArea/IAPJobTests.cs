@@ -52,7 +52,7 @@ namespace SyvaVan.Tests.IAPArea
             typeof(IAPReprintOptionViewModel), typeof(IAPPrintMultipleLabelViewModel), typeof(IAPAlternativePackingSearchViewModel),
             typeof(IAPAlternativePackingViewModel), typeof(SelectSoftPackViewModel), typeof(IAPTimerViewModel),
             typeof(IAPAddBatchToStockViewModel), typeof(IAPBatchIssueViewModel), typeof(IAPProcessSupplementariesViewModel),
-            typeof(ProcessWorkOrderViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
+            typeof(ProcessWorkOrderViewModel), typeof(AddLinenViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
             typeof(LookupsDataService), typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
             typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService)
         };
@@ -290,6 +290,29 @@ namespace SyvaVan.Tests.IAPArea
             Assert.Equal("LIN1", scan.ScanRequest.ScannedCode);
             Assert.Equal(softPackType.Id, scan.InstrumentSoftPackItemTypeId);
             Assert.Equal(softPack.Id.ToString(), production.NavigatedTo.Single().Parameters["id"]);
+        }
+
+        /// <summary>
+        /// Adding linen to a soft pack: linen at its cycle limit opens the linen alert instead;
+        /// linen the server does not know is refused.
+        /// </summary>
+        [Fact]
+        public void LinenAtItsCycleLimitRaisesTheLinenAlertAndUnknownLinenIsRefused()
+        {
+            var worn = new LinenDTO { Id = Guid.NewGuid(), UniqueCode = "L1", Cycle = 50, MaxCycles = 50 };
+            StandInServer.SetAnswer<ScanLinenRequest>(new LinenResponse { IsSuccess = true, Entity = worn });
+            var alert = _parts.AddView("LinenAlertView");
+            var screen = (AddLinenViewModel)Open<IAddLinenViewModel>("AddLinenView");
+
+            screen.ScannedCode = "L1";
+            screen.DoScan.Execute(null);
+            Assert.Equal("L1", Sent<ScanLinenRequest>().Single().ScannedCode);
+            Assert.Equal("50", alert.NavigatedTo.Single().Parameters["MaxCycles"]);
+
+            StandInServer.SetAnswer<ScanLinenRequest>(new LinenResponse { IsSuccess = false });
+            screen.ScannedCode = "L9";
+            screen.DoScan.Execute(null);
+            Assert.Equal("Scanned Linen item not found.", _notices.Single().Content);
         }
 
         [Fact]
