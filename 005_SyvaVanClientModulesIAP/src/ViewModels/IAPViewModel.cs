@@ -638,7 +638,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         private void TyphoonPacking()
         {
             var navigationQuery = new Microsoft.Practices.Prism.UriQuery()
-                                  {{"FromFunction", AlternativePackingMethodEnum.IndustrialPack.ToString()}};
+                                  {{"FromFunction", AlternativePackingMethodEnum.TyphoonPacking.ToString()}};
 
             NavigateToViewWithOperatorScan("PopupRegion", "IAPAlternativePackingSearchView", new[] { PermissionEnum.CoreIAPTyphoonPack }, navigationQuery);
         }
@@ -677,6 +677,15 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                               };
             // Uses the same send permission as PackExternalDeconSend.
             NavigateToViewWithOperatorScan("PopupRegion", "PackSearchResultView", new[] { PermissionEnum.CoreDecontaminationSend }, navigationQuery);
+        }
+
+        /// <summary>
+        /// Opens the pack comment search, as the common pack comment command does, after an
+        /// operator scan with the pack comment permission.
+        /// </summary>
+        private void EditComments()
+        {
+            NavigateToViewWithOperatorScan("PopupRegion", "PackCommentEditSearchResultView", new[] { PermissionEnum.CSSADEnterPackComnt });
         }
 
         private void MultipleLabels()

@@ -1347,7 +1347,13 @@ namespace SyvaVan.Common.Enums
         WrapperingTrolley = 1253,
         WrappingPostSterilisation = 1254,
         WrappingPreSterilisation = 1255,
-        IndicatorFailed = 1256,
-        Active = 1257,
+        Disinfecting = 1256,
+        Processed = 1257,
+        Rejected = 1258,
+        InRepair = 1259,
+        InService = 1260,
+        Unlocked = 1261,
+        IndicatorFailed = 1262,
+        Active = 1263,
     }
 }
