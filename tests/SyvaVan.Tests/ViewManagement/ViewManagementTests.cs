@@ -196,6 +196,7 @@ namespace SyvaVan.Tests.ViewManagement
 
             Assert.Equal(new[] { MachineNoteTypeEnum.Washer, MachineNoteTypeEnum.WasherFailureNote },
                 ScreenKit.Sent<SearchMachineNoteRequest>().Select(r => r.EntityFilter.MachineNoteType).ToArray());
+            Assert.Null(ScreenKit.Sent<SearchMachineNoteRequest>().First().EntityFilter.SiteLocationId);
             Assert.False(notes.AddCommand.CanExecute(null));
             Assert.False(failures.AddCommand.CanExecute(null));
         }
@@ -424,6 +425,27 @@ namespace SyvaVan.Tests.ViewManagement
             reset.SaveCommand.Execute(null);
             Assert.Equal(new[] { PermissionEnum.CRUD_WASHER, PermissionEnum.WasherCycleReset }, _kit.ScannedFor());
             Assert.Empty(ScreenKit.Sent<SaveWasherRequest>());
+        }
+        [Fact]
+        public void WithWashersRestrictedToSitesTheWasherNotesAreThoseOfTheUsersSite()
+        {
+            _kit.Settings(system: new Dictionary<SystemSettingEnum, string> { { SystemSettingEnum.EnableWasherRestrictToSite, "True" } });
+
+            Open<IWasherNoteManagementViewModel>("WasherNoteManagementView");
+
+            Assert.Equal(_kit.Parts.Authorization.DefaultSiteLocationId, ScreenKit.Sent<SearchMachineNoteRequest>().Single().EntityFilter.SiteLocationId);
+        }
+
+        [Fact]
+        public void OpenedForOnePackTheArchiveSearchesThatPackUntilAQuickFindWidensIt()
+        {
+            var packDetail = Guid.NewGuid();
+
+            var archive = (ArchivedPackManagementViewModel)Open<IArchivedPackManagementViewModel>("ArchivedPackManagementView", "?id=" + packDetail);
+            Assert.Equal(new[] { packDetail }, ScreenKit.Sent<SearchPackRequest>().Single().EntityFilter.PackDetailIds.ToArray());
+
+            archive.QuickFindFilterCommand.Execute(null);
+            Assert.Null(ScreenKit.Sent<SearchPackRequest>().Last().EntityFilter.PackDetailIds);
         }
     }
 }
