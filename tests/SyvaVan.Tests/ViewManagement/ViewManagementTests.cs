@@ -47,7 +47,7 @@ namespace SyvaVan.Tests.ViewManagement
                 typeof(ActiveVehiclesViewModel), typeof(ActiveWasherCartViewModel), typeof(ActiveAutoclaveTrolleyViewModel),
                 typeof(ActiveChambersViewModel), typeof(WasherCycleManagementViewModel), typeof(AutoclaveCycleManagementViewModel),
                 typeof(WasherCycleResetManagementViewModel), typeof(AutoclaveCycleResetManagementViewModel),
-                typeof(WasherCycleHistoryManagementViewModel), typeof(WasherAdditionalNoteHistoryAddEditViewModel),
+                typeof(WasherCycleHistoryManagementViewModel), typeof(WasherAdditionalNoteHistoryAddEditViewModel), typeof(AutoclaveAdditionalNoteHistoryAddEditViewModel),
                 typeof(WasherNoteManagementViewModel), typeof(WasherNoteAddEditViewModel), typeof(WasherNoteTextValidator),
                 typeof(WasherFailureNoteManagementViewModel), typeof(WasherFailureNoteAddEditViewModel), typeof(WasherFailureNoteTextValidator),
                 typeof(ArchivedPackManagementViewModel), typeof(DecontaminationManagementViewModel),
@@ -168,7 +168,7 @@ namespace SyvaVan.Tests.ViewManagement
         }
 
         [Fact]
-        public void AnAdditionalWasherNoteOffersTheWasherNotesAndItsSaveAwaitsTheOperatorScan()
+        public void AnAdditionalCycleNoteOffersTheMachinesNotesAndItsSaveAwaitsTheOperatorScan()
         {
             var row = new MachineCycleNotesHistoryDTO { Id = Guid.NewGuid() };
             StandInServer.SetAnswer<GetAllMachineNotesByTypeRequest>(new MachineNoteListResponse { Entities = new List<ForeignKeyItem>() });
@@ -186,6 +186,14 @@ namespace SyvaVan.Tests.ViewManagement
             note.SaveCommand.Execute(null);
             Assert.Equal(new[] { PermissionEnum.InstrumentTypeAdd }, _kit.ScannedFor());
             Assert.Empty(ScreenKit.Sent<AdditionalMachineNoteRequest>());
+
+            // Editing an autoclave cycle's note offers the autoclave notes and edits its text.
+            var edited = new MachineCycleNotesHistoryDTO { Id = Guid.NewGuid(), IsNoteEdit = true, NoteDescription = "Late start" };
+            var autoclaveNote = (AutoclaveAdditionalNoteHistoryAddEditViewModel)_kit.Open<IAutoclaveAdditionalNoteHistoryAddEditViewModel>("PopupRegion", "AutoclaveAdditionalNoteHistoryAddEditView", edited);
+            Assert.Equal(MachineNoteTypeEnum.AutoclaveNote, ScreenKit.Sent<GetAllMachineNotesByTypeRequest>().Last().MachineNoteType);
+            Assert.Equal("Edit Note", autoclaveNote.Title);
+            Assert.True(autoclaveNote.IsOneTimeNote);
+            Assert.Equal("Late start", autoclaveNote.AdditionalNoteDescription);
         }
 
         [Fact]
