@@ -71,7 +71,7 @@ namespace SyvaVan.Tests.ViewManagement
 
         private T Open<T>(string viewName, string query = "")
         {
-            return (T)(object)_kit.Open<T>("MainRegion", viewName, null, query);
+            return _kit.Open<T>("MainRegion", viewName, null, query);
         }
 
         [Fact]
