@@ -7,7 +7,7 @@ namespace Microsoft.VisualStudio.Editors.SettingsDesigner
     /// group of a generated Settings class; it only records the name.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class)]
-    internal sealed class SettingsGroupNameAttribute : Attribute
+    public sealed class SettingsGroupNameAttribute : Attribute
     {
         public SettingsGroupNameAttribute(string groupName)
         {
