@@ -5,6 +5,7 @@ using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Workstation.ViewModels;
+using SyvaVan.Client.Modules.WorkstationManagement.Interactivity;
 using SyvaVan.Client.Modules.WorkstationManagement.Services;
 using SyvaVan.Client.Modules.WorkstationManagement.ViewModels;
 using SyvaVan.Common.Enums;
@@ -259,7 +260,40 @@ namespace SyvaVan.Tests.WorkstationArea
 
             Assert.Equal(3, ScreenKit.Sent<AddLicenceRequest>().Single().AmountToAdd);
             Assert.Equal(2, ScreenKit.Sent<SearchLicenceRequest>().Length);
+        }
+
+        [Fact]
+        public void ASelectedMultiWorkstationLicenceGetsANewQuantityATransferLocationOrIsRemoved()
+        {
+            var licences = (WorkstationAzureLicenceManagementViewModel)_kit.Open<IWorkstationAzureLicenceManagementViewModel>("PopupRegion", "WorkstationAzureLicenceManagementView");
+            var assign = _kit.Parts.AddView("TransferWorkstationAssignAddEditView");
+            var licence = new LicenceHeaderDTO { Id = Guid.NewGuid(), IsActive = true, IsMultiWorkstationLicence = true, MultiWorkstationQuantity = 5 };
+            var quantity = 5;
+            ((InteractionRequest<Confirmation>)licences.EditQuantityInteraction).Raised += (s, e) =>
+            {
+                var confirmation = (Confirmation)e.Context;
+                ((EditQuantityParams)confirmation.Content).SelectedQuantity = quantity;
+                confirmation.Confirmed = true;
+                e.Callback();
+            };
             Assert.False(licences.EditQuantityCommand.CanExecute(null));
+            licences.SelectedResult = licence;
+
+            // The same quantity sends nothing; another is sent, and the refusal is shown.
+            licences.EditQuantityCommand.Execute(null);
+            Assert.Empty(ScreenKit.Sent<EditLicenceRequest>());
+            quantity = 8;
+            licences.EditQuantityCommand.Execute(null);
+            Assert.Equal(8, ScreenKit.Sent<EditLicenceRequest>().Single().Quantity);
+            Assert.Equal(licence.Id, ScreenKit.Sent<EditLicenceRequest>().Single().LicenceId);
+            Assert.Equal("Edit Save Error", _kit.Notices.Single().Title);
+
+            licences.AssignTransferLocationCommand.Execute(null);
+            Assert.Equal("MultiLicence", assign.NavigatedTo.Single().Parameters["FromFunction"]);
+
+            licences.DeactivateCommand.Execute(null);
+            Assert.Equal(licence.Id, ScreenKit.Sent<RemoveLicenceRequest>().Single().EntityId);
+            Assert.Equal(2, ScreenKit.Sent<SearchLicenceRequest>().Length);
         }
 
         [Fact]
