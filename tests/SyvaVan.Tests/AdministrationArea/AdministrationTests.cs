@@ -84,6 +84,7 @@ namespace SyvaVan.Tests.AdministrationArea
             Assert.Equal("Inventory Management", area.Single(t => t.IsSelected).Header);
             var settings = area[0].Controls.Select(c => c.Label).ToArray();
             Assert.Equal(new[] { "Local Settings", "Settings", "Print Settings", "Label Type Settings", "List Definition", "Required Fields", "Transfer Points", "Non Conform Reason", "Suppliers", "Repair and Service Locations", "Theatre Stock Grouping", "GTIN Assign" }, settings);
+            Assert.Equal(new[] { "Search", "Details", "Actions", "Summary" }, area[1].ControlGroups.Select(g => g.Header));
             Assert.Equal(new[] { "Login Management", "Operator Management", "Role Management", "Login Administration" }, area[2].Controls.Select(c => c.Label));
         }
 
@@ -103,7 +104,7 @@ namespace SyvaVan.Tests.AdministrationArea
         }
 
         [Fact]
-        public void AViewEntryOpensItsScreenOnlyForAnOperatorWithItsPermission()
+        public void AViewEntryIsDeniedWithoutTheOperatorsPermissionAndAPermissionOfNoneNeedsNoOperator()
         {
             var views = new[] { "WorkstationSettingsAddEditView", "GeneralSettingsEditView", "StockManagementView", "PackItemHeaderManagementView", "NonConformanceActionManagementView" }
                 .ToDictionary(v => v, v => _kit.Parts.AddView(v));
