@@ -217,6 +217,22 @@ namespace SyvaVan.Tests.WorkstationArea
         }
 
         [Fact]
+        public void AWorkstationWithoutAHospitalIsLinkedWithoutAConfirmation()
+        {
+            var hospital = new ForeignKeyItem(Guid.NewGuid(), "South", true);
+            StandInServer.SetAnswer<GetBookingWorkstationRequest>(new BookingWorkstationResponse { Entity = new BookingWorkstationDTO { Id = Guid.NewGuid(), WorkstationName = "WS2" } });
+            StandInServer.SetAnswer<GetAllHosptialBySiteRequest>(new HospitalListResponse { Entities = new List<ForeignKeyItem> { hospital } });
+
+            var assign = (BookingWorkstationAssignAddEditViewModel)_kit.Open<IBookingWorkstationAssignAddEditViewModel>("PopupRegion", "BookingWorkstationAssignAddEditView", null, "?id=" + Guid.NewGuid() + "&WorkstationName=WS2&HospitalId=");
+            Assert.Equal(new[] { "South" }, assign.HospitalList.Select(h => h.Description));
+            assign.HospitalId = hospital.Id;
+            assign.BookingSaveCommand.Execute(null);
+
+            Assert.Empty(_kit.Confirmations);
+            Assert.Equal(new[] { PermissionEnum.RecordBooking }, _kit.ScannedFor());
+        }
+
+        [Fact]
         public void TheTransferAssignmentLoadsTheWorkstationAndItsListsAndSavesAValidOne()
         {
             var assignment = new TransferWorkstationDTO { Id = Guid.NewGuid(), WorkstationName = "WS2", TransferPointId = Guid.NewGuid(), DefaultCopies = 100 };
