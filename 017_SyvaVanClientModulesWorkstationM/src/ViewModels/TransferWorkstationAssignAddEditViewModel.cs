@@ -8,6 +8,8 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.WorkstationManagement.Services;
+using SyvaVan.Common.Requests;
+using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Transfer;
 using SyvaVan.Common.Responses.Transfer;
 using SyvaVan.Common.TransferObjects;
@@ -19,8 +21,9 @@ namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
 {
     /// <summary>
     /// Assigns a workstation to a transfer point with its cost codes and transfer options. Opened
-    /// with an id from the workstation and licence lists; opened without one (from Theatre) it
-    /// edits this workstation, as the server knows it.
+    /// with an id from the workstation list; opened without one (from Theatre) it edits this
+    /// workstation, as the server knows it; opened with FromFunction MultiLicence, the id is a
+    /// multi-workstation licence's and the assignment is the licence's.
     /// </summary>
     [Export(typeof(ITransferWorkstationAssignAddEditViewModel))]
     [RegionMemberLifetime(KeepAlive = false)]
@@ -104,12 +107,23 @@ namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
 
         protected override void OnNavigateToViewForEditing(Guid id, Action callback)
         {
+            if (IsForMultiLicence)
+            {
+                Load(new GetTransferLicenceRequest { EntityId = id }, callback);
+                return;
+            }
+
             Load(new GetTransferWorkstationRequest { EntityId = id }, callback);
         }
 
-        private void Load(GetTransferWorkstationRequest request, Action callback)
+        private bool IsForMultiLicence
         {
-            DataService.DispatchRequest<GetTransferWorkstationRequest, TransferWorkstationResponse>(request, response =>
+            get { return GetValueFromContext("FromFunction") == "MultiLicence"; }
+        }
+
+        private void Load<TRequest>(TRequest request, Action callback) where TRequest : GetEntityRequest
+        {
+            DataService.DispatchRequest<TRequest, TransferWorkstationResponse>(request, response =>
             {
                 Model = response.Entity;
                 _transferSaveCommand.RaiseCanExecuteChanged();
@@ -119,6 +133,13 @@ namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
 
         protected override void DispatchSaveRequest(Action<TransferWorkstationDTO> onSaved)
         {
+            if (IsForMultiLicence)
+            {
+                DataService.DispatchRequest<SaveTransferLicenceRequest, TransferWorkstationResponse>(
+                    new SaveTransferLicenceRequest { Entity = Model }, response => onSaved(response.Entity));
+                return;
+            }
+
             DataService.DispatchRequest<SaveTransferWorkstationRequest, TransferWorkstationResponse>(
                 new SaveTransferWorkstationRequest { Entity = Model }, response => onSaved(response.Entity));
         }

@@ -233,7 +233,7 @@ namespace SyvaVan.Tests.WorkstationArea
         }
 
         [Fact]
-        public void TheTransferAssignmentLoadsTheWorkstationAndItsListsAndSavesAValidOne()
+        public void TheTransferAssignmentLoadsTheWorkstationAndItsListsAndSavesAValidOneOrLoadsAMultiWorkstationLicence()
         {
             var assignment = new TransferWorkstationDTO { Id = Guid.NewGuid(), WorkstationName = "WS2", TransferPointId = Guid.NewGuid(), DefaultCopies = 100 };
             StandInServer.SetAnswer<GetTransferWorkstationRequest>(new TransferWorkstationResponse { Entity = assignment });
@@ -257,6 +257,11 @@ namespace SyvaVan.Tests.WorkstationArea
             assign.TransferSaveCommand.Execute(null);
             Assert.Same(assignment, ScreenKit.Sent<SaveTransferWorkstationRequest>().Single().Entity);
             Assert.Empty(_kit.OperatorScans);
+
+            var licenceId = Guid.NewGuid();
+            _kit.Parts.Navigate("PopupRegion", "TransferWorkstationAssignAddEditView?id=" + licenceId + "&FromFunction=MultiLicence");
+            Assert.Equal(licenceId, ScreenKit.Sent<GetTransferLicenceRequest>().Single().EntityId);
+            Assert.Single(ScreenKit.Sent<GetTransferWorkstationRequest>());
         }
 
         [Fact]
