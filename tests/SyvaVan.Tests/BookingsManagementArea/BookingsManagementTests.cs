@@ -39,7 +39,7 @@ namespace SyvaVan.Tests.BookingsManagementArea
                 typeof(ConsultantPreferencesManagementViewModel), typeof(ConsultantPreferencesAddViewModel), typeof(ConsultantPreferencesManagePacksViewModel),
                 typeof(ConsultantPreferencesDuplicateViewModel), typeof(ConsultantManagementViewModel), typeof(ConsultantAddEditViewModel),
                 typeof(ProcedureManagementViewModel), typeof(ProcedureAddEditViewModel), typeof(ProcedureExtraManagementViewModel),
-                typeof(ProcedureExtraManagePacksViewModel), typeof(ProcedureExtraMultiEditViewModel), typeof(BookingModuleSettingsEditViewModel),
+                typeof(ProcedureExtraManagePacksViewModel), typeof(ProcedureExtraMultiEditViewModel), typeof(BookingModuleSettingsEditViewModel), typeof(ConsultantPreferencesMultiEditViewModel), typeof(IImportConsultantPreferencesViewModel).Assembly.GetType(typeof(IImportConsultantPreferencesViewModel).Namespace + ".ImportConsultantPreferencesViewModel"), typeof(BackgroundProcessService),
                 typeof(AvailabilityCheckManagementViewModel), typeof(AvailabilityCheckEditViewModel), typeof(BookingsManagementDataService), typeof(LookupsDataService),
                 typeof(ConsultantPreferenceDuplicateValidator), typeof(ConsultantPreferenceHospitalValidator), typeof(ConsultantPreferenceVariantValidator),
                 typeof(ConsultantReferenceValidator), typeof(ProcedureCodeValidator), typeof(ProcedureExtraDescriptionValidator)
@@ -152,6 +152,34 @@ namespace SyvaVan.Tests.BookingsManagementArea
             Assert.Equal(preference.Id, ScreenKit.Sent<GetConsultantPreferenceRequest>().Single().EntityId);
             Assert.Single(ScreenKit.Sent<GetAllConsultantRequest>());
             Assert.Single(ScreenKit.Sent<GetAllProcedureRequest>());
+        }
+
+        [Fact]
+        public void APreferencesMultiEditLooksForTheClustersOfTheChosenProceduresAndTellsWhenThereAreNone()
+        {
+            var procedureId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetAllParentProcedureExtrasForProceduresRequest>(new ProcedureExtraWithHeaderInfoListResponse { Entities = new List<ProcedureExtraHeaderDTO>() });
+            var edit = (ConsultantPreferencesMultiEditViewModel)Open<IConsultantPreferencesMultiEditViewModel>(
+                "ConsultantPreferencesMultiEditView", "?id=" + Guid.NewGuid() + "&id=" + Guid.NewGuid() + "&AdditionalId=" + procedureId);
+            Assert.False(edit.ConfirmCommand.CanExecute(null));
+
+            edit.SelectedTabIndex = 1;
+            edit.AddProcedureExtraCommand.Execute(null);
+
+            Assert.Equal(new[] { procedureId }, ScreenKit.Sent<GetAllParentProcedureExtrasForProceduresRequest>().Single().ProcedureIds);
+            Assert.Equal("No Available Clusters", _kit.Notices.Single().Title);
+            Assert.False(edit.ConfirmCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void AnImportCannotBeSavedBeforeAFileHasBeenReadAndChecked()
+        {
+            // The file is chosen in a WPF file dialog, which cannot open here: the job is followed
+            // up to the choice.
+            var import = Open<IImportConsultantPreferencesViewModel>("ImportConsultantPreferencesView");
+
+            Assert.False(import.CanSave());
+            Assert.False(import.SaveCommand.CanExecute(null));
         }
 
         [Fact]
