@@ -202,6 +202,21 @@ namespace SyvaVan.Tests.TheatreArea
         }
 
         [Fact]
+        public void SignOffAllSignsOffOnlyTheRecordsReadyForIt()
+        {
+            var empty = new PatientRecordHeaderDTO { Id = Guid.NewGuid(), PatientRef = "NHS0" };
+            var ready = new PatientRecordHeaderDTO { Id = Guid.NewGuid(), PatientRef = "NHS1", CountProducts = 1 };
+            var area = OpenRecords(empty, ready);
+            StandInServer.SetAnswer<GetPatientRecordRequest>(new PatientRecordResponse { Entity = new PatientRecordFullDTO { Id = ready.Id } });
+
+            area.SignOffAllCommand.Execute(null);
+
+            Assert.Equal(ready.Id, ScreenKit.Sent<GetPatientRecordRequest>().Single().EntityId);
+            Assert.Equal(ready.Id, ScreenKit.Sent<SignOffPatientRecordRequest>().Single().Entity.Id);
+            Assert.Equal("1 record has been signed off", _kit.Notices.Single().Content);
+        }
+
+        [Fact]
         public void ARecordIsCancelledWithTheReasonGiven()
         {
             var record = new PatientRecordHeaderDTO { Id = Guid.NewGuid() };
@@ -313,6 +328,31 @@ namespace SyvaVan.Tests.TheatreArea
             var record = (PatientViewRecordPostSignOffViewModel)view;
             Assert.Equal(header.Id, ScreenKit.Sent<GetPatientRecordRequest>().Single().EntityId);
             Assert.Equal("Record Details (PR9)", record.Title);
+        }
+
+        [Fact]
+        public void AnItemRemovedFromASignedOffRecordIsSavedWithItsReason()
+        {
+            var item = new PatientItemDTO { Id = Guid.NewGuid(), IsActive = true, Pack = new PackHeaderDTO { Id = Guid.NewGuid() }, PatientItemHistory = new List<PatientItemHistoryDTO>() };
+            var recordId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetPatientRecordRequest>(new PatientRecordResponse { Entity = new PatientRecordFullDTO { Id = recordId, Items = new List<PatientItemDTO> { item } } });
+            var record = (PatientViewRecordPostSignOffViewModel)_kit.Open<IPatientViewRecordPostSignOffViewModel>("PopupRegion", "PatientViewRecordPostSignOffView", null, "?id=" + recordId);
+            _kit.Parts.Events.GetEvent<ShowQuickTextEvent>().Subscribe(e =>
+            {
+                var reason = (QuickTextDTO)e.Content;
+                reason.QuickText = "Not used";
+                e.Callback(true, reason);
+            });
+            Assert.False(record.SaveFormCommand.CanExecute(null));
+
+            record.SelectedItem = record.PatientDetails.Single();
+            record.RemoveItemCommand.Execute(null);
+            record.SaveFormCommand.Execute(null);
+
+            // The record's item list is sent as it stands (and refilled once the save answers).
+            Assert.True(ScreenKit.Sent<SavePatientRecordRequest>().Single().Entity.PostSignOffSave);
+            Assert.False(item.IsActive);
+            Assert.Equal("Not used", item.PatientItemHistory.Single(h => h.Action == "Removed").Comment);
         }
 
         [Fact]
