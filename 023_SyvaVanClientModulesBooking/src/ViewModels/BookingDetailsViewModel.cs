@@ -23,7 +23,8 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
     /// <summary>
     /// One booking, opened by id from the bookings grid: approve or decline it, add, swap or remove
     /// its sets (a pack chosen in the pack look-up) and its loan kit orders (made in LoanKit's order
-    /// screen), then save it with SaveBookingRequest.
+    /// screen), open its consultant preferences and its clusters in their own screens, then save it
+    /// with SaveBookingRequest.
     /// </summary>
     [Export(typeof(IBookingDetailsViewModel))]
     [RegionMemberLifetime(KeepAlive = false)]

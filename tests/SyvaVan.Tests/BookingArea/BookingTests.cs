@@ -133,6 +133,21 @@ namespace SyvaVan.Tests.BookingArea
         }
 
         [Fact]
+        public void ThePackScheduleAndThePickListOpenFromTheGridWithoutAScan()
+        {
+            var bookings = OpenBookings();
+            var schedule = _kit.Parts.AddView("ScanPackLookUpView");
+            var pickList = _kit.Parts.AddView("BookingPickListView");
+
+            bookings.ShowPackScheduleCommand.Execute(null);
+            bookings.ProducePickListCommand.Execute(null);
+
+            Assert.Equal("BookingModule", schedule.NavigatedTo.Single().Parameters["FromFunction"]);
+            Assert.Single(pickList.NavigatedTo);
+            Assert.Empty(_kit.OperatorScans);
+        }
+
+        [Fact]
         public void TheResyncIsOfferedOnlyForABookingNotYetOverAndTellsWhatTheEngineAnswered()
         {
             var over = new BookingHeaderDTO { Id = Guid.NewGuid(), AppointmentEndTime = DateTimeOffset.Now.AddDays(-1) };
