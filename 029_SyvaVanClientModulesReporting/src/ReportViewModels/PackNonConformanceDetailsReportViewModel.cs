@@ -178,7 +178,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         protected override void SetFilter()
         {
             Filter.IsCancelSearch = false;
-            NavigateToView(RegionNames.PopupRegion, "PackNonConformanceReportFilterView", null, Filter);
+            NavigateToView(RegionNames.PopupRegion, ViewNames.PackNonConformanceReportFilterView, null, Filter);
         }
 
         /// <summary>

@@ -19,14 +19,15 @@ namespace SyvaVan.Tests.Reporting
     /// <summary>
     /// The reports whose path differs from the plain one: a parameter read from the settings, one
     /// view serving two definitions by the name it is opened with, a filter popup left without
-    /// searching, a report over the data another module hands over, and a stock report.
+    /// searching, reports over the data another module hands over (one searching at once), and a
+    /// stock report.
     /// </summary>
     public sealed class ModuleReportTests : IDisposable
     {
         private readonly ReportKit _kit = new ReportKit(
             typeof(DespatchIssueReportViewModel), typeof(DespatchIssueReportFilterViewModel),
             typeof(WashAreaReturnsByLocationReportViewModel), typeof(WashAreaReturnsPackReportFilterViewModel),
-            typeof(BarcodeBookReportViewModel), typeof(BarcodeService),
+            typeof(BarcodeBookReportViewModel), typeof(PackBarcodeReportViewModel), typeof(BarcodeService),
             typeof(StockModuleStockCostReportViewModel), typeof(StockModuleStockCostReportFilterViewModel));
 
         public void Dispose()
@@ -92,6 +93,26 @@ namespace SyvaVan.Tests.Reporting
             Assert.Equal(new[] { "A1", "B2" }, barcodes.Select(b => b.Code));
             Assert.All(barcodes, b => Assert.NotEmpty(b.BarcodeImage));
             Assert.Equal("Despatch Store Location Barcode Book", ((IEnumerable<ReportCommonDataViewModel>)_kit.Data(viewer, "ReportData")).Single().ReportTitle);
+        }
+
+        [Fact]
+        public void GiaiBarcodeBookSearchesAtOnceForThePacksOfTheInventoryFilterWithAGiai()
+        {
+            _kit.Kit.Settings(new Dictionary<SettingEnum, object> { { SettingEnum.EntityBarcodeStyle, "LinearBarcode" } });
+            var pack = new ReportPackBarcodeDTO { UniqueCode = "PK1", UserCode = "U1", GIAI = "8004123" };
+            StandInServer.SetAnswer<SearchReportPackBarcodeRequest>(new ReportPackBarcodeResponse { Entities = new List<ReportPackBarcodeDTO> { pack } });
+            var inventoryFilter = new SyvaVan.Common.TransferObjects.Inventory.PackFilterDTO();
+
+            _kit.Kit.Open<IPackBarcodeReportViewModel>("PopupRegion", "PackBarcodeReportView", inventoryFilter, "?BarcodeType=GIAI&GroupItems=False");
+
+            var search = ScreenKit.Sent<SearchReportPackBarcodeRequest>().Single();
+            Assert.Same(inventoryFilter, search.EntityFilter.PackFilter);
+            Assert.True(inventoryFilter.GIAICodeMustExist);
+            var viewer = _kit.AssertShown("PackBarcodeBook", "Packs", "ReportData");
+            Assert.Same(pack, ((IEnumerable<ReportPackBarcodeDTO>)_kit.Data(viewer, "Packs")).Single());
+            Assert.Equal("8004123", pack.UniqueCode);
+            Assert.NotEmpty(pack.BarcodeImage);
+            Assert.Equal("Item Barcode Book By GIAI code", ((IEnumerable<ReportCommonDataViewModel>)_kit.Data(viewer, "ReportData")).Single().ReportTitle);
         }
 
         [Fact]
