@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
 using SyvaVan.Client.Modules.Reporting.ReportViewModels;
+using SyvaVan.Client.Modules.Reporting.ViewModels;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses.Report;
 using SyvaVan.Common.TransferObjects.Report;
@@ -18,7 +19,7 @@ namespace SyvaVan.Tests.Reporting
     /// </summary>
     public sealed class ItemReportTests : IDisposable
     {
-        private readonly ReportKit _kit = new ReportKit(typeof(PackHistoryReportViewModel), typeof(PackHistoryReportFilterViewModel));
+        private readonly ReportKit _kit = new ReportKit(typeof(PackHistoryReportViewModel), typeof(PackHistoryReportFilterViewModel), typeof(MenuItemViewModel));
 
         public void Dispose()
         {
@@ -28,6 +29,18 @@ namespace SyvaVan.Tests.Reporting
         private PackHistoryReportViewModel OpenPackHistory()
         {
             return (PackHistoryReportViewModel)_kit.Open<IPackHistoryReportViewModel, IPackHistoryReportFilterViewModel>("PackHistoryReportView", "PackHistoryReportFilterView", m => m.PackHistoryCommand);
+        }
+
+        [Fact]
+        public void WithoutTheReportingLicenceTheMenuDoesNotOpenReporting()
+        {
+            var reporting = _kit.Kit.Parts.AddView("ReportingView");
+
+            _kit.Kit.Parts.Get<IMenuItemViewModel>().ShowReportingAreaCommand.Execute(null);
+
+            Assert.Empty(reporting.NavigatedTo);
+            Assert.Equal("Module Not Licensed", _kit.Kit.Notices.Single().Title);
+            Assert.Empty(_kit.Kit.OperatorScans);
         }
 
         [Fact]
@@ -46,6 +59,22 @@ namespace SyvaVan.Tests.Reporting
             var viewer = _kit.AssertShown("PackHistoryReport", "Packs", "ReportData");
             Assert.Same(row, ((IEnumerable<ReportPackHistoryDTO>)_kit.Data(viewer, "Packs")).Single());
             Assert.Equal("Item History", ((IEnumerable<ReportCommonDataViewModel>)_kit.Data(viewer, "ReportData")).Single().ReportTitle);
+        }
+
+        [Fact]
+        public void AskingForTheOriginalSearchUsesItForThatSearchOnly()
+        {
+            var report = OpenPackHistory();
+            var filter = (PackHistoryReportFilterViewModel)_kit.Kit.Parts.Get<IPackHistoryReportFilterViewModel>();
+            report.Filter.UseOriginalRequest = true;
+
+            filter.SearchCommand.Execute(null);
+            report.FilterCommand.Execute(null);
+            filter.SearchCommand.Execute(null);
+
+            Assert.Same(report.Filter, ScreenKit.Sent<SearchReportPackHistoryOrigRequest>().Single().EntityFilter);
+            Assert.NotEmpty(ScreenKit.Sent<SearchReportPackHistoryRequest>());
+            Assert.False(report.Filter.UseOriginalRequest);
         }
     }
 }
