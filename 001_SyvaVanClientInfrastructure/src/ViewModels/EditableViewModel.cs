@@ -166,7 +166,22 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
                 return;
             }
 
-            var permission = GetSavePermission();
+            PermissionEnum permission;
+            try
+            {
+                permission = GetSavePermission();
+            }
+            catch (NotSupportedException)
+            {
+                // A screen without a single save permission decides save access in CanSave alone.
+                if (CanSave())
+                {
+                    DispatchSaveRequest(OnSaved);
+                }
+
+                return;
+            }
+
             if (permission == PermissionEnum.NotSet || permission == PermissionEnum.None || permission == PermissionEnum.NoneRequired || AuthorizationService.HasPermission(permission))
             {
                 DispatchSaveRequest(OnSaved);

@@ -276,6 +276,10 @@ namespace SyvaVan.Tests.BookingsManagementArea
             settings.Setting.DefaultCompressedLeadTime = 45;
             settings.Save();
             Assert.Equal("Default Lead Times Invalid", _kit.Notices.Single().Title);
+
+            // Valid times are saved only by an operator holding one of the screen's edit permissions.
+            settings.Setting.DefaultCompressedLeadTime = 30;
+            settings.Save();
             Assert.Empty(ScreenKit.Sent<SaveBookingsModuleSettingsRequest>());
         }
 
