@@ -5,6 +5,7 @@ using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Workstation.ViewModels;
+using SyvaVan.Client.Modules.WorkstationManagement.Interactivity;
 using SyvaVan.Client.Modules.WorkstationManagement.Services;
 using SyvaVan.Client.Modules.WorkstationManagement.ViewModels;
 using SyvaVan.Common.Enums;
@@ -216,7 +217,23 @@ namespace SyvaVan.Tests.WorkstationArea
         }
 
         [Fact]
-        public void TheTransferAssignmentLoadsTheWorkstationAndItsListsAndSavesAValidOne()
+        public void AWorkstationWithoutAHospitalIsLinkedWithoutAConfirmation()
+        {
+            var hospital = new ForeignKeyItem(Guid.NewGuid(), "South", true);
+            StandInServer.SetAnswer<GetBookingWorkstationRequest>(new BookingWorkstationResponse { Entity = new BookingWorkstationDTO { Id = Guid.NewGuid(), WorkstationName = "WS2" } });
+            StandInServer.SetAnswer<GetAllHosptialBySiteRequest>(new HospitalListResponse { Entities = new List<ForeignKeyItem> { hospital } });
+
+            var assign = (BookingWorkstationAssignAddEditViewModel)_kit.Open<IBookingWorkstationAssignAddEditViewModel>("PopupRegion", "BookingWorkstationAssignAddEditView", null, "?id=" + Guid.NewGuid() + "&WorkstationName=WS2&HospitalId=");
+            Assert.Equal(new[] { "South" }, assign.HospitalList.Select(h => h.Description));
+            assign.HospitalId = hospital.Id;
+            assign.BookingSaveCommand.Execute(null);
+
+            Assert.Empty(_kit.Confirmations);
+            Assert.Equal(new[] { PermissionEnum.RecordBooking }, _kit.ScannedFor());
+        }
+
+        [Fact]
+        public void TheTransferAssignmentLoadsTheWorkstationAndItsListsAndSavesAValidOneOrLoadsAMultiWorkstationLicence()
         {
             var assignment = new TransferWorkstationDTO { Id = Guid.NewGuid(), WorkstationName = "WS2", TransferPointId = Guid.NewGuid(), DefaultCopies = 100 };
             StandInServer.SetAnswer<GetTransferWorkstationRequest>(new TransferWorkstationResponse { Entity = assignment });
@@ -240,6 +257,11 @@ namespace SyvaVan.Tests.WorkstationArea
             assign.TransferSaveCommand.Execute(null);
             Assert.Same(assignment, ScreenKit.Sent<SaveTransferWorkstationRequest>().Single().Entity);
             Assert.Empty(_kit.OperatorScans);
+
+            var licenceId = Guid.NewGuid();
+            _kit.Parts.Navigate("PopupRegion", "TransferWorkstationAssignAddEditView?id=" + licenceId + "&FromFunction=MultiLicence");
+            Assert.Equal(licenceId, ScreenKit.Sent<GetTransferLicenceRequest>().Single().EntityId);
+            Assert.Single(ScreenKit.Sent<GetTransferWorkstationRequest>());
         }
 
         [Fact]
@@ -259,7 +281,40 @@ namespace SyvaVan.Tests.WorkstationArea
 
             Assert.Equal(3, ScreenKit.Sent<AddLicenceRequest>().Single().AmountToAdd);
             Assert.Equal(2, ScreenKit.Sent<SearchLicenceRequest>().Length);
+        }
+
+        [Fact]
+        public void ASelectedMultiWorkstationLicenceGetsANewQuantityATransferLocationOrIsRemoved()
+        {
+            var licences = (WorkstationAzureLicenceManagementViewModel)_kit.Open<IWorkstationAzureLicenceManagementViewModel>("PopupRegion", "WorkstationAzureLicenceManagementView");
+            var assign = _kit.Parts.AddView("TransferWorkstationAssignAddEditView");
+            var licence = new LicenceHeaderDTO { Id = Guid.NewGuid(), IsActive = true, IsMultiWorkstationLicence = true, MultiWorkstationQuantity = 5 };
+            var quantity = 5;
+            ((InteractionRequest<Confirmation>)licences.EditQuantityInteraction).Raised += (s, e) =>
+            {
+                var confirmation = (Confirmation)e.Context;
+                ((EditQuantityParams)confirmation.Content).SelectedQuantity = quantity;
+                confirmation.Confirmed = true;
+                e.Callback();
+            };
             Assert.False(licences.EditQuantityCommand.CanExecute(null));
+            licences.SelectedResult = licence;
+
+            // The same quantity sends nothing; another is sent, and the refusal is shown.
+            licences.EditQuantityCommand.Execute(null);
+            Assert.Empty(ScreenKit.Sent<EditLicenceRequest>());
+            quantity = 8;
+            licences.EditQuantityCommand.Execute(null);
+            Assert.Equal(8, ScreenKit.Sent<EditLicenceRequest>().Single().Quantity);
+            Assert.Equal(licence.Id, ScreenKit.Sent<EditLicenceRequest>().Single().LicenceId);
+            Assert.Equal("Edit Save Error", _kit.Notices.Single().Title);
+
+            licences.AssignTransferLocationCommand.Execute(null);
+            Assert.Equal("MultiLicence", assign.NavigatedTo.Single().Parameters["FromFunction"]);
+
+            licences.DeactivateCommand.Execute(null);
+            Assert.Equal(licence.Id, ScreenKit.Sent<RemoveLicenceRequest>().Single().EntityId);
+            Assert.Equal(2, ScreenKit.Sent<SearchLicenceRequest>().Length);
         }
 
         [Fact]
