@@ -147,17 +147,16 @@ namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
                 if (IsEditing)
                 {
                     // Raising the TheatreGroupId change after the item is added makes the combo
-                    // box re-select the current value once a matching entry exists. The lookup of
-                    // the missing group goes through GetTheatreRequest using the group id.
+                    // box re-select the current value once a matching entry exists.
                     TheatreGroupList.AddDtoIfNotInList(Model.TheatreGroupId, 
                         () => RaisePropertyChanged(() => TheatreGroupId),
                         (theatreGroupId, addToList) => 
                         {
-                            DataService.DispatchRequest<GetTheatreRequest, TheatreResponse>(
-                                new GetTheatreRequest { EntityId = theatreGroupId }, 
+                            DataService.DispatchRequest<GetTheatreGroupRequest, TheatreGroupResponse>(
+                                new GetTheatreGroupRequest { EntityId = theatreGroupId }, 
                                 response => 
                                 {
-                                    addToList(response.Entity.ToForeignKeyItem());
+                                    addToList(new ForeignKeyItem(response.Entity.Id, response.Entity.Name, response.Entity.IsActive));
                                 });
                         });
                 }

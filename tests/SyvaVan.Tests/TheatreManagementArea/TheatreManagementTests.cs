@@ -98,6 +98,20 @@ namespace SyvaVan.Tests.TheatreManagementArea
         }
 
         [Fact]
+        public void ATheatreWhoseGroupIsNoLongerListedGetsItsGroupAddedToTheList()
+        {
+            var group = new TheatreGroupFullDTO { Id = Guid.NewGuid(), Name = "Old group" };
+            StandInServer.SetAnswer<GetTheatreRequest>(new TheatreResponse { Entity = new TheatreFullDTO { Id = Guid.NewGuid(), Name = "Theatre 1", TheatreGroupId = group.Id } });
+            StandInServer.SetAnswer<GetTheatreGroupListRequest>(new TheatreGroupListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetTheatreGroupRequest>(new TheatreGroupResponse { Entity = group });
+
+            var edit = (TheatreAddEditViewModel)Open<ITheatreAddEditViewModel>("TheatreAddEditView", "?id=" + Guid.NewGuid());
+
+            Assert.Equal(group.Id, ScreenKit.Sent<GetTheatreGroupRequest>().Single().EntityId);
+            Assert.Equal("Old group", edit.TheatreGroupList.Single().Description);
+        }
+
+        [Fact]
         public void TheTheatreGroupsAreSearchedAndANewOneNeedsAName()
         {
             var group = new TheatreGroupHeaderDTO { Id = Guid.NewGuid(), IsActive = true };
