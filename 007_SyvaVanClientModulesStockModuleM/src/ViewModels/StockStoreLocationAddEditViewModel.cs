@@ -40,14 +40,13 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
         private ObservableCollection<string> _storeLocationLevel2List;
         private ObservableCollection<string> _storeLocationLevel3List;
 		/// <summary>
-		/// Exposed through SaveAndNextCommand; no code in this class creates it, so the command is
-		/// null unless it is assigned elsewhere.
+		/// Exposed through SaveAndNextCommand, which creates it on first use.
 		/// </summary>
 		private DelegateCommand _saveAndNextCommand;
 		
 		public ICommand SaveAndNextCommand
 		{
-			get { return _saveAndNextCommand; }
+			get { return _saveAndNextCommand ?? (_saveAndNextCommand = new DelegateCommand(SaveAndNext, CanSave)); }
 		}
 		
         public Guid StockAreaLocationId

@@ -52,6 +52,24 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels {
         private ObservableCollection<LookupHeaderDTO> _rejectionReasonList;
         private readonly InteractionRequest<Confirmation> _editQuantityRequest = new InteractionRequest<Confirmation>();
         public InteractionRequest<Notification> ScannedCodeValidated { get; private set; }
+
+        [ImportingConstructor]
+        public StockReceiveStockViewModel(IStockDataService dataService)
+        {
+            _dataService = dataService;
+
+            _scanCommand = new DelegateCommand(GetStockRequest);
+            _stockItemLookupCommand = new DelegateCommand(StockItemLookup);
+            _storeLocationLookUpCommand = new DelegateCommand(StoreLocationLookup);
+            _addStoreLocationCommand = new DelegateCommand(AddStoreLocation, CanAddStoreLocation);
+            _addRejectStockCommand = new DelegateCommand(AddRejectStock, CanAddRejectStock);
+            _editQuantityCommand = new DelegateCommand(EditQuantity, CanEditQuantity);
+            _removeStoreLocationCommand = new DelegateCommand(RemoveStoreLocation, CanRemoveStoreLocation);
+            _saveAndReceiveNewStockCommand = new DelegateCommand(SaveAndReceiveNewStock, CanSave);
+            _saveOnlyCommand = new DelegateCommand(SaveOnly, CanSave);
+
+            ScannedCodeValidated = new InteractionRequest<Notification>();
+        }
         public ICommand StockItemScanCommand {
             get {
                 return _scanCommand;

@@ -6,6 +6,9 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Requests.Stock;
+using SyvaVan.Common.Responses.Stock;
+using SyvaVan.Common.TransferObjects.Stock;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -82,6 +85,11 @@ namespace SyvaVan.Tests.StockArea
             StandInServer.SetAnswer<GetStockItemCaseNameLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
             StandInServer.SetAnswer<GetPackManufacturerLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
             StandInServer.SetAnswer<GetAllSupplierRequest>(new SupplierListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetStockModuleRejectionReasonLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetStockModuleItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetStoreLocationLevel1LookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetStoreLocationsForCurrentSettingRequest>(new StoreLocationListResponse { Entities = new List<StoreLocationHeaderDTO>() });
+            StandInServer.SetAnswer<GetStockAreaLocationsRequest>(new StockAreaLocationListResponse { Entities = new List<StockAreaLocationHeaderDTO>() });
         }
 
         protected static IEnumerable<T> AllSent<T>()

@@ -1,0 +1,261 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Practices.Prism.Events;
+using SyvaVan.Client.Modules.CrossModule.Services;
+using SyvaVan.Client.Modules.Stock.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Stock;
+using SyvaVan.Common.Responses.Stock;
+using SyvaVan.Common.TransferObjects.Stock;
+using SyvaVan.Tests.Infrastructure;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.StockArea
+{
+    /// <summary>
+    /// The stock module (menu: Stock): stock on hand, receiving, quick issue, maintaining and
+    /// moving received stock, tag labels. This workstation has no stock area and nobody is signed
+    /// in, so each screen the module opens waits for an operator scan, and the screens are tested
+    /// as they open behind it.
+    /// </summary>
+    public sealed class StockOnHandTests : StockParts
+    {
+        private static readonly Guid StockItemId = Guid.NewGuid();
+        private readonly StoreLocationHeaderDTO _shelf = new StoreLocationHeaderDTO { Id = Guid.NewGuid(), StoreLocation = "Shelf A", StockAreaLocationId = Guid.NewGuid() };
+
+        public StockOnHandTests()
+            : base(typeof(StockModuleViewModel), typeof(StockReceiveStockViewModel), typeof(StockReceiveIssueStockViewModel),
+                   typeof(SelectQuickIssueLocationViewModel), typeof(StockQuickIssueViewModel), typeof(StockModuleManagementViewModel),
+                   typeof(StockModuleManagementEditViewModel), typeof(StockTransferStockItemViewModel), typeof(StockIssuePrintService))
+        {
+        }
+
+        private StockModuleViewModel StockOnHand(params ReceiveStockSummaryDTO[] found)
+        {
+            var screen = (StockModuleViewModel)Screen<IStockModuleViewModel>("StockModuleView");
+            StandInServer.SetAnswer<ReceiveStockSummaryRequest>(new ReceiveStockSummaryResponse { Entities = found.ToList(), TotalNumberOfRecords = found.Length });
+            Parts.Navigate("MainRegion", "StockModuleView");
+            return screen;
+        }
+
+        [Fact]
+        public void StockOnHandIsFoundByQuickFindAndTheFilterOpensWithoutTheQuickFindText()
+        {
+            var screen = StockOnHand(new ReceiveStockSummaryDTO { Id = StockItemId, Description = "Gauze Swab" });
+            var filter = Parts.AddView("StockModuleFilterView");
+
+            Assert.StartsWith("This workstation is not configured for any Stock Area location", (string)Notices.Single().Content);
+            Assert.Empty(AllSent<ReceiveStockSummaryRequest>());
+            screen.QuickFindFilter = "gauze";
+            screen.QuickFindFilterCommand.Execute(null);
+
+            Assert.Equal("gauze", Sent<ReceiveStockSummaryRequest>().EntityFilter.QuickFind);
+            Assert.Equal("Gauze Swab", screen.Results.Single().Description);
+            screen.StockFilterCommand.Execute(null);
+
+            Assert.Single(filter.NavigatedTo);
+            Assert.Equal(string.Empty, screen.QuickFindFilter);
+            Assert.Equal(string.Empty, screen.Filter.QuickFind);
+        }
+
+        [Fact]
+        public void EachStockScreenOpensForAnOperatorWithItsPermission()
+        {
+            var screen = StockOnHand();
+
+            foreach (var command in new[]
+            {
+                screen.ReceiveStockCommand, screen.ReceiveStockFromIssueCommand, screen.QuickIssueCommand, screen.StockItemCommand,
+                screen.StockAreaLocationCommand, screen.StockStoreLocationCommand, screen.StockManufacturerCommand,
+                screen.StockSupplierCommand, screen.StockModuleSettingsCommand, screen.StockCostReportCommand
+            })
+            {
+                command.Execute(null);
+            }
+
+            Assert.Equal(new[]
+            {
+                PermissionEnum.StockReceiveStock, PermissionEnum.StockReceiveStock, PermissionEnum.QuickIssue, PermissionEnum.StockItems,
+                PermissionEnum.StockAreaLocations, PermissionEnum.StockStoreLocations, PermissionEnum.StockManufacturers,
+                PermissionEnum.StockSuppliers, PermissionEnum.StockSettings, PermissionEnum.StockReport_CostReport
+            }, OperatorScans.Select(s => s.PermissionsRequired.Single()).ToArray());
+        }
+
+        [Fact]
+        public void TagLabelsOfTheChosenStockNeedAnOperatorWhoMayPrintThemAndAtMostAThousandAtOnce()
+        {
+            var screen = StockOnHand();
+            Assert.False(screen.PrintTagLabelCommand.CanExecute(null));
+
+            screen.SetSelectedResults(new[] { new ReceiveStockSummaryDTO { Id = StockItemId } });
+            screen.PrintTagLabelCommand.Execute(null);
+            screen.SetSelectedResults(Enumerable.Range(0, 1001).Select(i => new ReceiveStockSummaryDTO { Id = Guid.NewGuid() }).ToList());
+            screen.PrintTagLabelCommand.Execute(null);
+
+            Assert.Equal(PermissionEnum.PrintTagLabels, OperatorScans.Single().PermissionsRequired.Single());
+            Assert.StartsWith("The current maximum number of tag labels that may be printed in a single request is 1000.", (string)Notices.Last().Content);
+        }
+
+        private StockReceiveStockViewModel Receive()
+        {
+            var screen = (StockReceiveStockViewModel)Screen<IStockReceiveStockViewModel>("StockReceiveStockView");
+            StandInServer.SetAnswer<GetStoreLocationsForCurrentSettingRequest>(new StoreLocationListResponse { Entities = new List<StoreLocationHeaderDTO> { _shelf } });
+            StandInServer.SetAnswer<SearchReceiveStockRequest>(new ReceiveStockSearchResponse { Entities = new List<ReceiveStockHeaderDTO>() });
+            Parts.Navigate("PopupRegion", "StockReceiveStockView");
+            return screen;
+        }
+
+        private static void Scanned(ScanStatusEnum status)
+        {
+            StandInServer.SetAnswer<GetScannedStockItemRequest>(new ScannedStockItemResponse
+            {
+                ScanStockItemResult = new ScanStockItemResultDTO { Status = status, Warning = "Unknown code", StockItem = new StockItemHeaderDTO { Id = StockItemId, CaseQuantity = 12 } }
+            });
+        }
+
+        [Fact]
+        public void AReceivedItemIsScannedAndPutAwayAcrossStoreLocationsButOnlyAnOperatorMaySaveIt()
+        {
+            var screen = Receive();
+            Scanned(ScanStatusEnum.Pass);
+
+            screen.ScannedCode = "ST1";
+            screen.StockItemScanCommand.Execute(null);
+
+            Assert.Equal("ST1", Sent<GetScannedStockItemRequest>().ScannedCode);
+            Assert.Equal(StockItemId, Sent<SearchReceiveStockRequest>().EntityFilter.StockId);
+            Assert.Equal(12, screen.Quantity);
+            screen.SelectedStoreLocationId = _shelf.Id;
+            screen.AddStoreLocationCommand.Execute(null);
+
+            Assert.Equal(12, screen.SelectedStoreLocations.Single().Quantity);
+            Assert.False(screen.SaveOnlyCommand.CanExecute(null));
+            screen.SaveOnly();
+            Assert.Empty(AllSent<SaveReceiveStockListRequest>());
+        }
+
+        [Fact]
+        public void AFailedReceiveScanLeavesNoItemAndABlankScanIsNotSent()
+        {
+            var screen = Receive();
+            Scanned(ScanStatusEnum.Failed);
+
+            screen.ScannedCode = " ";
+            screen.StockItemScanCommand.Execute(null);
+            screen.ScannedCode = "XX";
+            screen.StockItemScanCommand.Execute(null);
+
+            Assert.Equal("XX", Sent<GetScannedStockItemRequest>().ScannedCode);
+            Assert.Null(screen.ReceivedStockItem);
+            Assert.Equal("Unknown code", screen.ScanMessage);
+            Assert.Empty(AllSent<SearchReceiveStockRequest>());
+        }
+
+        [Fact]
+        public void StockIsReceivedAgainstAScannedIssueNotesItems()
+        {
+            var screen = (StockReceiveIssueStockViewModel)Screen<IStockReceiveIssueStockViewModel>("StockReceiveIssueStockView");
+            var issue = new StockIssueFullDTO { IssueToLocationId = Guid.NewGuid(), IssueStocks = new List<IssueStockDTO> { new IssueStockDTO { StockId = StockItemId, StockDescription = "Gauze Swab", StoreLocations = new List<IssueStockStoreLocationDTO>() } } };
+            StandInServer.SetAnswer<GetScannedIssueNoteRequest>(new ScannedPickListResponse { ScanPickListResult = new ScanPickListResultDTO { Status = ScanStatusEnum.Success, Issue = issue } });
+            Parts.Navigate("PopupRegion", "StockReceiveIssueStockView");
+
+            screen.ScannedCode = "ISS1";
+            screen.StockItemScanCommand.Execute(null);
+
+            var scan = Sent<GetScannedIssueNoteRequest>();
+            Assert.Equal("ISS1", scan.UniqueCode);
+            Assert.True(scan.NotReceivedOnly);
+            Assert.Equal("Gauze Swab", screen.RecievedStockList.Single().StockDescription);
+        }
+
+        [Fact]
+        public void AQuickIssueGoesBetweenTwoDifferentAreasAndItsScannedStockIsIssuedByAnOperator()
+        {
+            var picker = (SelectQuickIssueLocationViewModel)Screen<ISelectQuickIssueLocationViewModel>("SelectQuickIssueLocationView");
+            var issue = (StockQuickIssueViewModel)Screen<IStockQuickIssueViewModel>("StockQuickIssueView");
+            var storeLocations = Parts.AddView("SelectPickListStoreLocationView");
+            var theatres = new StockAreaLocationHeaderDTO { Id = Guid.NewGuid(), LocationName = "Theatres" };
+            var stores = new StockAreaLocationHeaderDTO { Id = Guid.NewGuid(), LocationName = "Main Stores" };
+            StandInServer.SetAnswer<GetStockAreaLocationsRequest>(new StockAreaLocationListResponse { Entities = new List<StockAreaLocationHeaderDTO> { theatres, stores } });
+            Parts.Navigate("PopupRegion", "SelectQuickIssueLocationView?IsQuickIssue=true");
+
+            Assert.Equal(new[] { "Main Stores", "Theatres" }, picker.StockAreaLocationList.Select(l => l.LocationName));
+            picker.IssueFromAreaLocationId = stores.Id;
+            picker.IssueToAreaLocationId = stores.Id;
+            picker.OKCommand.Execute(null);
+            Assert.StartsWith("Issue from location and to location are same.", (string)Notices.Single().Content);
+            picker.IssueToAreaLocationId = theatres.Id;
+            picker.OKCommand.Execute(null);
+
+            StandInServer.SetAnswer<SearchStockForIssueRequest>(new StockForIssueSearchResponse
+            {
+                ScanStockItemResult = new ScanStockItemResultDTO { Status = ScanStatusEnum.Success, StockItem = new StockItemHeaderDTO { Id = StockItemId, Description = "Gauze Swab" } }
+            });
+            issue.ScannedCode = "ST1";
+            issue.StockItemScanCommand.Execute(null);
+
+            Assert.Equal(stores.Id, Sent<SearchStockForIssueRequest>().AreaLocationId);
+            Assert.Single(storeLocations.NavigatedTo);
+            Parts.Events.GetEvent<CompositePresentationEvent<IssueStockDTO>>().Publish(new IssueStockDTO
+            {
+                StockId = StockItemId, StockDescription = "Gauze Swab",
+                StoreLocations = new List<IssueStockStoreLocationDTO> { new IssueStockStoreLocationDTO { IsPrimary = true, IssueQuantity = 5, RemainingQuantity = 8 } }
+            });
+            Assert.Equal(5, issue.IssueStocks.Single().TotalQuantity);
+            issue.QuickIssueCommand.Execute(null);
+
+            Assert.Equal(theatres.Id, issue.Model.IssueToLocationId);
+            Assert.Empty(AllSent<SaveStockIssueListRequest>());
+            Assert.Equal(PermissionEnum.Stock_CreateStockIssue, OperatorScans.Single().PermissionsRequired.Single());
+        }
+
+        [Fact]
+        public void ReceivedStockOfAnItemIsListedAndEditingOrRemovingItNeedsAnOperator()
+        {
+            var screen = (StockModuleManagementViewModel)Screen<IStockModuleManagementViewModel>("StockModuleManagementView");
+            var received = new ReceiveStockHeaderDTO { Id = Guid.NewGuid(), StoreLocationId = _shelf.Id };
+            StandInServer.SetAnswer<SearchReceiveStockRequest>(new ReceiveStockSearchResponse { Entities = new List<ReceiveStockHeaderDTO> { received }, TotalNumberOfRecords = 1 });
+            Parts.Regions.Regions["PopupRegion"].Context = new ReceiveStockSummaryDTO { Id = StockItemId };
+            Parts.Navigate("PopupRegion", "StockModuleManagementView?IsForWholeSite=true");
+
+            var search = Sent<SearchReceiveStockRequest>().EntityFilter;
+            Assert.Equal(StockItemId, search.StockId);
+            Assert.True(search.IncludeForWholeSite);
+            screen.SelectedResult = screen.Results.Single();
+            screen.EditStockCommand.Execute(null);
+            screen.TransferStockCommand.Execute(null);
+            screen.DeactivateCommand.Execute(null);
+            Questions.Single().CallbackWithConfirmation(true);
+
+            Assert.Equal(new[] { PermissionEnum.ManageStock, PermissionEnum.TransferWholeSite, PermissionEnum.DeleteReceiveStock },
+                OperatorScans.Select(s => s.PermissionsRequired.Single()).ToArray());
+            Assert.Empty(AllSent<RemoveReceiveStockRequest>());
+        }
+
+        [Fact]
+        public void AReceiptIsLoadedForEditingAndAnItemForTransferAndBothSavesNeedAnOperator()
+        {
+            var edit = (StockModuleManagementEditViewModel)Screen<IStockModuleManagementEditViewModel>("StockModuleManagementEditView");
+            var transfer = (StockTransferStockItemViewModel)Screen<IStockTransferStockItemViewModel>("StockTransferStockItemView");
+            var receipt = new ReceiveStockFullDTO { Id = Guid.NewGuid(), StockAreaLocationId = _shelf.StockAreaLocationId, ReceivedQuantity = 4 };
+            StandInServer.SetAnswer<GetReceiveStockRequest>(new ReceiveStockResponse { Entity = receipt });
+            StandInServer.SetAnswer<GetStoreLocationsByAreaLocationRequest>(new StoreLocationListResponse { Entities = new List<StoreLocationHeaderDTO> { _shelf } });
+            StandInServer.SetAnswer<GetStockItemForTransferRequest>(new StockItemTransferResponse { Entity = new TransferStockItemDTO { Quantity = 4 } });
+
+            Parts.Navigate("PopupRegion", "StockModuleManagementEditView?id=" + receipt.Id);
+            Assert.Equal(receipt.Id, Sent<GetReceiveStockRequest>().EntityId);
+            Assert.Equal(_shelf.StockAreaLocationId, Sent<GetStoreLocationsByAreaLocationRequest>().AreaLocationId);
+            edit.Save();
+
+            Parts.Navigate("MainRegion", "StockTransferStockItemView?id=" + receipt.Id);
+            Assert.Equal(receipt.Id, Sent<GetStockItemForTransferRequest>().EntityId);
+            transfer.Save();
+
+            Assert.Equal(new[] { PermissionEnum.StockAreaModuleManagementView, PermissionEnum.ReceiveStockView }, OperatorScans.Select(s => s.PermissionsRequired.Single()).ToArray());
+            Assert.Empty(AllSent<SaveReceiveStockRequest>());
+            Assert.Empty(AllSent<SaveStockItemTransferRequest>());
+        }
+    }
+}
