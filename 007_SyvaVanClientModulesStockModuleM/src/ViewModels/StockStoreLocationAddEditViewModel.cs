@@ -18,6 +18,8 @@ using SyvaVan.Common.Responses;
 using Microsoft.Practices.Prism.Commands;
 using System.Windows.Input;
 using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.Validation.Stock;
+using SyvaVan.Common.Validation.Stock.CustomValidation;
 
 namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
 {
@@ -40,13 +42,21 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
         private ObservableCollection<string> _storeLocationLevel2List;
         private ObservableCollection<string> _storeLocationLevel3List;
 		/// <summary>
-		/// Exposed through SaveAndNextCommand, which creates it on first use.
+		/// Exposed through SaveAndNextCommand; the constructor creates it.
 		/// </summary>
 		private DelegateCommand _saveAndNextCommand;
+
+        [ImportingConstructor]
+        public StockStoreLocationAddEditViewModel(IStockModuleManagementDataService dataService, IStoreLocationLevelValidator storeLocationLevelValidator)
+        {
+            _dataService = dataService;
+            _saveAndNextCommand = new DelegateCommand(SaveAndNext, CanSave);
+            Validator = new StoreLocationValidator(storeLocationLevelValidator);
+        }
 		
 		public ICommand SaveAndNextCommand
 		{
-			get { return _saveAndNextCommand ?? (_saveAndNextCommand = new DelegateCommand(SaveAndNext, CanSave)); }
+			get { return _saveAndNextCommand; }
 		}
 		
         public Guid StockAreaLocationId

@@ -34,6 +34,9 @@ namespace SyvaVan.Tests.StockArea
             typeof(StockManagement.Services.StockManagementDataService), typeof(StockManagement.CustomValidation.StockUserCodeValidator),
             typeof(StockManagement.CustomValidation.StockDescriptionLengthValidator),
             typeof(StockModule.Services.StockModuleManagementDataService), typeof(StockModule.Services.StockModuleManagementPrintService),
+            typeof(StockModule.CustomValidation.StockAreaLocationNameValidator), typeof(StockModule.CustomValidation.StockItemGS1Validator),
+            typeof(StockModule.CustomValidation.StockItemProductCodeValidator), typeof(StockModule.CustomValidation.StockManufacturerNameValidator),
+            typeof(StockModule.CustomValidation.StockSupplierNameValidator), typeof(StockModule.CustomValidation.StoreLocationLevelValidator),
             typeof(Stock.Services.StockDataService), typeof(Stock.Services.StockPrintService)
         };
 
@@ -88,6 +91,10 @@ namespace SyvaVan.Tests.StockArea
             StandInServer.SetAnswer<GetStockModuleRejectionReasonLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
             StandInServer.SetAnswer<GetStockModuleItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
             StandInServer.SetAnswer<GetStoreLocationLevel1LookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetStoreLocationLevel2LookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetStoreLocationLevel3LookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetAllStockManufacturerRequest>(new StockManufacturerListResponse { Entities = new List<StockManufacturerHeaderDTO>() });
+            StandInServer.SetAnswer<GetAllStockSupplierRequest>(new StockSupplierListResponse { Entities = new List<StockSupplierHeaderDTO>() });
             StandInServer.SetAnswer<GetStoreLocationsForCurrentSettingRequest>(new StoreLocationListResponse { Entities = new List<StoreLocationHeaderDTO>() });
             StandInServer.SetAnswer<GetStockAreaLocationsRequest>(new StockAreaLocationListResponse { Entities = new List<StockAreaLocationHeaderDTO>() });
         }
