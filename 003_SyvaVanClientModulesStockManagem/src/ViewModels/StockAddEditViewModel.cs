@@ -1318,6 +1318,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                 response =>
                 {
                     Model = response.Entity;
+                    SubComponentList = new ObservableCollection<StockSubComponentDTO>(Model.SubComponents);
                     IsSubComponent = IsCurrentItemSubComponent();
                     IsImplantStock = IsCurrentItemImplant();
                     IsExistingItem = true;
@@ -1341,6 +1342,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
             };
 
             Model = newStock;
+            SubComponentList = new ObservableCollection<StockSubComponentDTO>(Model.SubComponents);
             InitLookups();
         }
 

@@ -35,7 +35,7 @@ namespace SyvaVan.Tests.StockManagementArea
         private readonly StockHeaderDTO _oldScalpel = new StockHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "S2", Description = "Scalpel Handle 3" };
 
         public StockCatalogueTests()
-            : base(typeof(FilterStockViewModel), typeof(StockAddEditViewModel), typeof(StockUpdateViewModel), typeof(StockConsolidateViewModel),
+            : base(typeof(FilterStockViewModel), typeof(StockAddEditViewModel), typeof(AddSubcompentViewModel), typeof(EditSubComponentViewModel), typeof(StockUpdateViewModel), typeof(StockConsolidateViewModel),
                    typeof(StockAssociatedPackViewModel), typeof(StockAssociatedPackHistoryViewModel), typeof(StockFindViewModel),
                    typeof(StockReplaceAssignedToViewModel), typeof(StockUpdateQuantityViewModel), typeof(ReplaceStockDescriptionViewModel))
         {
@@ -82,12 +82,16 @@ namespace SyvaVan.Tests.StockManagementArea
         public void EditingStockLoadsItAndItsSaveOnceDescribedWaitsForAnOperatorWhoMayEditStock()
         {
             var editor = (StockAddEditViewModel)Screen<IStockAddEditViewModel>("StockAddEditView");
-            StandInServer.SetAnswer<GetStockRequest>(new StockResponse { Entity = new StockFullDTO { Id = StockId, ItemTypeId = Guid.NewGuid(), IsActive = true } });
+            StandInServer.SetAnswer<GetStockRequest>(new StockResponse
+            {
+                Entity = new StockFullDTO { Id = StockId, ItemTypeId = Guid.NewGuid(), IsActive = true, SubComponents = new List<StockSubComponentDTO> { new StockSubComponentDTO { Quantity = 2 } } }
+            });
 
             Parts.Navigate("PopupRegion", "StockAddEditView?id=" + StockId);
 
             Assert.Equal(StockId, Sent<GetStockRequest>().EntityId);
             Assert.Equal("Edit Stock/Instruments", editor.Title);
+            Assert.Equal(2, editor.SubComponentList.Single().Quantity);
             editor.Save();
             Assert.Empty(OperatorScans);
 
@@ -96,6 +100,40 @@ namespace SyvaVan.Tests.StockManagementArea
 
             Assert.Empty(AllSent<SaveStockRequest>());
             Assert.Equal(new[] { PermissionEnum.EditStock }, OperatorScans.Single().PermissionsRequired);
+        }
+
+        [Fact]
+        public void NewStockGetsAUserCodeFromTheServerAndASubComponentChosenFromTheComponentsWithItsQuantity()
+        {
+            var editor = (StockAddEditViewModel)Screen<IStockAddEditViewModel>("StockAddEditView");
+            var finder = (AddSubcompentViewModel)Screen<IAddSubComponentViewModel>("AddSubCompentView");
+            var quantity = (EditSubComponentViewModel)Screen<IEditSubComponentViewModel>("EditSubCompentView");
+            var instrument = new LookupHeaderDTO { Id = Guid.NewGuid(), Name = LookupNameEnum.Instrument, Description = "Instrument", IsDefault = true };
+            StandInServer.SetAnswer<GetStockItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { instrument } });
+            Parts.Navigate("MainRegion", "StockAddEditView");
+
+            Assert.Equal("Add Stock/Instruments", editor.Title);
+            editor.AssignUserCodeCommand.Execute(null);
+            StandInServer.SetAnswer<GetNextUserCodeRequest>(new ScanCodeResponse { IsSuccess = true, ScanCode = "INS0001" });
+            editor.AssignUserCodeCommand.Execute(null);
+
+            Assert.All(AllSent<GetNextUserCodeRequest>(), r => Assert.Equal(LookupNameEnum.Instrument, r.UserCodeType));
+            Assert.Equal("The System is not able to auto allocate a User Code at this time", Notices.Single().Content);
+            Assert.Equal("INS0001", editor.UserCode);
+
+            var clip = new StockHeaderDTO { Id = Guid.NewGuid(), Description = "Clip" };
+            StandInServer.SetAnswer<SearchStockRequest>(new StockSearchResponse { Entities = new List<StockHeaderDTO> { clip } });
+            StandInServer.SetAnswer<GetStockRequest>(new StockResponse { Entity = new StockFullDTO { Id = clip.Id, Description = "Clip" } });
+            editor.AddSubComponentCommand.Execute(null);
+            Assert.True(Sent<SearchStockRequest>().EntityFilter.OnlySubComponents);
+            finder.SelectedResult = finder.Results.Single();
+            finder.OkCommand.Execute(null);
+            quantity.Quantity = 3;
+            quantity.Save();
+
+            var added = editor.SubComponentList.Single();
+            Assert.Equal(clip.Id, added.SubComponentId);
+            Assert.Equal(3, added.Quantity);
         }
 
         private StockUpdateViewModel BulkUpdate()
