@@ -28,7 +28,7 @@ namespace SyvaVan.Tests.StockArea
         public StockOnHandTests()
             : base(typeof(StockModuleViewModel), typeof(StockReceiveStockViewModel), typeof(StockReceiveIssueStockViewModel),
                    typeof(SelectQuickIssueLocationViewModel), typeof(StockQuickIssueViewModel), typeof(StockModuleManagementViewModel),
-                   typeof(StockModuleManagementEditViewModel), typeof(StockTransferStockItemViewModel), typeof(StockIssuePrintService))
+                   typeof(StockModuleManagementEditViewModel), typeof(StockTransferStockItemViewModel), typeof(StockSelectStoreLocationViewModel), typeof(StockIssuePrintService))
         {
         }
 
@@ -154,20 +154,39 @@ namespace SyvaVan.Tests.StockArea
         }
 
         [Fact]
-        public void StockIsReceivedAgainstAScannedIssueNotesItems()
+        public void StockIsReceivedAgainstAScannedIssueNoteOnceEachItemHasAStoreLocation()
         {
             var screen = (StockReceiveIssueStockViewModel)Screen<IStockReceiveIssueStockViewModel>("StockReceiveIssueStockView");
-            var issue = new StockIssueFullDTO { IssueToLocationId = Guid.NewGuid(), IssueStocks = new List<IssueStockDTO> { new IssueStockDTO { StockId = StockItemId, StockDescription = "Gauze Swab", StoreLocations = new List<IssueStockStoreLocationDTO>() } } };
+            var location = (StockSelectStoreLocationViewModel)Screen<IStockSelectStoreLocationViewModel>("StockSelectStoreLocationView");
+            var issue = new StockIssueFullDTO
+            {
+                IssueToLocationId = _shelf.StockAreaLocationId,
+                IssueStocks = new List<IssueStockDTO> { new IssueStockDTO { StockId = StockItemId, StockDescription = "Gauze Swab", QuantityRequired = 4, StoreLocations = new List<IssueStockStoreLocationDTO>() } }
+            };
             StandInServer.SetAnswer<GetScannedIssueNoteRequest>(new ScannedPickListResponse { ScanPickListResult = new ScanPickListResultDTO { Status = ScanStatusEnum.Success, Issue = issue } });
+            StandInServer.SetAnswer<GetStoreLocationsByAreaLocationRequest>(new StoreLocationListResponse { Entities = new List<StoreLocationHeaderDTO> { _shelf } });
+            StandInServer.SetAnswer<SearchReceiveStockRequest>(new ReceiveStockSearchResponse { Entities = new List<ReceiveStockHeaderDTO>() });
             Parts.Navigate("PopupRegion", "StockReceiveIssueStockView");
 
             screen.ScannedCode = "ISS1";
             screen.StockItemScanCommand.Execute(null);
-
             var scan = Sent<GetScannedIssueNoteRequest>();
             Assert.Equal("ISS1", scan.UniqueCode);
             Assert.True(scan.NotReceivedOnly);
-            Assert.Equal("Gauze Swab", screen.RecievedStockList.Single().StockDescription);
+            screen.ReceiveCommand.Execute(null);
+            Assert.StartsWith("Following stock/s have no store location selected", (string)Notices.Single().Content);
+
+            screen.SelectedStockItem = screen.RecievedStockList.Single();
+            screen.AddStoreLocationCommand.Execute(null);
+            Assert.Equal(_shelf.StockAreaLocationId, Sent<GetStoreLocationsByAreaLocationRequest>().AreaLocationId);
+            Assert.Equal(4, location.Quantity);
+            location.SelectedStoreLocationId = _shelf.Id;
+            location.OkCommand.Execute(null);
+
+            Assert.Equal(0, screen.RecievedStockList.Single().RemainingQuantity);
+            screen.ReceiveCommand.Execute(null);
+            Assert.Single(Notices);
+            Assert.Empty(AllSent<SaveReceiveStockListRequest>());
         }
 
         [Fact]
