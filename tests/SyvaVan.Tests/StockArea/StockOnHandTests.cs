@@ -26,7 +26,7 @@ namespace SyvaVan.Tests.StockArea
         private readonly StoreLocationHeaderDTO _shelf = new StoreLocationHeaderDTO { Id = Guid.NewGuid(), StoreLocation = "Shelf A", StockAreaLocationId = Guid.NewGuid() };
 
         public StockOnHandTests()
-            : base(typeof(StockModuleViewModel), typeof(StockReceiveStockViewModel), typeof(StockReceiveIssueStockViewModel),
+            : base(typeof(StockModuleViewModel), typeof(StockModuleFilterViewModel), typeof(StockReceiveStockViewModel), typeof(StockReceiveIssueStockViewModel),
                    typeof(SelectQuickIssueLocationViewModel), typeof(StockQuickIssueViewModel), typeof(StockModuleManagementViewModel),
                    typeof(StockModuleManagementEditViewModel), typeof(StockTransferStockItemViewModel), typeof(StockSelectStoreLocationViewModel), typeof(StockIssuePrintService))
         {
@@ -58,6 +58,23 @@ namespace SyvaVan.Tests.StockArea
             Assert.Single(filter.NavigatedTo);
             Assert.Equal(string.Empty, screen.QuickFindFilter);
             Assert.Equal(string.Empty, screen.Filter.QuickFind);
+        }
+
+        [Fact]
+        public void TheFilterScreensStockLevelIsWhatTheStockOnHandIsSearchedBy()
+        {
+            var screen = StockOnHand();
+            var filter = (StockModuleFilterViewModel)Screen<IStockModuleFilterViewModel>("StockModuleFilterView");
+            screen.StockFilterCommand.Execute(null);
+
+            filter.StockLevel = 5;
+            filter.StockLevelFilterType = StockFilterTypeEnum.BelowOrEqual;
+            filter.SearchCommand.Execute(null);
+
+            var search = Sent<ReceiveStockSummaryRequest>().EntityFilter;
+            Assert.Equal(5, search.StockLevel);
+            Assert.Equal(StockFilterTypeEnum.BelowOrEqual, search.StockLevelFilterType);
+            Assert.True(search.HasFilterChanged);
         }
 
         [Fact]
