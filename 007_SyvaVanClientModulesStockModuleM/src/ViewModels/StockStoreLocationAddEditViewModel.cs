@@ -18,6 +18,8 @@ using SyvaVan.Common.Responses;
 using Microsoft.Practices.Prism.Commands;
 using System.Windows.Input;
 using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.Validation.Stock;
+using SyvaVan.Common.Validation.Stock.CustomValidation;
 
 namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
 {
@@ -40,10 +42,17 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
         private ObservableCollection<string> _storeLocationLevel2List;
         private ObservableCollection<string> _storeLocationLevel3List;
 		/// <summary>
-		/// Exposed through SaveAndNextCommand; no code in this class creates it, so the command is
-		/// null unless it is assigned elsewhere.
+		/// Exposed through SaveAndNextCommand; the constructor creates it.
 		/// </summary>
 		private DelegateCommand _saveAndNextCommand;
+
+        [ImportingConstructor]
+        public StockStoreLocationAddEditViewModel(IStockModuleManagementDataService dataService, IStoreLocationLevelValidator storeLocationLevelValidator)
+        {
+            _dataService = dataService;
+            _saveAndNextCommand = new DelegateCommand(SaveAndNext, CanSave);
+            Validator = new StoreLocationValidator(storeLocationLevelValidator);
+        }
 		
 		public ICommand SaveAndNextCommand
 		{
