@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.SettingsManagement.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests;
+using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Autoclave;
+using SyvaVan.Common.Requests.Compliance;
+using SyvaVan.Common.Requests.Report;
+using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Requests.Despatch;
+using SyvaVan.Common.Requests.IAP;
+using SyvaVan.Common.Requests.Logistics;
+using SyvaVan.Common.Requests.StorageCabinet;
+using SyvaVan.Common.Requests.Washer;
+using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.Responses.Washer;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Core;
+using SyvaVan.Common.TransferObjects.Washer;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.SettingsArea
+{
+    /// <summary>
+    /// The jobs of the settings management screens, each through the view model the
+    /// Administration ribbon opens. Nobody is signed in, so no operator holds a permission.
+    /// </summary>
+    public sealed class SettingsJobTests : SettingsParts
+    {
+        private readonly List<OperatorRequirements> _scans = new List<OperatorRequirements>();
+
+        public SettingsJobTests()
+        {
+            Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => _scans.Add(r));
+        }
+
+        [Fact]
+        public void TheWashersOfTheSiteAreSearchedAndListed()
+        {
+            var washer = new WasherHeaderDTO { Id = Guid.NewGuid(), Name = "W1", IsActive = true };
+            StandInServer.SetAnswer<SearchWasherRequest>(new WasherSearchResponse { Entities = new List<WasherHeaderDTO> { washer }, TotalNumberOfRecords = 1 });
+
+            var screen = Open<IWasherManagementViewModel>("WasherManagementView", region: "MainRegion");
+
+            Assert.Same(screen.Filter, Sent<SearchWasherRequest>().EntityFilter);
+            Assert.Equal(new[] { washer }, screen.Results);
+        }
+
+        [Fact]
+        public void TheAutoclavesAndTheirTrolleysAreSearched()
+        {
+            Open<IAutoclaveManagementViewModel>("AutoclaveManagementView", region: "MainRegion");
+            Open<IAutoclaveTrolleyManagementViewModel>("AutoclaveTrolleyManagementView", region: "MainRegion");
+
+            Assert.NotNull(Sent<SearchAutoclaveRequest>().EntityFilter);
+            Assert.NotNull(Sent<SearchAutoclaveTrolleyRequest>().EntityFilter);
+        }
+
+        [Fact]
+        public void TheDespatchTrolleysAreSearched()
+        {
+            Open<IDespatchTrolleyManagementViewModel>("DespatchTrolleyManagementView", region: "MainRegion");
+
+            Assert.NotNull(Sent<SearchTrolleyRequest>().EntityFilter);
+        }
+
+        [Fact]
+        public void TheStorageCabinetsAreSearched()
+        {
+            Open<IStorageCabinetManagementViewModel>("StorageCabinetManagementView", region: "MainRegion");
+
+            Assert.NotNull(Sent<SearchStorageCabinetRequest>().EntityFilter);
+        }
+
+        [Fact]
+        public void ThePackingMachinesAreSearched()
+        {
+            Open<IPackingMachineManagementViewModel>("PackingMachineManagementView", "?MachineType=VacuumPackMachine");
+
+            Assert.NotNull(Sent<SearchPackingMachineRequest>().EntityFilter);
+        }
+
+        [Fact]
+        public void VehiclesVehicleChecksAndRoutesAreSearched()
+        {
+            var daily = new LookupHeaderDTO { Id = Guid.NewGuid(), IsDefault = true };
+            StandInServer.SetAnswer<GetVehicleCheckTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { new LookupHeaderDTO { Id = Guid.NewGuid() }, daily } });
+            Open<IVehiclesManagementViewModel>("VehiclesManagementView", region: "MainRegion");
+            Open<IVehicleCheckManagementViewModel>("VehicleCheckManagementView", region: "MainRegion");
+            Open<IRouteManagementViewModel>("RouteManagementView", region: "MainRegion");
+
+            Assert.NotNull(Sent<SearchVehiclesRequest>().EntityFilter);
+            Assert.Equal(daily.Id, Sent<SearchVehicleCheckSettingRequest>().EntityFilter.VehicleCheckTypeId);
+            Assert.NotNull(Sent<SearchRouteRequest>().EntityFilter);
+        }
+
+        [Fact]
+        public void TheTransferPointsAreSearched()
+        {
+            Open<ITransferPointManagementViewModel>("TransferPointManagementView", region: "MainRegion");
+
+            Assert.NotNull(Sent<SearchTransferPointRequest>().EntityFilter);
+        }
+
+        [Fact]
+        public void TheReferenceDefinitionsAreSearched()
+        {
+            Open<IHospitalManagementViewModel>("HospitalManagementView", region: "MainRegion");
+            Open<ISupplierManagementViewModel>("SupplierManagementView", region: "MainRegion");
+            Open<IRepairServiceLocationManagementViewModel>("RepairServiceLocationManagementView", region: "MainRegion");
+            Open<INonConformanceManagementViewModel>("NonConformanceManagementView", region: "MainRegion");
+            Open<ITheatreItemGroupManagementViewModel>("TheatreItemGroupManagementView", region: "MainRegion");
+            Open<IGTINAssignManagementViewModel>("GTINAssignManagementView", region: "MainRegion");
+
+            Assert.NotNull(Sent<SearchHospitalRequest>());
+            Assert.NotNull(Sent<SearchSupplierRequest>());
+            Assert.NotNull(Sent<SearchRepairServiceLocationRequest>());
+            Assert.NotNull(Sent<SearchNonConformanceReasonRequest>());
+            Assert.NotNull(Sent<SearchTheatreItemGroupRequest>());
+            Assert.NotNull(Sent<SearchGTINAssignRequest>());
+        }
+
+        [Fact]
+        public void TheSiteWideSettingsAreLoaded()
+        {
+            StandInServer.SetAnswer<GetSiteSettingsUpdateRequest>(new SiteSettingsUpdateResponse { Entity = new SiteSettingsUpdateDTO { Settings = new List<SettingDTO>() } });
+            Open<ITransferSettingsEditViewModel>("TransferSettingsEditView");
+            Open<ILabelSettingManagementViewModel>("LabelSettingManagementView", region: "MainRegion");
+            Open<ISLAShiftSettingManagementViewModel>("SLAShiftSettingManagementView", region: "MainRegion");
+
+            Assert.Equal(SettingGroupEnum.Transfer, Sent<GetSiteSettingsUpdateRequest>().GroupType);
+            Assert.NotNull(Sent<SearchLabelSettingRequest>());
+            Assert.NotNull(Sent<SearchComplianceShiftRequest>());
+        }
+
+        [Fact]
+        public void TheSitesAreSearched()
+        {
+            Open<ISiteLocationManagementViewModel>("SiteLocationManagementView", region: "MainRegion");
+
+            Assert.NotNull(Sent<SearchSiteLocationRequest>());
+        }
+
+        [Fact]
+        public void TheSystemSettingsAndIntegrationsAreLoaded()
+        {
+            StandInServer.SetAnswer<GetSystemSettingUpdateRequest>(new SystemSettingUpdateResponse { Entity = new SystemSettingUpdateDTO { SystemSettings = new List<SystemSettingEditDTO>() } });
+            Open<ISystemSettingEditViewModel>("SystemSettingEditView");
+            Open<IScheduledTaskManagementViewModel>("ScheduledTaskManagementView", region: "MainRegion");
+            Open<IExternalServiceManagementViewModel>("ExternalServiceManagementView", region: "MainRegion");
+            Open<IScanValueModifierManagementViewModel>("ScanValueModifierManagementView", region: "MainRegion");
+            Open<ITriggeredEventManagementViewModel>("TriggeredEventManagementView", region: "MainRegion");
+
+            Assert.NotNull(Sent<GetSystemSettingUpdateRequest>());
+            Assert.NotNull(Sent<SearchScheduledTaskRequest>());
+            Assert.NotNull(Sent<SearchExternalServiceRequest>());
+            Assert.NotNull(Sent<SearchScanValueModifierRequest>());
+            Assert.NotNull(Sent<SearchTriggeredEventRequest>());
+        }
+    }
+}
