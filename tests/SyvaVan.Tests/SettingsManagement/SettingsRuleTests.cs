@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.SettingsManagement.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.TransferObjects.Admin;
+using SyvaVan.Common.TransferObjects.Core;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.SettingsArea
+{
+    /// <summary>
+    /// The rules the settings management jobs rest on: what a save refuses, what it asks of the
+    /// operator, how a record is restored and how stored settings are read.
+    /// </summary>
+    public sealed class SettingsRuleTests : SettingsParts
+    {
+        private readonly List<OperatorRequirements> _scans = new List<OperatorRequirements>();
+
+        public SettingsRuleTests()
+        {
+            Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => _scans.Add(r));
+        }
+
+        private SupplierAddEditViewModel OpenSupplier(string query = "")
+        {
+            return (SupplierAddEditViewModel)Open<ISupplierAddEditViewModel>("SupplierAddEditView", query);
+        }
+
+        [Fact]
+        public void ATheatreItemGroupWithoutADescriptionIsNotSavedNorIsAnOperatorAsked()
+        {
+            var screen = (TheatreItemGroupAddEditViewModel)Open<ITheatreItemGroupAddEditViewModel>("TheatreItemGroupAddEditView");
+
+            screen.Save();
+            Assert.Empty(_scans);
+            Assert.Contains(screen, Parts.ViewsIn("PopupRegion"));
+
+            screen.Description = "Trays";
+            screen.Save();
+            Assert.Equal(new[] { PermissionEnum.HealthEdgeTheatreItemGroupManagement_Add }, Assert.Single(_scans).PermissionsRequired);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveTheatreItemGroupRequest>());
+        }
+
+        [Fact]
+        public void ARepairServiceLocationNameAnotherLocationHoldsIsRefused()
+        {
+            StandInServer.SetAnswer<GetRepairServiceLocationByNameRequest>(new RepairServiceLocationResponse { Entity = new RepairServiceLocationFullDTO { Id = Guid.NewGuid(), Name = "Acme" } });
+            var screen = (RepairServiceLocationAddEditViewModel)Open<IRepairServiceLocationAddEditViewModel>("RepairServiceLocationAddEditView");
+            screen.Name = "Acme";
+
+            screen.Save();
+
+            Assert.Equal("Acme", StandInServer.ReceivedRequests.OfType<GetRepairServiceLocationByNameRequest>().First().Name);
+            Assert.Empty(_scans);
+        }
+
+        [Fact]
+        public void ANewSupplierNeedsAnOperatorWithSupplierAddAndAnEditedOneSupplierEdit()
+        {
+            var screen = OpenSupplier();
+            screen.Name = "Acme";
+            screen.Save();
+
+            var edited = new SupplierFullDTO { Id = Guid.NewGuid(), Name = "Acme" };
+            StandInServer.SetAnswer<GetSupplierRequest>(new SupplierResponse { Entity = edited });
+            Parts.Navigate("PopupRegion", "SupplierAddEditView?id=" + edited.Id);
+            screen.Save();
+
+            Assert.Equal(edited.Id, Sent<GetSupplierRequest>().EntityId);
+            Assert.Same(edited, screen.Model);
+            Assert.Equal(new[] { PermissionEnum.SupplierAdd, PermissionEnum.SupplierEdit }, _scans.SelectMany(s => s.PermissionsRequired).ToArray());
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveSupplierRequest>());
+        }
+
+        [Fact]
+        public void AnInactiveTheatreItemGroupIsRestoredOnConfirmationAndTheListSearchedAgain()
+        {
+            var group = new TheatreItemGroupDTO { Id = Guid.NewGuid(), IsActive = false };
+            Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(e => e.CallbackWithConfirmation(true));
+            var screen = Open<ITheatreItemGroupManagementViewModel>("TheatreItemGroupManagementView", region: "MainRegion");
+            screen.SelectedResult = group;
+
+            screen.ActivateCommand.Execute(null);
+
+            Assert.Equal(group.Id, Sent<RecoverTheatreItemGroupRequest>().EntityId);
+            Assert.Equal(2, StandInServer.ReceivedRequests.OfType<SearchTheatreItemGroupRequest>().Count());
+        }
+
+        [Fact]
+        public void TheStoredPasswordClassFlagsTurnIntoTheirSwitches()
+        {
+            var flags = (int)(PasswordClassTypeEnum.UppercaseCharacters | PasswordClassTypeEnum.SpecialCharacters);
+            StandInServer.SetAnswer<GetSystemSettingUpdateRequest>(new SystemSettingUpdateResponse
+            {
+                Entity = new SystemSettingUpdateDTO
+                {
+                    SystemSettings = new List<SystemSettingEditDTO>
+                    {
+                        new SystemSettingEditDTO { SystemSetting = SystemSettingEnum.LoginPasswordRequiresOptions, NumberValue = flags }
+                    }
+                }
+            });
+
+            var setting = ((SystemSettingEditViewModel)Open<ISystemSettingEditViewModel>("SystemSettingEditView")).Setting;
+
+            Assert.True(setting.LoginPasswordRequiresUppercase);
+            Assert.True(setting.LoginPasswordRequiresSpecial);
+            Assert.False(setting.LoginPasswordRequiresLowercase);
+            Assert.False(setting.LoginPasswordRequiresNumber);
+        }
+    }
+}
