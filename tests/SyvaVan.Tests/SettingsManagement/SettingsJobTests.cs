@@ -18,7 +18,9 @@ using SyvaVan.Common.Requests.StorageCabinet;
 using SyvaVan.Common.Requests.Washer;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.Responses.Report;
 using SyvaVan.Common.Responses.Washer;
+using SyvaVan.Common.TransferObjects.Report;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Washer;
@@ -79,11 +81,17 @@ namespace SyvaVan.Tests.SettingsArea
         }
 
         [Fact]
-        public void ThePackingMachinesAreSearched()
+        public void TheIapSettingsAreLoadedAndTheirPackingMachinesSearched()
         {
-            Open<IPackingMachineManagementViewModel>("PackingMachineManagementView", "?MachineType=VacuumPackMachine");
+            StandInServer.SetAnswer<GetSiteSettingsUpdateRequest>(new SiteSettingsUpdateResponse { Entity = new SiteSettingsUpdateDTO { Settings = new List<SettingDTO>() } });
+            StandInServer.SetAnswer<GetAllMainLabelsRequest>(new ReportListResponse { Entities = new List<ReportHeaderDTO>() });
 
-            Assert.NotNull(Sent<SearchPackingMachineRequest>().EntityFilter);
+            var settings = Open<IIAPSettingsEditViewModel>("IAPSettingsEditView");
+            Open<IPackingMachineManagementViewModel>("PackingMachineManagementView", "?MachineType=Vacuum");
+
+            Assert.Equal(SettingGroupEnum.IapSettings, Sent<GetSiteSettingsUpdateRequest>().GroupType);
+            Assert.Equal(PackingMachineTypeEnum.Vacuum, Sent<SearchPackingMachineRequest>().EntityFilter.PackingMachineType);
+            Assert.False(((IAPSettingsEditViewModel)settings).ManageVacuumPackingMachineCommand.CanExecute(null));
         }
 
         [Fact]
@@ -130,11 +138,12 @@ namespace SyvaVan.Tests.SettingsArea
         public void TheSiteWideSettingsAreLoaded()
         {
             StandInServer.SetAnswer<GetSiteSettingsUpdateRequest>(new SiteSettingsUpdateResponse { Entity = new SiteSettingsUpdateDTO { Settings = new List<SettingDTO>() } });
-            Open<ITransferSettingsEditViewModel>("TransferSettingsEditView");
+            StandInServer.SetAnswer<GetPackExpiryPeriodLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            Open<IGeneralSettingsEditViewModel>("GeneralSettingsEditView");
             Open<ILabelSettingManagementViewModel>("LabelSettingManagementView", region: "MainRegion");
             Open<ISLAShiftSettingManagementViewModel>("SLAShiftSettingManagementView", region: "MainRegion");
 
-            Assert.Equal(SettingGroupEnum.Transfer, Sent<GetSiteSettingsUpdateRequest>().GroupType);
+            Assert.Equal(SettingGroupEnum.GeneralSettings, Sent<GetSiteSettingsUpdateRequest>().GroupType);
             Assert.NotNull(Sent<SearchLabelSettingRequest>());
             Assert.NotNull(Sent<SearchComplianceShiftRequest>());
         }
