@@ -40,50 +40,65 @@ namespace SyvaVan.Tests.SettingsArea
         public SettingsJobTests()
         {
             Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => _scans.Add(r));
+            StandInServer.SetAnswer<GetSiteSettingsUpdateRequest>(new SiteSettingsUpdateResponse { Entity = new SiteSettingsUpdateDTO { Settings = new List<SettingDTO>() } });
+        }
+
+        private SettingGroupEnum[] SettingGroupsLoaded
+        {
+            get { return StandInServer.ReceivedRequests.OfType<GetSiteSettingsUpdateRequest>().Select(r => r.GroupType).ToArray(); }
         }
 
         [Fact]
-        public void TheWashersOfTheSiteAreSearchedAndListed()
+        public void TheWashersAndCartsOfTheSiteAreSearchedAndTheWashAreaSettingsLoaded()
         {
             var washer = new WasherHeaderDTO { Id = Guid.NewGuid(), Name = "W1", IsActive = true };
             StandInServer.SetAnswer<SearchWasherRequest>(new WasherSearchResponse { Entities = new List<WasherHeaderDTO> { washer }, TotalNumberOfRecords = 1 });
 
             var screen = Open<IWasherManagementViewModel>("WasherManagementView", region: "MainRegion");
+            Open<IWasherCartManagementViewModel>("WasherCartManagementView", region: "MainRegion");
+            Open<IWashAreaSettingsEditViewModel>("WashAreaSettingsEditView");
 
             Assert.Same(screen.Filter, Sent<SearchWasherRequest>().EntityFilter);
             Assert.Equal(new[] { washer }, screen.Results);
+            Assert.NotNull(Sent<SearchWasherCartRequest>().EntityFilter);
+            Assert.Equal(new[] { SettingGroupEnum.UserOptions }, SettingGroupsLoaded);
         }
 
         [Fact]
-        public void TheAutoclavesAndTheirTrolleysAreSearched()
+        public void TheAutoclavesAndTheirTrolleysAreSearchedAndTheAutoclaveSettingsLoaded()
         {
             Open<IAutoclaveManagementViewModel>("AutoclaveManagementView", region: "MainRegion");
             Open<IAutoclaveTrolleyManagementViewModel>("AutoclaveTrolleyManagementView", region: "MainRegion");
+            Open<IAutoclaveSettingsEditViewModel>("AutoclaveSettingsEditView");
 
             Assert.NotNull(Sent<SearchAutoclaveRequest>().EntityFilter);
             Assert.NotNull(Sent<SearchAutoclaveTrolleyRequest>().EntityFilter);
+            Assert.Equal(new[] { SettingGroupEnum.Autoclave }, SettingGroupsLoaded);
         }
 
         [Fact]
-        public void TheDespatchTrolleysAreSearched()
+        public void TheDespatchTrolleysAreSearchedAndTheDespatchSettingsLoaded()
         {
             Open<IDespatchTrolleyManagementViewModel>("DespatchTrolleyManagementView", region: "MainRegion");
+            Open<IDespatchSettingsEditViewModel>("DespatchSettingsEditView");
 
             Assert.NotNull(Sent<SearchTrolleyRequest>().EntityFilter);
+            Assert.Equal(new[] { SettingGroupEnum.Dispatch }, SettingGroupsLoaded);
         }
 
         [Fact]
-        public void TheStorageCabinetsAreSearched()
+        public void TheStorageCabinetsAreSearchedAndTheCabinetSettingsLoaded()
         {
             Open<IStorageCabinetManagementViewModel>("StorageCabinetManagementView", region: "MainRegion");
+            Open<IStorageCabinetSettingsEditViewModel>("StorageCabinetSettingsEditView");
 
             Assert.NotNull(Sent<SearchStorageCabinetRequest>().EntityFilter);
+            Assert.Equal(new[] { SettingGroupEnum.StorageCabinet }, SettingGroupsLoaded);
         }
 
         [Fact]
         public void TheIapSettingsAreLoadedAndTheirPackingMachinesSearched()
         {
-            StandInServer.SetAnswer<GetSiteSettingsUpdateRequest>(new SiteSettingsUpdateResponse { Entity = new SiteSettingsUpdateDTO { Settings = new List<SettingDTO>() } });
             StandInServer.SetAnswer<GetAllMainLabelsRequest>(new ReportListResponse { Entities = new List<ReportHeaderDTO>() });
 
             var settings = Open<IIAPSettingsEditViewModel>("IAPSettingsEditView");
@@ -137,7 +152,6 @@ namespace SyvaVan.Tests.SettingsArea
         [Fact]
         public void TheSiteWideSettingsAreLoaded()
         {
-            StandInServer.SetAnswer<GetSiteSettingsUpdateRequest>(new SiteSettingsUpdateResponse { Entity = new SiteSettingsUpdateDTO { Settings = new List<SettingDTO>() } });
             StandInServer.SetAnswer<GetPackExpiryPeriodLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
             Open<IGeneralSettingsEditViewModel>("GeneralSettingsEditView");
             Open<ILabelSettingManagementViewModel>("LabelSettingManagementView", region: "MainRegion");
@@ -149,11 +163,16 @@ namespace SyvaVan.Tests.SettingsArea
         }
 
         [Fact]
-        public void TheSitesAreSearched()
+        public void TheSitesTheirSettingsAndModuleLicencesAreLoaded()
         {
             Open<ISiteLocationManagementViewModel>("SiteLocationManagementView", region: "MainRegion");
+            Open<ISiteLocationSettingsViewModel>("SiteLocationSettingsView");
+            var site = Guid.NewGuid();
+            Open<ISiteLocationModuleManagementViewModel>("SiteLocationModuleManagementView", "?id=" + site + "&LabelName=Main");
 
             Assert.NotNull(Sent<SearchSiteLocationRequest>());
+            Assert.Equal(new[] { SettingGroupEnum.SiteNonScreen }, SettingGroupsLoaded);
+            Assert.Equal(site, Sent<SearchModuleLicencesRequest>().EntityFilter.SiteLocationId);
         }
 
         [Fact]
