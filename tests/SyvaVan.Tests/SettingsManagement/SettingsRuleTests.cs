@@ -116,5 +116,20 @@ namespace SyvaVan.Tests.SettingsArea
             Assert.False(setting.LoginPasswordRequiresLowercase);
             Assert.False(setting.LoginPasswordRequiresNumber);
         }
+
+        [Fact]
+        public void AGlnIsThePrefixAndTheZeroPaddedLocationWithTheCheckDigitTheServerAdds()
+        {
+            StandInServer.SetAnswer<GetTransferPointGLNRequest>(new TransferPointGLNResponse { IsSuccess = true, GLN = new CheckDigitDTO { ValueIncludingCheckDigit = "5012300000421" } });
+            var screen = (TransferPointAddEditViewModel)Parts.Get<ITransferPointAddEditViewModel>();
+            screen.Model = new TransferPointFullDTO { GLNPrefix = "50123", GLNLocation = "42" };
+
+            screen.GenerateGLNCommand.Execute(null);
+
+            Assert.Equal("501230000042", Sent<GetTransferPointGLNRequest>().GLN.ValueWithoutCheckDigit);
+            Assert.Equal("5012300000421", screen.GlobalLocationNumber);
+            screen.Model.GLNLocation = "12345678";
+            Assert.False(screen.CanGenerateGLN());
+        }
     }
 }
