@@ -7,6 +7,7 @@ using SyvaVan.Client.Modules.SettingsManagement.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -130,6 +131,41 @@ namespace SyvaVan.Tests.SettingsArea
             Assert.Equal("5012300000421", screen.GlobalLocationNumber);
             screen.Model.GLNLocation = "12345678";
             Assert.False(screen.CanGenerateGLN());
+        }
+
+        [Fact]
+        public void AGroupWithAssignedItemsShowsThemInAPopupSearchedByTheGroup()
+        {
+            var group = new TheatreItemGroupDTO { Id = Guid.NewGuid(), Description = "Trays", IsActive = true };
+            var screen = Open<ITheatreItemGroupManagementViewModel>("TheatreItemGroupManagementView", region: "MainRegion");
+            var items = Parts.AddView("TheatreItemGroupAssignedItemsView", Parts.Get<ITheatreItemGroupAssignedItemsViewModel>());
+            var show = ((TheatreItemGroupManagementViewModel)screen).ShowAssignedItemsCommand;
+
+            screen.SelectedResult = group;
+            Assert.False(show.CanExecute(null));
+            group.AssignedItems = 3;
+            screen.SelectedResult = null;
+            screen.SelectedResult = group;
+            show.Execute(null);
+
+            Assert.Equal(group.Id, Sent<SearchInventoryGridViewRequest>().EntityFilter.TheatreItemGroupId);
+            Assert.Contains(items, Parts.ViewsIn("PopupRegion"));
+        }
+
+        [Fact]
+        public void AScheduledTaskIsDeactivatedOnlyOnConfirmation()
+        {
+            var task = new ScheduledTaskDTO { Id = Guid.NewGuid(), IsActive = true };
+            var answers = new Queue<bool>(new[] { false, true });
+            Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(e => e.CallbackWithConfirmation(answers.Dequeue()));
+            var screen = Open<IScheduledTaskManagementViewModel>("ScheduledTaskManagementView", region: "MainRegion");
+            screen.SelectedResult = task;
+
+            screen.DeactivateCommand.Execute(null);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<RemoveScheduledTaskRequest>());
+            screen.DeactivateCommand.Execute(null);
+
+            Assert.Equal(task.Id, Sent<RemoveScheduledTaskRequest>().EntityId);
         }
     }
 }
