@@ -7,11 +7,14 @@ using SyvaVan.Client.Modules.SettingsManagement.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Requests.Despatch;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.Responses.Despatch;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
+using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVanServer;
 using Xunit;
 
@@ -166,6 +169,31 @@ namespace SyvaVan.Tests.SettingsArea
             screen.DeactivateCommand.Execute(null);
 
             Assert.Equal(task.Id, Sent<RemoveScheduledTaskRequest>().EntityId);
+        }
+
+        [Fact]
+        public void AnAvailableTrolleyIsSentForRepairWithAReasonAndLocationByAnOperatorWithTrolleySendRepair()
+        {
+            var trolley = new TrolleyHeaderDTO { Id = Guid.NewGuid(), IsActive = true, Status = TrackedEntityStatusEnum.DespatchTrolleyEmpty };
+            StandInServer.SetAnswer<GetTrolleyForRepairServiceSendRequest>(new TrolleyRepairServiceSendResponse { Entity = new DespatchTrolleySendToRepairServiceDTO() });
+            var screen = (DespatchTrolleyManagementViewModel)Open<IDespatchTrolleyManagementViewModel>("DespatchTrolleyManagementView", region: "MainRegion");
+            var send = (DespatchTrolleyRepairSendViewModel)Parts.AddView("DespatchTrolleyRepairSendView", Parts.Get<IDespatchTrolleyRepairSendViewModel>());
+
+            screen.SelectedResult = trolley;
+            Assert.False(screen.RepairCommand.CanExecute(null));
+            trolley.Status = TrackedEntityStatusEnum.Available;
+            screen.SelectedResult = null;
+            screen.SelectedResult = trolley;
+            screen.RepairCommand.Execute(null);
+            send.Save();
+            Assert.Empty(_scans);
+            send.Model.Reason = "Wheel broken";
+            send.Model.RepairServiceLocationId = Guid.NewGuid();
+            send.Save();
+
+            Assert.Equal(trolley.Id, Sent<GetTrolleyForRepairServiceSendRequest>().EntityId);
+            Assert.Equal(RepairServiceTypeEnum.Repair, send.Model.Type);
+            Assert.Equal(new[] { PermissionEnum.TrolleySendRepair }, Assert.Single(_scans).PermissionsRequired);
         }
     }
 }
