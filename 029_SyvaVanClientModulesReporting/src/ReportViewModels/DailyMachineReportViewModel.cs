@@ -52,11 +52,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // The machine type must be read before the base navigation runs, because the default
             // filter built there depends on it.
             _machineType = GetValueFromContext("MachineType");
-            base.OnNavigatedToView(navigationContext, callback);
-            // Gives "Daily Report for Autoclaves" or "Daily Report for Washers". The washer
-            // fallback in CreateDefaultFilter only changes _machineType after this title has
-            // already been built.
+            // Gives "Daily Report for Autoclaves" or "Daily Report for Washers". It is built before
+            // the base navigation runs the search, whose answer is bound with it; the washer
+            // fallback in CreateDefaultFilter only changes _machineType after this title is built.
             this.ReportCommonDataViewModel = new ReportCommonDataViewModel("Daily Report for " + _machineType + "s");
+            base.OnNavigatedToView(navigationContext, callback);
         }
 
         /// <summary>

@@ -28,7 +28,8 @@ namespace SyvaVan.Tests.Reporting
             typeof(DespatchIssueReportViewModel), typeof(DespatchIssueReportFilterViewModel),
             typeof(WashAreaReturnsByLocationReportViewModel), typeof(WashAreaReturnsPackReportFilterViewModel),
             typeof(BarcodeBookReportViewModel), typeof(PackBarcodeReportViewModel), typeof(BarcodeService),
-            typeof(StockModuleStockCostReportViewModel), typeof(StockModuleStockCostReportFilterViewModel));
+            typeof(StockModuleStockCostReportViewModel), typeof(StockModuleStockCostReportFilterViewModel),
+            typeof(DailyMachineReportViewModel));
 
         public void Dispose()
         {
@@ -113,6 +114,20 @@ namespace SyvaVan.Tests.Reporting
             Assert.Equal("8004123", pack.UniqueCode);
             Assert.NotEmpty(pack.BarcodeImage);
             Assert.Equal("Item Barcode Book By GIAI code", ((IEnumerable<ReportCommonDataViewModel>)_kit.Data(viewer, "ReportData")).Single().ReportTitle);
+        }
+
+        [Fact]
+        public void TheDailyMachineReportOpenedFromTheAutoclaveAreaSearchesAtOnceAndShowsOneRowAnItem()
+        {
+            var cycle = new ReportDailyMachineDTO { MachineName = "AC1", ContentList = new List<ReportDailyMachineContentDTO> { new ReportDailyMachineContentDTO(), new ReportDailyMachineContentDTO() } };
+            StandInServer.SetAnswer<SearchReportDailyMachineRequest>(new ReportDailyMachineResponse { Entities = new List<ReportDailyMachineDTO> { cycle } });
+
+            _kit.Kit.Open<IDailyMachineReportViewModel>("PopupRegion", "DailyMachineReportView", null, "?MachineType=Autoclave");
+
+            Assert.Equal(TrackedEntityTypeEnum.Autoklave, ScreenKit.Sent<SearchReportDailyMachineRequest>().Single().EntityFilter.MachineType);
+            var viewer = _kit.AssertShown("DailyMachineReport", "Machines", "ReportData");
+            Assert.Equal(2, ((System.Collections.IEnumerable)_kit.Data(viewer, "Machines")).Cast<object>().Count());
+            Assert.Equal("Daily Report for Autoclaves", ((IEnumerable<ReportCommonDataViewModel>)_kit.Data(viewer, "ReportData")).Single().ReportTitle);
         }
 
         [Fact]
