@@ -105,7 +105,7 @@ namespace Agatha.Common
                 throw new InvalidOperationException(string.Format("No response of type {0} was received.", typeof(TResponse)));
             }
 
-            return (TResponse)Activator.CreateInstance(typeof(TResponse));
+            return RequestSending.NewEmpty<TResponse>();
         }
     }
 }

@@ -3,6 +3,7 @@
 // the rest from the request processor, and turns an empty answer into the awaited response.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Agatha.Common.Caching;
 
 namespace Agatha.Common
@@ -73,7 +74,7 @@ namespace Agatha.Common
         {
             if (response == null)
             {
-                return (TResponse)Activator.CreateInstance(typeof(TResponse));
+                return NewEmpty<TResponse>();
             }
 
             TResponse typed = response as TResponse;
@@ -83,6 +84,21 @@ namespace Agatha.Common
             }
 
             return typed;
+        }
+
+        /// <summary>
+        /// A new empty response of the awaited type; where that type is abstract (a caller awaiting
+        /// a search response of some rows), of the one response class that answers with it.
+        /// </summary>
+        public static TResponse NewEmpty<TResponse>() where TResponse : Response
+        {
+            Type type = typeof(TResponse);
+            if (type.IsAbstract)
+            {
+                type = type.Assembly.GetTypes().Single(t => !t.IsAbstract && typeof(TResponse).IsAssignableFrom(t));
+            }
+
+            return (TResponse)Activator.CreateInstance(type);
         }
 
         private static EnableClientResponseCachingAttribute GetCaching(Request request)
