@@ -256,5 +256,33 @@ namespace SyvaVan.Tests.StorageCabinet
             Assert.Equal(new[] { PermissionEnum.StorageCabinetPackExtraProcess, PermissionEnum.ActiveStorageCabinets, PermissionEnum.StorageCabinetExtraProcess },
                          _scansAsked.Select(s => s.PermissionsRequired.Single()).ToArray());
         }
+
+        [Fact]
+        public void TheAreaTakesACabinetOutOfServiceOrBackOnlyBehindAnOperatorScan()
+        {
+            var area = (StorageCabinetAreaViewModel)_parts.Get<IStorageCabinetAreaViewModel>();
+
+            area.OutOfServiceCommand.Execute(null);
+            area.ReturnToServiceCommand.Execute(null);
+
+            Assert.Equal(new[] { PermissionEnum.StorageCabinetOutOfService, PermissionEnum.StorageCabinetReturnToService },
+                         _scansAsked.Select(s => s.PermissionsRequired.Single()).ToArray());
+            Assert.Empty(_parts.ViewsIn("PopupRegion"));
+        }
+
+        [Fact]
+        public void TheAlternativePriorityGridSwapsTheStandardGridForThePacksInTheArea()
+        {
+            var packsInArea = _parts.AddView("ModulePacksInAreaView");
+            var priorities = _parts.AddView("ModulePackPriorityView");
+            var area = (StorageCabinetAreaViewModel)_parts.Get<IStorageCabinetAreaViewModel>();
+
+            area.IsAlternativePriorityGrid = true;
+            area.IsAlternativePriorityGrid = false;
+
+            Assert.Single(packsInArea.NavigatedTo);
+            Assert.Single(priorities.NavigatedTo);
+            Assert.Equal(PriorityGridDisplayTypeEnum.None, _parts.Authorization.PriorityGridDisplayType);
+        }
     }
 }

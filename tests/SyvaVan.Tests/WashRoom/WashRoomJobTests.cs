@@ -6,6 +6,8 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.WashRoom.Events;
 using SyvaVan.Client.Modules.WashRoom.Services;
+using SyvaVan.Client.Modules.Washer.Events;
+using SyvaVan.Client.Modules.Washer.ViewModels;
 using SyvaVan.Client.Modules.WashRoom.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
@@ -41,7 +43,7 @@ namespace SyvaVan.Tests.WashRoom
             typeof(MenuItemViewModel), typeof(WashAreaViewModel), typeof(CommonViewModel), typeof(WashersViewModel),
             typeof(WasherLoadUnloadService), typeof(WasherCartsViewModel), typeof(WasherCartLoadUnloadService),
             typeof(WasherOutOfServiceViewModel), typeof(SelectWasherViewModel), typeof(WasherExtraProcessViewModel),
-            typeof(CreateWorkOrderViewModel), typeof(LookupsDataService)
+            typeof(CreateWorkOrderViewModel), typeof(LookupsDataService), typeof(ArrivalConfirmPacksViewModel), typeof(ReturnConfirmPacksViewModel)
         };
 
         private readonly ClientParts _parts;
@@ -364,6 +366,93 @@ namespace SyvaVan.Tests.WashRoom
             Assert.Equal("P100", Sent<GetPackForWorkOrderRequest>().Single().ScanRequest.ScannedCode);
             Assert.Empty(Sent<SaveWorkOrderRequest>());
             Assert.False(screen.IsValid);
+        }
+
+        /// <summary>
+        /// The area's other shortcuts: locate and today's report open without an operator; returns,
+        /// ward returns, cycle and trolley admin, the active boards, inspection and the pack
+        /// searches each ask first for an operator holding its permission.
+        /// </summary>
+        [Fact]
+        public void TheAreaShortcutsLocateAndReportWithoutAScanAndAskForOperatorsForTheRest()
+        {
+            SiteSettings.Answer(SettingEnum.WashAreaReturnsAllowed, SettingEnum.WashAreaWardReturnsAllowed, SettingEnum.WashAreaMachinesTodayAllowed);
+            var quickFind = _parts.AddView("QuickFindView");
+            var report = _parts.AddView("DailyMachineReportView");
+            var area = (WashAreaViewModel)_parts.Get<IWashAreaViewModel>();
+
+            foreach (var command in new[]
+            {
+                area.LocateCommand, area.TodayReportCommand, area.ReturnsCommand, area.ReturnsWithLocationCommand, area.EditCycleNumbersCommand,
+                area.ResetCycleCommand, area.CycleHistoryCommand, area.ResetTrolleyCommand, area.ActiveWashersCommand, area.ActiveWasherCartCommand,
+                area.InspectionCommand, area.PackExtraProcessCommand, area.PackExternalDeconSendCommand, area.PackExternalDeconReturnCommand, area.BuildPackCommand
+            })
+            {
+                command.Execute(null);
+            }
+
+            Assert.Single(quickFind.NavigatedTo);
+            Assert.Equal("Washer", report.NavigatedTo.Single().Parameters["MachineType"]);
+            Assert.Equal(new[]
+            {
+                PermissionEnum.WasherOperator, PermissionEnum.WardReturnOperator, PermissionEnum.FunctionAdmin, PermissionEnum.WasherCycleFunctionAdmin,
+                PermissionEnum.WasherCycleHistoryViewer, PermissionEnum.TrolleyResetFunctionAdmin, PermissionEnum.WasherFunctionAdmin,
+                PermissionEnum.WasherCartFunctionAdmin, PermissionEnum.WasherInspectionFunctionAdmin, PermissionEnum.PackExtraProcessFunctionAdmin,
+                PermissionEnum.SterileSendToExternalDeconRecord, PermissionEnum.SterileSendToExternalDeconRecord, PermissionEnum.SterileSendToExternalDeconRecord
+            }, _scansAsked.Select(s => s.PermissionsRequired.Single()).ToArray());
+        }
+
+        [Fact]
+        public void TheAlternativePriorityGridSwapsTheStandardGridForThePacksInTheArea()
+        {
+            var packsInArea = _parts.AddView("ModulePacksInAreaView");
+            var priorities = _parts.AddView("ModulePackPriorityView");
+            var area = (WashAreaViewModel)_parts.Get<IWashAreaViewModel>();
+
+            area.IsAlternativePriorityGrid = true;
+            area.IsAlternativePriorityGrid = false;
+
+            Assert.Single(packsInArea.NavigatedTo);
+            Assert.Single(priorities.NavigatedTo);
+            Assert.Equal(PriorityGridDisplayTypeEnum.None, _parts.Authorization.PriorityGridDisplayType);
+        }
+
+        /// <summary>
+        /// Packs added by invoice or trolley at arrival or returns are shown for confirming: going
+        /// back hands nothing back to the screen that asked, receiving hands back the result.
+        /// </summary>
+        [Fact]
+        public void PacksAddedByInvoiceOrTrolleyAreConfirmedBackToArrivalOrReturns()
+        {
+            var arrivals = new List<WashAreaArrivalBulkPackAddResultDTO>();
+            var returns = new List<ReturnPackResultListDTO>();
+            _parts.Events.GetEvent<ArrivalConfirmPacksEvent>().Subscribe(a => arrivals.Add(a));
+            _parts.Events.GetEvent<ReturnConfirmPacksEvent>().Subscribe(r => returns.Add(r));
+            var arrival = (ArrivalConfirmPacksViewModel)_parts.AddView("ArrivalConfirmPacksView", _parts.Get<IArrivalConfirmPacksViewModel>());
+            var returnScreen = (ReturnConfirmPacksViewModel)_parts.AddView("ReturnConfirmPacksView", _parts.Get<IReturnConfirmPacksViewModel>());
+            var returned = new ReturnPackResultListDTO
+            {
+                Type = "Trolley", PacksWithQuantity = new List<ReturnPackResultDTO> { new ReturnPackResultDTO { Status = ScanStatusEnum.Success } },
+                FailedPacks = new List<PackBasicInfoDTO> { new PackBasicInfoDTO() }
+            };
+
+            _parts.Regions.Regions["PopupRegion"].Context = new WashAreaArrivalBulkPackAddResultDTO
+            {
+                Type = "Invoice", PacksWithScanStatus = new List<ScanPackWashAreaArrivalDTO> { new ScanPackWashAreaArrivalDTO { Status = ScanStatusEnum.Fail } }
+            };
+            _parts.Navigate("PopupRegion", "ArrivalConfirmPacksView");
+            Assert.Equal("Confirm Delivery Of Items By Invoice", arrival.Title);
+            Assert.False(arrival.ShowReceiveAllButton);
+            arrival.GoBackCommand.Execute(null);
+
+            _parts.Regions.Regions["PopupRegion"].Context = returned;
+            _parts.Navigate("PopupRegion", "ReturnConfirmPacksView");
+            Assert.Equal(2, returnScreen.Packs.Count);
+            Assert.True(returnScreen.ShowReceiveAllButton);
+            returnScreen.ReceiveCommand.Execute();
+
+            Assert.Null(arrivals.Single());
+            Assert.Same(returned, returns.Single());
         }
     }
 }
