@@ -43,7 +43,8 @@ namespace SyvaVan.Tests.WashRoom
             typeof(MenuItemViewModel), typeof(WashAreaViewModel), typeof(CommonViewModel), typeof(WashersViewModel),
             typeof(WasherLoadUnloadService), typeof(WasherCartsViewModel), typeof(WasherCartLoadUnloadService),
             typeof(WasherOutOfServiceViewModel), typeof(SelectWasherViewModel), typeof(WasherExtraProcessViewModel),
-            typeof(CreateWorkOrderViewModel), typeof(LookupsDataService), typeof(ArrivalConfirmPacksViewModel), typeof(ReturnConfirmPacksViewModel)
+            typeof(CreateWorkOrderViewModel), typeof(LookupsDataService), typeof(ArrivalConfirmPacksViewModel), typeof(ReturnConfirmPacksViewModel),
+            typeof(SyvaVan.Client.Modules.ViewManagement.ViewModels.WasherNoteManagementViewModel)
         };
 
         private readonly ClientParts _parts;
@@ -348,6 +349,24 @@ namespace SyvaVan.Tests.WashRoom
 
             Assert.Equal("In use", _notices.Single().Content);
             Assert.Equal(_washer.Id, Sent<UnlockWasherRequest>().Single().WasherId);
+        }
+
+        [Fact]
+        public void WasherNotesManagedFromTheExtraProcessAreReloadedOnReturnWithoutReloadingTheWasher()
+        {
+            AnswerLookups();
+            StandInServer.SetAnswer<LockWasherRequest>(new LockUnlockResponse { IsSuccess = true });
+            StandInServer.SetAnswer<GetWasherExtraProcessRequest>(new WasherExtraProcessResponse { Entity = new WasherExtraProcessDTO { IsStart = true } });
+            var screen = (WasherExtraProcessViewModel)_parts.AddView("WasherExtraProcessView", _parts.Get<IWasherExtraProcessViewModel>());
+            var notes = (SyvaVan.Client.Infrastructure.ViewModels.NavigationAwareViewModel)_parts.AddView("WasherNoteManagementView", _parts.Get<SyvaVan.Client.Modules.ViewManagement.ViewModels.IWasherNoteManagementViewModel>());
+            _parts.Navigate("PopupRegion", "WasherExtraProcessView?id=" + _washer.Id);
+            var loaded = Sent<GetAllMachineNotesByTypeRequest>().Count;
+
+            screen.ManageNotesCommand.Execute(null);
+            notes.GoBackCommand.Execute(null);
+
+            Assert.Equal(loaded + 1, Sent<GetAllMachineNotesByTypeRequest>().Count);
+            Assert.Single(Sent<GetWasherExtraProcessRequest>());
         }
 
         [Fact]
