@@ -354,6 +354,9 @@ namespace SyvaVan.Tests.WashRoom
         [Fact]
         public void WasherNotesManagedFromTheExtraProcessAreReloadedOnReturnWithoutReloadingTheWasher()
         {
+            // The shell's popup region shows its popups together: the extra process stays open.
+            _parts.Regions.Regions.Remove("PopupRegion");
+            _parts.Regions.Regions.Add(new Microsoft.Practices.Prism.Regions.AllActiveRegion { Name = "PopupRegion" });
             AnswerLookups();
             StandInServer.SetAnswer<LockWasherRequest>(new LockUnlockResponse { IsSuccess = true });
             StandInServer.SetAnswer<GetWasherExtraProcessRequest>(new WasherExtraProcessResponse { Entity = new WasherExtraProcessDTO { IsStart = true } });
@@ -367,6 +370,7 @@ namespace SyvaVan.Tests.WashRoom
 
             Assert.Equal(loaded + 1, Sent<GetAllMachineNotesByTypeRequest>().Count);
             Assert.Single(Sent<GetWasherExtraProcessRequest>());
+            Assert.Empty(Sent<UnlockWasherRequest>());
         }
 
         [Fact]

@@ -86,6 +86,27 @@ namespace SyvaVan.Tests.WashRoom
         }
 
         [Fact]
+        public void APrintoutAddedFromTheUnloadIsKeptAsTheCycleImage()
+        {
+            // The shell's popup region shows its popups together, so the unload stays open under
+            // the media popup.
+            _parts.Regions.Regions.Remove("PopupRegion");
+            _parts.Regions.Regions.Add(new Microsoft.Practices.Prism.Regions.AllActiveRegion { Name = "PopupRegion" });
+            StandInServer.SetAnswer<LockWasherRequest>(new LockUnlockResponse { IsSuccess = true });
+            StandInServer.SetAnswer<GetWasherLoadRequest>(new WasherLoadResponse { Entity = Load() });
+            var media = _parts.AddView("MediaAddFileView");
+            var screen = (WasherUnloadViewModel)_parts.AddView("WasherUnloadView", _parts.Get<IWasherUnloadViewModel>());
+            _parts.Navigate("PopupRegion", "WasherUnloadView?id=" + _washerId);
+
+            screen.AddPrintoutImageCommand.Execute(null);
+            _parts.Events.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<SyvaVan.Common.TransferObjects.Admin.MediaFileDTO>>().Publish(new SyvaVan.Common.TransferObjects.Admin.MediaFileDTO { FileName = "cycle.pdf" });
+
+            Assert.Equal("CycleWasher", media.NavigatedTo.Single().Parameters["FromFunction"]);
+            Assert.Empty(Sent<UnlockWasherRequest>());
+            Assert.Equal("cycle.pdf", screen.Model.CycleImage.FileName);
+        }
+
+        [Fact]
         public void AWasherLockedElsewhereIsNotUnloadedAndTheUserIsTold()
         {
             StandInServer.SetAnswer<LockWasherRequest>(new LockUnlockResponse { IsSuccess = false, FailureReason = "Locked by W. Smith" });
