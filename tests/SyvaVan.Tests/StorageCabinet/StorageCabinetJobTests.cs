@@ -258,6 +258,44 @@ namespace SyvaVan.Tests.StorageCabinet
         }
 
         [Fact]
+        public void ACancelledOutOfServiceChoiceClosesThePopupAndTheBoardReloads()
+        {
+            OpenBoard(_cabinet);
+            _parts.Navigate("StorageCabinetTopDisplayRegion", "StorageCabinetView");
+            StandInServer.SetAnswer<GetAllEmptyStorageCabinetsRequest>(new StorageCabinetListResponse { Entities = new List<StorageCabinetHeaderDTO> { _cabinet } });
+            var screen = (StorageCabinetOutOfServiceViewModel)_parts.AddView("StorageCabinetOutOfServiceView", _parts.Get<IStorageCabinetOutOfServiceViewModel>());
+            _parts.Navigate("PopupRegion", "StorageCabinetOutOfServiceView?Process=OutOfService");
+            var loads = Sent<GetAllStorageCabinetRequest>().Count;
+
+            screen.CancelSelectedCommand.Execute(null);
+
+            Assert.Equal(loads + 1, Sent<GetAllStorageCabinetRequest>().Count);
+            Assert.Empty(_parts.Regions.Regions["PopupRegion"].ActiveViews);
+            Assert.Empty(Sent<OutOfServiceRequest>());
+        }
+
+        [Fact]
+        public void CabinetNotesManagedFromTheExtraProcessAreReloadedOnReturn()
+        {
+            AnswerLookups();
+            StandInServer.SetAnswer<LockStorageCabinetRequest>(new LockUnlockResponse { IsSuccess = true });
+            StandInServer.SetAnswer<GetStorageCabinetExtraProcessRequest>(new StorageCabinetExtraProcessResponse { Entity = new StorageCabinetExtraProcessDTO { IsStart = true } });
+            _parts.Regions.Regions.Remove("PopupRegion");
+            _parts.Regions.Regions.Add(new Microsoft.Practices.Prism.Regions.AllActiveRegion { Name = "PopupRegion" });
+            var notes = _parts.AddView("StorageCabinetNoteManagementView");
+            var screen = (StorageCabinetExtraProcessViewModel)_parts.AddView("StorageCabinetExtraProcessView", _parts.Get<IStorageCabinetExtraProcessViewModel>());
+            _parts.Navigate("PopupRegion", "StorageCabinetExtraProcessView?id=" + _cabinet.Id);
+            var loaded = Sent<GetAllMachineNotesByTypeRequest>().Count;
+
+            screen.ManageNotesCommand.Execute(null);
+            screen.OnNavigatedBackToView(null);
+
+            Assert.Single(notes.NavigatedTo);
+            Assert.Equal(loaded + 1, Sent<GetAllMachineNotesByTypeRequest>().Count);
+            Assert.Empty(Sent<UnlockStorageCabinetRequest>());
+        }
+
+        [Fact]
         public void TheAreaTakesACabinetOutOfServiceOrBackOnlyBehindAnOperatorScan()
         {
             var area = (StorageCabinetAreaViewModel)_parts.Get<IStorageCabinetAreaViewModel>();
