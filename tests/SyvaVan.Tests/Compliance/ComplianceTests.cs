@@ -34,7 +34,7 @@ namespace SyvaVan.Tests.Compliance
         public ComplianceTests()
         {
             StandInServer.Reset();
-            _parts = new ClientParts(new[] { typeof(ComplianceFilterViewModel), typeof(LookupsDataService) }, "PopupRegion");
+            _parts = new ClientParts(new[] { typeof(ComplianceFilterViewModel), typeof(LookupsDataService), typeof(MenuItemViewModel) }, "PopupRegion", "MainRegion");
             _parts.Get<ISettingsService>().ClearSettingsCache();
             var pageSize = new SystemSettingDTO { SystemSetting = SystemSettingEnum.MinimumRecordsPerPage, Value = "25" };
             StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = new List<SettingDTO>(), SystemSettings = new List<SystemSettingDTO> { pageSize } } });
@@ -59,6 +59,19 @@ namespace SyvaVan.Tests.Compliance
         private static string SavedFilter
         {
             get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SyvaVan") + "\\SLAFilterData.xml"; }
+        }
+
+        [Fact]
+        public void WithoutALicenceTheMenuEntryDoesNotOpenTheBoard()
+        {
+            var board = _parts.AddView("ComplianceView");
+            ShowNotificationEventArgs told = null;
+            _parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => told = n);
+
+            ((MenuItemViewModel)_parts.Get<IMenuItemViewModel>()).ShowComplianceCommand.Execute(null);
+
+            Assert.Empty(board.NavigatedTo);
+            Assert.Equal("Module Not Licensed", told.Title);
         }
 
         [Fact]

@@ -9,13 +9,17 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.InventoryManagement.Services;
 using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.Responses.Report;
+using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Report;
@@ -36,7 +40,7 @@ namespace SyvaVan.Tests.InventoryScreens
 
         public ContentsAndBulkTests()
             : base(typeof(PackSectionGroupFilterViewModel), typeof(AddEditPackItemViewModel), typeof(AddStockViewModel), typeof(ReplacePackDescriptionViewModel),
-                   typeof(PackItemBatchAddViewModel))
+                   typeof(PackItemBatchAddViewModel), typeof(FilterInventoryViewModel))
         {
             Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(q => _questions.Add(q));
             Parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => _notices.Add(n));
@@ -63,6 +67,41 @@ namespace SyvaVan.Tests.InventoryScreens
             screen.OKCommand.Execute(null);
 
             Assert.Equal(new[] { knees.Id, hips.Id }, published.PackSectionGroups);
+            Assert.True(published.HasFilterChanged);
+        }
+
+        [Fact]
+        public void TheItemFilterOpensOnTheGridsFilterAndPublishesItWithEmptyPickListsLeftOpen()
+        {
+            var screen = (FilterInventoryViewModel)Screen<IFilterInventoryViewModel>("FilterInventoryView");
+            var setAnswer = typeof(StandInServer).GetMethod("SetAnswer", new[] { typeof(CustomResponse) });
+            foreach (var lookup in typeof(GetLookupListRequest).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(GetLookupListRequest))))
+            {
+                setAnswer.MakeGenericMethod(lookup).Invoke(null, new object[] { new LookupListResponse { Entities = new List<LookupHeaderDTO>() } });
+            }
+            var none = new ForeignKeyItem[0];
+            StandInServer.SetAnswer<GetAllSiteLocationRequest>(new SiteLocationListResponse { Entities = none });
+            StandInServer.SetAnswer<GetAllProcessingSiteLocationRequest>(new SiteLocationListResponse { Entities = none });
+            StandInServer.SetAnswer<GetAllTransferPointRequest>(new TransferPointListResponse { Entities = none });
+            StandInServer.SetAnswer<GetAllTheatreItemGroupRequest>(new TheatreItemGroupListResponse { Entities = none });
+            StandInServer.SetAnswer<GetAllSupplierRequest>(new SupplierListResponse { Entities = none });
+            StandInServer.SetAnswer<GetTrackingStatusAreaRequest>(new TrackingStatusAreaListResponse { Entities = new TrackingStatusAreaDTO[0] });
+            var zimmer = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Zimmer" };
+            var aesculap = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Aesculap" };
+            StandInServer.SetAnswer<GetPackManufacturerLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { zimmer, aesculap } });
+            PackFilterDTO published = null;
+            Parts.Events.GetEvent<CompositePresentationEvent<PackFilterDTO>>().Subscribe(f => published = f);
+            Parts.Regions.Regions["PopupRegion"].Context = new PackFilterDTO { Description = "Ortho", SpecialityIds = new List<Guid>(), PackDetailIds = new List<Guid> { Guid.NewGuid() } };
+            Parts.Navigate("PopupRegion", "FilterInventoryView");
+
+            Assert.Equal("Ortho", screen.Filter.Description);
+            Assert.Equal(new[] { aesculap, zimmer }, screen.PackManufacturers);
+
+            screen.SearchCommand.Execute(null);
+
+            Assert.Same(screen.Filter, published);
+            Assert.Null(published.SpecialityIds);
+            Assert.Null(published.PackDetailIds);
             Assert.True(published.HasFilterChanged);
         }
 
