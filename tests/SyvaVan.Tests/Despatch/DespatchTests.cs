@@ -12,15 +12,18 @@ using SyvaVan.Client.Modules.Despatch.ViewModels;
 using SyvaVan.Client.Modules.Printing.DataServices;
 using SyvaVan.Client.Modules.Printing.Services;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Despatch;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Requests.Logistics;
+using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Despatch;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.Responses.Logistics;
 using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVan.Common.TransferObjects.Inventory;
@@ -52,7 +55,7 @@ namespace SyvaVan.Tests.DespatchJobs
                 typeof(EmbeddedPrintService), typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService),
                 typeof(PackAlertService), typeof(LookupsDataService), typeof(CommonViewModel), typeof(DespatchStoreLocationDescriptionValidator),
                 typeof(MenuItemViewModel), typeof(DespatchViewModel), typeof(DespatchMainViewModel),
-                typeof(DespatchTransferLocationViewModel), typeof(DespatchSelectRouteViewModel), typeof(DespatchSelectVehicleViewModel), typeof(DespatchPacksInAreaViewModel),
+                typeof(DespatchTransferLocationViewModel), typeof(DespatchSelectCostCentreViewModel), typeof(DespatchSelectRouteViewModel), typeof(DespatchSelectVehicleViewModel), typeof(DespatchPacksInAreaViewModel),
                 typeof(DespatchStoreManagementViewModel), typeof(DespatchStoreAddEditViewModel), typeof(DespatchPrintSettingsEditViewModel),
                 typeof(DespatchReprintViewModel), typeof(FilterInvoiceViewModel)
             }, "MainRegion", "PopupRegion", "DespatchMainDisplayRegion", "DespatchPriorityDisplayRegion", "DespatchPrioritySummaryDisplayRegion");
@@ -188,6 +191,26 @@ namespace SyvaVan.Tests.DespatchJobs
             Assert.Equal("Access Denied", Assert.Single(_notices).Title);
             Assert.Empty(StandInServer.ReceivedRequests.OfType<GetTrolleyScanRequest>());
             Assert.Empty(load.NavigatedTo);
+        }
+
+        [Fact]
+        public void TheChosenCostCentreOpensTheIssueForIt()
+        {
+            var ward = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Ward B" };
+            StandInServer.SetAnswer<GetTransferPointCostCentreByDefaultLocationLookupListRequest>(new LookupListResponse
+            {
+                Entities = new List<LookupHeaderDTO> { new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Ward C" }, ward }
+            });
+            var issue = _parts.AddView("DespatchIssuePackView");
+            var select = (DespatchSelectCostCentreViewModel)Open<IDespatchSelectCostCentreViewModel>("DespatchSelectCostCentreView");
+            Assert.Equal(ward.Id, select.CostCentreId);
+
+            select.OKCommand.Execute(null);
+
+            var opened = Assert.Single(issue.NavigatedTo).Parameters;
+            Assert.Equal("CostCentre", opened["SelectionType"]);
+            Assert.Equal("Ward B", opened["CCName"]);
+            Assert.Equal(ward.Id.ToString(), opened["id"]);
         }
 
         [Fact]

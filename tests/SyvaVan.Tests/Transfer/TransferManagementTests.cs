@@ -170,6 +170,20 @@ namespace SyvaVan.Tests.Transfer
         }
 
         [Fact]
+        public void ThePacksInTheSSDAreListedAndListedAgainWhenTheRefreshIsRestarted()
+        {
+            var pack = new SSDPackHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchTransferSSDPackRequest>(new TransferSSDPackSearchResponse { Entities = new List<SSDPackHeaderDTO> { pack }, TotalNumberOfRecords = 1 });
+            var packs = _kit.Open<ITransferItemsInSSDViewModel>("PopupRegion", "TransferItemsInSSDView");
+            Assert.Single(ScreenKit.Sent<SearchTransferSSDPackRequest>());
+            Assert.Same(pack, packs.Results.Single());
+
+            _kit.Parts.Events.GetEvent<RefreshTimerControlEvent>().Publish(RefreshTimerControlEnum.Start);
+
+            Assert.Equal(2, ScreenKit.Sent<SearchTransferSSDPackRequest>().Length);
+        }
+
+        [Fact]
         public void AReprintIsFoundByFilterAndOpensThePrintOptionsForTheChosenTransfer()
         {
             var note = new TransferReprintDTO { Id = Guid.NewGuid(), UniqueCode = "TRF1" };
