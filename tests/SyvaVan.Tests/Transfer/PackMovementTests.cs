@@ -38,7 +38,7 @@ namespace SyvaVan.Tests.Transfer
         {
             _kit = new ScreenKit(new[]
             {
-                typeof(TransferReceivePackTrolleyViewModel), typeof(ConfirmDeliveryNoteReceiveViewModel), typeof(LookupsDataService),
+                typeof(TransferReceivePackTrolleyViewModel), typeof(ConfirmDeliveryNoteReceiveViewModel), typeof(ConfirmDeliveryNoteForwardViewModel), typeof(LookupsDataService),
                 typeof(SelectTransferPointViewModel),
                 typeof(TransferPrintViewModel), typeof(TransferPrintService), typeof(DirectPrintService), typeof(LocalReportDataService),
                 typeof(EmbeddedPrintService), typeof(EmbeddedPrintDisplayService), typeof(BarcodeService)
@@ -134,6 +134,34 @@ namespace SyvaVan.Tests.Transfer
             Assert.Empty(note.Packs);
             Assert.False(note.ShowReceiveAllButton);
             Assert.False(received);
+        }
+
+        [Fact]
+        public void ADeliveryNotesValidPacksAreForwardedFromThisWorkstationsTransferPoint()
+        {
+            var valid = new ScanPackTransferTransferDTO { Status = ScanStatusEnum.Success, Pack = new PackTrackingTransferTransferDTO { UniqueCode = "PK1" } };
+            StandInServer.SetAnswer<GetPacksForTransferTransferByInvoiceRequest>(new TransferTransferScannedInvoiceResponse
+            {
+                IsSuccess = true,
+                Results = new ScanPackTransferTransferListDTO { ReferenceCode = "DN8", PacksToAdd = new List<ScanPackTransferTransferDTO> { valid }, FailedPacks = new List<PackBasicInfoDTO> { new PackBasicInfoDTO { UniqueCode = "PK3" } } }
+            });
+            // The workstation's transfer point, which the login gives the workstation (no one is signed in).
+            _kit.Parts.Get<IAuthorizationService>().WorkstationTransferPointId = Workstation.TransferPointId;
+            ScanPackTransferTransferListDTO forwarded = null;
+            _kit.Parts.Events.GetEvent<DeliveryNoteTransferSelectionEvent>().Subscribe(r => forwarded = r);
+
+            var note = (ConfirmDeliveryNoteForwardViewModel)_kit.Open<IConfirmDeliveryNoteForwardViewModel>("PopupRegion", "ConfirmDeliveryNoteForwardView", Workstation, "?Notes=DN8");
+
+            var sent = ScreenKit.Sent<GetPacksForTransferTransferByInvoiceRequest>().Single();
+            Assert.Equal("DN8", sent.ReferenceCode);
+            Assert.Equal(Workstation.TransferPointId, sent.WorkstationTransferPointId);
+            Assert.Equal(2, note.Packs.Count);
+            Assert.True(note.ShowReceiveButton);
+
+            note.ReceiveCommand.Execute(null);
+
+            Assert.Same(valid, forwarded.PacksToAdd.Single());
+            Assert.Equal("DN8", forwarded.ReferenceCode);
         }
 
         [Fact]
