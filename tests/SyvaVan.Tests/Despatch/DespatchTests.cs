@@ -326,5 +326,20 @@ namespace SyvaVan.Tests.DespatchJobs
             Assert.Same(invoice, reprint.Results.Single());
             Assert.False(reprint.PrintDespatchCommand.CanExecute(null));
         }
+        [Fact]
+        public void TheChosenInvoicesAreFetchedByReferenceAndEachSentToPrint()
+        {
+            var invoice = new DespatchInvoiceHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "INV9" };
+            var full = new DespatchInvoiceDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<GetDespatchInvoicesByInvoiceNumbersRequest>(new DespatchIssueListResponse { InvoicePrints = new List<DespatchInvoiceDTO> { full } });
+            var reprint = (DespatchReprintViewModel)Open<IDespatchReprintViewModel>("DespatchReprintView");
+            reprint.SelectedResult = invoice;
+            reprint.SetSelectedResults(new[] { invoice });
+
+            reprint.PrintDespatchCommand.Execute(null);
+
+            Assert.Equal(new[] { "INV9" }, Sent<GetDespatchInvoicesByInvoiceNumbersRequest>().InvoiceReferences);
+            Assert.Equal(full.Id, Sent<GetDespatchPrintServiceRequest>().EntityId);
+        }
     }
 }
