@@ -22,6 +22,7 @@ using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Despatch;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.Responses.Logistics;
+using SyvaVan.Common.Responses.Report;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
@@ -29,6 +30,7 @@ using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Logistics;
 using SyvaVan.Common.TransferObjects.Logistics.Schedule;
+using SyvaVan.Common.TransferObjects.Report;
 using SyvaVan.Tests.Infrastructure;
 using SyvaVanServer;
 using Xunit;
@@ -293,6 +295,23 @@ namespace SyvaVan.Tests.DespatchJobs
             Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveDespatchStoreLocationRequest>());
             Assert.Equal(new[] { PermissionEnum.Despatch_AddDespatchStoreLocation }, Assert.Single(_scans).PermissionsRequired);
             Assert.NotNull(store);
+        }
+
+        [Fact]
+        public void TheStoreLocationsBarcodeBookIsPrintedByName()
+        {
+            StandInServer.SetAnswer<SearchDespatchStoreLocationRequest>(new DespatchStoreLocationSearchResponse { Entities = new List<DespatchStoreLocationHeaderDTO> { new DespatchStoreLocationHeaderDTO { Id = Guid.NewGuid() } }, TotalNumberOfRecords = 1 });
+            StandInServer.SetAnswer<SearchDespatchStoreLocationBarcodeRequest>(new BarcodeBookSearchResponse { Entities = new List<ReportBarcodeDTO> { new ReportBarcodeDTO() } });
+            var book = _parts.AddView("BarcodeBookReportView");
+            var store = (DespatchStoreManagementViewModel)Open<IDespatchStoreManagementViewModel>("DespatchStoreManagementView");
+
+            store.PrintBarcodeNameCommand.Execute(null);
+
+            Assert.Same(store.Filter, Sent<SearchDespatchStoreLocationBarcodeRequest>().EntityFilter);
+            Assert.Single(book.NavigatedTo);
+            var model = (ReportBarcodeBookDTO)_parts.Regions.Regions["PopupRegion"].Context;
+            Assert.Equal("Description", model.OrderBy);
+            Assert.Single(model.Barcodes);
         }
 
         [Fact]
