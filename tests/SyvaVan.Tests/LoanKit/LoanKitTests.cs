@@ -196,6 +196,21 @@ namespace SyvaVan.Tests.LoanKit
         }
 
         [Fact]
+        public void ASetWithAPackOpensTheImageAndDocumentAssistForThatPack()
+        {
+            var set = new LoanKitPackDTO { Id = Guid.NewGuid() };
+            var assist = _kit.Parts.AddView("ImageDocumentAssistView");
+            var edit = OpenOrder(new LoanKitFullDTO { Id = Guid.NewGuid(), Status = LoanKitStatusEnum.Pending, Packs = new List<LoanKitPackDTO> { set } });
+            edit.SelectedSet = set;
+            Assert.False(edit.ImageAndDocAssistCommand.CanExecute(null));
+
+            set.PackId = Guid.NewGuid();
+            edit.ImageAndDocAssistCommand.Execute(null);
+
+            Assert.Equal(set.PackId.ToString(), assist.NavigatedTo.Single().Parameters["id"]);
+        }
+
+        [Fact]
         public void ANewOrderIsCheckedBeforeItsSaveAwaitsTheOperatorScan()
         {
             var add = (LoanKitOrderAddViewModel)_kit.Open<ILoanKitOrderAddViewModel>("PopupRegion", "LoanKitOrderAddView");
