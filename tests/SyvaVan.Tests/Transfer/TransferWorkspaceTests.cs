@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
@@ -111,6 +112,22 @@ namespace SyvaVan.Tests.Transfer
             Assert.Single(filterView.NavigatedTo);
             Assert.Same(Main.Filter, _kit.Parts.Regions.Regions["PopupRegion"].Context);
             Assert.Null(Main.Filter.QuickFind);
+        }
+
+        [Fact]
+        public void AReceiptClearsTheFilterAndListsTheReceivedPacksAgain()
+        {
+            OpenWorkspace();
+            Main.QuickFindFilter = "PK9";
+            Main.QuickFindFilterCommand.Execute(null);
+            var searches = ScreenKit.Sent<SearchOffsiteReceivedRequest>().Length;
+
+            _kit.Parts.Events.GetEvent<CompositePresentationEvent<TransferReceiveDTO>>().Publish(new TransferReceiveDTO());
+
+            var sent = ScreenKit.Sent<SearchOffsiteReceivedRequest>();
+            Assert.True(sent.Length > searches);
+            Assert.True(sent.Last().EntityFilter.IsDefaultFilter);
+            Assert.Equal(string.Empty, sent.Last().EntityFilter.QuickFind);
         }
 
         [Fact]
