@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
+using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.LoanKit.Models;
@@ -323,6 +324,19 @@ namespace SyvaVan.Tests.LoanKit
             Assert.Equal(orderId, ScreenKit.Sent<SearchLoanKitHistoryRequest>().Single().EntityFilter.LoanKitId);
             Assert.Equal("LK1", screen.UniqueCode);
             Assert.Equal("Hip set", screen.Description);
+        }
+
+        [Fact]
+        public void EndingTheSessionFinishesTheOperatorsProcess()
+        {
+            var orders = OpenOrders();
+            var finished = 0;
+            _kit.Parts.Events.GetEvent<OperatorProcessCompleteEvent>().Subscribe(o => finished++);
+
+            orders.SessionEndCommand.Execute(null);
+
+            Assert.Equal(1, finished);
+            Assert.False(orders.IsSessionUser);
         }
 
         [Fact]
