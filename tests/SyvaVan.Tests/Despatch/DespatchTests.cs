@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Despatch.CustomValidation;
 using SyvaVan.Client.Modules.Despatch.Services;
@@ -57,7 +59,7 @@ namespace SyvaVan.Tests.DespatchJobs
                 typeof(EmbeddedPrintService), typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService),
                 typeof(PackAlertService), typeof(LookupsDataService), typeof(CommonViewModel), typeof(DespatchStoreLocationDescriptionValidator),
                 typeof(MenuItemViewModel), typeof(DespatchViewModel), typeof(DespatchMainViewModel),
-                typeof(DespatchTransferLocationViewModel), typeof(DespatchSelectCostCentreViewModel), typeof(DespatchSelectRouteViewModel), typeof(DespatchSelectVehicleViewModel), typeof(DespatchPacksInAreaViewModel),
+                typeof(DespatchTransferLocationViewModel), typeof(DespatchSelectCostCentreViewModel), typeof(DespatchSelectRouteViewModel), typeof(DespatchSelectVehicleViewModel), typeof(DespatchPacksInAreaViewModel), typeof(DespatchPacksInAreaFilterViewModel),
                 typeof(DespatchStoreManagementViewModel), typeof(DespatchStoreAddEditViewModel), typeof(DespatchPrintSettingsEditViewModel),
                 typeof(DespatchReprintViewModel), typeof(FilterInvoiceViewModel)
             }, "MainRegion", "PopupRegion", "DespatchMainDisplayRegion", "DespatchPriorityDisplayRegion", "DespatchPrioritySummaryDisplayRegion");
@@ -279,6 +281,37 @@ namespace SyvaVan.Tests.DespatchJobs
             Assert.Single(StandInServer.ReceivedRequests.OfType<SearchPacksInDespatchAreaRequest>());
             Assert.Single(filterView.NavigatedTo);
             Assert.False(packs.AddPackToStoreLocationCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void ThePacksInAreaFilterSendsBackTheStoreLocationsPicked()
+        {
+            var bay = new ForeignKeyItem(Guid.NewGuid(), "Bay 1", true);
+            StandInServer.SetAnswer<GetPackSpecialityLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetCombinedPackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetAllTransferLocationsByDefaultSiteRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetAllDespatchStoreLocationListRequest>(new DespatchStoreLocationFKListResponse { Entities = new List<ForeignKeyItem> { bay } });
+            _parts.Get<ISettingsService>().ClearSettingsCache();
+            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = new List<SettingDTO>(),
+                SystemSettings = new List<SystemSettingDTO> { new SystemSettingDTO { SystemSetting = SystemSettingEnum.ClientPageSize, Value = "50" } } } });
+            PacksInAreaFilterDTO sent = null;
+            _parts.Events.GetEvent<CompositePresentationEvent<PacksInAreaFilterDTO>>().Subscribe(f => sent = f);
+            var filter = (DespatchPacksInAreaFilterViewModel)Open<IDespatchPacksInAreaFilterViewModel>("DespatchPacksInAreaFilterView");
+            ((InteractionRequest<Confirmation>)filter.SelectedItemRequest).Raised += (s, e) =>
+            {
+                var pick = (Confirmation)e.Context;
+                ((List<SelectedItemViewModel>)pick.Content).Single().IsSelected = true;
+                pick.Confirmed = true;
+                e.Callback();
+            };
+
+            filter.SelectStoreLocationCommand.Execute(null);
+            filter.SearchCommand.Execute(null);
+
+            Assert.True(filter.IsStoreLocationSelected);
+            Assert.Equal(new[] { bay.Id }, sent.DespatchStoreLocationIds);
+            Assert.True(sent.HasFilterChanged);
+            Assert.Equal(50, sent.PageSize);
         }
 
         [Fact]
