@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Transfer.Services;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
@@ -34,7 +35,7 @@ namespace SyvaVan.Tests.Transfer
         {
             _kit = new ScreenKit(new[]
             {
-                typeof(TransferViewModel), typeof(TransferMainViewModel), typeof(TransferDataService),
+                typeof(TransferViewModel), typeof(TransferMainViewModel), typeof(TransferFilterViewModel), typeof(TransferDataService),
                 typeof(LookupsDataService), typeof(CommonViewModel), typeof(MenuItemViewModel)
             }, "MainRegion", "TransferMainDisplayRegion", "PopupRegion");
             StandInServer.SetAnswer<GetTransferWorkstationRequest>(new TransferWorkstationResponse
@@ -128,6 +129,34 @@ namespace SyvaVan.Tests.Transfer
             Assert.True(sent.Length > searches);
             Assert.True(sent.Last().EntityFilter.IsDefaultFilter);
             Assert.Equal(string.Empty, sent.Last().EntityFilter.QuickFind);
+        }
+
+        [Fact]
+        public void TheFilterPopupListsThePacksOfThePrioritiesPickedAndASortAloneIsNoFilter()
+        {
+            _kit.Settings(system: new Dictionary<SystemSettingEnum, string> { { SystemSettingEnum.MinimumRecordsPerPage, "25" } });
+            OpenWorkspace();
+            var filter = (TransferFilterViewModel)_kit.Parts.AddView("TransferFilterView", _kit.Parts.Get<ITransferFilterViewModel>());
+            Main.FilterCommand.Execute(null);
+
+            filter.GridDisplaySortOrder = DisplayOrderEnum.Code;
+            filter.SearchCommand.Execute(null);
+            var sorted = ScreenKit.Sent<SearchOffsiteReceivedRequest>().Last().EntityFilter;
+            Assert.Equal(DisplayOrderEnum.Code, sorted.GridDisplaySortOrder);
+            Assert.True(sorted.IsDefaultFilter);
+
+            ((InteractionRequest<Confirmation>)filter.SelectedItemRequest).Raised += (s, e) =>
+            {
+                var pick = (Confirmation)e.Context;
+                ((List<SelectedItemViewModel>)pick.Content).Single(i => i.Name == "Urgent").IsSelected = true;
+                pick.Confirmed = true;
+                e.Callback();
+            };
+            filter.SelectPriorityCommand.Execute(null);
+            filter.SearchCommand.Execute(null);
+            var picked = ScreenKit.Sent<SearchOffsiteReceivedRequest>().Last().EntityFilter;
+            Assert.Equal(PackPriorityEnum.Urgent, picked.PriorityList.Single());
+            Assert.False(picked.IsDefaultFilter);
         }
 
         [Fact]
