@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Despatch.CustomValidation;
 using SyvaVan.Client.Modules.Despatch.Services;
@@ -12,20 +14,25 @@ using SyvaVan.Client.Modules.Despatch.ViewModels;
 using SyvaVan.Client.Modules.Printing.DataServices;
 using SyvaVan.Client.Modules.Printing.Services;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Despatch;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Requests.Logistics;
+using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Despatch;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.Responses.Logistics;
+using SyvaVan.Common.Responses.Report;
 using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Logistics;
 using SyvaVan.Common.TransferObjects.Logistics.Schedule;
+using SyvaVan.Common.TransferObjects.Report;
 using SyvaVan.Tests.Infrastructure;
 using SyvaVanServer;
 using Xunit;
@@ -52,7 +59,7 @@ namespace SyvaVan.Tests.DespatchJobs
                 typeof(EmbeddedPrintService), typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService),
                 typeof(PackAlertService), typeof(LookupsDataService), typeof(CommonViewModel), typeof(DespatchStoreLocationDescriptionValidator),
                 typeof(MenuItemViewModel), typeof(DespatchViewModel), typeof(DespatchMainViewModel),
-                typeof(DespatchTransferLocationViewModel), typeof(DespatchSelectRouteViewModel), typeof(DespatchSelectVehicleViewModel), typeof(DespatchPacksInAreaViewModel),
+                typeof(DespatchTransferLocationViewModel), typeof(DespatchSelectCostCentreViewModel), typeof(DespatchSelectRouteViewModel), typeof(DespatchSelectVehicleViewModel), typeof(DespatchPacksInAreaViewModel), typeof(DespatchPacksInAreaFilterViewModel),
                 typeof(DespatchStoreManagementViewModel), typeof(DespatchStoreAddEditViewModel), typeof(DespatchPrintSettingsEditViewModel),
                 typeof(DespatchReprintViewModel), typeof(FilterInvoiceViewModel)
             }, "MainRegion", "PopupRegion", "DespatchMainDisplayRegion", "DespatchPriorityDisplayRegion", "DespatchPrioritySummaryDisplayRegion");
@@ -191,6 +198,26 @@ namespace SyvaVan.Tests.DespatchJobs
         }
 
         [Fact]
+        public void TheChosenCostCentreOpensTheIssueForIt()
+        {
+            var ward = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Ward B" };
+            StandInServer.SetAnswer<GetTransferPointCostCentreByDefaultLocationLookupListRequest>(new LookupListResponse
+            {
+                Entities = new List<LookupHeaderDTO> { new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Ward C" }, ward }
+            });
+            var issue = _parts.AddView("DespatchIssuePackView");
+            var select = (DespatchSelectCostCentreViewModel)Open<IDespatchSelectCostCentreViewModel>("DespatchSelectCostCentreView");
+            Assert.Equal(ward.Id, select.CostCentreId);
+
+            select.OKCommand.Execute(null);
+
+            var opened = Assert.Single(issue.NavigatedTo).Parameters;
+            Assert.Equal("CostCentre", opened["SelectionType"]);
+            Assert.Equal("Ward B", opened["CCName"]);
+            Assert.Equal(ward.Id.ToString(), opened["id"]);
+        }
+
+        [Fact]
         public void TransferSendsTheScannedPackForTheChosenLocation()
         {
             var point = Guid.NewGuid();
@@ -257,6 +284,37 @@ namespace SyvaVan.Tests.DespatchJobs
         }
 
         [Fact]
+        public void ThePacksInAreaFilterSendsBackTheStoreLocationsPicked()
+        {
+            var bay = new ForeignKeyItem(Guid.NewGuid(), "Bay 1", true);
+            StandInServer.SetAnswer<GetPackSpecialityLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetCombinedPackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetAllTransferLocationsByDefaultSiteRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetAllDespatchStoreLocationListRequest>(new DespatchStoreLocationFKListResponse { Entities = new List<ForeignKeyItem> { bay } });
+            _parts.Get<ISettingsService>().ClearSettingsCache();
+            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = new List<SettingDTO>(),
+                SystemSettings = new List<SystemSettingDTO> { new SystemSettingDTO { SystemSetting = SystemSettingEnum.ClientPageSize, Value = "50" } } } });
+            PacksInAreaFilterDTO sent = null;
+            _parts.Events.GetEvent<CompositePresentationEvent<PacksInAreaFilterDTO>>().Subscribe(f => sent = f);
+            var filter = (DespatchPacksInAreaFilterViewModel)Open<IDespatchPacksInAreaFilterViewModel>("DespatchPacksInAreaFilterView");
+            ((InteractionRequest<Confirmation>)filter.SelectedItemRequest).Raised += (s, e) =>
+            {
+                var pick = (Confirmation)e.Context;
+                ((List<SelectedItemViewModel>)pick.Content).Single().IsSelected = true;
+                pick.Confirmed = true;
+                e.Callback();
+            };
+
+            filter.SelectStoreLocationCommand.Execute(null);
+            filter.SearchCommand.Execute(null);
+
+            Assert.True(filter.IsStoreLocationSelected);
+            Assert.Equal(new[] { bay.Id }, sent.DespatchStoreLocationIds);
+            Assert.True(sent.HasFilterChanged);
+            Assert.Equal(50, sent.PageSize);
+        }
+
+        [Fact]
         public void StoreLocationsAreSearchedAndANewOneIsSavedForTheSite()
         {
             var store = (DespatchStoreManagementViewModel)Open<IDespatchStoreManagementViewModel>("DespatchStoreManagementView");
@@ -270,6 +328,23 @@ namespace SyvaVan.Tests.DespatchJobs
             Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveDespatchStoreLocationRequest>());
             Assert.Equal(new[] { PermissionEnum.Despatch_AddDespatchStoreLocation }, Assert.Single(_scans).PermissionsRequired);
             Assert.NotNull(store);
+        }
+
+        [Fact]
+        public void TheStoreLocationsBarcodeBookIsPrintedByName()
+        {
+            StandInServer.SetAnswer<SearchDespatchStoreLocationRequest>(new DespatchStoreLocationSearchResponse { Entities = new List<DespatchStoreLocationHeaderDTO> { new DespatchStoreLocationHeaderDTO { Id = Guid.NewGuid() } }, TotalNumberOfRecords = 1 });
+            StandInServer.SetAnswer<SearchDespatchStoreLocationBarcodeRequest>(new BarcodeBookSearchResponse { Entities = new List<ReportBarcodeDTO> { new ReportBarcodeDTO() } });
+            var book = _parts.AddView("BarcodeBookReportView");
+            var store = (DespatchStoreManagementViewModel)Open<IDespatchStoreManagementViewModel>("DespatchStoreManagementView");
+
+            store.PrintBarcodeNameCommand.Execute(null);
+
+            Assert.Same(store.Filter, Sent<SearchDespatchStoreLocationBarcodeRequest>().EntityFilter);
+            Assert.Single(book.NavigatedTo);
+            var model = (ReportBarcodeBookDTO)_parts.Regions.Regions["PopupRegion"].Context;
+            Assert.Equal("Description", model.OrderBy);
+            Assert.Single(model.Barcodes);
         }
 
         [Fact]
@@ -302,6 +377,21 @@ namespace SyvaVan.Tests.DespatchJobs
             Assert.Equal("INV9", Sent<SearchInvoiceRequest>().EntityFilter.UniqueCode);
             Assert.Same(invoice, reprint.Results.Single());
             Assert.False(reprint.PrintDespatchCommand.CanExecute(null));
+        }
+        [Fact]
+        public void TheChosenInvoicesAreFetchedByReferenceAndEachSentToPrint()
+        {
+            var invoice = new DespatchInvoiceHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "INV9" };
+            var full = new DespatchInvoiceDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<GetDespatchInvoicesByInvoiceNumbersRequest>(new DespatchIssueListResponse { InvoicePrints = new List<DespatchInvoiceDTO> { full } });
+            var reprint = (DespatchReprintViewModel)Open<IDespatchReprintViewModel>("DespatchReprintView");
+            reprint.SelectedResult = invoice;
+            reprint.SetSelectedResults(new[] { invoice });
+
+            reprint.PrintDespatchCommand.Execute(null);
+
+            Assert.Equal(new[] { "INV9" }, Sent<GetDespatchInvoicesByInvoiceNumbersRequest>().InvoiceReferences);
+            Assert.Equal(full.Id, Sent<GetDespatchPrintServiceRequest>().EntityId);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
+using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.LoanKit.Models;
@@ -196,6 +197,21 @@ namespace SyvaVan.Tests.LoanKit
         }
 
         [Fact]
+        public void ASetWithAPackOpensTheImageAndDocumentAssistForThatPack()
+        {
+            var set = new LoanKitPackDTO { Id = Guid.NewGuid() };
+            var assist = _kit.Parts.AddView("ImageDocumentAssistView");
+            var edit = OpenOrder(new LoanKitFullDTO { Id = Guid.NewGuid(), Status = LoanKitStatusEnum.Pending, Packs = new List<LoanKitPackDTO> { set } });
+            edit.SelectedSet = set;
+            Assert.False(edit.ImageAndDocAssistCommand.CanExecute(null));
+
+            set.PackId = Guid.NewGuid();
+            edit.ImageAndDocAssistCommand.Execute(null);
+
+            Assert.Equal(set.PackId.ToString(), assist.NavigatedTo.Single().Parameters["id"]);
+        }
+
+        [Fact]
         public void ANewOrderIsCheckedBeforeItsSaveAwaitsTheOperatorScan()
         {
             var add = (LoanKitOrderAddViewModel)_kit.Open<ILoanKitOrderAddViewModel>("PopupRegion", "LoanKitOrderAddView");
@@ -308,6 +324,19 @@ namespace SyvaVan.Tests.LoanKit
             Assert.Equal(orderId, ScreenKit.Sent<SearchLoanKitHistoryRequest>().Single().EntityFilter.LoanKitId);
             Assert.Equal("LK1", screen.UniqueCode);
             Assert.Equal("Hip set", screen.Description);
+        }
+
+        [Fact]
+        public void EndingTheSessionFinishesTheOperatorsProcess()
+        {
+            var orders = OpenOrders();
+            var finished = 0;
+            _kit.Parts.Events.GetEvent<OperatorProcessCompleteEvent>().Subscribe(o => finished++);
+
+            orders.SessionEndCommand.Execute(null);
+
+            Assert.Equal(1, finished);
+            Assert.False(orders.IsSessionUser);
         }
 
         [Fact]
