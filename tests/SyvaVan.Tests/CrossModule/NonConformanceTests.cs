@@ -9,8 +9,11 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
@@ -85,6 +88,36 @@ namespace SyvaVan.Tests.CrossModuleModule
 
             Assert.Equal("Damaged", active.NCReasonList.Single().Description);
             Assert.Null(CrossModuleJobs.Sent<SearchNonConformancePackRequest>().EntityFilter.UniqueCode);
+        }
+
+        [Fact]
+        public void APackOpenedForANonConformanceIsScannedAtItsLotAndAScannedReasonIsTakenButSavingNeedsAnOperator()
+        {
+            _jobs.Parts.Authorization.OnModuleLoaded(ModuleEnum.WashRoom);
+            var pack = new PackHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "TRAY1", Lot = 5 };
+            var reason = new NonConformanceReasonHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "DAM" };
+            StandInServer.SetAnswer<ScanPackForNonConformanceRequest>(new NonConformanceScannedPackResponse { ScanPackResult = new ScanPackNonConformDTO { Status = ScanStatusEnum.Success, Pack = pack } });
+            StandInServer.SetAnswer<ScanReasonForNonConformanceRequest>(new ScannedNonConformanceReasonResponse { ScanReasonResult = new ScanNonConformanceReasonResultDTO { Status = ScanStatusEnum.Success, NonConformanceReason = reason } });
+            StandInServer.SetAnswer<GetNonConformanceModuleReasonRequest>(new NonConformanceReasonListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetNCRootCauseLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetNCActionStatusLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetNCPatientImpactLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetNCReportIssueToLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetAllOperatorRequest>(new OperatorListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetAllOperatorContactEmailRequest>(new OperatorContactEmailListResponse { Entities = new List<ContactEmailDTO>() });
+
+            var screen = (NonConformanceAddViewModel)_jobs.Open<INonConformanceAddViewModel>("NonConformanceAddView", new UriQuery { { "UniqueCode", "tray1" }, { "LotNumber", "3" } });
+            screen.ReasonCode = "dam";
+            screen.DoReasonScan.Execute(null);
+
+            var scan = StandInServer.ReceivedRequests.OfType<ScanPackForNonConformanceRequest>().Last();
+            Assert.Equal("TRAY1", scan.ScannedCode);
+            Assert.Equal(ModuleEnum.WashRoom, scan.Module);
+            Assert.Equal(pack.Id, screen.Model.PackId);
+            Assert.Equal(3, screen.Lot);
+            Assert.Equal("DAM", CrossModuleJobs.Sent<ScanReasonForNonConformanceRequest>().ScannedCode);
+            Assert.Equal(reason.Id, screen.Model.NonConformanceReasonId);
+            Assert.False(screen.SaveCommand.CanExecute());
         }
     }
 }
