@@ -674,6 +674,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             Title = "Item Priority";
 
+            // The base navigation makes a new default model, so it runs before the priority type
+            // and module are set on the model.
+            base.OnNavigatedToView(navigationContext, callback);
+
             #region Validate and Prepare Context
 
             // The model must be recreated before PriorityType and Module are set on it, and the
@@ -711,8 +715,6 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 // With no id in the context, Guid.Empty is requested.
                 GetPackDetails(id.GetValueOrDefault(), true);
             }
-
-            base.OnNavigatedToView(navigationContext, callback);
 
             #endregion
         }

@@ -5,8 +5,11 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVanServer;
 using Xunit;
@@ -21,7 +24,7 @@ namespace SyvaVan.Tests.CrossModuleModule
     {
         private static readonly Type Search = typeof(IPackPrioritySearchResultViewModel).Assembly.GetType("SyvaVan.Client.Modules.CrossModule.ViewModels.PackPrioritySearchResultViewModel");
 
-        private readonly CrossModuleJobs _jobs = new CrossModuleJobs(typeof(CommonViewModel), Search);
+        private readonly CrossModuleJobs _jobs = new CrossModuleJobs(typeof(CommonViewModel), Search, typeof(PackPriorityAddViewModel));
 
         private readonly PackHeaderDTO _first = new PackHeaderDTO { Id = Guid.NewGuid(), PackId = Guid.NewGuid(), UniqueCode = "TRAY1" };
 
@@ -114,6 +117,24 @@ namespace SyvaVan.Tests.CrossModuleModule
         {
             Find("Permanent");
             Assert.StartsWith("The search of 'TRAY' could not find", (string)_jobs.Notices.Single().Content);
+        }
+
+        [Fact]
+        public void ThePriorityOpensOnTheChosenPackRequestedByItsTransferPointAndSavingNeedsAnOperatorWhoMayLogPriorities()
+        {
+            _jobs.Parts.Authorization.OnModuleLoaded(ModuleEnum.Despatch);
+            var east = new ForeignKeyItem(Guid.NewGuid(), "East", true);
+            StandInServer.SetAnswer<GetAllTransferPointRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem> { east } });
+            StandInServer.SetAnswer<GetPackCoreDetailRequest>(new PackCoreDetailResponse { Entity = new PackCoreDetailDTO { PackId = _first.PackId, UniqueCode = "TRAY1", DefaultTransferPoint = east } });
+
+            var screen = (PackPriorityAddViewModel)_jobs.Open<IPackPriorityAddViewModel>("PackPriorityAddView", new UriQuery { { "PriorityType", "Temporary" }, { "id", _first.Id.ToString() } });
+
+            Assert.Equal(_first.Id, CrossModuleJobs.Sent<GetPackCoreDetailRequest>().EntityId);
+            Assert.Equal("TRAY1", screen.PacksToAdd.Single().UniqueCode);
+            Assert.Equal(east.Id, screen.TransferPointId);
+            Assert.Equal(PackPriorityEnum.Temporary, screen.Model.PriorityType);
+            Assert.Equal(ModuleEnum.Despatch, screen.Model.Module);
+            Assert.False(screen.SaveCommand.CanExecute());
         }
     }
 }
