@@ -20,7 +20,7 @@ namespace SyvaVan.Tests.CrossModuleModule
         private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
         {
             typeof(CommonViewModel), typeof(PackDecontaminationSearchResultViewModel), typeof(PackDecontaminationViewModel),
-            typeof(AdHocDecontaminationViewModel), typeof(PackDecontaminationActiveViewModel)
+            typeof(AdHocDecontaminationViewModel), typeof(PackDecontaminationActiveViewModel), typeof(PackDecontaminationMultiAddViewModel)
         }).ToArray());
 
         public void Dispose()
@@ -102,6 +102,30 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Null(filter.TransferPointIds);
             Assert.False(active.ViewItemCommand.CanExecute(null));
             Assert.False(active.ReprintCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void AMultiPackCertificateTakesEachValidScannedPackOnceAndCertifiesOnlyWithPacks()
+        {
+            _jobs.Parts.Authorization.OnModuleLoaded(ModuleEnum.WashRoom);
+            var pack = new PackValidationDTO { Id = Guid.NewGuid(), UniqueCode = "TRAY1", IsValid = true };
+            StandInServer.SetAnswer<ValidatePackForDecontaminationRequest>(new PackDecontaminationValidationResponse { PackValidation = pack });
+            StandInServer.SetAnswer<GetPackForDecontaminationRequest>(new PackDecontaminationResponse { Entity = new PackDecontaminationDTO { PackId = pack.Id, UniqueCode = "TRAY1" } });
+            var screen = (PackDecontaminationMultiAddViewModel)_jobs.Open<IPackDecontaminationMultiAddViewModel>("PackDecontaminationMultiAddView");
+            Assert.False(screen.CreateCertificateCommand.CanExecute(null));
+
+            screen.ScannedCode = "TRAY1";
+            screen.DoScan.Execute(null);
+            screen.ScannedCode = "TRAY1";
+            screen.DoScan.Execute(null);
+
+            var sent = StandInServer.ReceivedRequests.OfType<ValidatePackForDecontaminationRequest>().First();
+            Assert.Equal("TRAY1", sent.PackReference);
+            Assert.Equal(ModuleEnum.WashRoom, sent.RequestingModule);
+            Assert.Equal(pack.Id, CrossModuleJobs.Sent<GetPackForDecontaminationRequest>().EntityId);
+            Assert.Equal("TRAY1", screen.PacksToAdd.Single().UniqueCode);
+            Assert.Contains("already been added", _jobs.Notices.Single().Content.ToString());
+            Assert.True(screen.CreateCertificateCommand.CanExecute(null));
         }
     }
 }
