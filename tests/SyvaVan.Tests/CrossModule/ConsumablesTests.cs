@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Events;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Common.Enums;
@@ -26,7 +27,7 @@ namespace SyvaVan.Tests.CrossModuleModule
 
         private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
         {
-            typeof(CommonViewModel), StockSearch, typeof(StockManagePickListViewModel), typeof(StockIssuePickListViewModel), typeof(ScanPickListLookUpViewModel), typeof(StockProducePickListViewModel)
+            typeof(CommonViewModel), StockSearch, typeof(StockManagePickListViewModel), typeof(StockIssuePickListViewModel), typeof(ScanPickListLookUpViewModel), typeof(StockProducePickListViewModel), typeof(PickListStockAddViewModel)
         }).ToArray());
 
         public void Dispose()
@@ -239,6 +240,34 @@ namespace SyvaVan.Tests.CrossModuleModule
 
             Assert.Equal("Stock Quantity", _jobs.Notices.Single().Title);
             Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveStockPickListRequest>());
+        }
+
+        [Fact]
+        public void StockAddedToAPickListIsScannedTakenFromAStoreOfTheIssueAreaAndHandedBackAsOneUnit()
+        {
+            var area = Guid.NewGuid();
+            var store = Guid.NewGuid();
+            var stock = new StockItemHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "STK1" };
+            StandInServer.SetAnswer<GetScannedStockItemRequest>(new ScannedStockItemResponse { ScanStockItemResult = new ScanStockItemResultDTO { Status = ScanStatusEnum.Ok, StockItem = stock } });
+            StandInServer.SetAnswer<SearchReceiveStockRequest>(new ReceiveStockSearchResponse { Entities = new List<ReceiveStockHeaderDTO> { new ReceiveStockHeaderDTO { StoreLocationId = store, StoreLocation = "Shelf A" } } });
+            IssueStockDTO added = null;
+            _jobs.Parts.Events.GetEvent<CompositePresentationEvent<IssueStockDTO>>().Subscribe(s => added = s);
+            var screen = (PickListStockAddViewModel)_jobs.Open<IPickListStockAddViewModel>("PickListStockAddView", new UriQuery { { "id", area.ToString() } });
+
+            screen.ScannedCode = "STK1";
+            screen.StockItemScanCommand.Execute(null);
+            Assert.False(screen.SaveIssueStockCommand.CanExecute(null));
+            screen.SelectedStoreLocationId = store;
+            screen.SaveIssueStockCommand.Execute(null);
+
+            Assert.Equal("STK1", CrossModuleJobs.Sent<GetScannedStockItemRequest>().ScannedCode);
+            var filter = CrossModuleJobs.Sent<SearchReceiveStockRequest>().EntityFilter;
+            Assert.Equal(stock.Id, filter.StockId);
+            Assert.Equal(area, filter.StockAreaLocationId);
+            Assert.Equal(stock.Id, added.StockId);
+            var line = added.StoreLocations.Single();
+            Assert.Equal(store, line.StoreLocationId);
+            Assert.Equal(1, line.IssueQuantity);
         }
     }
 }
