@@ -30,7 +30,7 @@ namespace SyvaVan.Tests.CrossModuleModule
 
         private readonly CrossModuleScreens _screens = new CrossModuleScreens(
             typeof(ScanPackLookUpViewModel), typeof(ScanTrolleyLookUpViewModel), typeof(ScanStockSupplierLookUpViewModel), typeof(QuickScanViewModel), HeaderSearch,
-            typeof(ScanStockLookUpViewModel), typeof(ScanStoreLocationLookUpViewModel));
+            typeof(ScanStockLookUpViewModel), typeof(ScanStoreLocationLookUpViewModel), typeof(ScanStockItemLookUpViewModel), typeof(ScanStockManufacturerLookUpViewModel));
 
         private readonly List<object> _chosen = new List<object>();
 
@@ -238,6 +238,46 @@ namespace SyvaVan.Tests.CrossModuleModule
 
             Assert.Equal(location.Id, chosen.StoreLocationId);
             Assert.Equal("A-01-02", chosen.StoreLocation);
+        }
+
+        [Fact]
+        public void AStockItemIsLookedUpAtTheCallersStockAreaForThatVisitOnlyAndItsCodeHandedBack()
+        {
+            var area = Guid.NewGuid();
+            StandInServer.SetAnswer<SearchStockItemLookupRequest>(new StockItemSearchResponse { Entities = new List<StockItemHeaderDTO> { new StockItemHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "STK1" } } });
+            Chosen<StockItemLookupDTO>();
+            var callers = new StockItemLookupFilterDTO { AreaLocationId = area };
+            var picker = (ScanStockItemLookUpViewModel)_screens.Open<IScanStockItemLookUpViewModel>("ScanStockItemLookUpView", null, callers);
+            Assert.True(picker.ShowIncludeUnavailableStock);
+
+            picker.SearchText = "ST";
+            picker.LocateRecordCommand.Execute(null);
+            picker.SelectedResult = picker.Results.Single();
+            picker.ScanStockItemCommand.Execute(null);
+
+            var sent = CrossModuleScreens.Sent<SearchStockItemLookupRequest>();
+            Assert.Equal("ST", sent.EntityFilter.SearchText);
+            Assert.Equal(area, sent.ContextStockSiteId);
+            Assert.Equal("STK1", ((StockItemLookupDTO)_chosen.Single()).UniqueCode);
+            Assert.Null(callers.AreaLocationId);
+        }
+
+        [Fact]
+        public void AChosenManufacturerIsHandedBackAndACancelHandsBackNothing()
+        {
+            var maker = new StockManufacturerHeaderDTO { Id = Guid.NewGuid() };
+            StandInServer.SetAnswer<SearchStockManufactureLookupRequest>(new StockManufacturerSearchResponse { Entities = new List<StockManufacturerHeaderDTO> { maker } });
+            Chosen<StockManufacturerHeaderDTO>();
+            var picker = (ScanStockManufacturerLookUpViewModel)_screens.Open<IScanStockManufacturerLookUpViewModel>("ScanStockManufacturerLookUpView");
+
+            picker.SearchText = "Acme";
+            picker.LocateRecordCommand.Execute(null);
+            picker.SelectedResult = picker.Results.Single();
+            picker.ScanStockManufacturerCommand.Execute(null);
+            picker.CancelCommand.Execute(null);
+
+            Assert.Equal("Acme", StandInServer.ReceivedRequests.OfType<SearchStockManufactureLookupRequest>().Last().EntityFilter.SearchText);
+            Assert.Equal(new object[] { maker, null }, _chosen);
         }
     }
 }
