@@ -236,6 +236,12 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             Model = new PackExtraProcessDTO();
         }
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _lookupDataService.GetAllPackExtraProcessActions(callback, false), PopulateExtraProcessActions);
+        }
+
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
             Title = "Item Extra Process";

@@ -342,7 +342,7 @@ namespace SyvaVan.Tests.CrossModuleModule
     public sealed class PackFailAndDeconTests : IDisposable
     {
         private readonly CrossModuleScreens _screens = new CrossModuleScreens(
-            typeof(NonConformanceBulkPackFailViewModel), typeof(ExternalDeconSendViewModel), typeof(ExternalDeconReturnViewModel));
+            typeof(NonConformanceBulkPackFailViewModel), typeof(ExternalDeconSendViewModel), typeof(ExternalDeconReturnViewModel), typeof(PackExtraProcessViewModel));
 
         public PackFailAndDeconTests()
         {
@@ -491,6 +491,26 @@ namespace SyvaVan.Tests.CrossModuleModule
             screen.SaveCommand.Execute();
 
             Assert.Equal(new[] { PermissionEnum.ManageDecon }, CrossModuleScreens.Permissions(_screens.Scans.Single()));
+        }
+
+        [Fact]
+        public void AnExtraProcessLoadsThePackOffersTheActionsWithTheDefaultChosenAndNeedsAnOperatorWhoMayEditIt()
+        {
+            var packId = Guid.NewGuid();
+            var rinse = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Rinse", IsDefault = true };
+            StandInServer.SetAnswer<GetPackForExtraProcessRequest>(new PackExtraProcessResponse { Entity = new PackExtraProcessDTO { PackId = packId, UniqueCode = "TRAY0001" } });
+            StandInServer.SetAnswer<GetPackExtraProcessActionListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Dry" }, rinse } });
+
+            var screen = (PackExtraProcessViewModel)_screens.Open<IPackExtraProcessViewModel>("PackExtraProcessView", new UriQuery { { "id", packId.ToString() } });
+
+            Assert.Equal(packId, CrossModuleScreens.Sent<GetPackForExtraProcessRequest>().EntityId);
+            Assert.Equal("TRAY0001", screen.UniqueCode);
+            Assert.Equal(new[] { "Dry", "Rinse" }, screen.ExtraProcessActions.Select(a => a.Description));
+            Assert.Equal(rinse.Id, screen.Model.ExtraProcessActionId);
+
+            screen.SaveCommand.Execute();
+            Assert.Equal(new[] { PermissionEnum.PackExtraProcessEdit }, CrossModuleScreens.Permissions(_screens.Scans.Single()));
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SavePackExtraProcessRequest>());
         }
     }
 }
