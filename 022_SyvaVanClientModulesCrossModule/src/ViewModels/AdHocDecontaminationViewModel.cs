@@ -630,6 +630,13 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 return false;
             }
         }
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllRepairServiceLocations(callback, false), OnGetServiceLocationListComplete);
+            AddAsyncInitAction(callback => _dataService.GetAllContaminationTypes(callback, false), OnGetContaminationType);
+        }
+
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
 

@@ -865,6 +865,13 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             }
         }
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllRepairServiceLocations(callback, false), list => RepairServiceLocationList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description)));
+            AddAsyncInitAction(callback => _dataService.GetAllContaminationTypes(callback, false), list => ContaminationTypes = new ObservableCollection<LookupHeaderDTO>(list));
+        }
+
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
             Title = "Decontamination Certificate Creation";

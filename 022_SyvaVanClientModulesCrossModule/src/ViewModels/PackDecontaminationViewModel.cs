@@ -598,6 +598,13 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         }
        
         #region Select Location
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllRepairServiceLocations(callback, false), GetSiteLocationsList);
+            AddAsyncInitAction(callback => _dataService.GetAllContaminationTypes(callback, false), GetContaminationTypesList);
+        }
+
         /// <summary>
         /// Called when [navigated to view].
         /// </summary>

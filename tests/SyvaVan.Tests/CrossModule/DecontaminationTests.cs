@@ -3,7 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
+using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects.Inventory;
@@ -22,6 +28,14 @@ namespace SyvaVan.Tests.CrossModuleModule
             typeof(CommonViewModel), typeof(PackDecontaminationSearchResultViewModel), typeof(PackDecontaminationViewModel),
             typeof(AdHocDecontaminationViewModel), typeof(PackDecontaminationActiveViewModel), typeof(PackDecontaminationMultiAddViewModel)
         }).ToArray());
+
+        private readonly LookupHeaderDTO _blood = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Blood" };
+
+        public DecontaminationTests()
+        {
+            StandInServer.SetAnswer<GetAllRepairServiceLocationRequest>(new RepairServiceLocationListResponse { Entities = new List<ForeignKeyItem> { new ForeignKeyItem(Guid.NewGuid(), "Repairs Ltd", true) } });
+            StandInServer.SetAnswer<GetContaminationTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { _blood } });
+        }
 
         public void Dispose()
         {
@@ -126,6 +140,25 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Equal("TRAY1", screen.PacksToAdd.Single().UniqueCode);
             Assert.Contains("already been added", _jobs.Notices.Single().Content.ToString());
             Assert.True(screen.CreateCertificateCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheContaminationTypesAndRepairLocationsAreLoadedAndTheTypesTickedAreTaken()
+        {
+            var screen = (AdHocDecontaminationViewModel)_jobs.Open<IAdHocDecontaminationViewModel>("AdHocDecontaminationView");
+            ((InteractionRequest<Confirmation>)screen.SelectedItemRequest).Raised += (s, e) =>
+            {
+                var choice = (Confirmation)e.Context;
+                ((List<SelectedItemViewModel>)choice.Content).Single().IsSelected = true;
+                choice.Confirmed = true;
+                e.Callback();
+            };
+
+            screen.SelectContaminationTypesCommand.Execute(null);
+
+            Assert.Equal("Repairs Ltd", screen.RepairServiceLocationList.Single().Description);
+            Assert.Equal(new[] { _blood.Id }, screen.Model.ContaminationTypeIds);
+            Assert.True(screen.IsContaminationTypeSelected);
         }
     }
 }
