@@ -265,6 +265,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             DataService.DispatchRequest<SearchTrolleyResetRequest, TrolleyResetSearchResponse>(new SearchTrolleyResetRequest { EntityFilter = Filter }, response =>
             {
                 callback(response);
+                NoSearchResults();
             });
         }
 

@@ -127,5 +127,16 @@ namespace SyvaVan.Tests.CrossModuleModule
             screen.Requestor = "Sister Jones";
             Assert.True(screen.OKCommand.CanExecute(null));
         }
+
+        [Fact]
+        public void ATrolleyResetSearchFindingNothingIsReported()
+        {
+            var screen = (TrolleyResetSearchViewModel)_jobs.Open<ITrolleyResetSearchViewModel>("TrolleyResetSearchView");
+            screen.SearchText = "TROL9";
+
+            screen.LocateRecordCommand.Execute(null);
+
+            Assert.Contains("TROL9", _jobs.Notices.Single().Content.ToString());
+        }
     }
 }
