@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Practices.Prism;
+using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.CustomValidation;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
@@ -27,7 +29,7 @@ namespace SyvaVan.Tests.CrossModuleModule
     {
         private readonly CrossModuleScreens _screens = new CrossModuleScreens(
             typeof(CommonViewModel), typeof(ChangePasswordViewModel), typeof(OldPasswordValidator), typeof(PreviousPasswordValidator),
-            typeof(EmailFormatValidator), typeof(EmailWhitelistValidator), typeof(NonConformanceLogNumberValidator));
+            typeof(EmailFormatValidator), typeof(EmailWhitelistValidator), typeof(NonConformanceLogNumberValidator), typeof(AddEditEmailContactViewModel));
 
         private readonly Guid _loginPassword = Guid.NewGuid();
 
@@ -141,6 +143,23 @@ namespace SyvaVan.Tests.CrossModuleModule
 
             Assert.DoesNotContain(result.Errors, e => e.PropertyName == "UniqueCode");
             Assert.Empty(StandInServer.ReceivedRequests);
+        }
+
+        [Fact]
+        public void ANewNoteContactIsTakenWithItsNameAndEmailAndHandedBackAsAdded()
+        {
+            var contact = new ContactEmailDTO();
+            ContactEmailDTO added = null;
+            _screens.Parts.Events.GetEvent<ContactEmailChangedEvent>().Subscribe(c => added = c);
+            var screen = (AddEditEmailContactViewModel)_screens.Open<IAddEditEmailContactViewModel>("AddEditEmailContactView", new UriQuery { { "IsEditing", "Add" } }, contact);
+            Assert.Equal("Add New Contact", screen.EditContactHeaderText);
+
+            screen.Name = "Ward 7";
+            screen.Email = "ward7@nhs.net";
+            screen.SaveCommand.Execute();
+
+            Assert.Same(contact, added);
+            Assert.Equal("ward7@nhs.net", added.Email);
         }
     }
 }
