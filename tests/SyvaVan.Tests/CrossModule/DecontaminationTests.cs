@@ -26,7 +26,7 @@ namespace SyvaVan.Tests.CrossModuleModule
         private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
         {
             typeof(CommonViewModel), typeof(PackDecontaminationSearchResultViewModel), typeof(PackDecontaminationViewModel),
-            typeof(AdHocDecontaminationViewModel), typeof(PackDecontaminationActiveViewModel), typeof(PackDecontaminationMultiAddViewModel)
+            typeof(AdHocDecontaminationViewModel), typeof(PackDecontaminationActiveViewModel), typeof(PackDecontaminationMultiAddViewModel), typeof(PackDecontaminationDetailViewModel)
         }).ToArray());
 
         private readonly LookupHeaderDTO _blood = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Blood" };
@@ -159,6 +159,20 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Equal("Repairs Ltd", screen.RepairServiceLocationList.Single().Description);
             Assert.Equal(new[] { _blood.Id }, screen.Model.ContaminationTypeIds);
             Assert.True(screen.IsContaminationTypeSelected);
+        }
+
+        [Fact]
+        public void AViewedCertificateShowsItsAnswersAsGiven()
+        {
+            var certificate = new DecontaminationFullDTO { IsContaminated = true, ContaminationReason = "Blood" };
+
+            var screen = (PackDecontaminationDetailViewModel)_jobs.Open<IPackDecontaminationDetailViewModel>("PackDecontaminationDetailView", null, certificate);
+
+            Assert.Same(certificate, screen.Model);
+            Assert.True(screen.IsContaminated);
+            Assert.False(screen.IsNotContaminated);
+            Assert.True(screen.IsDeContaminateNotKnown);
+            Assert.True(screen.IsContaminationReasonEnabled);
         }
     }
 }
