@@ -37,6 +37,20 @@ namespace SyvaVan.Tests.CrossModuleModule
             _jobs.Dispose();
         }
 
+        /// <summary>
+        /// The lists the non-conformance screen loads when it opens.
+        /// </summary>
+        private static void AnswerTheLists()
+        {
+            StandInServer.SetAnswer<GetNonConformanceModuleReasonRequest>(new NonConformanceReasonListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetNCRootCauseLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetNCActionStatusLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetNCPatientImpactLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetNCReportIssueToLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetAllOperatorRequest>(new OperatorListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetAllOperatorContactEmailRequest>(new OperatorContactEmailListResponse { Entities = new List<ContactEmailDTO>() });
+        }
+
         [Fact]
         public void TheRibbonAsksForAnOperatorWhoMayScanEnterOrViewNonConformances()
         {
@@ -98,13 +112,7 @@ namespace SyvaVan.Tests.CrossModuleModule
             var reason = new NonConformanceReasonHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "DAM" };
             StandInServer.SetAnswer<ScanPackForNonConformanceRequest>(new NonConformanceScannedPackResponse { ScanPackResult = new ScanPackNonConformDTO { Status = ScanStatusEnum.Success, Pack = pack } });
             StandInServer.SetAnswer<ScanReasonForNonConformanceRequest>(new ScannedNonConformanceReasonResponse { ScanReasonResult = new ScanNonConformanceReasonResultDTO { Status = ScanStatusEnum.Success, NonConformanceReason = reason } });
-            StandInServer.SetAnswer<GetNonConformanceModuleReasonRequest>(new NonConformanceReasonListResponse { Entities = new List<ForeignKeyItem>() });
-            StandInServer.SetAnswer<GetNCRootCauseLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
-            StandInServer.SetAnswer<GetNCActionStatusLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
-            StandInServer.SetAnswer<GetNCPatientImpactLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
-            StandInServer.SetAnswer<GetNCReportIssueToLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
-            StandInServer.SetAnswer<GetAllOperatorRequest>(new OperatorListResponse { Entities = new List<ForeignKeyItem>() });
-            StandInServer.SetAnswer<GetAllOperatorContactEmailRequest>(new OperatorContactEmailListResponse { Entities = new List<ContactEmailDTO>() });
+            AnswerTheLists();
 
             var screen = (NonConformanceAddViewModel)_jobs.Open<INonConformanceAddViewModel>("NonConformanceAddView", new UriQuery { { "UniqueCode", "tray1" }, { "LotNumber", "3" } });
             screen.ReasonCode = "dam";
@@ -118,6 +126,21 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Equal("DAM", CrossModuleJobs.Sent<ScanReasonForNonConformanceRequest>().ScannedCode);
             Assert.Equal(reason.Id, screen.Model.NonConformanceReasonId);
             Assert.False(screen.SaveCommand.CanExecute());
+        }
+
+        [Fact]
+        public void SeveralPacksAreScannedInTurnForOneNonConformanceAndAPackScannedTwiceIsRefused()
+        {
+            _jobs.Parts.Authorization.OnModuleLoaded(ModuleEnum.WashRoom);
+            AnswerTheLists();
+            var pack = new PackHeaderDTO { Id = Guid.NewGuid(), PackId = Guid.NewGuid(), UniqueCode = "TRAY1" };
+            StandInServer.SetAnswer<ScanPackForNonConformanceRequest>(new NonConformanceScannedPackResponse { ScanPackResult = new ScanPackNonConformDTO { Status = ScanStatusEnum.Success, Pack = pack, AllowedNewPositions = new List<NonConformNewPositionEnum>() } });
+
+            var screen = (NonConformanceAddViewModel)_jobs.Open<INonConformanceAddViewModel>("NonConformanceAddView", new UriQuery { { "IsMultiAdd", "true" }, { "UniqueCode", "tray1" }, { "UniqueCode", "tray2" } });
+
+            Assert.Equal(new[] { "TRAY2", "TRAY1" }, StandInServer.ReceivedRequests.OfType<ScanPackForNonConformanceRequest>().Select(r => r.ScannedCode));
+            Assert.Equal(pack.PackId, screen.PacksToAdd.Single().PackId);
+            Assert.Contains("Item already added", _jobs.Notices.Single().Content.ToString());
         }
     }
 }
