@@ -29,7 +29,7 @@ namespace SyvaVan.Tests.CrossModuleModule
     {
         private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
         {
-            typeof(CommonViewModel), typeof(NonConformanceAddViewModel), typeof(NonConformanceLogNumberValidator), typeof(NonConformanceActiveViewModel)
+            typeof(CommonViewModel), typeof(NonConformanceAddViewModel), typeof(NonConformanceLogNumberValidator), typeof(NonConformanceActiveViewModel), typeof(NonConformanceAddContentsViewModel)
         }).ToArray());
 
         public void Dispose()
@@ -141,6 +141,26 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Equal(new[] { "TRAY2", "TRAY1" }, StandInServer.ReceivedRequests.OfType<ScanPackForNonConformanceRequest>().Select(r => r.ScannedCode));
             Assert.Equal(pack.PackId, screen.PacksToAdd.Single().PackId);
             Assert.Contains("Item already added", _jobs.Notices.Single().Content.ToString());
+        }
+
+        [Fact]
+        public void TheScannedPacksItemsAreOfferedAndTheItemsChosenAreKept()
+        {
+            _jobs.Parts.Authorization.OnModuleLoaded(ModuleEnum.WashRoom);
+            AnswerTheLists();
+            var items = new List<PackItemHeaderDTO> { new PackItemHeaderDTO { LineType = PackItemLineTypeEnum.Item, GIAI = "G1", Quantity = 2 }, new PackItemHeaderDTO { LineType = PackItemLineTypeEnum.Header } };
+            StandInServer.SetAnswer<ScanPackForNonConformanceRequest>(new NonConformanceScannedPackResponse { ScanPackResult = new ScanPackNonConformDTO { Status = ScanStatusEnum.Success, Pack = new PackHeaderDTO { Id = Guid.NewGuid() }, PackItems = items } });
+            var screen = (NonConformanceAddViewModel)_jobs.Open<INonConformanceAddViewModel>("NonConformanceAddView", new UriQuery { { "UniqueCode", "TRAY1" } });
+            var contents = _jobs.Parts.AddView("NonConformanceAddContentsView", _jobs.Parts.Get<INonConformanceAddContentsViewModel>());
+
+            screen.PackItemsCommand.Execute(null);
+            var offered = ((NonConformanceAddContentsViewModel)contents).NonConformancePackItems;
+            offered.Single().IsSelected = true;
+            ((NonConformanceAddContentsViewModel)contents).SaveCommand.Execute(null);
+            screen.PackItemsCommand.Execute(null);
+
+            Assert.Equal("G1", offered.Single().PackItemGIAI);
+            Assert.True(((NonConformanceAddContentsViewModel)contents).NonConformancePackItems.Single().IsSelected);
         }
     }
 }
