@@ -3,7 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
+using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects.Inventory;
@@ -20,8 +26,16 @@ namespace SyvaVan.Tests.CrossModuleModule
         private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
         {
             typeof(CommonViewModel), typeof(PackDecontaminationSearchResultViewModel), typeof(PackDecontaminationViewModel),
-            typeof(AdHocDecontaminationViewModel), typeof(PackDecontaminationActiveViewModel)
+            typeof(AdHocDecontaminationViewModel), typeof(PackDecontaminationActiveViewModel), typeof(PackDecontaminationMultiAddViewModel), typeof(PackDecontaminationDetailViewModel)
         }).ToArray());
+
+        private readonly LookupHeaderDTO _blood = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Blood" };
+
+        public DecontaminationTests()
+        {
+            StandInServer.SetAnswer<GetAllRepairServiceLocationRequest>(new RepairServiceLocationListResponse { Entities = new List<ForeignKeyItem> { new ForeignKeyItem(Guid.NewGuid(), "Repairs Ltd", true) } });
+            StandInServer.SetAnswer<GetContaminationTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { _blood } });
+        }
 
         public void Dispose()
         {
@@ -102,6 +116,63 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Null(filter.TransferPointIds);
             Assert.False(active.ViewItemCommand.CanExecute(null));
             Assert.False(active.ReprintCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void AMultiPackCertificateTakesEachValidScannedPackOnceAndCertifiesOnlyWithPacks()
+        {
+            _jobs.Parts.Authorization.OnModuleLoaded(ModuleEnum.WashRoom);
+            var pack = new PackValidationDTO { Id = Guid.NewGuid(), UniqueCode = "TRAY1", IsValid = true };
+            StandInServer.SetAnswer<ValidatePackForDecontaminationRequest>(new PackDecontaminationValidationResponse { PackValidation = pack });
+            StandInServer.SetAnswer<GetPackForDecontaminationRequest>(new PackDecontaminationResponse { Entity = new PackDecontaminationDTO { PackId = pack.Id, UniqueCode = "TRAY1" } });
+            var screen = (PackDecontaminationMultiAddViewModel)_jobs.Open<IPackDecontaminationMultiAddViewModel>("PackDecontaminationMultiAddView");
+            Assert.False(screen.CreateCertificateCommand.CanExecute(null));
+
+            screen.ScannedCode = "TRAY1";
+            screen.DoScan.Execute(null);
+            screen.ScannedCode = "TRAY1";
+            screen.DoScan.Execute(null);
+
+            var sent = StandInServer.ReceivedRequests.OfType<ValidatePackForDecontaminationRequest>().First();
+            Assert.Equal("TRAY1", sent.PackReference);
+            Assert.Equal(ModuleEnum.WashRoom, sent.RequestingModule);
+            Assert.Equal(pack.Id, CrossModuleJobs.Sent<GetPackForDecontaminationRequest>().EntityId);
+            Assert.Equal("TRAY1", screen.PacksToAdd.Single().UniqueCode);
+            Assert.Contains("already been added", _jobs.Notices.Single().Content.ToString());
+            Assert.True(screen.CreateCertificateCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheContaminationTypesAndRepairLocationsAreLoadedAndTheTypesTickedAreTaken()
+        {
+            var screen = (AdHocDecontaminationViewModel)_jobs.Open<IAdHocDecontaminationViewModel>("AdHocDecontaminationView");
+            ((InteractionRequest<Confirmation>)screen.SelectedItemRequest).Raised += (s, e) =>
+            {
+                var choice = (Confirmation)e.Context;
+                ((List<SelectedItemViewModel>)choice.Content).Single().IsSelected = true;
+                choice.Confirmed = true;
+                e.Callback();
+            };
+
+            screen.SelectContaminationTypesCommand.Execute(null);
+
+            Assert.Equal("Repairs Ltd", screen.RepairServiceLocationList.Single().Description);
+            Assert.Equal(new[] { _blood.Id }, screen.Model.ContaminationTypeIds);
+            Assert.True(screen.IsContaminationTypeSelected);
+        }
+
+        [Fact]
+        public void AViewedCertificateShowsItsAnswersAsGiven()
+        {
+            var certificate = new DecontaminationFullDTO { IsContaminated = true, ContaminationReason = "Blood" };
+
+            var screen = (PackDecontaminationDetailViewModel)_jobs.Open<IPackDecontaminationDetailViewModel>("PackDecontaminationDetailView", null, certificate);
+
+            Assert.Same(certificate, screen.Model);
+            Assert.True(screen.IsContaminated);
+            Assert.False(screen.IsNotContaminated);
+            Assert.True(screen.IsDeContaminateNotKnown);
+            Assert.True(screen.IsContaminationReasonEnabled);
         }
     }
 }
