@@ -278,6 +278,13 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             });
         }
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _lookupsDataService.GetBookingProcedureChapterList(callback, false), OnChaptersLoaded);
+            AddAsyncInitAction(callback => _lookupsDataService.GetBookingProcedureSpecialityList(callback, false), OnSpecialitiesLoaded);
+        }
+
         protected override PermissionEnum GetSavePermission()
         {
             // Add and edit are guarded by separate permissions. IsEditing decides which one a save

@@ -178,6 +178,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             });
         }
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllRepairServiceLocations(callback, false), LoadRepairServiceLocationList);
+        }
+
         /// <summary>
         /// Creates a new <see cref="Model"/>
         /// </summary>

@@ -193,6 +193,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             });
         }
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllRepairServiceLocations(callback, false), OnRepairServiceLocationListLoaded);
+        }
+
         protected override void CreateDefaultModel()
         {
             Model = new PackSendToRepairServiceDTO();

@@ -51,6 +51,7 @@ namespace SyvaVan.Tests.BookingsManagementArea
             StandInServer.SetAnswer<GetAllProcedureRequest>(new ProcedureListResponse { Entities = new List<ProcedureListDTO>() });
             StandInServer.SetAnswer<GetAllHospitalRequest>(new HospitalListResponse { Entities = new List<ForeignKeyItem>() });
             StandInServer.SetAnswer<GetBookingProcedureSpecialityListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetBookingProcedureChapterListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
             StandInServer.SetAnswer<GetBookingSupplierListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
             StandInServer.SetAnswer<GetAllTransferLocationsByDefaultSiteRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem>() });
             StandInServer.SetAnswer<GetAllParentProcedureExtrasRequest>(new ProcedureExtraListResponse { Entities = new List<ForeignKeyItem>() });
@@ -210,6 +211,20 @@ namespace SyvaVan.Tests.BookingsManagementArea
 
             Assert.False(add.IsValid);
             Assert.Empty(ScreenKit.Sent<SaveProcedureRequest>());
+        }
+
+        [Fact]
+        public void ANewLoanKitProcedureOffersTheChaptersAndSpecialitiesSortedWithTheDefaultChapterChosen()
+        {
+            var none = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "None" };
+            StandInServer.SetAnswer<GetBookingProcedureChapterListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { none, new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Cardiac" } } });
+            StandInServer.SetAnswer<GetBookingProcedureSpecialityListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { new LookupHeaderDTO { Description = "Ortho" }, new LookupHeaderDTO { Description = "ENT" } } });
+
+            var add = (ProcedureAddEditViewModel)Open<IProcedureAddEditViewModel>("ProcedureAddEditView", "?FromFunction=LoanKit");
+
+            Assert.Equal(new[] { "Cardiac", "None" }, add.ChapterList.Select(x => x.Description));
+            Assert.Equal(new[] { "ENT", "Ortho" }, add.SpecialityList.Select(x => x.Description));
+            Assert.Equal(none.Id, add.ChapterId);
         }
 
         [Fact]

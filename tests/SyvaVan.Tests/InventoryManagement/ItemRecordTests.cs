@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
@@ -69,15 +70,18 @@ namespace SyvaVan.Tests.InventoryScreens
         }
 
         [Fact]
-        public void SendingForRepairLoadsTheItemAsARepairAndTheSaveWaitsForAnOperator()
+        public void SendingForRepairLoadsTheItemAsARepairOffersTheLocationsWithTheFirstChosenAndTheSaveWaitsForAnOperator()
         {
             var screen = (RepairSendViewModel)Screen<IRepairSendViewModel>("RepairSendView");
             StandInServer.SetAnswer<GetPackForRepairServiceSendRequest>(new RepairServiceSendResponse { Entity = new PackSendToRepairServiceDTO { Description = "Ortho Tray" } });
+            var acme = Locations();
 
             Parts.Navigate("PopupRegion", WithId("RepairSendView") + "&IsEditing=false");
 
             Assert.Equal(PackId, Sent<GetPackForRepairServiceSendRequest>().EntityId);
             Assert.Equal(RepairServiceTypeEnum.RepairAndSendBack, screen.Model.Type);
+            Assert.Equal(new[] { "Acme", "Zeta" }, screen.RepairServiceLocationList.Select(l => l.Description));
+            Assert.Equal(acme.Id, screen.RepairServiceLocationId);
 
             screen.Model.Reason = "Hinge loose";
             screen.Model.RepairServiceLocationId = Guid.NewGuid();
@@ -88,15 +92,28 @@ namespace SyvaVan.Tests.InventoryScreens
         }
 
         [Fact]
-        public void SendingForServiceLoadsTheItemAsAServiceSend()
+        public void SendingForServiceLoadsTheItemAsAServiceSendAndOffersTheLocationsWithTheFirstChosen()
         {
             var screen = (ServiceSendViewModel)Screen<IServiceSendViewModel>("ServiceSendView");
             StandInServer.SetAnswer<GetPackForRepairServiceSendRequest>(new RepairServiceSendResponse { Entity = new PackSendToRepairServiceDTO() });
+            var acme = Locations();
 
             Parts.Navigate("PopupRegion", WithId("ServiceSendView"));
 
             Assert.Equal(PackId, Sent<GetPackForRepairServiceSendRequest>().EntityId);
             Assert.Equal(RepairServiceTypeEnum.Send, screen.Model.Type);
+            Assert.Equal(new[] { "Acme", "Zeta" }, screen.RepairServiceLocationList.Select(l => l.Description));
+            Assert.Equal(acme.Id, screen.RepairServiceLocationId);
+        }
+
+        /// <summary>
+        /// The server offers two repair locations, out of order; the one sorted first is returned.
+        /// </summary>
+        private static ForeignKeyItem Locations()
+        {
+            var acme = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Acme" };
+            StandInServer.SetAnswer<GetAllRepairServiceLocationRequest>(new RepairServiceLocationListResponse { Entities = new List<ForeignKeyItem> { new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Zeta" }, acme } });
+            return acme;
         }
 
         [Fact]
