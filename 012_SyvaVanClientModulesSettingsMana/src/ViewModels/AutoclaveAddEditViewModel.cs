@@ -511,6 +511,13 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             Title = "Add Autoclave";
         }
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _lookupsDataService.GetAllPackSterileMethods(callback, false), OnSterileMethodsLoaded);
+            AddAsyncInitAction(_lookupsDataService.GetActiveExternalSystems, OnExternalSystemsLoaded);
+        }
+
         protected override void CreateDefaultModel()
         {
             // New autoclaves start active, in service, at cycle 1, on the user's default site,

@@ -134,6 +134,12 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             Model = new DespatchTrolleySendToRepairServiceDTO();
         }
+
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllRepairServiceLocations(callback, false), OnLookupsLoaded);
+        }
         
         protected override PermissionEnum GetSavePermission()
         {

@@ -257,6 +257,10 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             this.CycleNoNewMinimum = 0;
             this.CycleNoNewMaximum = 9999999;
 
+            // The base navigation makes a new default model, so it runs before the machine type
+            // and id are set on the model.
+            base.OnNavigatedToView(navigationContext, callback);
+
             this.CreateDefaultModel();
             // Any value other than "Washer" is treated as an autoclave here and in the save
             // permission.
@@ -286,7 +290,6 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         this.CycleNosEnd = response.Entity.CycleNos;
                     });
             }
-            base.OnNavigatedToView(navigationContext, callback);
         }
 
         protected override void CreateDefaultModel()

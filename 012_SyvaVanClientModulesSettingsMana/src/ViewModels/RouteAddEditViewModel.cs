@@ -354,6 +354,12 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             };
         }
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllProcessingSiteLocations(callback, false), SetSiteLocations);
+        }
+
 
       
         protected override void OnNavigateToViewForEditing(Guid id, Action callback)

@@ -192,6 +192,13 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             Title = "Add Triggered Event Contact";
         }
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            _lookupsDataService.GetAllTriggeredEventTypes(LoadEventTypes, false);
+            AddAsyncInitAction(callback => _lookupsDataService.GetAllProcessingSiteLocations(callback, false), LoadSiteLocations);
+        }
+
         protected override void OnNavigateToViewForEditing(Guid id, Action callback)
         {
             Title = "Edit Triggered Event Contact";
