@@ -1106,6 +1106,15 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         #endregion
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(_washingManDataService.GetWasherTypes, syncWasherTypes);
+            AddAsyncInitAction(_lookupsDataService.GetActiveExternalSystems, syncExternalSystems);
+            AddAsyncInitAction(callback => _lookupsDataService.GetAllPackRatings(callback, false), syncPackRatings);
+            AddAsyncInitAction(callback => _lookupsDataService.GetAllProcessingSiteLocations(callback, false), syncSites);
+        }
+
         #region Response Handlers
 
         private void syncWasherTypes(IList<LookupHeaderDTO> list)

@@ -69,6 +69,21 @@ namespace SyvaVan.Tests.SettingsArea
         }
 
         [Fact]
+        public void ANewWasherTakesTheFirstWasherTypeAndOffersTheExternalSystems()
+        {
+            var standard = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Standard", SortOrder = 1 };
+            var tunnel = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Tunnel", SortOrder = 2 };
+            var system = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "IPR" };
+            StandInServer.SetAnswer<GetWasherTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { tunnel, standard } });
+            StandInServer.SetAnswer<GetActiveExternalSystemLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { system } });
+            StandInServer.SetAnswer<GetPackRatingLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            var screen = (WasherAddEditViewModel)Open<IWasherAddEditViewModel>("WasherAddEditView");
+
+            Assert.Equal(standard.Id, screen.WasherTypeId);
+            Assert.Equal(new[] { system }, screen.ExternalSystemList);
+        }
+
+        [Fact]
         public void TheRouteScreenOffersTheProcessingSites()
         {
             var screen = (RouteAddEditViewModel)Open<IRouteAddEditViewModel>("RouteAddEditView");
