@@ -358,6 +358,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             base.InitViewData();
             AddAsyncInitAction(callback => _dataService.GetAllProcessingSiteLocations(callback, false), SetSiteLocations);
+            AddAsyncInitAction(callback => _dataService.GetAllTransferPoints(callback, false), SetTransferPoints);
         }
 
 

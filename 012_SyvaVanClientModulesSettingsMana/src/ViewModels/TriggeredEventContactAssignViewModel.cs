@@ -197,6 +197,8 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             base.InitViewData();
             _lookupsDataService.GetAllTriggeredEventTypes(LoadEventTypes, false);
             AddAsyncInitAction(callback => _lookupsDataService.GetAllProcessingSiteLocations(callback, false), LoadSiteLocations);
+            AddAsyncInitAction(callback => _lookupsDataService.GetAllEmailContacts(callback, false), LoadContactNames);
+            AddAsyncInitAction(callback => _lookupsDataService.GetAllTransferPoints(callback, false), LoadTransferPoints);
         }
 
         protected override void OnNavigateToViewForEditing(Guid id, Action callback)

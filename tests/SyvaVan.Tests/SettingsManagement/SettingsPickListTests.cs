@@ -28,6 +28,7 @@ namespace SyvaVan.Tests.SettingsArea
         public SettingsPickListTests()
         {
             StandInServer.SetAnswer<GetAllProcessingSiteLocationRequest>(new SiteLocationListResponse { Entities = new List<ForeignKeyItem> { SiteB, SiteA } });
+            StandInServer.SetAnswer<GetAllTransferPointRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem> { SiteB, SiteA } });
         }
 
         [Fact]
@@ -84,22 +85,27 @@ namespace SyvaVan.Tests.SettingsArea
         }
 
         [Fact]
-        public void TheRouteScreenOffersTheProcessingSites()
+        public void TheRouteScreenOffersTheProcessingSitesAndLoadsTheTransferPointsForItsStops()
         {
             var screen = (RouteAddEditViewModel)Open<IRouteAddEditViewModel>("RouteAddEditView");
 
             Assert.Equal(new[] { SiteA, SiteB }, screen.SiteLocations);
+            Assert.NotNull(Sent<GetAllTransferPointRequest>());
         }
 
         [Fact]
-        public void TheTriggeredEventContactScreenOffersTheEventTypesAndSites()
+        public void TheTriggeredEventContactScreenOffersTheEventTypesSitesEmailContactsAndTransferPoints()
         {
             var theatre = new TriggeredEventTypeDTO { Id = Guid.NewGuid(), Description = "Theatre", EventType = TriggeredEventTypeEnum.NonConformanceInTheatre };
             StandInServer.SetAnswer<GetTriggeredEventTypeListRequest>(new TriggeredEventTypeListResponse { Entities = new List<TriggeredEventTypeDTO> { theatre } });
+            var contact = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Ward sister" };
+            StandInServer.SetAnswer<GetAllEmailContactRequest>(new ContactListResponse { Entities = new List<ForeignKeyItem> { contact } });
             var screen = (TriggeredEventContactAssignViewModel)Open<ITriggeredEventContactAssignViewModel>("TriggeredEventContactAssignView");
 
             Assert.Equal(new[] { theatre }, screen.EventTypeList);
             Assert.Equal(new[] { SiteA, SiteB }, screen.SiteLocationList);
+            Assert.Equal(new[] { SiteA, SiteB }, screen.TransferPointList);
+            Assert.Equal(new[] { contact }, screen.ContactNameList);
         }
     }
 }
