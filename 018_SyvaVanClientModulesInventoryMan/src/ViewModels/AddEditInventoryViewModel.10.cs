@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.Validation.Inventory;
@@ -22,6 +23,36 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         private void Validate(ObjectValidationWrapper wrapper, string ruleSet)
         {
             wrapper.Validate(new PackItemValidator(_packItemGIAICodeValidator), ruleSet);
+        }
+
+        /// <summary>
+        /// Loads the item's pick lists as the screen opens (an edited item keeps its own entries).
+        /// The item type list is not among them: its setter needs the model's type in the list.
+        /// </summary>
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllInstrumentPackItemTypes(callback, false), InitInstrumentPackItemTypes);
+            AddAsyncInitAction(callback => _dataService.GetAllLimitedUsePackItemTypes(callback, false), InitLimitedUsePackItemTypes);
+            AddAsyncInitAction(callback => _dataService.GetAllImplantPackItemTypes(callback, false), InitImplantPackItemTypes);
+            AddAsyncInitAction(callback => _dataService.GetAllPackSpecialities(callback, false), InitSpecialities);
+            AddAsyncInitAction(callback => _dataService.GetAllPackGroups(callback, false), InitGroups);
+            AddAsyncInitAction<IList<ForeignKeyItemWithCode>>(callback => _dataService.GetAllTransferPointsByDefaultSiteWithPrefixCode(callback, false), InitTransferPoints);
+            AddAsyncInitAction(callback => _dataService.GetAllPackManufacturers(callback, false), InitPackManufacturers);
+            AddAsyncInitAction(callback => _dataService.GetSuppliers(callback, false), InitManufacturerSuppliers);
+            AddAsyncInitAction(callback => _dataService.GetAllPackModels(callback, false), SetDefaultPackModel);
+            AddAsyncInitAction(callback => _dataService.GetAllPackCategories(callback, false), SetDefaultPackCategory);
+            AddAsyncInitAction(callback => _dataService.GetAllInstrumentPackItemSizes(callback, false), SetDefaultInstrumentPackSize);
+            AddAsyncInitAction(callback => _dataService.GetAllLimitedUsePackItemSizes(callback, false), SetDefaultLimitedUsePackSize);
+            AddAsyncInitAction(callback => _dataService.GetAllImplantPackItemSizes(callback, false), SetDefaultImplantPackSize);
+            AddAsyncInitAction(callback => _dataService.GetAllPackSterileMethods(callback, false), SetDefaultPackSterileMethod);
+            AddAsyncInitAction(callback => _dataService.GetAllPackWashMethods(callback, false), SetDefaultWashMethod);
+            AddAsyncInitAction(callback => _dataService.GetAllWasherProgramTypes(callback, false), SetDefaultWahserProgramType);
+            AddAsyncInitAction(callback => _dataService.GetAllAutoclaveProgramTypes(callback, false), SetDefaultAutoclaveProgramType);
+            AddAsyncInitAction(callback => _dataService.GetAllPackRatings(callback, false), SetDefaultPackRating);
+            AddAsyncInitAction(callback => _dataService.GetAllPackSkillLevels(callback, false), SetDefaultPackSkillLevel);
+            AddAsyncInitAction<IList<ForeignKeyItemWithCode>>(callback => _dataService.GetAllProcessingSiteLocationsWithPackPrefix(callback, false), SetDefaultOwnerSiteLocation);
+            AddAsyncInitAction(callback => _dataService.GetTheatreItemGroupsByDefaultSite(callback, false), SetDefaultTheatreItemGroup);
         }
 
         /// <summary>

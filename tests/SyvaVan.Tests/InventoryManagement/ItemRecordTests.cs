@@ -6,8 +6,12 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -41,11 +45,22 @@ namespace SyvaVan.Tests.InventoryScreens
         }
 
         [Fact]
-        public void EditingAnItemLoadsItFromTheServer()
+        public void EditingAnItemLoadsItFromTheServerWithItsPickLists()
         {
             var screen = Screen<IAddEditInventoryViewModel>("AddEditInventoryView");
-            var pack = new PackFullDTO { PackId = PackId, Description = "Ortho Tray" };
+            var speciality = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Ortho", IsActive = true };
+            var pack = new PackFullDTO { PackId = PackId, Description = "Ortho Tray", SpecialityId = speciality.Id };
             StandInServer.SetAnswer<GetPackRequest>(new PackResponse { Entity = pack });
+            var setAnswer = typeof(StandInServer).GetMethod("SetAnswer", new[] { typeof(CustomResponse) });
+            foreach (var lookup in typeof(GetLookupListRequest).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(GetLookupListRequest))))
+            {
+                setAnswer.MakeGenericMethod(lookup).Invoke(null, new object[] { new LookupListResponse { Entities = new List<LookupHeaderDTO>() } });
+            }
+            StandInServer.SetAnswer<GetPackSpecialityLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { speciality } });
+            StandInServer.SetAnswer<GetAllTransferPointByDefaultSiteWithPrefixCodeRequest>(new TransferPointWithCodeListResponse { Entities = new List<ForeignKeyItemWithCode>() });
+            StandInServer.SetAnswer<GetAllSupplierRequest>(new SupplierListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetAllProcessingSiteLocationWithCodeRequest>(new SiteLocationWithCodeListResponse { Entities = new List<ForeignKeyItemWithCode>() });
+            StandInServer.SetAnswer<GetAllTheatreItemGroupsByDefaultSiteRequest>(new TheatreItemGroupListResponse { Entities = new List<ForeignKeyItem>() });
 
             Parts.Navigate("PopupRegion", WithId("AddEditInventoryView"));
 
@@ -53,6 +68,8 @@ namespace SyvaVan.Tests.InventoryScreens
             var editor = (AddEditInventoryViewModel)screen;
             Assert.Same(pack, editor.Model);
             Assert.Equal("Edit Tray Set", editor.Title);
+            Assert.Equal(new[] { speciality }, editor.PackSpecialities);
+            Assert.NotNull(editor.PackSterileMethods);
         }
 
         [Fact]
