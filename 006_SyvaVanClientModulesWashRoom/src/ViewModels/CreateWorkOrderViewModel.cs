@@ -441,6 +441,12 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         /// void
         /// method call with no data
         /// </returns>
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllTransferPoints(callback, false), SortTransferPoints);
+        }
+
         protected override void OnNavigateToViewForAdding()
         {
             // The title is set before the base method runs, so it is in place for whatever the

@@ -374,11 +374,15 @@ namespace SyvaVan.Tests.WashRoom
         }
 
         [Fact]
-        public void AWorkOrderSendsTheScannedPackAndAnIncompleteOrderIsNotSaved()
+        public void AWorkOrderOffersTheTransferPointsSendsTheScannedPackAndAnIncompleteOrderIsNotSaved()
         {
             StandInServer.SetAnswer<GetPackForWorkOrderRequest>(new IAPScanPackFullResponse { ScanPackResult = new ScanPackResultDTO { Status = ScanStatusEnum.Successful } });
+            var ward = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Ward B" };
+            var theatres = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Theatres" };
+            StandInServer.SetAnswer<GetAllTransferPointRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem> { ward, theatres } });
             var screen = (CreateWorkOrderViewModel)_parts.AddView("CreateWorkOrderView", _parts.Get<ICreateWorkOrderViewModel>());
             _parts.Navigate("PopupRegion", "CreateWorkOrderView");
+            Assert.Equal(new[] { theatres, ward }, screen.TransferPoints);
 
             screen.ValidateAndSaveCommand.Execute(null);
             Assert.Empty(Sent<GetPackForWorkOrderRequest>());
