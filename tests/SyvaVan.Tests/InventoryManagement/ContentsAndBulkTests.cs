@@ -9,12 +9,10 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.InventoryManagement.Services;
 using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
 using SyvaVan.Common.Enums;
-using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Requests.Report;
-using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Inventory;
@@ -74,11 +72,7 @@ namespace SyvaVan.Tests.InventoryScreens
         public void TheItemFilterOpensOnTheGridsFilterAndPublishesItWithEmptyPickListsLeftOpen()
         {
             var screen = (FilterInventoryViewModel)Screen<IFilterInventoryViewModel>("FilterInventoryView");
-            var setAnswer = typeof(StandInServer).GetMethod("SetAnswer", new[] { typeof(CustomResponse) });
-            foreach (var lookup in typeof(GetLookupListRequest).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(GetLookupListRequest))))
-            {
-                setAnswer.MakeGenericMethod(lookup).Invoke(null, new object[] { new LookupListResponse { Entities = new List<LookupHeaderDTO>() } });
-            }
+            AnswerEmptyLookupLists();
             var none = new ForeignKeyItem[0];
             StandInServer.SetAnswer<GetAllSiteLocationRequest>(new SiteLocationListResponse { Entities = none });
             StandInServer.SetAnswer<GetAllProcessingSiteLocationRequest>(new SiteLocationListResponse { Entities = none });

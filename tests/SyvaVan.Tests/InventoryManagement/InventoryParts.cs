@@ -9,8 +9,12 @@ using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
 using SyvaVan.Client.Modules.Printing.DataServices;
 using SyvaVan.Client.Modules.Printing.Services;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Responses;
+using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Tests.Infrastructure;
 using SyvaVanServer;
@@ -69,6 +73,18 @@ namespace SyvaVan.Tests.InventoryScreens
         protected static T Sent<T>()
         {
             return StandInServer.ReceivedRequests.OfType<T>().Single();
+        }
+
+        /// <summary>
+        /// Every lookup list is answered empty (the stand-in's own answer holds no list).
+        /// </summary>
+        protected static void AnswerEmptyLookupLists()
+        {
+            var setAnswer = typeof(StandInServer).GetMethod("SetAnswer", new[] { typeof(CustomResponse) });
+            foreach (var lookup in typeof(GetLookupListRequest).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(GetLookupListRequest))))
+            {
+                setAnswer.MakeGenericMethod(lookup).Invoke(null, new object[] { new LookupListResponse { Entities = new List<LookupHeaderDTO>() } });
+            }
         }
 
         /// <summary>

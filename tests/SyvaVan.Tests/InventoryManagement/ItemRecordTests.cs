@@ -7,11 +7,9 @@ using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
-using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
-using SyvaVan.Common.Responses;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -51,11 +49,7 @@ namespace SyvaVan.Tests.InventoryScreens
             var speciality = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Ortho", IsActive = true };
             var pack = new PackFullDTO { PackId = PackId, Description = "Ortho Tray", SpecialityId = speciality.Id };
             StandInServer.SetAnswer<GetPackRequest>(new PackResponse { Entity = pack });
-            var setAnswer = typeof(StandInServer).GetMethod("SetAnswer", new[] { typeof(CustomResponse) });
-            foreach (var lookup in typeof(GetLookupListRequest).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(GetLookupListRequest))))
-            {
-                setAnswer.MakeGenericMethod(lookup).Invoke(null, new object[] { new LookupListResponse { Entities = new List<LookupHeaderDTO>() } });
-            }
+            AnswerEmptyLookupLists();
             StandInServer.SetAnswer<GetPackSpecialityLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { speciality } });
             StandInServer.SetAnswer<GetAllTransferPointByDefaultSiteWithPrefixCodeRequest>(new TransferPointWithCodeListResponse { Entities = new List<ForeignKeyItemWithCode>() });
             StandInServer.SetAnswer<GetAllSupplierRequest>(new SupplierListResponse { Entities = new List<ForeignKeyItem>() });
