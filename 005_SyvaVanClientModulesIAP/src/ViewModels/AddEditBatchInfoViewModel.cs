@@ -119,6 +119,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             // back to the tomorrow expiry default.
             this.InitViewData();
             base.OnNavigatedToView(navigationContext, callback);
+            _dataService.GetSuppliers(this.BatchReceived);
             var queryParams = navigationContext.Parameters;
             // Each parameter must be present, since ToString is called on it directly; an empty
             // value leaves the default in place.

@@ -52,7 +52,7 @@ namespace SyvaVan.Tests.IAPArea
             typeof(IAPReprintOptionViewModel), typeof(IAPPrintMultipleLabelViewModel), typeof(IAPAlternativePackingSearchViewModel),
             typeof(IAPAlternativePackingViewModel), typeof(SelectSoftPackViewModel), typeof(IAPTimerViewModel),
             typeof(IAPAddBatchToStockViewModel), typeof(IAPBatchIssueViewModel), typeof(IAPProcessSupplementariesViewModel),
-            typeof(ProcessWorkOrderViewModel), typeof(AddLinenViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
+            typeof(ProcessWorkOrderViewModel), typeof(AddLinenViewModel), typeof(AddEditBatchInfoViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
             typeof(LookupsDataService), typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
             typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService)
         };
@@ -349,6 +349,28 @@ namespace SyvaVan.Tests.IAPArea
 
             Assert.Equal(batch.Id, Sent<DeleteBatchIssueHistoryRequest>().Single().EntityId);
             Assert.Empty(screen.BatchIssuedList);
+        }
+
+        /// <summary>
+        /// A soft pack item's batch details (opened by the production screen with its current
+        /// values): the supplier list loads, the chosen supplier's name goes into the batch, and
+        /// saving hands the batch back to the production screen.
+        /// </summary>
+        [Fact]
+        public void BatchDetailsListTheSuppliersAndHandBackTheBatchWithTheSuppliersName()
+        {
+            var supplier = new ForeignKeyItem(Guid.NewGuid(), "Sterile Supplies Ltd", true);
+            StandInServer.SetAnswer<GetAllSupplierRequest>(new SupplierListResponse { Entities = new List<ForeignKeyItem> { supplier } });
+            var handedBack = new List<SoftPackItemBatchDTO>();
+            _parts.Events.GetEvent<BatchInfoUpdateEvent>().Subscribe(b => handedBack.Add(b));
+            var screen = (AddEditBatchInfoViewModel)Open<IAddEditBatchInfoViewModel>("AddEditBatchInfoView",
+                "?SupplierId=" + supplier.Id + "&ExpiryDate=&BatchNumber=B7");
+
+            Assert.Equal(new[] { supplier }, screen.SupplierList);
+            screen.SaveCommand.Execute(null);
+
+            Assert.Equal("Sterile Supplies Ltd", handedBack.Single().SupplierName);
+            Assert.Equal("B7", handedBack.Single().BatchNumber);
         }
 
         [Fact]
