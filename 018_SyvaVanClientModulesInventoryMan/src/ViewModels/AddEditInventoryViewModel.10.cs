@@ -27,7 +27,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         /// <summary>
         /// Loads the item's pick lists as the screen opens (an edited item keeps its own entries).
-        /// The item type list is not among them: its setter needs the model's type in the list.
+        /// The item type list comes last, as its defaults read the lists before it: a new item
+        /// takes the default type before the list is shown (its setter needs the model's type in
+        /// the list), and a single made from stock is of the SINGLE instrument type.
         /// </summary>
         protected override void InitViewData()
         {
@@ -53,6 +55,18 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             AddAsyncInitAction(callback => _dataService.GetAllPackSkillLevels(callback, false), SetDefaultPackSkillLevel);
             AddAsyncInitAction<IList<ForeignKeyItemWithCode>>(callback => _dataService.GetAllProcessingSiteLocationsWithPackPrefix(callback, false), SetDefaultOwnerSiteLocation);
             AddAsyncInitAction(callback => _dataService.GetTheatreItemGroupsByDefaultSite(callback, false), SetDefaultTheatreItemGroup);
+            AddAsyncInitAction(callback => _dataService.GetAllPackItemTypes(callback, false), list =>
+            {
+                if (!IsEditing)
+                {
+                    SetDefaultPackItemType(list);
+                }
+                InitPackItemTypes(list);
+            });
+            if (_isCreateSingleItem)
+            {
+                AddAsyncInitAction(callback => _dataService.GetAllInstrumentPackItemTypes(callback, false), SetSingleInstrumentPackItemType);
+            }
         }
 
         /// <summary>

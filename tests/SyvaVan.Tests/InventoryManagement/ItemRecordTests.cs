@@ -47,10 +47,13 @@ namespace SyvaVan.Tests.InventoryScreens
         {
             var screen = Screen<IAddEditInventoryViewModel>("AddEditInventoryView");
             var speciality = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Ortho", IsActive = true };
-            var pack = new PackFullDTO { PackId = PackId, Description = "Ortho Tray", SpecialityId = speciality.Id };
+            var trays = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Trays", IsDefault = true };
+            var instruments = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Instruments" };
+            var pack = new PackFullDTO { PackId = PackId, Description = "Ortho Tray", SpecialityId = speciality.Id, PackItemTypeId = instruments.Id };
             StandInServer.SetAnswer<GetPackRequest>(new PackResponse { Entity = pack });
             AnswerEmptyLookupLists();
             StandInServer.SetAnswer<GetPackSpecialityLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { speciality } });
+            StandInServer.SetAnswer<GetPackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { trays, instruments } });
             StandInServer.SetAnswer<GetAllTransferPointByDefaultSiteWithPrefixCodeRequest>(new TransferPointWithCodeListResponse { Entities = new List<ForeignKeyItemWithCode>() });
             StandInServer.SetAnswer<GetAllSupplierRequest>(new SupplierListResponse { Entities = new List<ForeignKeyItem>() });
             StandInServer.SetAnswer<GetAllProcessingSiteLocationWithCodeRequest>(new SiteLocationWithCodeListResponse { Entities = new List<ForeignKeyItemWithCode>() });
@@ -64,6 +67,9 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.Equal("Edit Tray Set", editor.Title);
             Assert.Equal(new[] { speciality }, editor.PackSpecialities);
             Assert.NotNull(editor.PackSterileMethods);
+            Assert.Equal(new[] { trays, instruments }, editor.PackItemTypes);
+            Assert.Equal(instruments.Id, editor.PackItemTypeId);
+            Assert.Equal("Instruments", pack.PackItemType);
         }
 
         [Fact]
