@@ -38,7 +38,7 @@ namespace SyvaVan.Tests.Reporting
 
             Assert.True(reports.Count > 90);
             var service = new EmbeddedReportService();
-            Assert.Empty(names.Where(n => string.IsNullOrEmpty(service.GetReportPath(n))));
+            Assert.DoesNotContain(names, n => string.IsNullOrEmpty(service.GetReportPath(n)));
         }
 
         private static bool IsReport(Type type)
