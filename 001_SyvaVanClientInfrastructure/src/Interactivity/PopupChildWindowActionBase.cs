@@ -1,21 +1,23 @@
 using System;
 using System.Windows;
+using System.Windows.Interactivity;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Windows.Controls;
 
 namespace SyvaVan.Client.Infrastructure.Interactivity
 {
     /// <summary>
-    /// Shows the child window a subclass supplies for an interaction request and calls the
-    /// request's callback once that window has closed.
+    /// The trigger action a view sets under an InteractionRequestTrigger: shows the child window a
+    /// subclass supplies for the interaction request and calls the request's callback once that
+    /// window has closed.
     /// </summary>
-    public abstract class PopupChildWindowActionBase : DependencyObject
+    public abstract class PopupChildWindowActionBase : TriggerAction<FrameworkElement>
     {
         /// <summary>
         /// Invoked with the InteractionRequestedEventArgs of the request; any other parameter is
         /// ignored.
         /// </summary>
-        public void Invoke(object parameter)
+        protected override void Invoke(object parameter)
         {
             var args = parameter as InteractionRequestedEventArgs;
             if (args == null)
