@@ -653,7 +653,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             var navigationQuery = new Microsoft.Practices.Prism.UriQuery
                               {
                                   {"FromFunction", "IAP"},
-                                  {"SearchFunction", PackSearchFunctionTypeEnum.PackForExtraProcess.ToString()}
+                                  {"SearchFunction", PackSearchFunctionTypeEnum.PackExtraProcess.ToString()}
                               };
             NavigateToViewWithOperatorScan("PopupRegion", "PackSearchResultView", new[] { PermissionEnum.CoreCommonExtraProcess }, navigationQuery);
         }

@@ -500,7 +500,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             var parameters = new UriQuery
                                  {
                                      {"FromFunction", "WashArea"},
-                                     {"SearchFunction", PackSearchFunctionTypeEnum.PackExternalDeconReceive.ToString()}
+                                     {"SearchFunction", PackSearchFunctionTypeEnum.PackExternalDeconReturn.ToString()}
                                  };
             NavigateToViewWithOperatorScan("PopupRegion", "PackSearchResultView",
                                            new[] { PermissionEnum.SterileSendToExternalDeconRecord }, parameters);
@@ -512,7 +512,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             var parameters = new UriQuery
                                  {
                                      {"FromFunction", "WashArea"},
-                                     {"SearchFunction", PackSearchFunctionTypeEnum.PackBuild.ToString()}
+                                     {"SearchFunction", PackSearchFunctionTypeEnum.PackItemBatchAdd.ToString()}
                                  };
             NavigateToViewWithOperatorScan("PopupRegion", "PackSearchResultView",
                                            new[] { PermissionEnum.SterileSendToExternalDeconRecord }, parameters);

@@ -406,7 +406,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         {
             UriQuery context = new UriQuery();
             context.Add("FromFunction", "Autoclave");
-            context.Add("SearchFunction", PackSearchFunctionTypeEnum.AutoclaveExtraProcess.ToString());
+            context.Add("SearchFunction", PackSearchFunctionTypeEnum.PackExtraProcess.ToString());
 
             NavigateToViewWithOperatorScan("PopupRegion", "PackSearchResultView", PermissionEnum.PackSearchResults_UserConfirm, context);
         }
@@ -439,7 +439,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         {
             UriQuery context = new UriQuery();
             context.Add("FromFunction", "Autoclave");
-            context.Add("SearchFunction", PackSearchFunctionTypeEnum.SendByImplant.ToString());
+            context.Add("SearchFunction", PackSearchFunctionTypeEnum.PackExternalDeconSend.ToString());
 
             NavigateToViewWithOperatorScan("PopupRegion",
                                             "PackSearchResultView",
@@ -454,7 +454,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         {
             UriQuery context = new UriQuery();
             context.Add("FromFunction", "Autoclave");
-            context.Add("SearchFunction", PackSearchFunctionTypeEnum.DeconByImplant.ToString());
+            context.Add("SearchFunction", PackSearchFunctionTypeEnum.PackExternalDeconReturn.ToString());
 
             // Return uses the same confirmation permission as send; only the search function
             // differs.

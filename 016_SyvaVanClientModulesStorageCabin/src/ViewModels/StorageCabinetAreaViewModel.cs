@@ -273,7 +273,7 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
             userInput.Add("FromFunction", "StorageCabinet");
             // The search function is passed by enum name, so renaming the enum member changes the
             // query value.
-            userInput.Add("SearchFunction", PackSearchFunctionTypeEnum.ExtraProcess.ToString());
+            userInput.Add("SearchFunction", PackSearchFunctionTypeEnum.PackExtraProcess.ToString());
             NavigateToViewWithOperatorScan("PopupRegion", "PackSearchResultView", new[] { PermissionEnum.StorageCabinetPackExtraProcess }, userInput);
         }
 

@@ -10,14 +10,5 @@ namespace SyvaVan.Common.Enums
         PackExternalDeconSend,
         PackExternalDeconReturn,
         PackItemBatchAdd,
-
-        // Members the client's screens of other versions name.
-        AutoclaveExtraProcess,
-        DeconByImplant,
-        ExtraProcess,
-        PackBuild,
-        PackExternalDeconReceive,
-        PackForExtraProcess,
-        SendByImplant,
     }
 }
