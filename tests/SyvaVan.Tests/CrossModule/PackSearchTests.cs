@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using System.Windows.Input;
+using Microsoft.Practices.Prism;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
+using SyvaVan.Client.Modules.WashRoom.ViewModels;
+using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVanServer;
+using Xunit;
+
+namespace SyvaVan.Tests.CrossModuleModule
+{
+    /// <summary>
+    /// The shared pack search the area screens open: the pack found opens the screen of the
+    /// function the area asked for.
+    /// </summary>
+    public sealed class PackSearchTests : IDisposable
+    {
+        private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
+        {
+            typeof(CommonViewModel), typeof(WashAreaViewModel), typeof(PackSearchResultViewModel)
+        }).ToArray());
+
+        private readonly PackHeaderDTO _pack = new PackHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "TRAY1", Lot = 3 };
+
+        public void Dispose()
+        {
+            _jobs.Dispose();
+        }
+
+        private void Found(params PackHeaderDTO[] packs)
+        {
+            StandInServer.SetAnswer<SearchPackRequest>(new PackSearchResponse { Entities = packs.ToList() });
+        }
+
+        /// <summary>
+        /// The scan is answered as the shell answers it for an operator holding the permission.
+        /// </summary>
+        [Theory]
+        [InlineData("PackExtraProcessCommand", "PackExtraProcessView", null)]
+        [InlineData("PackExternalDeconSendCommand", "ExternalDeconSendView", "3")]
+        [InlineData("PackExternalDeconReturnCommand", "ExternalDeconReturnView", null)]
+        [InlineData("BuildPackCommand", "PackItemBatchAddView", null)]
+        public void AWashAreaPackSearchOpensTheScreenOfItsFunctionForTheOnlyPackFound(string areaCommand, string screenName, string lotNumber)
+        {
+            Found(_pack);
+            var screen = _jobs.Parts.AddView(screenName);
+            var search = (PackSearchResultViewModel)_jobs.Parts.AddView("PackSearchResultView", _jobs.Parts.Get<IPackSearchResultViewModel>());
+            var area = (WashAreaViewModel)_jobs.Parts.Get<IWashAreaViewModel>();
+
+            ((ICommand)typeof(WashAreaViewModel).GetProperty(areaCommand).GetValue(area)).Execute(null);
+            _jobs.Scans.Single().Callback(true);
+            search.SearchText = "TRAY1";
+            search.LocateRecordCommand.Execute(null);
+
+            Assert.Equal("TRAY1", CrossModuleJobs.Sent<SearchPackRequest>().EntityFilter.QuickFind);
+            var opened = screen.NavigatedTo.Single().Parameters;
+            Assert.Equal(_pack.Id.ToString(), opened["id"]);
+            Assert.Equal(lotNumber, opened["LotNumber"]);
+            Assert.DoesNotContain(search, _jobs.Parts.ViewsIn("PopupRegion"));
+        }
+
+        [Fact]
+        public void OneCharacterDoesNotSearch()
+        {
+            var search = (PackSearchResultViewModel)_jobs.Open<IPackSearchResultViewModel>("PackSearchResultView", new UriQuery { { "SearchFunction", PackSearchFunctionTypeEnum.PackExtraProcess.ToString() } });
+
+            search.SearchText = "T";
+
+            Assert.False(search.LocateRecordCommand.CanExecute(null));
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SearchPackRequest>());
+        }
+
+        [Fact]
+        public void NoPackFoundIsReportedAndOpensNothing()
+        {
+            Found();
+            var screen = _jobs.Parts.AddView("PackExtraProcessView");
+            var search = (PackSearchResultViewModel)_jobs.Open<IPackSearchResultViewModel>("PackSearchResultView", new UriQuery { { "SearchFunction", PackSearchFunctionTypeEnum.PackExtraProcess.ToString() } });
+
+            search.SearchText = "TRAY9";
+            search.LocateRecordCommand.Execute(null);
+
+            Assert.Contains("'TRAY9' could not find any items", _jobs.Notices.Single().Content.ToString());
+            Assert.Empty(screen.NavigatedTo);
+            Assert.False(search.SelectPackCommand.CanExecute(null));
+        }
+    }
+}
