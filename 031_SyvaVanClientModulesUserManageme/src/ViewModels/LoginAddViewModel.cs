@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.ViewModels;
@@ -10,28 +11,49 @@ namespace SyvaVan.Client.Modules.UserManagement.ViewModels
 {
     /// <summary>
     /// Opened as "LoginAddView" by SettingsManagement after a new site is saved, with the site's id
-    /// as SiteLocationId. The new login defaults to that site and is sent as SaveLoginRequest.
+    /// as SiteLocationId, and by Login Management, to add a login (at the user's own site) or, with
+    /// an id, to edit one loaded through GetLoginRequest. The login is sent as SaveLoginRequest.
     /// </summary>
     [Export(typeof(ILoginAddViewModel))]
     [RegionMemberLifetime(KeepAlive = false)]
-    public class LoginAddViewModel : AddEditViewModel<LoginFullDTO>, ILoginAddViewModel
+    public class LoginAddViewModel : AddEditRecordViewModel<LoginFullDTO>, ILoginAddViewModel
     {
-        public string Title => "Add Login";
-
         protected override void OnNavigateToViewForAdding()
         {
+            Title = "Add Login";
+            var siteLocationId = GetIdFromContextParameter("SiteLocationId");
             Model = new LoginFullDTO
             {
-                DefaultSiteLocationId = GetIdFromContextParameter("SiteLocationId")
+                IsActive = true,
+                DefaultSiteLocationId = siteLocationId != Guid.Empty ? siteLocationId : AuthorizationService.DefaultSiteLocationId
             };
         }
 
+        protected override void OnNavigateToViewForEditing(Guid id, Action callback)
+        {
+            Title = "Edit Login";
+            DataService.DispatchRequest(new GetLoginRequest { EntityId = id }, (LoginResponse response) =>
+            {
+                Model = response.Entity;
+                callback();
+            });
+        }
+
         /// <summary>
-        /// A username and a password, typed the same twice, are needed.
+        /// Save is offered once the model is there (loaded or new).
+        /// </summary>
+        protected override void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs args)
+        {
+            SaveCommandCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// A username and a password, typed the same twice, are needed; an edited login keeps its
+        /// password when none is typed.
         /// </summary>
         protected override bool IsItemAllowedToSave()
         {
-            if (string.IsNullOrWhiteSpace(Model.Username) || string.IsNullOrWhiteSpace(Model.LoginPassword))
+            if (string.IsNullOrWhiteSpace(Model.Username) || (!IsEditing && string.IsNullOrWhiteSpace(Model.LoginPassword)))
             {
                 RaiseNotificationRequest("Add Login", "Enter a username and a password.");
                 return false;

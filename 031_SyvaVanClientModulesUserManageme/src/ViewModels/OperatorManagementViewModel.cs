@@ -1,0 +1,129 @@
+using System;
+using System.ComponentModel.Composition;
+using System.Windows.Input;
+using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Regions;
+using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Responses;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.TransferObjects.Core;
+
+namespace SyvaVan.Client.Modules.UserManagement.ViewModels
+{
+    /// <summary>
+    /// Opened as "OperatorManagementView" by the User Management tab (ADMIN_EDIT_OPERATORS, which
+    /// covers every action here): operator search results with add and edit
+    /// (OperatorAddEditView), deactivate and reactivate actions.
+    /// </summary>
+    [Export(typeof(IOperatorManagementViewModel))]
+    [RegionMemberLifetime(KeepAlive = false)]
+    public class OperatorManagementViewModel : SearchResultsViewModel<OperatorFilterDTO, OperatorHeaderDTO>, IOperatorManagementViewModel
+    {
+        #region Fields
+
+        private readonly DelegateCommand _addCommand;
+        private readonly DelegateCommand _editCommand;
+
+        #endregion
+
+        #region Constructor
+
+        [ImportingConstructor]
+        public OperatorManagementViewModel()
+        {
+            _addCommand = new DelegateCommand(AddItem);
+            _editCommand = new DelegateCommand(EditItem, CanEditItem);
+        }
+
+        #endregion
+
+        #region Properties
+
+        public override string Title
+        {
+            get { return "Operator Management"; }
+        }
+
+        public ICommand AddCommand { get { return _addCommand; } }
+        public ICommand EditCommand { get { return _editCommand; } }
+
+        /// <summary>
+        /// A saved operator shows in the list once the add/edit popup closes.
+        /// </summary>
+        public override bool RefreshWhenNavigatedBackToView
+        {
+            get { return true; }
+        }
+
+        #endregion
+
+        #region Command Handlers
+
+        private void AddItem()
+        {
+            NavigateToView("PopupRegion", "OperatorAddEditView", null, null);
+        }
+
+        /// <summary>
+        /// Only active operators can be edited. Inactive ones must be reactivated first.
+        /// </summary>
+        private bool CanEditItem()
+        {
+            return SelectedResult != null && SelectedResult.IsActive;
+        }
+
+        private void EditItem()
+        {
+            if (!CanEditItem())
+            {
+                throw new InvalidOperationException();
+            }
+
+            UriQuery navParams = new UriQuery();
+            navParams.Add("id", SelectedResult.Id.ToString());
+            NavigateToView("PopupRegion", "OperatorAddEditView", navParams, null);
+        }
+
+        #endregion
+
+        #region Methods
+
+        protected override void OnSelectedResultChanged()
+        {
+            base.OnSelectedResultChanged();
+            _editCommand.RaiseCanExecuteChanged();
+        }
+
+        protected override void DispatchSearchRequest(Action<SearchEntityResponse<OperatorHeaderDTO>> callback)
+        {
+            DataService.DispatchRequest(new SearchOperatorRequest { EntityFilter = Filter }, (Action<OperatorSearchResponse>)callback);
+        }
+
+        protected override bool CanDeactivate()
+        {
+            return SelectedResult != null && SelectedResult.IsActive;
+        }
+
+        protected override void DispatchDeactivateRequest()
+        {
+            DataService.DispatchRequest(new RemoveOperatorRequest { EntityId = SelectedResult.Id }, (EmptyResponse response) =>
+            {
+                OnDispatchedDeactivateRequest(response);
+            });
+        }
+
+        protected override bool CanActivate()
+        {
+            return SelectedResult != null && !SelectedResult.IsActive;
+        }
+
+        protected override void DispatchActivateRequest(Action<EmptyResponse> callback)
+        {
+            DataService.DispatchRequest(new RecoverOperatorRequest { EntityId = SelectedResult.Id }, callback);
+        }
+
+        #endregion
+    }
+}
