@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Input;
 using Microsoft.Practices.Prism;
+using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.WashRoom.ViewModels;
 using SyvaVan.Common.Enums;
@@ -37,8 +38,15 @@ namespace SyvaVan.Tests.CrossModuleModule
         }
 
         /// <summary>
-        /// The scan is answered as the shell answers it for an operator holding the permission.
+        /// The navigation an operator scan asks for, as its callback holds it; nobody can pass the
+        /// scan here, so the test opens what the scan would open.
         /// </summary>
+        private static object[] Requested(OperatorRequirements scan)
+        {
+            var target = scan.Callback.Target;
+            return target.GetType().GetFields().Select(f => f.GetValue(target)).ToArray();
+        }
+
         [Theory]
         [InlineData("PackExtraProcessCommand", "PackExtraProcessView", null)]
         [InlineData("PackExternalDeconSendCommand", "ExternalDeconSendView", "3")]
@@ -48,11 +56,12 @@ namespace SyvaVan.Tests.CrossModuleModule
         {
             Found(_pack);
             var screen = _jobs.Parts.AddView(screenName);
-            var search = (PackSearchResultViewModel)_jobs.Parts.AddView("PackSearchResultView", _jobs.Parts.Get<IPackSearchResultViewModel>());
             var area = (WashAreaViewModel)_jobs.Parts.Get<IWashAreaViewModel>();
 
             ((ICommand)typeof(WashAreaViewModel).GetProperty(areaCommand).GetValue(area)).Execute(null);
-            _jobs.Scans.Single().Callback(true);
+            var requested = Requested(_jobs.Scans.Single());
+            Assert.Contains("PackSearchResultView", requested);
+            var search = (PackSearchResultViewModel)_jobs.Open<IPackSearchResultViewModel>("PackSearchResultView", requested.OfType<UriQuery>().Single());
             search.SearchText = "TRAY1";
             search.LocateRecordCommand.Execute(null);
 
