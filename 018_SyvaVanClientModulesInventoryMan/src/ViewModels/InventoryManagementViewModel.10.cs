@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Microsoft.Practices.Prism;
-using Microsoft.Practices.Prism.Events;
 using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Common.Enums;
@@ -399,16 +398,6 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     Duplicate(lastSuffixUsed);
                 }
             });
-        }
-
-        /// <summary>
-        /// The non-conformance opened while archiving was saved: the handler is dropped and the
-        /// grid searched again.
-        /// </summary>
-        private void OnNonConformanceSaved(PackFilterDTO filter)
-        {
-            EventAggregator.GetEvent<CompositePresentationEvent<PackFilterDTO>>().Unsubscribe(OnNonConformanceSaved);
-            Search();
         }
 
         #endregion

@@ -364,92 +364,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
                 }
                 else if (CheckOwnerSite(false))
                 {
-                    // The archive reason is limited to 50 characters and starts empty. It is
-                    // passed on to the nonconformance view as ArchiveReason.
-                    RaiseQuickTextRequest("Enter Reason", new QuickTextDTO { UserPrompt = "Please enter the reason for archiving the Item", MaxQuickTextLength = 50, QuickText = string.Empty }, (confirmed, content) =>
-                    {
-                        if (confirmed)
-                        {
-                            var IdList = new List<Guid>();
-
-                            foreach (var p in SelectedResults)
-                            {
-                                IdList.Add(p.Id);
-                            }
-
-                            var request = new GetActiveNonConformanceRequest()
-                            {
-                                PackIds = IdList
-                            };
-
-                            DataService.DispatchRequest<GetActiveNonConformanceRequest, ActiveNonConformanceResponse>(request, (response) =>
-                            {
-                                if (response.IsSuccess)
-                                {
-                                    // When an inspection route is allowed, the user still goes to
-                                    // the nonconformance view. The InspectionRoute flag is added
-                                    // only if the user answers Yes.
-                                    if (response.InspectionRouteAllowed == true)
-                                    {
-                                        RaiseConfirmInteractionRequest("Confirm Active Nonconformance", response.Summary, "Yes", "No", (confirmedInspectionRoute) =>
-                                        {
-                                            if (confirmedInspectionRoute)
-                                            {
-                                                var p = new UriQuery();
-                                                p.Add(ViewModelConstants.Summary, response.Summary);
-                                                p.Add(ViewModelConstants.SavePack, "True");
-                                                p.Add(ViewModelConstants.InspectionRoute, "True");
-                                                p.Add(ViewModelConstants.ArchiveReason, content.QuickText);
-
-                                                var list = new List<InventoryGridDTO>();
-                                                list.AddRange(SelectedResults);
-
-                                                // The selected sets are published before navigation,
-                                                // and a copy of the list is sent so that later
-                                                // changes to the grid selection do not alter what
-                                                // the popup holds.
-                                                EventAggregator.GetEvent<CompositePresentationEvent<List<InventoryGridDTO>>>().Publish(list);
-
-                                                NavigateToView(Infrastructure.RegionNames.PopupRegion, ViewNames.CreateNonConformanceView, p);
-                                            }
-                                            else
-                                            {
-                                                var p = new UriQuery();
-                                                p.Add(ViewModelConstants.Summary, response.Summary);
-                                                p.Add(ViewModelConstants.SavePack, "True");
-                                                p.Add(ViewModelConstants.ArchiveReason, content.QuickText);
-
-                                                var list = new List<InventoryGridDTO>();
-                                                list.AddRange(SelectedResults);
-
-                                                EventAggregator.GetEvent<CompositePresentationEvent<List<InventoryGridDTO>>>().Publish(list);
-
-                                                NavigateToView(Infrastructure.RegionNames.PopupRegion, ViewNames.CreateNonConformanceView, p);
-                                            }
-                                        });
-                                    }
-                                    else
-                                    {
-                                        RaiseConfirmInteractionRequest("Active Nonconformance", response.Summary + Environment.NewLine + "Failed Nonconformance operations must use reject process." + Environment.NewLine + "Nonconformance activation will continue to archive the records.", "Confirm", "Cancel", (activationConfirmed) =>
-                                        {
-                                            if (activationConfirmed)
-                                            {
-                                                var p = new UriQuery();
-                                                // This path opens the existing active nonconformance
-                                                // by its id rather than creating a new one.
-                                                // OnNonConformanceSaved is subscribed just before,
-                                                // so the save that follows can be handled.
-                                                p.Add(ViewModelConstants.NcActiveIdParam, response.NonConformanceId.ToString());
-
-                                                EventAggregator.GetEvent<CompositePresentationEvent<PackFilterDTO>>().Subscribe(OnNonConformanceSaved);
-                                                NavigateToView(Infrastructure.RegionNames.PopupRegion, ViewNames.CreateNonConformanceView, p);
-                                            }
-                                        });
-                                    }
-                                }
-                            });
-                        }
-                    });
+                    // The archive reason is limited to 50 characters and starts empty. It is sent
+                    // with the removal as its deactivation reason.
+                    RaiseQuickTextRequest("Enter Reason", new QuickTextDTO { UserPrompt = "Please enter the reason for archiving the Item", MaxQuickTextLength = 50, QuickText = string.Empty }, (confirmed, content) => PerformDeactivation(new List<Guid> { SelectedResults.First(p => p.IsActive).Id }, confirmed, content));
                 }
             }
             else if (CheckOwnerSite(true) && CheckGridLimits(CheckGridLimitsEnum.InventoryRemoval, false))
@@ -462,10 +379,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
 
                 foreach (var p in SelectedResults.Where(p => p.IsActive == true))
                 {
-                    // A set is held back if it is not Available for loan, or if it sits at a
+                    // A set is held back if it is on loan, or if it sits at a
                     // tracked location other than Pnp or Quarantine. Only the remaining sets are
                     // sent for the nonconformance check and archived.
-                    if (p.LoanStatus != PackLoanStatusEnum.Available || (p.CurrentLocationId != Guid.Empty && p.CurrentLocationType != TrackedEntityTypeEnum.Pnp && p.CurrentLocationType != TrackedEntityTypeEnum.Quarantine))
+                    if (p.LoanStatus != PackLoanStatusEnum.NotLoaned || (p.CurrentLocationId != Guid.Empty && p.CurrentLocationType != TrackedEntityTypeEnum.Pnp && p.CurrentLocationType != TrackedEntityTypeEnum.Quarantine))
                     {
                         notUnlocatedPacks.Add(p);
                         locationNames.Add(p.CurrentLocation);
@@ -480,54 +397,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
                 // to Archive" notice appears.
                 if (IdList.Any())
                 {
-                    RaiseQuickTextRequest("Enter Reason", new QuickTextDTO { UserPrompt = "Please enter the reason for archiving the Items", MaxQuickTextLength = 50, QuickText = string.Empty }, (confirmed, content) =>
-                    {
-                        if (confirmed)
-                        {
-                            var request = new GetActiveNonConformanceRequest()
-                            {
-                                PackIds = IdList
-                            };
-
-                            DataService.DispatchRequest<GetActiveNonConformanceRequest, ActiveNonConformanceResponse>(request, (response) =>
-                            {
-                                if (response.IsSuccess)
-                                {
-                                    if (response.InspectionRouteAllowed == true)
-                                    {
-                                        RaiseConfirmInteractionRequest("Confirm Active Nonconformance", response.Summary, "Yes", "No", (confirmedInspectionRoute) =>
-                                        {
-                                            var p = new UriQuery();
-                                            p.Add(ViewModelConstants.Summary, response.Summary);
-                                            p.Add(ViewModelConstants.SavePack, "True");
-                                            p.Add(ViewModelConstants.ArchiveReason, content.QuickText);
-
-                                            var list = new List<InventoryGridDTO>();
-                                            list.AddRange(SelectedResults);
-
-                                            EventAggregator.GetEvent<CompositePresentationEvent<List<InventoryGridDTO>>>().Publish(list);
-
-                                            NavigateToView(Infrastructure.RegionNames.PopupRegion, ViewNames.CreateNonConformanceView, p);
-                                        });
-                                    }
-                                    else
-                                    {
-                                        RaiseConfirmInteractionRequest("Active Nonconformance", response.Summary + Environment.NewLine + "Failed Nonconformance operations must use reject process." + Environment.NewLine + "Nonconformance activation will continue to archive the records.", "Confirm", "Cancel", (activationConfirmed) =>
-                                        {
-                                            if (activationConfirmed)
-                                            {
-                                                var p = new UriQuery();
-                                                p.Add(ViewModelConstants.NcActiveIdParam, response.NonConformanceId.ToString());
-
-                                                EventAggregator.GetEvent<CompositePresentationEvent<PackFilterDTO>>().Subscribe(OnNonConformanceSaved);
-                                                NavigateToView(Infrastructure.RegionNames.PopupRegion, ViewNames.CreateNonConformanceView, p);
-                                            }
-                                        });
-                                    }
-                                }
-                            });
-                        }
-                    });
+                    RaiseQuickTextRequest("Enter Reason", new QuickTextDTO { UserPrompt = "Please enter the reason for archiving the Items", MaxQuickTextLength = 50, QuickText = string.Empty }, (confirmed, content) => PerformDeactivation(IdList, confirmed, content));
                 }
 
                 // This notice is raised straight away, while the reason prompt above may still be
@@ -539,11 +409,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
                     for (int i = 0; i < notUnlocatedPacks.Count; i++)
                     {
                         var item = notUnlocatedPacks[i];
-                        // Sets that are Available were held back only because of their location,
+                        // Sets that are not loaned were held back only because of their location,
                         // so their location is shown. All other held-back sets are reported as
                         // loaned. For example, two held-back sets give two lines, one "is at
                         // <location>" and one "is loaned".
-                        if (item.LoanStatus == PackLoanStatusEnum.Available)
+                        if (item.LoanStatus == PackLoanStatusEnum.NotLoaned)
                         {
                             message = message + item.Description + " is at " + locationNames[i] + Environment.NewLine;
                         }

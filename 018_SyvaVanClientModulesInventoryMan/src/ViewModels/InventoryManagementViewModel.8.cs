@@ -74,16 +74,19 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             Search();
         }
 
-        private void PerformDeactivation(bool confirmed, QuickTextDTO content)
+        private void PerformDeactivation(List<Guid> idList, bool confirmed, QuickTextDTO content)
         {
             // A declined confirmation sends no request at all, not even the non-conformance check.
             if (confirmed)
             {
-                // Ids are gathered from all selected packs, including inactive ones, so the
-                // non-conformance check can cover packs that are not removed.
-                var idList = new List<Guid>();
-                foreach (var p in SelectedResults)
-                    idList.Add(p.Id);
+                // The packs checked are the packs removed: one alone, several in one request.
+                Action remove = () =>
+                {
+                    if (idList.Count == 1)
+                        DataService.DispatchRequest<RemovePackRequest, EmptyResponse>(new RemovePackRequest { EntityId = idList[0], DeactivationReason = content.QuickText }, OnDeactivateRequestDispatched);
+                    else
+                        DataService.DispatchRequest<RemovePackListRequest, EmptyResponse>(new RemovePackListRequest { EntityIdList = idList, DeactivationReason = content.QuickText }, OnDeactivateRequestDispatched);
+                };
 
                 DataService.DispatchRequest<GetActiveNonConformanceRequest, ActiveNonConformanceResponse>(new GetActiveNonConformanceRequest { PackIds = idList }, nonConformanceResponse =>
                 {
@@ -98,16 +101,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
                         // The removal runs only from this notification's callback, so nothing is
                         // sent until the user dismisses the warning.
-                        RaiseNotificationRequest("Active Non-Conformance/s", warningMessage, () =>
-                        {
-                            // Removes only the first active pack in SelectedResults, even though
-                            // the check covered every selected id. Throws if no selected pack is
-                            // active.
-                            DataService.DispatchRequest<RemovePackRequest, EmptyResponse>(new RemovePackRequest { EntityId = SelectedResults.First(p => p.IsActive).Id, DeactivationReason = content.QuickText }, response => OnDispatchedDeactivateRequest(response));
-                        });
+                        RaiseNotificationRequest("Active Non-Conformance/s", warningMessage, remove);
                     }
                     else
-                        DataService.DispatchRequest<RemovePackRequest, EmptyResponse>(new RemovePackRequest { EntityId = SelectedResults.First(p => p.IsActive).Id, DeactivationReason = content.QuickText }, response => OnDispatchedDeactivateRequest(response));
+                        remove();
                 });
             }
         }
