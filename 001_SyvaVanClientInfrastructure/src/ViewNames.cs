@@ -9,7 +9,6 @@ namespace SyvaVan.Client.Infrastructure
         public const string AutoclaveAdditionalNoteHistoryAddEditView = "AutoclaveAdditionalNoteHistoryAddEditView";
         public const string AutoclaveNoteManagementView = "AutoclaveNoteManagementView";
         public const string BulkUpdatePackDocumentView = "BulkUpdatePackDocumentView";
-        public const string CreateNonConformanceView = "CreateNonConformanceView";
         public const string DisplayOrderView = "DisplayOrderView";
         public const string IAPAlternativePackingView = "IAPAlternativePackingView";
         public const string IAPReprintClassicView = "IAPReprintClassicView";
