@@ -39,10 +39,11 @@ namespace SyvaVan.Tests.Client
             var failures = new List<string>();
             var views = Directory.GetDirectories(root, "0??_*").Where(d => !d.EndsWith("027_SyvaVanClient"))
                 .SelectMany(d => Directory.GetFiles(Path.Combine(d, "src"), "*.xaml", SearchOption.AllDirectories));
-            foreach (var view in views.Where(v => File.Exists(v + ".cs")))
+            foreach (var view in views)
             {
                 var xaml = XDocument.Load(view);
-                var viewModel = ViewModelOf(File.ReadAllText(view + ".cs"), types);
+                var codeBehind = new[] { view + ".cs", Path.ChangeExtension(view, ".cs") }.FirstOrDefault(File.Exists);
+                var viewModel = codeBehind == null ? null : ViewModelOf(File.ReadAllText(codeBehind), types);
                 if (xaml.Root.Name.LocalName == "ChildWindow" || viewModel == null)
                 {
                     continue;
