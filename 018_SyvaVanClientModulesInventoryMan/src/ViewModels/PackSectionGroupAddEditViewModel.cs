@@ -35,6 +35,14 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         private ObservableCollection<PackGroupSelectViewModel> _groupList;
         private DelegateCommand _clearSelectedCommand;
 
+        [ImportingConstructor]
+        public PackSectionGroupAddEditViewModel(IInventoryManagementDataService dataService)
+        {
+            this._dataService = dataService;
+            this._groupList = new ObservableCollection<PackGroupSelectViewModel>();
+            this._clearSelectedCommand = new DelegateCommand(ClearSelected);
+        }
+
         /* Commands */
         public ICommand ClearSelectedCommand { get { return _clearSelectedCommand; } }
 
