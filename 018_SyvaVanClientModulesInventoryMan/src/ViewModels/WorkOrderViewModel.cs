@@ -366,6 +366,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         }
 
+        protected override void InitViewData()
+        {
+            base.InitViewData();
+            AddAsyncInitAction(callback => _dataService.GetAllTransferPoints(callback, false), SetTransferPoints);
+        }
+
         protected override void OnNavigateToViewForAdding()
         {
             Title = "Work Orders";
