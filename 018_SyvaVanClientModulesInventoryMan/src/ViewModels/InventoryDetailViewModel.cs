@@ -484,7 +484,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         private bool CanEditItemHeader()
         {
             return this.SelectedPackItem != null
-                   && this.SelectedPackItem.Model.LineType == PackItemLineTypeEnum.TITLE
+                   && this.SelectedPackItem.Model.LineType == PackItemLineTypeEnum.Header
                    && CanEditDetails()
                    && AuthorizationService.HasPermission(PermissionEnum.INVENTORY_MANAGEMENT_EDIT_PACK_ITEMS_ADJUST_EDIT);
         }
@@ -608,12 +608,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             {
                 UriQuery uriQuery = new UriQuery();
                 uriQuery.Add("FromFunction", "InventoryDetailAdd");
-                EventAggregator.GetEvent<PackItemHeaderSelectionEvent>().Subscribe(OnNewHeaderSelected);
+                EventAggregator.GetEvent<CompositePresentationEvent<PackItemHeaderHeaderDTO>>().Subscribe(OnNewHeaderSelected);
                 NavigateToView("PopupRegion", "PackItemHeaderSearchView", uriQuery, null);
             }
             else
             {
-                PackItemDTO puppetHeaderPackItem = new PackItemDTO() { LineType = PackItemLineTypeEnum.TITLE };		
+                PackItemDTO puppetHeaderPackItem = new PackItemDTO() { LineType = PackItemLineTypeEnum.Header };		
                 NavigateToView("PopupRegion", "AddEditPackItemView", null, puppetHeaderPackItem);
             }
         }
@@ -624,12 +624,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         /// </summary>
         private void OnNewHeaderSelected(PackItemHeaderHeaderDTO newHeader)
         {         
-            EventAggregator.GetEvent<PackItemHeaderSelectionEvent>().Unsubscribe(OnNewHeaderSelected);
+            EventAggregator.GetEvent<CompositePresentationEvent<PackItemHeaderHeaderDTO>>().Unsubscribe(OnNewHeaderSelected);
 
             if (newHeader != null)
             {
                 PackItemDTO puppetHeaderPackItem = new PackItemDTO() 
-                                                    {   LineType = PackItemLineTypeEnum.TITLE,
+                                                    {   LineType = PackItemLineTypeEnum.Header,
                                                         PackItemHeaderId = newHeader.Id,
                                                         StockDescription = newHeader.Description
                                                     };
@@ -682,8 +682,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             if (true == _enableHeaderSearch)
             {
                 UriQuery uriQuery = new UriQuery();
-                uriQuery.Add("FromFunction", "InventoryDetailAdd");
-                EventAggregator.GetEvent<PackItemHeaderSelectionEvent>().Subscribe(OnEditHeaderSelected);
+                uriQuery.Add("FromFunction", "InventoryDetailEdit");
+                EventAggregator.GetEvent<CompositePresentationEvent<PackItemHeaderHeaderDTO>>().Subscribe(OnEditHeaderSelected);
                 NavigateToView("PopupRegion", "PackItemHeaderSearchView", uriQuery, null);
             }
             else
@@ -700,7 +700,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         /// </summary>
         private void OnEditHeaderSelected(PackItemHeaderHeaderDTO newHeader)
         {
-            EventAggregator.GetEvent<PackItemHeaderSelectionEvent>().Unsubscribe(OnEditHeaderSelected);
+            EventAggregator.GetEvent<CompositePresentationEvent<PackItemHeaderHeaderDTO>>().Unsubscribe(OnEditHeaderSelected);
 
             if (newHeader != null)
             {
@@ -1285,7 +1285,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 new SavePackRequest { Entity = this.Pack },
                 response =>
                 {
-                    EventAggregator.GetEvent<PackSavedEvent>().Publish(response.Entity);
+                    EventAggregator.GetEvent<CompositePresentationEvent<PackFullDTO>>().Publish(response.Entity);
                     onSaved(response.Entity);
                 });
         }
@@ -1383,7 +1383,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 new SavePackChecklistExtractRequest { PackId = packId },
                 response =>
                 {
-                    EventAggregator.GetEvent<PackSavedEvent>().Publish(this.Pack);
+                    EventAggregator.GetEvent<CompositePresentationEvent<PackFullDTO>>().Publish(this.Pack);
                 });
         }
         #region INavigationAwareViewModel Members
