@@ -100,7 +100,7 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
 
         /// <summary>
         /// Builds a new default filter, makes it Filter, then passes it to callback. Overrides set
-        /// their defaults on it before calling callback.
+        /// their defaults on it before calling callback, or on Filter once this base has returned.
         /// </summary>
         protected virtual void CreateDefaultFilter(Action<TFilter> callback)
         {
@@ -389,11 +389,25 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
 
             if (!_isFilterInitialised || ClearFilterOnNavigateToView)
             {
+                // Overrides may set their defaults on Filter after base.CreateDefaultFilter has
+                // called back, so a filter handed back at once is searched with only once
+                // CreateDefaultFilter has returned; one handed back later (after a load) at once.
+                var returned = false;
+                var created = false;
                 CreateDefaultFilter(filter =>
                 {
                     Filter = filter;
-                    continueNavigation();
+                    created = true;
+                    if (returned)
+                    {
+                        continueNavigation();
+                    }
                 });
+                returned = true;
+                if (created)
+                {
+                    continueNavigation();
+                }
             }
             else
             {
