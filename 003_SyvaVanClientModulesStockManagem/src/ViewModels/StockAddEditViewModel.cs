@@ -1573,6 +1573,11 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
         {
             base.OnSaved(entity);
 
+            // The screens that list stock wait for it in their own forms: the item contents on
+            // StockSavedEvent, the stock grid on the saved stock's header.
+            EventAggregator.GetEvent<StockSavedEvent>().Publish(Model);
+            EventAggregator.GetEvent<CompositePresentationEvent<StockHeaderDTO>>().Publish(new StockHeaderDTO { Id = Model.Id });
+
             // The stock has been saved, so its id, charge and codes now come from the saved
             // entity, and it can be offered as a single-quantity line in a pack.
             if (_isAddToContents)
@@ -1589,7 +1594,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                     StockSerialNumber = entity.SerialNumber,
                     Quantity = 1,
                     GIAI = string.Empty,
-                    LineType = PackItemLineTypeEnum.Stock,
+                    LineType = PackItemLineTypeEnum.Item,
                     IsBatchNumberRequired = entity.IsBatchNumberRequired
                 };
 
