@@ -939,7 +939,7 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
             var query = new UriQuery
             {
                 {"id", SelectedSet.PackId.ToString()},
-                {"FromFunction", "EditLoadKit"}
+                {"FromFunction", "EditLoanKit"}
             };
 
             NavigateToView("PopupRegion", "AddEditInventoryView", query);
