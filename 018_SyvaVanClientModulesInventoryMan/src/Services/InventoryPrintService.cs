@@ -33,6 +33,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.Services
         private List<string> _views;
         private IList<MainLabelDataSourceDTO> _dataList;
         private IList<MainLabelDataSourceDTO> _originalDataList;
+        private IList<ItemActionLabelDTO> _itemActionLabels;
         private IList<Guid> _packIdList;
         private List<Guid> _packIdAlternativeChecklistList;
         private int _count;
@@ -635,6 +636,36 @@ namespace SyvaVan.Client.Modules.InventoryManagement.Services
         }
 
         /// <summary>
+        /// Each item action label of the packs is shown in a popup of its own, as the IAP print
+        /// shows them; the popup publishes its label as it closes, which shows the next.
+        /// </summary>
+        private void PrintItemActionLabelsToScreen()
+        {
+            this._itemActionLabels = this._dataList.SelectMany(x => x.ItemActionLabels).ToList();
+
+            this.EventAggregator.GetEvent<CompositePresentationEvent<ItemActionLabelDTO>>().Subscribe(PrintItemActionLabelToScreenControl);
+
+            this._lastPackToPrint = 0;
+            PrintItemActionLabelToScreenControl(null);
+        }
+
+        private void PrintItemActionLabelToScreenControl(ItemActionLabelDTO data)
+        {
+            if (this._lastPackToPrint < this._itemActionLabels.Count)
+            {
+                var queryData = new UriQuery();
+                queryData.Add("DataInContext", true.ToString());
+
+                this.NavigateToView("PopupRegion", "DisplayItemActionLabelView", queryData, this._itemActionLabels[this._lastPackToPrint++]);
+            }
+            else
+            {
+                this.EventAggregator.GetEvent<CompositePresentationEvent<ItemActionLabelDTO>>().Unsubscribe(PrintItemActionLabelToScreenControl);
+                this.EventAggregator.GetEvent<PrintingToScreenCompletedEvent>().Publish(true);
+            }
+        }
+
+        /// <summary>
         /// Several views are shown one after another. Each view runs a full PrintToScreen pass, and
         /// the end of that pass publishes PrintingToScreenCompletedEvent, which brings control back
         /// here.
@@ -736,7 +767,14 @@ namespace SyvaVan.Client.Modules.InventoryManagement.Services
 
                 // If the filter leaves no packs, PrintToScreen completes at once and moves on to
                 // the next view.
-                PrintToScreen(currentView);
+                if (currentView == "DisplayItemActionLabelView")
+                {
+                    PrintItemActionLabelsToScreen();
+                }
+                else
+                {
+                    PrintToScreen(currentView);
+                }
             }
             else
             {
