@@ -117,10 +117,12 @@ namespace SyvaVan.Client.Infrastructure.ViewModels
         }
 
         /// <summary>
-        /// Runs on every property change of the view model.
+        /// Runs on every property change of the view model: the save command is queried again,
+        /// since CanSave reads the view model's state.
         /// </summary>
         protected virtual void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs args)
         {
+            SaveCommandCanExecuteChanged();
         }
 
         #endregion
