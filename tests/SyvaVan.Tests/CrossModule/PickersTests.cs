@@ -199,6 +199,29 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Equal("Search", _screens.Notices.Single().Title);
         }
 
+        /// <summary>
+        /// The item contents (which Mono cannot build: its constructor sets WPF converters) open
+        /// this search to replace a header and wait for the header on this event.
+        /// </summary>
+        [Fact]
+        public void AHeaderPickedToReplaceAContentsHeaderIsHandedBack()
+        {
+            var retractors = new PackItemHeaderHeaderDTO { Id = Guid.NewGuid(), Description = "Retractors" };
+            var clamps = new PackItemHeaderHeaderDTO { Id = Guid.NewGuid(), Description = "Retractor clamps" };
+            StandInServer.SetAnswer<SearchPackItemHeaderUsedRequest>(new SearchPackItemHeaderUsedResponse { Entities = new List<PackItemHeaderHeaderDTO> { retractors, clamps } });
+            Chosen<PackItemHeaderHeaderDTO>();
+            var search = _screens.Open<IPackItemHeaderSearchViewModel>("PackItemHeaderSearchView", new UriQuery { { "FromFunction", "InventoryDetailEdit" } });
+            Assert.Equal("Enter description to find Header to replace the existing one", search.SearchMessage);
+
+            search.SearchText = "Retr";
+            search.LocateRecordCommand.Execute(null);
+            Assert.Empty(_chosen);
+            search.SelectedResult = clamps;
+            search.SelectHeaderCommand.Execute(null);
+
+            Assert.Same(clamps, _chosen.Single());
+        }
+
         [Fact]
         public void StockAlreadyAddedByTheCallerIsLeftOutAndTheChosenStockCodeIsHandedBack()
         {

@@ -5,10 +5,13 @@ using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.IAP;
 using SyvaVan.Common.Requests.Inventory;
+using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.IAP;
 using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVanServer;
 using Xunit;
@@ -85,6 +88,8 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.Null(_operatorAsked);
         }
 
+        private readonly ForeignKeyItem _theatres = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Theatres" };
+
         private IWorkOrderViewModel WorkOrder(ScanStatusEnum scan)
         {
             var screen = Screen<IWorkOrderViewModel>("WorkOrderView");
@@ -92,16 +97,18 @@ namespace SyvaVan.Tests.InventoryScreens
             {
                 ScanPackResult = new ScanPackResultDTO { Status = scan, Information = "Item is archived" }
             });
+            StandInServer.SetAnswer<GetAllTransferPointRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem> { _theatres } });
             Parts.Navigate("PopupRegion", "WorkOrderView");
             return screen;
         }
 
         [Fact]
-        public void AWorkOrderScanIsCheckedAndASuccessfulOneGoesOnToTheSave()
+        public void AWorkOrderLoadsTheActiveTransferPointsAndAScanCheckedSuccessfulGoesOnToTheSave()
         {
             var screen = WorkOrder(ScanStatusEnum.Success);
+            Assert.False(Sent<GetAllTransferPointRequest>().IncludeInactiveRecords);
             screen.PackScannableCode = "TRAY01";
-            screen.TransferPointId = Guid.NewGuid();
+            screen.TransferPointId = _theatres.Id;
 
             screen.ValidateAndSaveCommand.Execute(null);
 

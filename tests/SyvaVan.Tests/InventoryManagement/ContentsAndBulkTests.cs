@@ -6,6 +6,7 @@ using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Interactivity;
 using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.InventoryManagement.Interactivity;
 using SyvaVan.Client.Modules.InventoryManagement.Services;
 using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
 using SyvaVan.Common.Enums;
@@ -37,7 +38,7 @@ namespace SyvaVan.Tests.InventoryScreens
         private readonly List<PackFullDTO> _packsChanged = new List<PackFullDTO>();
 
         public ContentsAndBulkTests()
-            : base(typeof(PackSectionGroupFilterViewModel), typeof(AddEditPackItemViewModel), typeof(AddStockViewModel), typeof(ReplacePackDescriptionViewModel),
+            : base(typeof(PackSectionGroupFilterViewModel), typeof(PackSectionGroupAddEditViewModel), typeof(AddEditPackItemViewModel), typeof(AddStockViewModel), typeof(ReplacePackDescriptionViewModel),
                    typeof(PackItemBatchAddViewModel), typeof(FilterInventoryViewModel))
         {
             Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(q => _questions.Add(q));
@@ -66,6 +67,23 @@ namespace SyvaVan.Tests.InventoryScreens
 
             Assert.Equal(new[] { knees.Id, hips.Id }, published.PackSectionGroups);
             Assert.True(published.HasFilterChanged);
+        }
+
+        [Fact]
+        public void AssigningItemGroupsListsTheGroupsInOrderWithTheItemsOwnTicked()
+        {
+            var screen = (PackSectionGroupAddEditViewModel)Screen<IPackSectionGroupAddEditViewModel>("PackSectionGroupAddEditView");
+            var hips = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Hips", SortOrder = 2 };
+            var knees = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Knees", SortOrder = 1 };
+            StandInServer.SetAnswer<GetPackSectionGroupLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { hips, knees } });
+            var item = new PackSectionGroupDTO { PackId = Guid.NewGuid(), PackSectionGroups = new List<Guid> { hips.Id } };
+            StandInServer.SetAnswer<GetPackSectionGroupRequest>(new PackSectionGroupResponse { Entity = item });
+
+            Parts.Navigate("PopupRegion", "PackSectionGroupAddEditView?id=" + item.PackId);
+
+            Assert.Equal(item.PackId, Sent<GetPackSectionGroupRequest>().EntityId);
+            Assert.Equal(new[] { knees.Id, hips.Id }, screen.GroupList.Select(g => g.Id));
+            Assert.Equal(new[] { false, true }, screen.GroupList.Select(g => g.IsSelected));
         }
 
         [Fact]
@@ -244,6 +262,30 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.Equal(packs, history.PackIds);
             Assert.Equal("TAG LABEL", history.DocumentsPrinted);
             Assert.Equal(2, history.QuantityPrinted);
+        }
+
+        [Fact]
+        public void ItemActionLabelsAreShownOnScreenOneLabelAtATimeAfterTheMainLabel()
+        {
+            var mainLabelView = Parts.AddView("DisplayMainLabelView");
+            var actionLabelView = Parts.AddView("DisplayItemActionLabelView");
+            var sharpen = new ItemActionLabelDTO();
+            var oil = new ItemActionLabelDTO();
+            var pack = new MainLabelDataSourceDTO { PackId = Guid.NewGuid(), ItemActionLabels = new List<ItemActionLabelDTO> { sharpen, oil } };
+            StandInServer.SetAnswer<GetMainLabelDataListRequest>(new MainLabelDataListResponse { Entities = new List<MainLabelDataSourceDTO> { pack } });
+            var popup = Parts.Regions.Regions["PopupRegion"];
+
+            Parts.Get<IInventoryPrintService>().MultiPrintSelect(new List<Guid> { pack.PackId }, new PrintSelectOptions { MainLabel = true, ItemActionLabels = true });
+            Assert.Same(pack, popup.Context);
+            // Each preview publishes the event of its own data as it closes.
+            Parts.Events.GetEvent<CompositePresentationEvent<MainLabelDataSourceDTO>>().Publish(null);
+            Assert.Same(sharpen, popup.Context);
+            Parts.Events.GetEvent<CompositePresentationEvent<ItemActionLabelDTO>>().Publish(null);
+            Assert.Same(oil, popup.Context);
+            Parts.Events.GetEvent<CompositePresentationEvent<ItemActionLabelDTO>>().Publish(null);
+
+            Assert.Single(mainLabelView.NavigatedTo);
+            Assert.Equal(2, actionLabelView.NavigatedTo.Count);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace SyvaVan.Tests.InventoryScreens
         }
 
         [Fact]
-        public void EditingAnItemLoadsItFromTheServerWithItsPickLists()
+        public void EditingAnItemFromALoanKitOrderLoadsItWithItsPickListsAndHidesItsProperties()
         {
             var screen = Screen<IAddEditInventoryViewModel>("AddEditInventoryView");
             var speciality = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Ortho", IsActive = true };
@@ -59,7 +59,8 @@ namespace SyvaVan.Tests.InventoryScreens
             StandInServer.SetAnswer<GetAllProcessingSiteLocationWithCodeRequest>(new SiteLocationWithCodeListResponse { Entities = new List<ForeignKeyItemWithCode>() });
             StandInServer.SetAnswer<GetAllTheatreItemGroupsByDefaultSiteRequest>(new TheatreItemGroupListResponse { Entities = new List<ForeignKeyItem>() });
 
-            Parts.Navigate("PopupRegion", WithId("AddEditInventoryView"));
+            // The loan kit order's Edit Pack (which needs a permission nobody here holds) opens it so.
+            Parts.Navigate("PopupRegion", WithId("AddEditInventoryView") + "&FromFunction=EditLoanKit");
 
             Assert.Equal(PackId, Sent<GetPackRequest>().EntityId);
             var editor = (AddEditInventoryViewModel)screen;
@@ -70,6 +71,7 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.Equal(new[] { trays, instruments }, editor.PackItemTypes);
             Assert.Equal(instruments.Id, editor.PackItemTypeId);
             Assert.Equal("Instruments", pack.PackItemType);
+            Assert.False(editor.IsPropertiesVisible);
         }
 
         [Fact]
@@ -106,6 +108,23 @@ namespace SyvaVan.Tests.InventoryScreens
 
             Assert.Empty(StandInServer.ReceivedRequests.OfType<RepairServiceSendRequest>());
             Assert.Equal(new[] { PermissionEnum.UpdatePackStatusToRepair }, _operatorAsked.PermissionsRequired);
+        }
+
+        [Fact]
+        public void TheRepairSendsSaveButtonComesOnOnceAReasonIsTyped()
+        {
+            var screen = (RepairSendViewModel)Screen<IRepairSendViewModel>("RepairSendView");
+            StandInServer.SetAnswer<GetPackForRepairServiceSendRequest>(new RepairServiceSendResponse { Entity = new PackSendToRepairServiceDTO() });
+            Locations();
+            Parts.Navigate("PopupRegion", WithId("RepairSendView"));
+            // A bound button asks CanExecute again when the command says it may have changed.
+            var enabled = screen.SaveCommand.CanExecute();
+            screen.SaveCommand.CanExecuteChanged += (s, e) => enabled = screen.SaveCommand.CanExecute();
+            Assert.False(enabled);
+
+            screen.Reason = "Hinge loose";
+
+            Assert.True(enabled);
         }
 
         [Fact]

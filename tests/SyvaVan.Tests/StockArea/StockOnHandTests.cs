@@ -248,16 +248,18 @@ namespace SyvaVan.Tests.StockArea
         }
 
         [Fact]
-        public void ReceivedStockOfAnItemIsListedAndEditingOrRemovingItNeedsAnOperator()
+        public void ReceivedStockIsSearchedForTheItemFromTheFirstSearchAndEditingOrRemovingItNeedsAnOperator()
         {
             var screen = (StockModuleManagementViewModel)Screen<IStockModuleManagementViewModel>("StockModuleManagementView");
+            var searchedFor = new List<Guid>();
+            screen.PropertyChanged += (s, e) => { if (e.PropertyName == "Results") searchedFor.Add(screen.Filter.StockId); };
             var received = new ReceiveStockHeaderDTO { Id = Guid.NewGuid(), StoreLocationId = _shelf.Id };
             StandInServer.SetAnswer<SearchReceiveStockRequest>(new ReceiveStockSearchResponse { Entities = new List<ReceiveStockHeaderDTO> { received }, TotalNumberOfRecords = 1 });
             Parts.Regions.Regions["PopupRegion"].Context = new ReceiveStockSummaryDTO { Id = StockItemId };
             Parts.Navigate("PopupRegion", "StockModuleManagementView?IsForWholeSite=true");
 
             var search = Sent<SearchReceiveStockRequest>().EntityFilter;
-            Assert.Equal(StockItemId, search.StockId);
+            Assert.Equal(new[] { StockItemId }, searchedFor);
             Assert.True(search.IncludeForWholeSite);
             screen.SelectedResult = screen.Results.Single();
             screen.EditStockCommand.Execute(null);
