@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.ViewModels;
@@ -37,14 +36,6 @@ namespace SyvaVan.Client.Modules.UserManagement.ViewModels
                 Model = response.Entity;
                 callback();
             });
-        }
-
-        /// <summary>
-        /// Save is offered once the model is there (loaded or new).
-        /// </summary>
-        protected override void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs args)
-        {
-            SaveCommandCanExecuteChanged();
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
@@ -167,14 +166,6 @@ namespace SyvaVan.Client.Modules.UserManagement.ViewModels
                 callback();
                 RaisePropertyChanged(string.Empty);
             });
-        }
-
-        /// <summary>
-        /// Whether the operator can be saved follows every change of the form.
-        /// </summary>
-        protected override void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs args)
-        {
-            SaveCommandCanExecuteChanged();
         }
 
         /// <summary>

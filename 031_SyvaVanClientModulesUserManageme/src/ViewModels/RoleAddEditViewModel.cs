@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
@@ -126,14 +125,6 @@ namespace SyvaVan.Client.Modules.UserManagement.ViewModels
                 callback();
                 RaisePropertyChanged(string.Empty);
             });
-        }
-
-        /// <summary>
-        /// Whether the role can be saved follows every change of the form.
-        /// </summary>
-        protected override void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs args)
-        {
-            SaveCommandCanExecuteChanged();
         }
 
         /// <summary>
