@@ -14,8 +14,8 @@ namespace SyvaVan.Tests.Client
     /// read as XML and its view model (the type its code-behind sets as DataContext) is read with
     /// Cecil from the module assemblies beside the tests. Every binding on the view's own
     /// DataContext names a public property of the view model, and every command of the view model
-    /// is bound in its view. ChildWindow dialogs bind their Confirmation, and the shell (027) is
-    /// the exe's, so both are left out.
+    /// is bound in its view, as is each interaction request by a trigger. ChildWindow dialogs bind
+    /// their Confirmation, and the shell (027) is the exe's, so both are left out.
     /// </summary>
     public sealed class ViewBindingTests
     {
@@ -24,32 +24,9 @@ namespace SyvaVan.Tests.Client
         [Fact]
         public void EveryViewBindsItsViewModelsMembersAndCommands()
         {
-            var root = OutputFolder;
-            while (!File.Exists(Path.Combine(root, "SyvaVan.sln")))
-            {
-                root = Path.GetDirectoryName(root);
-            }
-
-            var resolver = new OutputFolderResolver();
-            resolver.AddSearchDirectory(OutputFolder);
-            var types = Directory.GetFiles(OutputFolder, "SyvaVan.Client*.dll")
-                .SelectMany(f => ModuleDefinition.ReadModule(f, new ReaderParameters { AssemblyResolver = resolver }).Types)
-                .ToLookup(t => t.FullName);
-
             var failures = new List<string>();
-            var views = Directory.GetDirectories(root, "0??_*").Where(d => !d.EndsWith("027_SyvaVanClient"))
-                .SelectMany(d => Directory.GetFiles(Path.Combine(d, "src"), "*.xaml", SearchOption.AllDirectories));
-            foreach (var view in views)
+            foreach (var (name, xaml, viewModel) in Views())
             {
-                var xaml = XDocument.Load(view);
-                var codeBehind = new[] { view + ".cs", Path.ChangeExtension(view, ".cs") }.FirstOrDefault(File.Exists);
-                var viewModel = codeBehind == null ? null : ViewModelOf(File.ReadAllText(codeBehind), types);
-                if (xaml.Root.Name.LocalName == "ChildWindow" || viewModel == null)
-                {
-                    continue;
-                }
-
-                var name = view.Substring(root.Length + 1);
                 var members = new HashSet<string>(PropertiesOf(viewModel).Select(p => p.Name));
                 var bindings = xaml.Descendants().SelectMany(e => e.Attributes().Select(a => new { Element = e, a.Value, Path = Regex.Match(a.Value, @"^\{Binding\s*(?:Path=)?([^,}=]*)[,}]").Groups[1].Value.Trim() }))
                     .Where(b => b.Value.StartsWith("{Binding")).ToList();
@@ -70,6 +47,58 @@ namespace SyvaVan.Tests.Client
             }
 
             Assert.True(failures.Count == 0, failures.Count + " failures:" + Environment.NewLine + string.Join(Environment.NewLine, failures));
+        }
+
+        /// <summary>
+        /// A dialog is shown only where a trigger listens to its interaction request: each request
+        /// of a view's view model is the SourceObject of an InteractionRequestTrigger in the view.
+        /// </summary>
+        [Fact]
+        public void EveryInteractionRequestOfAViewModelHasATriggerInItsView()
+        {
+            var failures = new List<string>();
+            foreach (var (name, xaml, viewModel) in Views())
+            {
+                var triggered = new HashSet<string>(xaml.Descendants().Where(e => e.Name.LocalName == "InteractionRequestTrigger")
+                    .Select(e => Regex.Match((string)e.Attribute("SourceObject") ?? "", @"^\{Binding\s*(?:Path=)?(\w+)").Groups[1].Value));
+                failures.AddRange(PropertiesOf(viewModel)
+                    .Where(p => p.PropertyType.FullName == "Microsoft.Practices.Prism.Interactivity.InteractionRequest.IInteractionRequest")
+                    .Select(p => p.Name).Distinct().Where(request => !triggered.Contains(request))
+                    .Select(request => name + ": " + request + " has no trigger"));
+            }
+
+            Assert.True(failures.Count == 0, failures.Count + " failures:" + Environment.NewLine + string.Join(Environment.NewLine, failures));
+        }
+
+        /// <summary>
+        /// Each module view (its path from the repo's root and its XAML) with its view model.
+        /// </summary>
+        private static IEnumerable<(string, XDocument, TypeDefinition)> Views()
+        {
+            var root = OutputFolder;
+            while (!File.Exists(Path.Combine(root, "SyvaVan.sln")))
+            {
+                root = Path.GetDirectoryName(root);
+            }
+
+            var resolver = new OutputFolderResolver();
+            resolver.AddSearchDirectory(OutputFolder);
+            var types = Directory.GetFiles(OutputFolder, "SyvaVan.Client*.dll")
+                .SelectMany(f => ModuleDefinition.ReadModule(f, new ReaderParameters { AssemblyResolver = resolver }).Types)
+                .ToLookup(t => t.FullName);
+
+            var views = Directory.GetDirectories(root, "0??_*").Where(d => !d.EndsWith("027_SyvaVanClient"))
+                .SelectMany(d => Directory.GetFiles(Path.Combine(d, "src"), "*.xaml", SearchOption.AllDirectories));
+            foreach (var view in views)
+            {
+                var xaml = XDocument.Load(view);
+                var codeBehind = new[] { view + ".cs", Path.ChangeExtension(view, ".cs") }.FirstOrDefault(File.Exists);
+                var viewModel = codeBehind == null ? null : ViewModelOf(File.ReadAllText(codeBehind), types);
+                if (xaml.Root.Name.LocalName != "ChildWindow" && viewModel != null)
+                {
+                    yield return (view.Substring(root.Length + 1), xaml, viewModel);
+                }
+            }
         }
 
         /// <summary>
