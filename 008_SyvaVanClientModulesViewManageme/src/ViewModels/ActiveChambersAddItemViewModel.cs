@@ -815,8 +815,10 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
             //Set chamber type
             var machineType = GetValueFromContext("MachineType");
-            // Enum.Parse throws if MachineType is missing or is not a LookupNameEnum name.
-            _washerType = (LookupNameEnum)Enum.Parse(typeof(LookupNameEnum), machineType);
+            // A machine type is optional: Active Chambers opens this for a tunnel washer's chamber
+            // without one. When given, it must be a LookupNameEnum name.
+            if (!string.IsNullOrWhiteSpace(machineType))
+                _washerType = (LookupNameEnum)Enum.Parse(typeof(LookupNameEnum), machineType);
             RaisePropertyChanged(() => IsStandardWasher);
 
             var chamberNumber = GetValueFromContext("ChamberNumber");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.InventoryManagement.Services;
 using SyvaVan.Client.Modules.Printing.DataServices;
@@ -45,7 +46,7 @@ namespace SyvaVan.Tests.ViewManagement
             {
                 typeof(ActiveWashersViewModel), typeof(ActiveAutoclavesViewModel), typeof(ActiveStorageCabinetsViewModel),
                 typeof(ActiveVehiclesViewModel), typeof(ActiveWasherCartViewModel), typeof(ActiveAutoclaveTrolleyViewModel),
-                typeof(ActiveChambersViewModel), typeof(WasherCycleManagementViewModel), typeof(AutoclaveCycleManagementViewModel),
+                typeof(ActiveChambersViewModel), typeof(ActiveChambersAddItemViewModel), typeof(PackAlertService), typeof(WasherCycleManagementViewModel), typeof(AutoclaveCycleManagementViewModel),
                 typeof(WasherCycleResetManagementViewModel), typeof(AutoclaveCycleResetManagementViewModel),
                 typeof(WasherCycleHistoryManagementViewModel), typeof(WasherAdditionalNoteHistoryAddEditViewModel), typeof(AutoclaveAdditionalNoteHistoryAddEditViewModel),
                 typeof(WasherNoteManagementViewModel), typeof(WasherNoteAddEditViewModel), typeof(WasherNoteTextValidator),
@@ -120,6 +121,27 @@ namespace SyvaVan.Tests.ViewManagement
             Assert.False(board.AddItemsCommand.CanExecute(null));
             Assert.False(board.CancelQueueCommand.CanExecute(null));
             Assert.False(board.FailChamberCommand.CanExecute(null));
+        }
+
+        /// <summary>
+        /// Add Items is opened (behind its permission) with the washer's id and the chamber's
+        /// number only: the washer is locked and its load fetched for that chamber. Past the load
+        /// the screen writes its WPF quantity colour, which Mono cannot load, so the opening is
+        /// followed up to there.
+        /// </summary>
+        [Fact]
+        public void AddItemsToAChamberLocksTheWasherAndLoadsThatChamber()
+        {
+            var washerId = Guid.NewGuid();
+            StandInServer.SetAnswer<LockWasherRequest>(new LockUnlockResponse { IsSuccess = true });
+            StandInServer.SetAnswer<GetWasherLoadRequest>(new WasherLoadResponse { Entity = new WasherLoadDTO { Packs = new List<PackTrackingWasherDTO>() } });
+            var screen = (INavigationAware)_kit.Parts.Get<IActiveChambersAddItemViewModel>();
+
+            var opening = Record.Exception(() => screen.OnNavigatedTo(new NavigationContext(null, new Uri("ActiveChambersAddItemView?id=" + washerId + "&ChamberNumber=2", UriKind.Relative))));
+
+            Assert.IsType<System.IO.FileNotFoundException>(opening);
+            Assert.Equal(washerId, ScreenKit.Sent<LockWasherRequest>().Single().WasherId);
+            Assert.Equal(2, ScreenKit.Sent<GetWasherLoadRequest>().Single().ChamberNumberOverride);
         }
 
         [Fact]
