@@ -261,7 +261,7 @@ namespace SyvaVan.Common.Enums
 		HistoryReportFilter,
 		IAPPack,
 		IAPPackingSummaryReport,
-		IAPVacuumPackingHistory,
+		IAPTyphoonPacking,
 		ItemExpiryReport,
 		ItemNCDetailReport,
 		MachineCycleContentReportFilter,

@@ -25,7 +25,7 @@ using SyvaVan.Common.TransferObjects.Report;
 namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 {
     [Export(typeof(IIAPTyphoonPackingReportFilterViewModel))]
-    public sealed class IAPTyphoonPackingReportFilterViewModel : ReportFilterSearchViewModel<ReportIAPVacuumPackingFilterDTO>, IIAPTyphoonPackingReportFilterViewModel
+    public sealed class IAPTyphoonPackingReportFilterViewModel : ReportFilterSearchViewModel<ReportIAPTyphoonPackingFilterDTO>, IIAPTyphoonPackingReportFilterViewModel
     {
         #region fields
 
@@ -691,7 +691,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// processing site is then replaced with the user's default site, so a fresh filter is
         /// limited to their own site. ResetSavedFilter runs last, after the site list is in place.
         /// </summary>
-        protected override void CreateDefaultFilter(Action<ReportIAPVacuumPackingFilterDTO> callback)
+        protected override void CreateDefaultFilter(Action<ReportIAPTyphoonPackingFilterDTO> callback)
         {
             // create default
             base.CreateDefaultFilter(
@@ -714,7 +714,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override ReportFilterNameEnum ReportFilterName()
         {
-            return ReportFilterNameEnum.IAPVacuumPacking;
+            return ReportFilterNameEnum.IAPTyphoonPacking;
         }
 
         /// <summary>

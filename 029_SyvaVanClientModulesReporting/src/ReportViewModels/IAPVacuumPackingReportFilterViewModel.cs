@@ -711,7 +711,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override ReportFilterNameEnum ReportFilterName()
         {
-            return ReportFilterNameEnum.IAPVacuumPackingHistory;
+            return ReportFilterNameEnum.IAPVacuumPacking;
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace SyvaVan.Tests.Reporting
             typeof(WashAreaReturnsByLocationReportViewModel), typeof(WashAreaReturnsPackReportFilterViewModel),
             typeof(BarcodeBookReportViewModel), typeof(PackBarcodeReportViewModel), typeof(BarcodeService),
             typeof(StockModuleStockCostReportViewModel), typeof(StockModuleStockCostReportFilterViewModel),
-            typeof(DailyMachineReportViewModel));
+            typeof(DailyMachineReportViewModel), typeof(IAPTyphoonPackingReportViewModel), typeof(IAPTyphoonPackingReportFilterViewModel));
 
         public void Dispose()
         {
@@ -74,6 +74,21 @@ namespace SyvaVan.Tests.Reporting
 
             Assert.Empty(ScreenKit.Sent<SearchReportDespatchIssueRequest>());
             Assert.Empty(_kit.Viewers.Made);
+        }
+
+        [Fact]
+        public void TyphoonPackingHistoryIsSearchedWithItsOwnFilterWhoseSavedFiltersAreItsOwn()
+        {
+            StandInServer.SetAnswer<SearchReportIAPTyphoonPackingViewRequest>(new ReportIAPTyphoonPackingResponse { Entities = new List<ReportIAPTyphoonPackingDTO>() });
+            var report = (IAPTyphoonPackingReportViewModel)_kit.Open<IIAPTyphoonPackingReportViewModel, IIAPTyphoonPackingReportFilterViewModel>("IAPTyphoonPackingReportView", "IAPTyphoonPackingReportFilterView", m => m.TyphoonPackingCommand);
+            var filter = (IAPTyphoonPackingReportFilterViewModel)_kit.Kit.Parts.Get<IIAPTyphoonPackingReportFilterViewModel>();
+
+            filter.LoadFilterParametersCommand.Execute(null);
+            filter.SearchCommand.Execute(null);
+
+            Assert.Equal(ReportFilterNameEnum.IAPTyphoonPacking, ScreenKit.Sent<GetAllReportFilterByReportRequest>().Single().ReportFilterName);
+            Assert.Same(report.Filter, ScreenKit.Sent<SearchReportIAPTyphoonPackingViewRequest>().Single().EntityFilter);
+            _kit.AssertShown("IAPTyphoonPackingReport", "Packs", "ReportData");
         }
 
         [Fact]
