@@ -483,7 +483,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
             }
 
             UriQuery context = new UriQuery();
-            context.Add("MachineType", TrackedEntityTypeEnum.Machine.ToString());
+            context.Add("MachineType", TrackedEntityTypeEnum.Autoclave.ToString());
             NavigateToView("PopupRegion", "DailyMachineReportView", context);
         }
 

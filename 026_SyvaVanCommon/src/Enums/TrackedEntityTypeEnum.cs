@@ -25,9 +25,7 @@ namespace SyvaVan.Common.Enums
         Vehicle=13,
 
         // Members the client's screens of other versions name.
-        AutoclaveBarcode = 14,
         AutoclaveLoadRecord = 15,
-        Autoklave = 16,
         Available = 17,
         BookedOut = 18,
         Box = 19,

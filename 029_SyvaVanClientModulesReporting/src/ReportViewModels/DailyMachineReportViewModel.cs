@@ -77,7 +77,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 // null, selects washers and resets _machineType to "Washer".
                 if (_machineType == "Autoclave")
                 {
-                    filter.MachineType = TrackedEntityTypeEnum.Autoklave;
+                    filter.MachineType = TrackedEntityTypeEnum.Autoclave;
                 }
                 else
                 {

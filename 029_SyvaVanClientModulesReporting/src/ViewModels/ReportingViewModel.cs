@@ -707,10 +707,10 @@ namespace SyvaVan.Client.Modules.Reporting.ViewModels
         private void AutoclaveDailyMachine()
         {
             var query = new UriQuery();
-            // The autoclave entry passes the AutoclaveBarcode enum name as text to the shared
+            // The autoclave entry passes the Autoclave enum name as text to the shared
             // daily machine view. The view has to accept this exact string, so renaming the enum
             // member changes what it receives.
-            query.Add("MachineType", TrackedEntityTypeEnum.AutoclaveBarcode.ToString());
+            query.Add("MachineType", TrackedEntityTypeEnum.Autoclave.ToString());
             NavigateToView(CommonRegionNames.PopupRegion, Views.DailyMachineReportView, query);
         }
 

@@ -557,12 +557,15 @@ namespace SyvaVan.Tests.AutoclaveArea
         }
 
         [Fact]
-        public void TheAreaShortcutsLocateWithoutAScanAndAskForOperatorsForTheRest()
+        public void TheAreaShortcutsLocateAndReportWithoutAScanAndAskForOperatorsForTheRest()
         {
+            AnswerSettings(SettingEnum.AutoclaveArea_ShowCalendarButton);
             var quickFind = _parts.AddView("QuickFindView");
+            var report = _parts.AddView("DailyMachineReportView");
             var area = (AutoclaveAreaViewModel)_parts.Get<IAutoclaveAreaViewModel>();
 
             area.LocateCommand.Execute(null);
+            area.TodayReportCommand.Execute(null);
             area.ExtraProcessCommand.Execute(null);
             area.OutOfServiceCommand.Execute(null);
             area.ReturnToServiceCommand.Execute(null);
@@ -570,6 +573,7 @@ namespace SyvaVan.Tests.AutoclaveArea
             area.PackExternalDeconSendCommand.Execute(null);
 
             Assert.Single(quickFind.NavigatedTo);
+            Assert.Equal("Autoclave", report.NavigatedTo.Single().Parameters["MachineType"]);
             Assert.Equal(new[] { PermissionEnum.SelectAutoclave_UserConfirm, PermissionEnum.AutoclaveOutOfService_UserConfirm, PermissionEnum.AutoclaveReturnToService_UserConfirm,
                                  PermissionEnum.AutoclaveArea_ActiveAutoclaves_UserConfirm, PermissionEnum.SendPackByImplant_UserConfirm },
                          _scansAsked.Select(s => s.PermissionsRequired.Single()).ToArray());

@@ -132,14 +132,16 @@ namespace SyvaVan.Tests.Reporting
         }
 
         [Fact]
-        public void TheDailyMachineReportOpenedFromTheAutoclaveAreaSearchesAtOnceAndShowsOneRowAnItem()
+        public void TheAutoclavesDailyMachineReportSearchesTheAutoclavesAtOnceAndShowsOneRowAnItem()
         {
             var cycle = new ReportDailyMachineDTO { MachineName = "AC1", ContentList = new List<ReportDailyMachineContentDTO> { new ReportDailyMachineContentDTO(), new ReportDailyMachineContentDTO() } };
             StandInServer.SetAnswer<SearchReportDailyMachineRequest>(new ReportDailyMachineResponse { Entities = new List<ReportDailyMachineDTO> { cycle } });
 
-            _kit.Kit.Open<IDailyMachineReportViewModel>("PopupRegion", "DailyMachineReportView", null, "?MachineType=Autoclave");
+            _kit.Kit.Parts.AddView("DailyMachineReportView", _kit.Kit.Parts.Get<IDailyMachineReportViewModel>());
 
-            Assert.Equal(TrackedEntityTypeEnum.Autoklave, ScreenKit.Sent<SearchReportDailyMachineRequest>().Single().EntityFilter.MachineType);
+            _kit.Menu.AutoclaveDailyMachineCommand.Execute(null);
+
+            Assert.Equal(TrackedEntityTypeEnum.Autoclave, ScreenKit.Sent<SearchReportDailyMachineRequest>().Single().EntityFilter.MachineType);
             var viewer = _kit.AssertShown("DailyMachineReport", "Machines", "ReportData");
             Assert.Equal(2, ((System.Collections.IEnumerable)_kit.Data(viewer, "Machines")).Cast<object>().Count());
             Assert.Equal("Daily Report for Autoclaves", ((IEnumerable<ReportCommonDataViewModel>)_kit.Data(viewer, "ReportData")).Single().ReportTitle);
