@@ -292,7 +292,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             UriQuery parameters = new UriQuery();
             // The display order view is shared. This parameter tells it which entity type to
             // order.
-            parameters.Add("FromFunction", TrackedEntityTypeEnum.WasherEntity.ToString());
+            parameters.Add("FromFunction", TrackedEntityTypeEnum.Washer.ToString());
             this.NavigateToView(Regions.PopupRegion, ViewNames.DisplayOrderView, parameters, null);
         }
 

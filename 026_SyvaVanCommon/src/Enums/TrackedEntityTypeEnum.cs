@@ -57,7 +57,6 @@ namespace SyvaVan.Common.Enums
         Trolley = 45,
         Van = 46,
         WashLoadDevice = 47,
-        WasherEntity = 48,
         WasherLoad = 49,
         WasherLoadRecord = 50
     }

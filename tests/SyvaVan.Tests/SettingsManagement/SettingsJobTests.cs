@@ -64,6 +64,19 @@ namespace SyvaVan.Tests.SettingsArea
             Assert.Equal(new[] { SettingGroupEnum.UserOptions }, SettingGroupsLoaded);
         }
 
+        /// <summary>
+        /// The washers' display order, opened with the name Washer Management passes (behind the
+        /// ModifyDisplayOrder permission, which no operator here holds), loads the washers' order.
+        /// </summary>
+        [Fact]
+        public void TheWashersDisplayOrderLoadsTheWashersOrder()
+        {
+            var screen = (DisplayOrderViewModel)Open<IDisplayOrderViewModel>("DisplayOrderView", "?FromFunction=" + TrackedEntityTypeEnum.Washer);
+
+            Assert.Equal(TrackedEntityTypeEnum.Washer, Sent<GetDisplayOrderRequest>().FunctionType);
+            Assert.Equal("Washer Display Order", screen.Title);
+        }
+
         [Fact]
         public void TheAutoclavesAndTheirTrolleysAreSearchedAndTheAutoclaveSettingsLoaded()
         {
