@@ -99,7 +99,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             // view reads it from there.
             NavigateToView("PopupRegion", "PackingMachineManagementView", new UriQuery
             {
-                { "MachineType", PackingMachineTypeEnum.Vacuum.ToString() }
+                { "MachineType", PackingMachineTypeEnum.VacuumPackMachine.ToString() }
             });
         }
 
@@ -118,7 +118,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             // type.
             NavigateToView("PopupRegion", "PackingMachineManagementView", new UriQuery
             {
-                { "MachineType", PackingMachineTypeEnum.TyphoonPrt_1.ToString() }
+                { "MachineType", PackingMachineTypeEnum.TyphoonPackMachine.ToString() }
             });
         }
 

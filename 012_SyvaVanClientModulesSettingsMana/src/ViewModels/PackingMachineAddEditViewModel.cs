@@ -73,10 +73,10 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 			_machineType = (PackingMachineTypeEnum)Enum.Parse(typeof(PackingMachineTypeEnum), type);
 			switch (_machineType)
 			{
-				case PackingMachineTypeEnum.VacuumPkg:
+				case PackingMachineTypeEnum.VacuumPackMachine:
 					Title = "Edit Vacuum Packing Machine";
 					break;
-				case PackingMachineTypeEnum.Typhoon:
+				case PackingMachineTypeEnum.TyphoonPackMachine:
 					Title = "Edit Typhoon Machine";
 					break;
 				default:
@@ -94,10 +94,10 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 			base.OnNavigateToViewForAdding();
 			switch (_machineType)
 			{
-				case PackingMachineTypeEnum.VacuumPkg:
+				case PackingMachineTypeEnum.VacuumPackMachine:
 					Title = "Add Vacuum Packing Machine";
 					break;
-				case PackingMachineTypeEnum.Typhoon:
+				case PackingMachineTypeEnum.TyphoonPackMachine:
 					Title = "Add Typhoon Machine";
 					break;
 				default:
@@ -119,10 +119,10 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 		{
 			switch (_machineType)
 			{
-				case PackingMachineTypeEnum.VacuumPkg:
+				case PackingMachineTypeEnum.VacuumPackMachine:
 					Title = "Edit Vacuum Packing Machine";
 					break;
-				case PackingMachineTypeEnum.Typhoon:
+				case PackingMachineTypeEnum.TyphoonPackMachine:
 					Title = "Edit Typhoon Machine";
 					break;
 				default:

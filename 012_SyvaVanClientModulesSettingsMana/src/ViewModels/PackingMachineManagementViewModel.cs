@@ -64,9 +64,9 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 				// raised again there.
 				switch (_machineType) 
 				{
-					case PackingMachineTypeEnum.VacuumPkg:
+					case PackingMachineTypeEnum.VacuumPackMachine:
 						return "Vacuum Packing Machines Management";
-					case PackingMachineTypeEnum.Typhoon:
+					case PackingMachineTypeEnum.TyphoonPackMachine:
 						return "Typhoon Machines Management";
 					default:
 						return "Packing Machines Management";

@@ -7,12 +7,6 @@ namespace SyvaVan.Common.Enums
     public enum PackingMachineTypeEnum
     {
         VacuumPackMachine,
-        TyphoonPackMachine,
-
-        // Members the client's screens of other versions name.
-        Typhoon,
-        TyphoonPrt_1,
-        Vacuum,
-        VacuumPkg
+        TyphoonPackMachine
     }
 }

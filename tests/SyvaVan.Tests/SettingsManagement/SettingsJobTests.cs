@@ -115,11 +115,27 @@ namespace SyvaVan.Tests.SettingsArea
             StandInServer.SetAnswer<GetAllMainLabelsRequest>(new ReportListResponse { Entities = new List<ReportHeaderDTO>() });
 
             var settings = Open<IIAPSettingsEditViewModel>("IAPSettingsEditView");
-            Open<IPackingMachineManagementViewModel>("PackingMachineManagementView", "?MachineType=Vacuum");
+            Open<IPackingMachineManagementViewModel>("PackingMachineManagementView", "?MachineType=VacuumPackMachine");
 
             Assert.Equal(SettingGroupEnum.IapSettings, Sent<GetSiteSettingsUpdateRequest>().GroupType);
-            Assert.Equal(PackingMachineTypeEnum.Vacuum, Sent<SearchPackingMachineRequest>().EntityFilter.PackingMachineType);
+            Assert.Equal(PackingMachineTypeEnum.VacuumPackMachine, Sent<SearchPackingMachineRequest>().EntityFilter.PackingMachineType);
             Assert.False(((IAPSettingsEditViewModel)settings).ManageVacuumPackingMachineCommand.CanExecute(null));
+        }
+
+        /// <summary>
+        /// The typhoon machines, as the IAP settings open them (behind the settings permission):
+        /// their list and a new machine are the typhoon type's.
+        /// </summary>
+        [Fact]
+        public void TheTyphoonMachinesAreListedAndAddedAsTyphoonMachines()
+        {
+            var machines = (PackingMachineManagementViewModel)Open<IPackingMachineManagementViewModel>("PackingMachineManagementView", "?MachineType=" + PackingMachineTypeEnum.TyphoonPackMachine);
+            var machine = (PackingMachineAddEditViewModel)Open<IPackingMachineAddEditViewModel>("PackingMachineAddEditView", "?MachineType=" + PackingMachineTypeEnum.TyphoonPackMachine);
+
+            Assert.Equal("Typhoon Machines Management", machines.Title);
+            Assert.Equal(PackingMachineTypeEnum.TyphoonPackMachine, Sent<SearchPackingMachineRequest>().EntityFilter.PackingMachineType);
+            Assert.Equal("Add Typhoon Machine", machine.Title);
+            Assert.Equal(PackingMachineTypeEnum.TyphoonPackMachine, machine.Model.MachineType);
         }
 
         [Fact]
