@@ -278,7 +278,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                     // Typhoon mode skips the wet/dry choice and the setting check, and breaks out
                     // early. ScanWarning is handled the same as ScanSucceeded, so warnings do not
                     // stop the start.
-                    if (this._alternativePackingMethod == AlternativePackingMethodEnum.TyphoonPacking)
+                    if (this._alternativePackingMethod == AlternativePackingMethodEnum.Typhoon)
                     {
                         this.StartTyphoonPacking();
                         break;
@@ -328,7 +328,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                     {
                         if (confirmed)
                         {
-                            this.SaveStartProcess(AlternativePackingMethodEnum.TyphoonPacking);
+                            this.SaveStartProcess(AlternativePackingMethodEnum.Typhoon);
                         }
                     });
         }
@@ -410,7 +410,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             var parameters = new UriQuery();
             parameters.Add("id", this.SelectedResult.Id.ToString());
             // Passes on the method this screen was opened for, so the finishing view knows whether
-            // the scope is in typhoon or vacuum packing. Any value other than TyphoonPacking goes
+            // the scope is in typhoon or vacuum packing. Any value other than Typhoon goes
             // through as NotUsed.
             parameters.Add("FromFunction", this._alternativePackingMethod.ToString());
 
@@ -494,7 +494,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             IList<TrackedEntityStatusEnum> statusToInclude = new List<TrackedEntityStatusEnum>();
             // The status being packed for decides which in-progress scopes show. Typhoon mode
             // lists TyphoonPacking, and every other mode lists Packing.
-            if (this._alternativePackingMethod == AlternativePackingMethodEnum.TyphoonPacking)
+            if (this._alternativePackingMethod == AlternativePackingMethodEnum.Typhoon)
             {
                 statusToInclude.Add(TrackedEntityStatusEnum.TyphoonPacking);
             }
@@ -592,9 +592,9 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             // falls back to NotUsed, which means vacuum packing. This must run before the base
             // call, which may start the search setup that reads the field.
             this._alternativePackingMethod = AlternativePackingMethodEnum.NotUsed;
-            if (this.GetValueFromContext("FromFunction") == AlternativePackingMethodEnum.TyphoonPacking.ToString())
+            if (this.GetValueFromContext("FromFunction") == AlternativePackingMethodEnum.Typhoon.ToString())
             {
-                this._alternativePackingMethod = AlternativePackingMethodEnum.TyphoonPacking;
+                this._alternativePackingMethod = AlternativePackingMethodEnum.Typhoon;
             }
             
             // Call the base method

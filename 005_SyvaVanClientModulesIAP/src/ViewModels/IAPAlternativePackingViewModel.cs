@@ -343,9 +343,9 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             // Determine packing method from navigation context
             _alternativePackingMethod = AlternativePackingMethodEnum.Vacuum;
 
-            // Any value other than the TyphoonPacking name the search screen passes on, including
-            // a missing one, falls back to vacuum.
-            if (GetValueFromContext("FromFunction") == AlternativePackingMethodEnum.TyphoonPacking.ToString())
+            // Any value other than the Typhoon name the scan panel and the search screen pass on,
+            // including a missing one, falls back to vacuum.
+            if (GetValueFromContext("FromFunction") == AlternativePackingMethodEnum.Typhoon.ToString())
             {
                 _alternativePackingMethod = AlternativePackingMethodEnum.Typhoon;
                 Title = Resources.IAPViewsResources.ResourceManager.GetString("IAPAlternativePackingViewTyphoonTitle");

@@ -651,7 +651,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             {
                 if (confirmed)
                 {
-                    this.SaveStartAlternativePackingProcess(pack.PackId.Value, AlternativePackingMethodEnum.TyphoonPack);
+                    this.SaveStartAlternativePackingProcess(pack.PackId.Value, AlternativePackingMethodEnum.Typhoon);
                 }
             });
         }
@@ -660,7 +660,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         {
             UriQuery query = new UriQuery();
             query.Add("id", pack.PackId.ToString());
-            query.Add("FromFunction", AlternativePackingMethodEnum.TyphoonPack.ToString());
+            query.Add("FromFunction", AlternativePackingMethodEnum.Typhoon.ToString());
             NavigateToView(RegionNames.PopupRegion, ViewNames.IAPAlternativePackingView, query, null);
         }
 

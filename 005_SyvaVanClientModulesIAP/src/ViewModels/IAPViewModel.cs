@@ -638,7 +638,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         private void TyphoonPacking()
         {
             var navigationQuery = new Microsoft.Practices.Prism.UriQuery()
-                                  {{"FromFunction", AlternativePackingMethodEnum.TyphoonPacking.ToString()}};
+                                  {{"FromFunction", AlternativePackingMethodEnum.Typhoon.ToString()}};
 
             NavigateToViewWithOperatorScan("PopupRegion", "IAPAlternativePackingSearchView", new[] { PermissionEnum.CoreIAPTyphoonPack }, navigationQuery);
         }

@@ -14,8 +14,6 @@ namespace SyvaVan.Common.Enums
         DryPack = 4,
         IndustrialPack = 5,
         NotUsed = 6,
-        TyphoonPack = 7,
-        TyphoonPacking = 8,
         Vacuum = 9,
         VacuumDryPacking = 10,
         VacuumPack = 11,

@@ -250,13 +250,32 @@ namespace SyvaVan.Tests.IAPArea
             StandInServer.SetAnswer<GetAllTyphoonPackingMachinesRequest>(new PackingMachineListResponse { Entities = new List<ForeignKeyItem> { machine } });
             var finish = (IAPAlternativePackingViewModel)_parts.AddView("IAPAlternativePackingView", _parts.Get<IIAPAlternativePackingViewModel>());
 
-            SearchScopes(AlternativePackingMethodEnum.TyphoonPacking.ToString(), scope);
+            SearchScopes(AlternativePackingMethodEnum.Typhoon.ToString(), scope);
 
             Assert.Equal(TrackedEntityStatusEnum.TyphoonPacking, Sent<SearchPackRequest>().Single().EntityFilter.PackStatusToInclude.First());
             Assert.Equal(scope.Id, Sent<GetIAPAlternativePackingRequest>().Single().EntityId);
             Assert.Equal("Typhoon Packing", finish.Title);
             Assert.Single(Sent<GetAllTyphoonPackingMachinesRequest>());
             Assert.Equal(machine.Id, finish.MachineId);
+        }
+
+        /// <summary>
+        /// The scan panel (which builds WPF converters, so Mono cannot make it) finishes a pack in
+        /// Typhoon packing on the finishing screen with the Typhoon name: the finish is recorded
+        /// as Typhoon packing and needs the Typhoon permission.
+        /// </summary>
+        [Fact]
+        public void APackFinishedWithTheTyphoonNameIsRecordedAsTyphoonPacking()
+        {
+            var id = Guid.NewGuid();
+            StandInServer.SetAnswer<GetIAPAlternativePackingRequest>(new IAPAlternativePackingResponse { Entity = new IAPAlternativePackingDTO { Id = id } });
+
+            var finish = (IAPAlternativePackingViewModel)Open<IIAPAlternativePackingViewModel>("IAPAlternativePackingView", "?id=" + id + "&FromFunction=" + AlternativePackingMethodEnum.Typhoon);
+            finish.PackingPass = true;
+            finish.SaveCommand.Execute(null);
+
+            Assert.Equal(AlternativePackingMethodEnum.Typhoon, finish.Model.PackingMethod);
+            Assert.Equal(PermissionEnum.IAPTyphoonPackingEdit, _scansAsked.Single().PermissionsRequired.Single());
         }
 
         [Fact]
