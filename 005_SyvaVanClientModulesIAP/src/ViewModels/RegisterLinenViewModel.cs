@@ -240,6 +240,8 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             // the supplier choices are in place by then.
             InitViewData();
             base.OnNavigatedToView(navigationContext, callback);
+            // The suppliers load once the model is in place, as dg reapplies the chosen one.
+            _dataService.GetSuppliers(dg);
         }
 
         protected override void OnNavigateToViewForAdding()

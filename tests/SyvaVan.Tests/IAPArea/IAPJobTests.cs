@@ -52,7 +52,7 @@ namespace SyvaVan.Tests.IAPArea
             typeof(IAPReprintOptionViewModel), typeof(IAPPrintMultipleLabelViewModel), typeof(IAPAlternativePackingSearchViewModel),
             typeof(IAPAlternativePackingViewModel), typeof(SelectSoftPackViewModel), typeof(IAPTimerViewModel),
             typeof(IAPAddBatchToStockViewModel), typeof(IAPBatchIssueViewModel), typeof(IAPProcessSupplementariesViewModel),
-            typeof(ProcessWorkOrderViewModel), typeof(AddLinenViewModel), typeof(AddEditBatchInfoViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
+            typeof(ProcessWorkOrderViewModel), typeof(AddLinenViewModel), typeof(RegisterLinenViewModel), typeof(AddEditBatchInfoViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
             typeof(LookupsDataService), typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
             typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService)
         };
@@ -368,6 +368,30 @@ namespace SyvaVan.Tests.IAPArea
 
             Assert.Equal(batch.Id, Sent<DeleteBatchIssueHistoryRequest>().Single().EntityId);
             Assert.Empty(screen.BatchIssuedList);
+        }
+
+        /// <summary>
+        /// Registering linen for a soft pack: the suppliers load, and linen with its supplier chosen
+        /// is handed back to the production screen with the supplier's name.
+        /// </summary>
+        [Fact]
+        public void RegisteredLinenIsHandedBackWithTheSupplierChosenFromTheLoadedList()
+        {
+            var supplier = new ForeignKeyItem(Guid.NewGuid(), "Linen Services Ltd", true);
+            StandInServer.SetAnswer<GetAllSupplierRequest>(new SupplierListResponse { Entities = new List<ForeignKeyItem> { supplier } });
+            var handedBack = new List<LinenDTO>();
+            _parts.Events.GetEvent<UpdateLinenEvent>().Subscribe(l => handedBack.Add(l));
+            var screen = (RegisterLinenViewModel)Open<IRegisterLinenViewModel>("RegisterLinenView");
+
+            Assert.Equal(new[] { supplier }, screen.SupplierList);
+            screen.UniqueCode = "LIN7";
+            screen.Description = "Drape";
+            screen.FlagMessage = "Check hem";
+            screen.SupplierId = supplier.Id;
+            screen.SaveCommand.Execute(null);
+
+            Assert.Equal("Linen Services Ltd", handedBack.Single().SupplierName);
+            Assert.Equal("LIN7", handedBack.Single().UniqueCode);
         }
 
         /// <summary>
