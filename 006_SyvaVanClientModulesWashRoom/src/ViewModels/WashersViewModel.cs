@@ -172,10 +172,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         // confirmation through interaction
         private void OnShowConfirmation(ShowLoadUnloadEventArgs e)
         {
-            // One-shot handler: unsubscribes itself so later events from other sources do not
-            // reopen the dialog.
-            this.EventAggregator.GetEvent<ShowLoadUnloadEvent>().Unsubscribe(this.OnShowConfirmation);
-
+            // Subscribed while the board is shown, so the scan box's washers get the choice too.
             var notification =
                 new LoadUnloadConfirmation()
                 {
@@ -226,6 +223,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             this.EventAggregator.GetEvent<WasherLoadUpdatedEvent>().Subscribe(this.OnWasherLoadChanged);
             this.EventAggregator.GetEvent<WasherChangedEvent>().Subscribe(this.OnWasherChanged);
             this.EventAggregator.GetEvent<RefreshTimerControlEvent>().Subscribe(this.RefreshTimerControl);
+            this.subscriptionToken = this.EventAggregator.GetEvent<ShowLoadUnloadEvent>().Subscribe(this.OnShowConfirmation);
 
             this.RefreshTimerStart();
         }
@@ -237,6 +235,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             this.EventAggregator.GetEvent<WasherLoadUpdatedEvent>().Unsubscribe(this.OnWasherLoadChanged);
             this.EventAggregator.GetEvent<WasherChangedEvent>().Unsubscribe(this.OnWasherChanged);
             this.EventAggregator.GetEvent<RefreshTimerControlEvent>().Unsubscribe(this.RefreshTimerControl);
+            this.EventAggregator.GetEvent<ShowLoadUnloadEvent>().Unsubscribe(this.OnShowConfirmation);
 
             this.RefreshTimerStop();
         }

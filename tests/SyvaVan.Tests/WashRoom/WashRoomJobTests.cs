@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.WashRoom.Events;
+using SyvaVan.Client.Modules.WashRoom.Interactivity;
 using SyvaVan.Client.Modules.WashRoom.Services;
 using SyvaVan.Client.Modules.Washer.Events;
 using SyvaVan.Client.Modules.Washer.ViewModels;
@@ -173,6 +175,40 @@ namespace SyvaVan.Tests.WashRoom
             Assert.False(area.SetCheckingCommand.CanExecute(null));
             Assert.Throws<InvalidOperationException>(() => area.ReturnsCommand.Execute(null));
             Assert.Empty(_scansAsked);
+        }
+
+        /// <summary>
+        /// A tunnel washer scanned in the scan box while loading or running: the load/unload
+        /// service asks its question through ShowLoadUnloadEvent, and the washers board shown in
+        /// the area answers it with its dialog, scan after scan. (The scan box builds WPF
+        /// converters, and the service asks only in an area mode a workstation login gives, so the
+        /// question is put as the service puts it.)
+        /// </summary>
+        [Fact]
+        public void TheWashersBoardAsksTheTunnelWashersLoadOrUnloadQuestionForEachScan()
+        {
+            var washers = OpenWashers(_washer);
+            OpenCarts();
+            _parts.AddView("WashAreaScanView");
+            _parts.AddView("ModulePackPriorityView");
+            _parts.AddView("WashAreaView", _parts.Get<IWashAreaViewModel>());
+            _parts.Navigate("MainRegion", "WashAreaView");
+            var shown = new List<string>();
+            ((InteractionRequest<Confirmation>)washers.LoadUnloadConfirmInteractionRequest).Raised += (s, e) =>
+            {
+                shown.Add(e.Context.Title);
+                ((LoadUnloadConfirmation)e.Context).ReturnValue = 2;
+                e.Callback();
+            };
+            var answers = new List<int>();
+
+            for (var scan = 0; scan < 2; scan++)
+            {
+                _parts.Events.GetEvent<ShowLoadUnloadEvent>().Publish(new ShowLoadUnloadEventArgs { Title = "Loading Washer?", CallbackWithConfirmation = answers.Add });
+            }
+
+            Assert.Equal(new[] { "Loading Washer?", "Loading Washer?" }, shown);
+            Assert.Equal(new[] { 2, 2 }, answers);
         }
 
         [Fact]
