@@ -1185,7 +1185,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                             _packs.Insert(0, new PackViewModel(item, false));
                             if (item.IsTrackable)
                             {
-                                _alreadyAddedPackIds.Add(item.Id);
+                                _alreadyAddedPackIds.Add(item.PackId);
                             }
                         }
                         UpdateTotalQuantity();
@@ -1375,7 +1375,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                             _packs.Insert(0, new PackViewModel(item, false));
                             if (item.IsTrackable)
                             {
-                                _alreadyAddedPackIds.Add(item.Id);
+                                _alreadyAddedPackIds.Add(item.PackId);
                             }
                         }
                         UpdateTotalQuantity();
@@ -1825,7 +1825,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                 _packs.Add(new PackViewModel(item, false));
                 if (item.IsTrackable)
                 {
-                    _alreadyAddedPackIds.Add(item.Id);
+                    _alreadyAddedPackIds.Add(item.PackId);
                 }
             }
 
