@@ -138,7 +138,7 @@ namespace SyvaVan.Client.Modules.LocateRecord.ViewModels
                 }
             };
 
-            var query = new UriQuery { { "IsEditing", FromFunction == "ViewLock" ? "false" : "true" } };
+            var query = new UriQuery { { "IsEditing", FromFunction == "ViewLock" ? "false" : "true" }, { "FromFunction", FromFunction } };
             NavigateToView("PopupRegion", "LockUnlockPackCommentView", query, packs);
         }
     }

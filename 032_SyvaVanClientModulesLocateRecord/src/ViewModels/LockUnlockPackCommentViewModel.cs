@@ -12,10 +12,9 @@ using SyvaVan.Common.TransferObjects.Inventory;
 namespace SyvaVan.Client.Modules.LocateRecord.ViewModels
 {
     /// <summary>
-    /// Opened as "LockUnlockPackCommentView" with the packs (a list of PackLockUnlockDTO) and
-    /// IsEditing. Editing, the comment is required and LockOrUnlockPackRequest turns each pack's lock
-    /// over: a locked pack is unlocked, an unlocked one locked. Not editing, the lock details are
-    /// only shown.
+    /// Opened as "LockUnlockPackCommentView" with the packs (a list of PackLockUnlockDTO), IsEditing
+    /// and FromFunction. Editing, the comment is required and LockOrUnlockPackRequest locks each pack
+    /// when opened to Lock and unlocks it otherwise. Not editing, the lock details are only shown.
     /// </summary>
     [Export(typeof(ILockUnlockPackCommentViewModel))]
     [RegionMemberLifetime(KeepAlive = false)]
@@ -23,6 +22,7 @@ namespace SyvaVan.Client.Modules.LocateRecord.ViewModels
     {
         private readonly DelegateCommand _saveCommand;
         private string _comment;
+        private bool _isLocking;
 
         [ImportingConstructor]
         public LockUnlockPackCommentViewModel()
@@ -55,6 +55,7 @@ namespace SyvaVan.Client.Modules.LocateRecord.ViewModels
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
             IsEditing = GetValueFromContextBool("IsEditing") == true;
+            _isLocking = GetValueFromContext("FromFunction") == "Lock";
             Packs = GetDataFromRegionContext<IList<PackLockUnlockDTO>>() ?? new List<PackLockUnlockDTO>();
             Comment = null;
             RaisePropertyChanged(string.Empty);
@@ -80,7 +81,7 @@ namespace SyvaVan.Client.Modules.LocateRecord.ViewModels
                     Entities = Packs.Select(p => new LockPackDTO
                     {
                         Id = p.Id,
-                        IsLocked = !p.IsLocked,
+                        IsLocked = _isLocking,
                         Comment = Comment,
                         LotNumber = p.Lot,
                         ReasonId = p.LockReasonId

@@ -115,10 +115,10 @@ namespace SyvaVan.Tests.Authorisation
         }
 
         [Fact]
-        public void UnlockingSendsTheCommentAndTurnsTheLockOver()
+        public void UnlockingSendsTheCommentAndUnlocks()
         {
             var packs = new List<PackLockUnlockDTO> { new PackLockUnlockDTO { Id = Guid.NewGuid(), IsLocked = true, Lot = 3 } };
-            var screen = Open<ILockUnlockPackCommentViewModel>("LockUnlockPackCommentView", "?IsEditing=true", packs);
+            var screen = Open<ILockUnlockPackCommentViewModel>("LockUnlockPackCommentView", "?IsEditing=true&FromFunction=Unlock", packs);
             Assert.False(screen.SaveCommand.CanExecute());
 
             screen.Comment = "Repaired";
