@@ -43,6 +43,13 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
 
         #region Constructors
 
+        [ImportingConstructor]
+        public TheatrePatientProductAddEditViewModel(ITheatreDataService theatreDataService)
+        {
+            _theatreDataService = theatreDataService;
+            _saveTheatreProductCommand = new DelegateCommand(SaveTheatreProduct, CanSave);
+        }
+
         #endregion
 
         #region Properties

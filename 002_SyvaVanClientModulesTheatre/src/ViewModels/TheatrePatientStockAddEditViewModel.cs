@@ -18,6 +18,11 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
 
         readonly DelegateCommand _saveTheatreStockCommand;
 
+        public TheatrePatientStockAddEditViewModel()
+        {
+            _saveTheatreStockCommand = new DelegateCommand(SaveTheatreStock, CanSave);
+        }
+
         #region Public Properties
 
         public string Name

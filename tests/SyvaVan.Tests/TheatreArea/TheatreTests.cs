@@ -13,11 +13,13 @@ using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Theatre;
 using SyvaVan.Common.Responses;
+using SyvaVan.Common.Responses.Admin;
 using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Theatre;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVan.Common.TransferObjects.Stock;
 using SyvaVan.Common.TransferObjects.Theatre;
 using SyvaVan.Tests.Transfer;
 using SyvaVanServer;
@@ -44,6 +46,7 @@ namespace SyvaVan.Tests.TheatreArea
                 typeof(TheatreViewModel), typeof(TheatreDataService), typeof(TheatrePatientMainViewModel), typeof(TheatreSelectionAddEditViewModel),
                 typeof(PatientIdAddEditViewModel), typeof(PatientManagementViewModel), typeof(TheatrePostSignOffManagementViewModel),
                 typeof(PatientViewRecordPostSignOffViewModel), typeof(TheatrePackHistoryViewModel), typeof(TheatreBedsideCleanViewModel),
+                typeof(TheatrePatientProductAddEditViewModel), typeof(TheatrePatientStockAddEditViewModel),
                 typeof(PackAlertService), typeof(LookupsDataService), typeof(CommonViewModel), typeof(MenuItemViewModel),
                 typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
                 typeof(EmbeddedPrintDisplayService), typeof(BarcodeService)
@@ -158,6 +161,55 @@ namespace SyvaVan.Tests.TheatreArea
             Assert.True(item.UpdateStatusToUsedOnPatient);
             Assert.Equal(new[] { PermissionEnum.AreaManager }, _kit.ScannedFor());
             Assert.Empty(ScreenKit.Sent<SavePatientRecordRequest>());
+        }
+
+        /// <summary>
+        /// A product barcode the record's scan does not know opens the product details (as the
+        /// record opens them, with the new product): the theatre suppliers load, and the named
+        /// product is saved first and then handed back to the record.
+        /// </summary>
+        [Fact]
+        public void ANewProductsDetailsListTheSuppliersAndSaveTheProductBeforeHandingItBack()
+        {
+            var supplier = new ForeignKeyItem(Guid.NewGuid(), "Implants Ltd", true);
+            StandInServer.SetAnswer<GetSuppliersInTheatreRequest>(new SupplierListResponse { Entities = new List<ForeignKeyItem> { supplier } });
+            var saved = new TheatreProductDTO { Id = Guid.NewGuid(), IsActive = true };
+            StandInServer.SetAnswer<SaveTheatreProductRequest>(new SaveTheatreProductResponse { Entity = saved });
+            var handedBack = new List<PatientProductDTO>();
+            _kit.Parts.Events.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<PatientProductDTO>>().Subscribe(handedBack.Add);
+            var product = new PatientProductDTO { Quantity = 1, TheatreProduct = new TheatreProductDTO { BarCode = "0501", TheatreProductType = new TheatreProductTypeHeaderDTO { ProductType = "Implant", IsEnableSupplier = true } } };
+
+            var details = (TheatrePatientProductAddEditViewModel)_kit.Open<ITheatrePatientProductAddEditViewModel>("PopupRegion", "TheatrePatientProductAddEditView", product);
+            Assert.Equal(new[] { supplier }, details.SupplierList);
+            Assert.False(details.SaveTheatreProductCommand.CanExecute(null));
+            details.Name = "Hip stem";
+            details.SupplierId = supplier.Id;
+            details.SaveTheatreProductCommand.Execute(null);
+
+            var sent = ScreenKit.Sent<SaveTheatreProductRequest>().Single().Entity;
+            Assert.Equal("Hip stem", sent.Name);
+            Assert.Equal(supplier.Id, sent.SupplierId);
+            Assert.Same(saved, handedBack.Single().TheatreProduct);
+        }
+
+        /// <summary>
+        /// A stock item scanned where stock adjustments are allowed opens its details (as the
+        /// record opens them): a quantity of at least one is saved and handed back to the record.
+        /// </summary>
+        [Fact]
+        public void AStockItemsQuantityIsAdjustedAndHandedBack()
+        {
+            var handedBack = new List<StockItemHeaderDTO>();
+            _kit.Parts.Events.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<StockItemHeaderDTO>>().Subscribe(handedBack.Add);
+            var stock = new StockItemHeaderDTO { Id = Guid.NewGuid(), CaseQuantity = 1 };
+
+            var details = (TheatrePatientStockAddEditViewModel)_kit.Open<ITheatrePatientStockAddEditViewModel>("PopupRegion", "TheatrePatientStockAddEditView", stock);
+            details.Quantity = 0;
+            Assert.False(details.SaveTheatreStockCommand.CanExecute(null));
+            details.Quantity = 3;
+            details.SaveTheatreStockCommand.Execute(null);
+
+            Assert.Equal(3, handedBack.Single().CaseQuantity);
         }
 
         [Fact]
