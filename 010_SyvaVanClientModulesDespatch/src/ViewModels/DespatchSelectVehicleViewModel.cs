@@ -174,8 +174,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
         }
 
         /// <summary>
-        /// Saves a route with no trolleys; the caller's ScheduleDTO subscription is expected to
-        /// handle navigation after creation.
+        /// Saves a route with no trolleys; once it is created, the ScheduleDTO event tells the route
+        /// list that opened this popup to close.
         /// </summary>
         private void CreateCollectionOnlyRoute()
         {
@@ -208,6 +208,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                             () =>
                             {
                                 GoBack();
+                                EventAggregator.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<ScheduleDTO>>().Publish(null);
                             });                                
                     }
                 }
