@@ -337,18 +337,16 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             if (data != null)
             {
                 Filter.SiteLocationIds = null;
+                Filter.HospitalIds = null;
 
-                if (!AuthorizationService.WorkstationHospitalId.HasValue)
-                {
-                    Filter.HospitalIds = null;
+                // As the default filter: the workstation's hospital, else the default site on
+                // multi-site setups.
+                if (AuthorizationService.WorkstationHospitalId.HasValue)
+                    Filter.HospitalIds = new List<Guid> { AuthorizationService.WorkstationHospitalId.Value };
+                else if (AuthorizationService.IsMultiSite)
+                    Filter.SiteLocationIds = new List<Guid> { AuthorizationService.DefaultSiteLocationId };
 
-                    if (AuthorizationService.IsMultiSite)
-                        Filter.SiteLocationIds = new List<Guid> { AuthorizationService.DefaultSiteLocationId };
-                    else
-                        Filter.HospitalIds = new List<Guid> { AuthorizationService.WorkstationHospitalId.Value };
-
-                    Search();
-                }
+                Search();
             }
         }
 

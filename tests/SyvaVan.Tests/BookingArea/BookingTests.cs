@@ -132,6 +132,31 @@ namespace SyvaVan.Tests.BookingArea
             Assert.Empty(_kit.Parts.ViewsIn("PopupRegion"));
         }
 
+        /// <summary>
+        /// The workstation assigned a hospital in the assign popup (whose save, behind its operator
+        /// scan, sets the workstation's hospital and hands the workstation back): the grid is
+        /// searched for that hospital; with the link removed on a single site, for every booking.
+        /// </summary>
+        [Fact]
+        public void AssigningTheWorkstationAHospitalSearchesThatHospitalsBookings()
+        {
+            var bookings = OpenBookings();
+            var hospital = Guid.NewGuid();
+
+            bookings.AssignWorkstationCommand.Execute(null);
+            _kit.Parts.Authorization.WorkstationHospitalId = hospital;
+            _kit.Parts.Events.GetEvent<CompositePresentationEvent<BookingWorkstationDTO>>().Publish(new BookingWorkstationDTO { HospitalId = hospital });
+            Assert.Equal(new[] { hospital }, ScreenKit.Sent<SearchBookingRequest>().Last().EntityFilter.HospitalIds);
+
+            bookings.AssignWorkstationCommand.Execute(null);
+            _kit.Parts.Authorization.WorkstationHospitalId = null;
+            _kit.Parts.Events.GetEvent<CompositePresentationEvent<BookingWorkstationDTO>>().Publish(new BookingWorkstationDTO());
+            var search = ScreenKit.Sent<SearchBookingRequest>().Last().EntityFilter;
+            Assert.Null(search.HospitalIds);
+            Assert.Null(search.SiteLocationIds);
+            Assert.Equal(3, ScreenKit.Sent<SearchBookingRequest>().Length);
+        }
+
         [Fact]
         public void ThePackScheduleAndThePickListOpenFromTheGridWithoutAScan()
         {
