@@ -52,7 +52,7 @@ namespace SyvaVan.Tests.IAPArea
             typeof(IAPReprintOptionViewModel), typeof(IAPPrintMultipleLabelViewModel), typeof(IAPAlternativePackingSearchViewModel),
             typeof(IAPAlternativePackingViewModel), typeof(SelectSoftPackViewModel), typeof(IAPTimerViewModel),
             typeof(IAPAddBatchToStockViewModel), typeof(IAPBatchIssueViewModel), typeof(IAPProcessSupplementariesViewModel),
-            typeof(ProcessWorkOrderViewModel), typeof(AddLinenViewModel), typeof(AddEditBatchInfoViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
+            typeof(ProcessWorkOrderViewModel), typeof(AddLinenViewModel), typeof(RegisterLinenViewModel), typeof(AddEditBatchInfoViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
             typeof(LookupsDataService), typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
             typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService)
         };
@@ -250,13 +250,32 @@ namespace SyvaVan.Tests.IAPArea
             StandInServer.SetAnswer<GetAllTyphoonPackingMachinesRequest>(new PackingMachineListResponse { Entities = new List<ForeignKeyItem> { machine } });
             var finish = (IAPAlternativePackingViewModel)_parts.AddView("IAPAlternativePackingView", _parts.Get<IIAPAlternativePackingViewModel>());
 
-            SearchScopes(AlternativePackingMethodEnum.TyphoonPacking.ToString(), scope);
+            SearchScopes(AlternativePackingMethodEnum.Typhoon.ToString(), scope);
 
             Assert.Equal(TrackedEntityStatusEnum.TyphoonPacking, Sent<SearchPackRequest>().Single().EntityFilter.PackStatusToInclude.First());
             Assert.Equal(scope.Id, Sent<GetIAPAlternativePackingRequest>().Single().EntityId);
             Assert.Equal("Typhoon Packing", finish.Title);
             Assert.Single(Sent<GetAllTyphoonPackingMachinesRequest>());
             Assert.Equal(machine.Id, finish.MachineId);
+        }
+
+        /// <summary>
+        /// The scan panel (which builds WPF converters, so Mono cannot make it) finishes a pack in
+        /// Typhoon packing on the finishing screen with the Typhoon name: the finish is recorded
+        /// as Typhoon packing and needs the Typhoon permission.
+        /// </summary>
+        [Fact]
+        public void APackFinishedWithTheTyphoonNameIsRecordedAsTyphoonPacking()
+        {
+            var id = Guid.NewGuid();
+            StandInServer.SetAnswer<GetIAPAlternativePackingRequest>(new IAPAlternativePackingResponse { Entity = new IAPAlternativePackingDTO { Id = id } });
+
+            var finish = (IAPAlternativePackingViewModel)Open<IIAPAlternativePackingViewModel>("IAPAlternativePackingView", "?id=" + id + "&FromFunction=" + AlternativePackingMethodEnum.Typhoon);
+            finish.PackingPass = true;
+            finish.SaveCommand.Execute(null);
+
+            Assert.Equal(AlternativePackingMethodEnum.Typhoon, finish.Model.PackingMethod);
+            Assert.Equal(PermissionEnum.IAPTyphoonPackingEdit, _scansAsked.Single().PermissionsRequired.Single());
         }
 
         [Fact]
@@ -349,6 +368,30 @@ namespace SyvaVan.Tests.IAPArea
 
             Assert.Equal(batch.Id, Sent<DeleteBatchIssueHistoryRequest>().Single().EntityId);
             Assert.Empty(screen.BatchIssuedList);
+        }
+
+        /// <summary>
+        /// Registering linen for a soft pack: the suppliers load, and linen with its supplier chosen
+        /// is handed back to the production screen with the supplier's name.
+        /// </summary>
+        [Fact]
+        public void RegisteredLinenIsHandedBackWithTheSupplierChosenFromTheLoadedList()
+        {
+            var supplier = new ForeignKeyItem(Guid.NewGuid(), "Linen Services Ltd", true);
+            StandInServer.SetAnswer<GetAllSupplierRequest>(new SupplierListResponse { Entities = new List<ForeignKeyItem> { supplier } });
+            var handedBack = new List<LinenDTO>();
+            _parts.Events.GetEvent<UpdateLinenEvent>().Subscribe(l => handedBack.Add(l));
+            var screen = (RegisterLinenViewModel)Open<IRegisterLinenViewModel>("RegisterLinenView");
+
+            Assert.Equal(new[] { supplier }, screen.SupplierList);
+            screen.UniqueCode = "LIN7";
+            screen.Description = "Drape";
+            screen.FlagMessage = "Check hem";
+            screen.SupplierId = supplier.Id;
+            screen.SaveCommand.Execute(null);
+
+            Assert.Equal("Linen Services Ltd", handedBack.Single().SupplierName);
+            Assert.Equal("LIN7", handedBack.Single().UniqueCode);
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace SyvaVan.Tests.Reporting
             typeof(WashAreaReturnsByLocationReportViewModel), typeof(WashAreaReturnsPackReportFilterViewModel),
             typeof(BarcodeBookReportViewModel), typeof(PackBarcodeReportViewModel), typeof(BarcodeService),
             typeof(StockModuleStockCostReportViewModel), typeof(StockModuleStockCostReportFilterViewModel),
-            typeof(DailyMachineReportViewModel));
+            typeof(DailyMachineReportViewModel), typeof(IAPTyphoonPackingReportViewModel), typeof(IAPTyphoonPackingReportFilterViewModel));
 
         public void Dispose()
         {
@@ -77,6 +77,21 @@ namespace SyvaVan.Tests.Reporting
         }
 
         [Fact]
+        public void TyphoonPackingHistoryIsSearchedWithItsOwnFilterWhoseSavedFiltersAreItsOwn()
+        {
+            StandInServer.SetAnswer<SearchReportIAPTyphoonPackingViewRequest>(new ReportIAPTyphoonPackingResponse { Entities = new List<ReportIAPTyphoonPackingDTO>() });
+            var report = (IAPTyphoonPackingReportViewModel)_kit.Open<IIAPTyphoonPackingReportViewModel, IIAPTyphoonPackingReportFilterViewModel>("IAPTyphoonPackingReportView", "IAPTyphoonPackingReportFilterView", m => m.TyphoonPackingCommand);
+            var filter = (IAPTyphoonPackingReportFilterViewModel)_kit.Kit.Parts.Get<IIAPTyphoonPackingReportFilterViewModel>();
+
+            filter.LoadFilterParametersCommand.Execute(null);
+            filter.SearchCommand.Execute(null);
+
+            Assert.Equal(ReportFilterNameEnum.IAPTyphoonPacking, ScreenKit.Sent<GetAllReportFilterByReportRequest>().Single().ReportFilterName);
+            Assert.Same(report.Filter, ScreenKit.Sent<SearchReportIAPTyphoonPackingViewRequest>().Single().EntityFilter);
+            _kit.AssertShown("IAPTyphoonPackingReport", "Packs", "ReportData");
+        }
+
+        [Fact]
         public void BarcodeBookShowsTheBarcodesAnotherModuleHandsOverInTheOrderAsked()
         {
             _kit.Kit.Settings(new Dictionary<SettingEnum, object> { { SettingEnum.Roams_BarcodeStyle, "Barcode" } });
@@ -117,14 +132,16 @@ namespace SyvaVan.Tests.Reporting
         }
 
         [Fact]
-        public void TheDailyMachineReportOpenedFromTheAutoclaveAreaSearchesAtOnceAndShowsOneRowAnItem()
+        public void TheAutoclavesDailyMachineReportSearchesTheAutoclavesAtOnceAndShowsOneRowAnItem()
         {
             var cycle = new ReportDailyMachineDTO { MachineName = "AC1", ContentList = new List<ReportDailyMachineContentDTO> { new ReportDailyMachineContentDTO(), new ReportDailyMachineContentDTO() } };
             StandInServer.SetAnswer<SearchReportDailyMachineRequest>(new ReportDailyMachineResponse { Entities = new List<ReportDailyMachineDTO> { cycle } });
 
-            _kit.Kit.Open<IDailyMachineReportViewModel>("PopupRegion", "DailyMachineReportView", null, "?MachineType=Autoclave");
+            _kit.Kit.Parts.AddView("DailyMachineReportView", _kit.Kit.Parts.Get<IDailyMachineReportViewModel>());
 
-            Assert.Equal(TrackedEntityTypeEnum.Autoklave, ScreenKit.Sent<SearchReportDailyMachineRequest>().Single().EntityFilter.MachineType);
+            _kit.Menu.AutoclaveDailyMachineCommand.Execute(null);
+
+            Assert.Equal(TrackedEntityTypeEnum.Autoclave, ScreenKit.Sent<SearchReportDailyMachineRequest>().Single().EntityFilter.MachineType);
             var viewer = _kit.AssertShown("DailyMachineReport", "Machines", "ReportData");
             Assert.Equal(2, ((System.Collections.IEnumerable)_kit.Data(viewer, "Machines")).Cast<object>().Count());
             Assert.Equal("Daily Report for Autoclaves", ((IEnumerable<ReportCommonDataViewModel>)_kit.Data(viewer, "ReportData")).Single().ReportTitle);
