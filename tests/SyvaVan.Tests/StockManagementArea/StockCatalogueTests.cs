@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Events;
@@ -100,6 +101,26 @@ namespace SyvaVan.Tests.StockManagementArea
 
             Assert.Empty(AllSent<SaveStockRequest>());
             Assert.Equal(new[] { PermissionEnum.EditStock }, OperatorScans.Single().PermissionsRequired);
+        }
+
+        [Fact]
+        public void SavedStockIsAnnouncedToTheItemContentsAndToTheStockGridAsItsHeader()
+        {
+            var editor = (StockAddEditViewModel)Screen<IStockAddEditViewModel>("StockAddEditView");
+            StandInServer.SetAnswer<GetStockRequest>(new StockResponse { Entity = new StockFullDTO { Id = StockId, ItemTypeId = Guid.NewGuid(), IsActive = true } });
+            Parts.Navigate("PopupRegion", "StockAddEditView?id=" + StockId);
+            var forContents = new List<StockFullDTO>();
+            var forGrid = new List<StockHeaderDTO>();
+            Parts.Events.GetEvent<StockSavedEvent>().Subscribe(s => forContents.Add(s));
+            Parts.Events.GetEvent<CompositePresentationEvent<StockHeaderDTO>>().Subscribe(s => forGrid.Add(s));
+            var saved = new StockFullDTO { Id = StockId, UniqueCode = "S1" };
+
+            // The save needs an operator nobody here can be, so its answer is handed on as the
+            // save's response callback hands it.
+            typeof(StockAddEditViewModel).GetMethod("OnSaved", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { saved });
+
+            Assert.Same(saved, forContents.Single());
+            Assert.Equal(StockId, forGrid.Single().Id);
         }
 
         [Fact]
