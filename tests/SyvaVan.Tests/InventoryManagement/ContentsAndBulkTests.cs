@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Events;
@@ -84,6 +85,20 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.Equal(item.PackId, Sent<GetPackSectionGroupRequest>().EntityId);
             Assert.Equal(new[] { knees.Id, hips.Id }, screen.GroupList.Select(g => g.Id));
             Assert.Equal(new[] { false, true }, screen.GroupList.Select(g => g.IsSelected));
+        }
+
+        [Fact]
+        public void SavedContentsArePublishedToTheInventoryGridOnTheEventItListensOn()
+        {
+            var contents = WithoutItsConstructor<InventoryDetailViewModel>();
+            var saved = new PackFullDTO { PackId = Guid.NewGuid() };
+            StandInServer.SetAnswer<SavePackRequest>(new PackResponse { Entity = saved });
+
+            // The save (which needs a permission nobody here holds) sends the pack so.
+            typeof(InventoryDetailViewModel).GetMethod("PerformSaveRequest", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(contents, new object[] { new Action<PackFullDTO>(p => { }) });
+
+            Assert.Same(saved, _packsChanged.Single());
         }
 
         [Fact]

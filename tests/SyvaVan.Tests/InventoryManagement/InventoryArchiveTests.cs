@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
-using Microsoft.Practices.Prism.Commands;
 using SyvaVan.Client.Infrastructure.Events;
-using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.InventoryManagement.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Inventory;
@@ -41,13 +37,7 @@ namespace SyvaVan.Tests.InventoryScreens
                 q.Callback(true, reason);
             });
 
-            _grid = (InventoryManagementViewModel)FormatterServices.GetUninitializedObject(typeof(InventoryManagementViewModel));
-            typeof(SearchResultsViewModel<PackFilterDTO, InventoryGridDTO>).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(_grid, null);
-            Parts.Container.SatisfyImportsOnce(_grid);
-            foreach (var command in typeof(InventoryManagementViewModel).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(DelegateCommand)))
-            {
-                command.SetValue(_grid, new DelegateCommand(() => { }));
-            }
+            _grid = WithoutItsConstructor<InventoryManagementViewModel>();
         }
 
         private void Archive(params InventoryGridDTO[] items)
