@@ -1,11 +1,10 @@
 // Replacement for System.Windows.Interactivity.TriggerAction and TriggerAction<T>: what a trigger
 // does when it fires.
 using System.Collections.Specialized;
-using System.Windows.Media.Animation;
 
 namespace System.Windows.Interactivity
 {
-    public abstract class TriggerAction : Animatable
+    public abstract class TriggerAction : Freezable
     {
         public DependencyObject AssociatedObject { get; private set; }
 

@@ -1,12 +1,11 @@
 // Replacement for System.Windows.Interactivity.TriggerBase: a trigger attached to an element, which
 // invokes its actions when it fires.
 using System.Windows.Markup;
-using System.Windows.Media.Animation;
 
 namespace System.Windows.Interactivity
 {
     [ContentProperty("Actions")]
-    public abstract class TriggerBase : Animatable
+    public abstract class TriggerBase : Freezable
     {
         // A dependency property, so that the actions share the trigger's inheritance context and
         // their bindings resolve against the element's DataContext.

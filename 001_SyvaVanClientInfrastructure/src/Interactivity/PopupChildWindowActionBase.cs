@@ -11,7 +11,7 @@ namespace SyvaVan.Client.Infrastructure.Interactivity
     /// subclass supplies for the interaction request and calls the request's callback once that
     /// window has closed.
     /// </summary>
-    public abstract class PopupChildWindowActionBase : TriggerAction<FrameworkElement>
+    public abstract class PopupChildWindowActionBase : TriggerAction<DependencyObject>
     {
         /// <summary>
         /// Invoked with the InteractionRequestedEventArgs of the request; any other parameter is
