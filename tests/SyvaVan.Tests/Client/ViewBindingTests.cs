@@ -92,8 +92,15 @@ namespace SyvaVan.Tests.Client
             foreach (var view in views)
             {
                 var xaml = XDocument.Load(view);
-                var codeBehind = new[] { view + ".cs", Path.ChangeExtension(view, ".cs") }.FirstOrDefault(File.Exists);
-                var viewModel = codeBehind == null ? null : ViewModelOf(File.ReadAllText(codeBehind), types);
+                // The code-behind is the view's own .xaml.cs or .cs, else the file beside it that holds
+                // the view's class (from that class on).
+                var className = ((string)xaml.Root.Attribute(XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml")) ?? "").Split('.').Last();
+                var codeBehind = new[] { view + ".cs", Path.ChangeExtension(view, ".cs") }.Where(File.Exists).Select(File.ReadAllText).FirstOrDefault()
+                    ?? Directory.GetFiles(Path.GetDirectoryName(view), "*.cs").Select(File.ReadAllText)
+                        .Where(text => Regex.IsMatch(text, @"partial class " + className + @"\b"))
+                        .Select(text => text.Remove(text.IndexOf("{"), Regex.Match(text, @"partial class " + className + @"\b").Index - text.IndexOf("{")))
+                        .FirstOrDefault();
+                var viewModel = codeBehind == null ? null : ViewModelOf(codeBehind, types);
                 if (xaml.Root.Name.LocalName != "ChildWindow" && viewModel != null)
                 {
                     yield return (view.Substring(root.Length + 1), xaml, viewModel);
