@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
+using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
@@ -443,6 +446,34 @@ namespace SyvaVan.Tests.AutoclaveArea
             _parts.Navigate("PopupRegion", "AutoclaveUnloadView?id=" + _autoclave.Id);
 
             Assert.Equal("In use on WS2", _notices.Single().Content);
+        }
+
+        /// <summary>
+        /// The load screen builds WPF colour converters in its constructor, so it is made without
+        /// it, and its pack list and lookups are given as the constructor gives them. Under Mono its
+        /// opening stops once the packs are in, where the load total colours an application
+        /// resource. The locate lookup then leaves out the packs in the load, by pack id.
+        /// </summary>
+        [Fact]
+        public void TheLocateLookupLeavesOutThePacksAlreadyInTheLoad()
+        {
+            var pack = new PackTrackingAutoclaveDTO { Id = Guid.NewGuid(), PackId = Guid.NewGuid(), IsTrackable = true };
+            StandInServer.SetAnswer<LockAutoclaveRequest>(new LockUnlockResponse { IsSuccess = true });
+            StandInServer.SetAnswer<GetAutoclaveLoadRequest>(new AutoclaveLoadResponse
+            {
+                Entity = new AutoclaveLoadDTO { Id = _autoclave.Id, SterileMethods = new List<ForeignKeyItem> { new ForeignKeyItem() }, Packs = new List<PackTrackingAutoclaveDTO> { pack } }
+            });
+            AnswerLookups();
+            var screen = _parts.WithoutItsConstructor<AutoclaveLoadViewModel>();
+            typeof(AutoclaveLoadViewModel).GetField("_packs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, new ObservableCollection<AutoclaveLoadViewModel.PackViewModel>());
+            typeof(AutoclaveLoadViewModel).GetField("_lookupDataService", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, _parts.Get<ILookupsDataService>());
+            _parts.AddView("AutoclaveLoadView", screen);
+            _parts.AddView("ScanPackLookUpView");
+            _parts.Regions.RequestNavigate("PopupRegion", "AutoclaveLoadView?id=" + _autoclave.Id);
+
+            typeof(AutoclaveLoadViewModel).GetMethod("LocateScanPacks", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(screen, null);
+
+            Assert.Equal(new[] { pack.PackId }, ((ScanPackLookUpFilterDTO)_parts.Regions.Regions["PopupRegion"].Context).AddedPackIds);
         }
 
         [Fact]

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.MefExtensions;
 using Microsoft.Practices.Prism.Regions;
@@ -117,6 +120,26 @@ namespace SyvaVan.Tests.Infrastructure
 
         public void OnNavigatedFrom(NavigationContext navigationContext)
         {
+        }
+    }
+
+    public static class ClientPartsScreens
+    {
+        /// <summary>
+        /// A screen whose constructor builds WPF types Mono cannot load, made without that
+        /// constructor: its base class's constructor runs and MEF composes its imports; the
+        /// commands the constructor would build do nothing.
+        /// </summary>
+        public static T WithoutItsConstructor<T>(this ClientParts Parts)
+        {
+            var screen = (T)FormatterServices.GetUninitializedObject(typeof(T));
+            typeof(T).BaseType.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(screen, null);
+            Parts.Container.SatisfyImportsOnce(screen);
+            foreach (var command in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(DelegateCommand)))
+            {
+                command.SetValue(screen, new DelegateCommand(() => { }));
+            }
+            return screen;
         }
     }
 }

@@ -23,6 +23,7 @@ using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Report;
+using SyvaVan.Tests.Infrastructure;
 using SyvaVanServer;
 using Xunit;
 
@@ -90,7 +91,7 @@ namespace SyvaVan.Tests.InventoryScreens
         [Fact]
         public void SavedContentsArePublishedToTheInventoryGridOnTheEventItListensOn()
         {
-            var contents = WithoutItsConstructor<InventoryDetailViewModel>();
+            var contents = Parts.WithoutItsConstructor<InventoryDetailViewModel>();
             var saved = new PackFullDTO { PackId = Guid.NewGuid() };
             StandInServer.SetAnswer<SavePackRequest>(new PackResponse { Entity = saved });
 

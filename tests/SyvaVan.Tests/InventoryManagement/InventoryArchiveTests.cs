@@ -9,6 +9,7 @@ using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Inventory;
 using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Inventory;
+using SyvaVan.Tests.Infrastructure;
 using SyvaVanServer;
 using Xunit;
 
@@ -37,7 +38,7 @@ namespace SyvaVan.Tests.InventoryScreens
                 q.Callback(true, reason);
             });
 
-            _grid = WithoutItsConstructor<InventoryManagementViewModel>();
+            _grid = Parts.WithoutItsConstructor<InventoryManagementViewModel>();
         }
 
         private void Archive(params InventoryGridDTO[] items)

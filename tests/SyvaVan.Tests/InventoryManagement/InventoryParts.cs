@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
-using Microsoft.Practices.Prism.Commands;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.InventoryManagement.CustomValidation;
@@ -89,23 +86,6 @@ namespace SyvaVan.Tests.InventoryScreens
             {
                 setAnswer.MakeGenericMethod(lookup).Invoke(null, new object[] { new LookupListResponse { Entities = new List<LookupHeaderDTO>() } });
             }
-        }
-
-        /// <summary>
-        /// A screen whose constructor builds WPF types Mono cannot load, made without that
-        /// constructor: its base class's constructor runs and MEF composes its imports; the
-        /// commands the constructor would build do nothing.
-        /// </summary>
-        protected T WithoutItsConstructor<T>()
-        {
-            var screen = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            typeof(T).BaseType.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(screen, null);
-            Parts.Container.SatisfyImportsOnce(screen);
-            foreach (var command in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(DelegateCommand)))
-            {
-                command.SetValue(screen, new DelegateCommand(() => { }));
-            }
-            return screen;
         }
 
         /// <summary>
