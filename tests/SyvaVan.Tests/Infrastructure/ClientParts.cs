@@ -130,11 +130,11 @@ namespace SyvaVan.Tests.Infrastructure
         /// constructor: its base class's constructor runs and MEF composes its imports; the
         /// commands the constructor would build do nothing.
         /// </summary>
-        public static T WithoutItsConstructor<T>(this ClientParts Parts)
+        public static T WithoutItsConstructor<T>(this ClientParts parts)
         {
             var screen = (T)FormatterServices.GetUninitializedObject(typeof(T));
             typeof(T).BaseType.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(screen, null);
-            Parts.Container.SatisfyImportsOnce(screen);
+            parts.Container.SatisfyImportsOnce(screen);
             foreach (var command in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(DelegateCommand)))
             {
                 command.SetValue(screen, new DelegateCommand(() => { }));
