@@ -1,18 +1,14 @@
-// Replacement for System.Windows.Interactivity.EventTrigger: fires when the named event of its
-// source object is raised; the source is SourceObject when set, else the element it is attached to.
+// Replacement for System.Windows.Interactivity.EventTrigger: fires when its SourceObject raises the
+// event a subclass names.
 using System.Reflection;
 
 namespace System.Windows.Interactivity
 {
-    public class EventTrigger : TriggerBase
+    public abstract class EventTrigger : TriggerBase
     {
         public static readonly DependencyProperty SourceObjectProperty =
             DependencyProperty.Register("SourceObject", typeof(object), typeof(EventTrigger),
-                new PropertyMetadata(null, (d, e) => ((EventTrigger)d).Subscribe()));
-
-        private object _source;
-        private EventInfo _event;
-        private Delegate _handler;
+                new PropertyMetadata(null, (d, e) => ((EventTrigger)d).OnSourceObjectChanged(e.OldValue, e.NewValue)));
 
         public object SourceObject
         {
@@ -20,52 +16,24 @@ namespace System.Windows.Interactivity
             set { SetValue(SourceObjectProperty, value); }
         }
 
-        public string EventName { get; set; }
+        protected abstract string GetEventName();
 
-        protected virtual string GetEventName()
+        /// <summary>
+        /// Leaves the old source's event and listens to the new one's.
+        /// </summary>
+        private void OnSourceObjectChanged(object oldSource, object newSource)
         {
-            return EventName;
-        }
-
-        protected override void OnAttached()
-        {
-            Subscribe();
-        }
-
-        protected override void OnDetaching()
-        {
-            Unsubscribe();
-        }
-
-        private void Subscribe()
-        {
-            Unsubscribe();
-            var source = SourceObject ?? AssociatedObject;
-            if (source == null || AssociatedObject == null)
+            var onEvent = typeof(EventTrigger).GetMethod("OnEvent", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (oldSource != null)
             {
-                return;
+                var oldEvent = oldSource.GetType().GetEvent(GetEventName());
+                oldEvent.RemoveEventHandler(oldSource, Delegate.CreateDelegate(oldEvent.EventHandlerType, this, onEvent));
             }
 
-            // Until a bound SourceObject arrives the source is the element, which may lack the event.
-            var eventInfo = source.GetType().GetEvent(GetEventName());
-            if (eventInfo == null)
+            if (newSource != null)
             {
-                return;
-            }
-
-            var invoke = GetType().GetMethod("OnEvent", BindingFlags.NonPublic | BindingFlags.Instance);
-            _handler = Delegate.CreateDelegate(eventInfo.EventHandlerType, this, invoke);
-            eventInfo.AddEventHandler(source, _handler);
-            _source = source;
-            _event = eventInfo;
-        }
-
-        private void Unsubscribe()
-        {
-            if (_source != null)
-            {
-                _event.RemoveEventHandler(_source, _handler);
-                _source = null;
+                var newEvent = newSource.GetType().GetEvent(GetEventName());
+                newEvent.AddEventHandler(newSource, Delegate.CreateDelegate(newEvent.EventHandlerType, this, onEvent));
             }
         }
 

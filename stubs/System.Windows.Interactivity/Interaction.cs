@@ -8,7 +8,7 @@ namespace System.Windows.Interactivity
             DependencyProperty.RegisterAttached("ShadowTriggers", typeof(TriggerCollection), typeof(Interaction), null);
 
         /// <summary>
-        /// The element's triggers, made and attached to it on first use; XAML adds to it with
+        /// The element's triggers, made on first use; XAML adds to it with
         /// &lt;i:Interaction.Triggers&gt;.
         /// </summary>
         public static TriggerCollection GetTriggers(DependencyObject obj)
@@ -16,7 +16,7 @@ namespace System.Windows.Interactivity
             var triggers = (TriggerCollection)obj.GetValue(TriggersProperty);
             if (triggers == null)
             {
-                triggers = new TriggerCollection(obj);
+                triggers = new TriggerCollection();
                 obj.SetValue(TriggersProperty, triggers);
             }
 

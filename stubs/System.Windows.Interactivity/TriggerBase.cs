@@ -1,5 +1,5 @@
-// Replacement for System.Windows.Interactivity.TriggerBase: a trigger attached to an element, which
-// invokes its actions when it fires.
+// Replacement for System.Windows.Interactivity.TriggerBase: a trigger of an element, which invokes
+// its actions when it fires.
 using System.Windows.Markup;
 
 namespace System.Windows.Interactivity
@@ -17,33 +17,9 @@ namespace System.Windows.Interactivity
             SetValue(ActionsProperty, new TriggerActionCollection());
         }
 
-        public DependencyObject AssociatedObject { get; private set; }
-
         public TriggerActionCollection Actions
         {
             get { return (TriggerActionCollection)GetValue(ActionsProperty); }
-        }
-
-        public void Attach(DependencyObject associatedObject)
-        {
-            AssociatedObject = associatedObject;
-            Actions.Attach(associatedObject);
-            OnAttached();
-        }
-
-        public void Detach()
-        {
-            OnDetaching();
-            Actions.Attach(null);
-            AssociatedObject = null;
-        }
-
-        protected virtual void OnAttached()
-        {
-        }
-
-        protected virtual void OnDetaching()
-        {
         }
 
         /// <summary>
