@@ -883,7 +883,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         {
             // The user is asked only when packs were added in this session and not yet confirmed
             // for saving.
-            if (_confirmPressed == false && _addedItems.Any())
+            if (_confirmPressed == false && _addedItems != null && _addedItems.Any())
             {
                 RaiseConfirmInteractionRequest("Added Items",
                     "Are you sure you want to cancel? Any added packs will not be saved.",

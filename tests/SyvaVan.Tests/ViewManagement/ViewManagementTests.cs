@@ -144,6 +144,28 @@ namespace SyvaVan.Tests.ViewManagement
             Assert.Equal(2, ScreenKit.Sent<GetWasherLoadRequest>().Single().ChamberNumberOverride);
         }
 
+        /// <summary>
+        /// The screen is put in the region without being shown: leaving a shown one writes the WPF
+        /// quantity colour, which Mono cannot load.
+        /// </summary>
+        [Fact]
+        public void AddItemsOnAWasherLockedElsewhereGoesBackAndTellsTheServersReason()
+        {
+            StandInServer.SetAnswer<LockWasherRequest>(new LockUnlockResponse { IsSuccess = false, FailureReason = "Locked by WS2" });
+            var region = _kit.Parts.Regions.Regions["MainRegion"];
+            var screen = (INavigationAware)_kit.Parts.Get<IActiveChambersAddItemViewModel>();
+            region.Add(screen);
+
+            var opening = Record.Exception(() => screen.OnNavigatedTo(new NavigationContext(region.NavigationService, new Uri("ActiveChambersAddItemView?id=" + Guid.NewGuid() + "&ChamberNumber=2", UriKind.Relative))));
+
+            Assert.Null(opening);
+            Assert.Empty(region.Views);
+            var notice = _kit.Notices.Single();
+            Assert.Equal("Washer Already Locked", notice.Title);
+            Assert.Equal("Locked by WS2", notice.Content);
+            Assert.Empty(ScreenKit.Sent<GetWasherLoadRequest>());
+        }
+
         [Fact]
         public void TheCycleScreensSearchTheMachinesAndOfferNoVerifyOrResetWithoutAnOperator()
         {
