@@ -73,8 +73,8 @@ namespace SyvaVan.Client.Infrastructure.Services
         }
 
         /// <summary>
-        /// Blocking dispatch. Busy end is published only when the call returns; if dispatcher.Get
-        /// throws, busy end is never published and the exception propagates after the dispatcher is
+        /// Blocking dispatch. Busy end is published when the call returns; if dispatcher.Get
+        /// throws, busy end is published and the exception propagates after the dispatcher is
         /// released.
         /// </summary>
         public TResponse DispatchRequest<TRequest, TResponse>(TRequest request)
@@ -87,9 +87,18 @@ namespace SyvaVan.Client.Infrastructure.Services
 
             try
             {
-                SetRequestContext(request, false);
+                TResponse response;
+                try
+                {
+                    SetRequestContext(request, false);
 
-                TResponse response = dispatcher.Get<TResponse>(request);
+                    response = dispatcher.Get<TResponse>(request);
+                }
+                catch
+                {
+                    EventAggregator.GetEvent<BusyProcessEndEvent>().Publish("");
+                    throw;
+                }
 
                 // Busy end is raised before error reporting, so the error event is seen after the
                 // busy indicator clears.
