@@ -619,9 +619,11 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         private void RaiseWarningScreen(WarningDTO dto, ValidatePatientIdDTO validateDto)
         {
             dto.WarningDescription = "Patient ID matches a known Pack ID/Operator as shown above.";
-            // MatchType.Value is read before the null check below, so a response without a match
-            // type fails here.
-            dto.EnumeratedValue = (int)validateDto.MatchType.Value;
+            // MatchType.Value is read only when a match type is present.
+            if (validateDto.MatchType != null)
+            {
+                dto.EnumeratedValue = (int)validateDto.MatchType.Value;
+            }
             dto.WarningText = "If you wish to accept this patient id having read and understood the message, scan your name badge." + Environment.NewLine + "You can cancel the request to make a change to this patient id.";
             if (validateDto.MatchType != null)
             {
@@ -861,8 +863,8 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         /// </summary>
         public override void Save()
         {
-            // The server check runs first and its result always opens the warning screen; the
-            // record itself is stored only after that warning is accepted.
+            // The server check runs first; a match opens the warning screen and the record is
+            // stored only after that warning is accepted, otherwise it is stored directly.
             if (IsValid)
             {
                 // Here calls the pre checker to ensure that the patient id is valid
@@ -871,7 +873,17 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                 {
                     PatientId = Model.PatientIdField
                 },
-                (response) => { Warning(response.Entity); });
+                (response) =>
+                {
+                    if (response.Entity.MatchType != null)
+                    {
+                        Warning(response.Entity);
+                    }
+                    else
+                    {
+                        Save(true);
+                    }
+                });
             }
             else
             {
