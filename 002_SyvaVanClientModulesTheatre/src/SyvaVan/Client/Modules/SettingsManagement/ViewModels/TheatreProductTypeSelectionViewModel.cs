@@ -56,7 +56,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             _selectCommand = new DelegateCommand(OnProductTypeSelected, CanProductTypeSelected);
             // No CanExecute here, so the grid command can fire with nothing selected and
-            // OnProductTypeSelected will then throw.
+            // OnProductTypeSelected will then do nothing.
             _gridSelectCommand = new DelegateCommand(OnProductTypeSelected);
         }
 
@@ -106,7 +106,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             // Guards the grid command, which bypasses CanProductTypeSelected.
             if (!CanProductTypeSelected())
             {
-                throw new InvalidOperationException();
+                return;
             }
 
             // Publish the event
