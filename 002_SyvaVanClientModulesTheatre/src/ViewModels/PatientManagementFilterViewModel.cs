@@ -184,7 +184,11 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
             _selectedItemEnum = MultiSelectEnum.Theatre;
             var selectedItemsToDisplay = new List<SelectedItemViewModel>();
             // _theatreList is filled asynchronously in InitViewData; if the command runs before
-            // that callback has completed, this loop meets a null list.
+            // that callback has completed, the list is still null and no dialog is shown.
+            if (_theatreList == null)
+            {
+                return;
+            }
             foreach (var theatre in _theatreList)
             {
                 selectedItemsToDisplay.Add(new SelectedItemViewModel(theatre.Name, theatre.Id, theatre.IsActive));
