@@ -55,9 +55,9 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
             _filterCommand = new DelegateCommand(FilterItem);
             _removeCommand = new DelegateCommand(Remove, CanRemove);
             _editCommand = new DelegateCommand(Edit, CanEdit);
-            // A double click has no CanExecute guard, so Edit's own CanEdit check is what stops a
-            // click on an empty selection or without write permission.
-            _doubleClickCommand = new DelegateCommand(Edit);
+            // A double click has no CanExecute guard, so the CanEdit check here ignores a click on
+            // an empty selection or without write permission.
+            _doubleClickCommand = new DelegateCommand(() => { if (CanEdit()) Edit(); });
             _signOffCommand = new DelegateCommand(SignOff, CanSignOff);
             _addPatientIdCommand = new DelegateCommand(AddPatientId, CanAddPatientId);
             _editPatientIdCommand = new DelegateCommand(EditPatientId, CanEditPatientId);
@@ -332,6 +332,8 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                         EntityId = record.Id
                     }, response =>
                     {
+                        if (response.Entity == null)
+                            return;
                         response.Entity.SignOffRecord = true;
                         UpdateSingleRecord(response.Entity, refresh, singleRecord);
                     });
