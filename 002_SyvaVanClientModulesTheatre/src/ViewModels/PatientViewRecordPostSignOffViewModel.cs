@@ -243,6 +243,11 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
 
                 if (confirmed)
                 {
+                    if (SelectedItem.PatientItem.PatientItemHistory == null)
+                    {
+                        SelectedItem.PatientItem.PatientItemHistory = new List<PatientItemHistoryDTO>();
+                    }
+
                     SelectedItem.PatientItem.PatientItemHistory.Add(new PatientItemHistoryDTO()
                     {
                         Action = "Removed",
@@ -851,7 +856,7 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                 query.Add("id", Model.Id.ToString());
                 NavigateToView("PopupRegion", "TheatreSelectionAddEditView", query);
             }
-            else if (response.Entities.Count > 0)
+            else if (response.Entities != null && response.Entities.Count > 0)
             {
                 Model.TheatreId = response.Entities.First().Id;
                 Model.TheatreName = response.Entities.First().Name;
