@@ -308,6 +308,8 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
             this.Save();
             _alreadyAddedItemIds.Clear();
             _itemsForBedsideClean.Clear();
+            this.UpdateTotalQuantity();
+            this._confirmCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
@@ -326,10 +328,12 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
             EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe(SetSelectedScannedCode);
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
-                // Set after ScannedCode so the request raised just below carries IsLookupCode =
+                // The flag is set before the code is stored, and the modifier is applied without
+                // its auto-enter, so only the request raised just below is sent, with IsLookupCode =
                 // true.
                 this._isLookupCode = true;
+                this._scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => this.ScannedCode);
                 DoScan.Execute(null);
             }
             IsScanFocused = true;
@@ -548,9 +552,9 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
         {
             this.EventAggregator.GetEvent<CompositePresentationEvent<WarningDTO>>().Unsubscribe(WarningConfirmed);
 
-            // The warning DTO is cleared before AddPack, so CreateWarningHistory finds nothing to
-            // save on this path.
-            _warningDTO = null;
+            // The confirmed warning DTO is kept before AddPack, so CreateWarningHistory can save it
+            // on this path.
+            _warningDTO = dto;
             // A null DTO means the warning was cancelled: the scan is logged as failed on the
             // server and shown as a failure locally.
             if (dto != null)
