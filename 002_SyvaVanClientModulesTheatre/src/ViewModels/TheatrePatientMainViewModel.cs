@@ -379,9 +379,8 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
             if (!CanEditItemNote())
                 throw new InvalidOperationException();
 
-            // A row that is not a pack is treated as a product here, so a stock row would read a
-            // null product.
-            var category = SelectedItem.IsPack ? SelectedItem.Pack.Pack.PackItemType : SelectedItem.Product.TheatreProduct.TheatreProductType.ProductType;
+            // The category is read from whichever of pack, stock item or product the row wraps.
+            var category = SelectedItem.IsPack ? SelectedItem.Pack.Pack.PackItemType : SelectedItem.isStock ? SelectedItem.StockItem.StockItemType : SelectedItem.Product.TheatreProduct.TheatreProductType.ProductType;
 
             var parameters = new UriQuery
             {
@@ -457,10 +456,12 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
                 // Tells GetPackForCode to send this code as a lookup value rather than a plain
-                // scan; the flag is reset when the response arrives.
+                // scan; the flag is reset when the response arrives. The modifier is applied
+                // without its auto-enter, so only the DoScan below dispatches.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
 
                 DoScan.Execute(null);
             }
