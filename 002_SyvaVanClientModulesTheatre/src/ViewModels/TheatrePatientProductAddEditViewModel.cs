@@ -183,7 +183,8 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                 // The product defaults are only rewritten when the product is new or its cost or
                 // supplier differ from the values entered here. Quantity alone never triggers a
                 // product save, but it is copied along whenever one happens.
-                if (IsNew || Model.TheatreProduct.Cost != Model.Cost || Model.TheatreProduct.SupplierId != Model.SupplierId)
+                bool isNew = IsNew;
+                if (isNew || Model.TheatreProduct.Cost != Model.Cost || Model.TheatreProduct.SupplierId != Model.SupplierId)
                 {
                     Model.TheatreProduct.Cost = Model.Cost;
                     Model.TheatreProduct.SupplierId = Model.SupplierId;
@@ -199,6 +200,14 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                         // Id, before the child is saved. The patient product therefore refers to a
                         // stored product.
                         Model.TheatreProduct = response.Entity;
+                        if (isNew && Model.TheatreProduct != null && !Model.TheatreProduct.IsActive)
+                        {
+                            DataService.DispatchRequest<ActivateTheatreProductRequest, EmptyResponse>(new ActivateTheatreProductRequest()
+                            {
+                                EntityId = Model.TheatreProduct.Id,
+                            },
+                            (activateResponse) => { });
+                        }
                         SaveCommand.Execute();
                     });
                 }
@@ -208,9 +217,9 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                 }
 
                 // This runs straight after dispatching, without waiting for the save reply above.
-                // It reads the product as it stands at that moment, so a new product is still
-                // judged by its unsaved state.
-                if(Model.TheatreProduct != null && !Model.TheatreProduct.IsActive)
+                // It only handles an already stored product; a new one is activated in the save
+                // reply once it has its stored Id.
+                if(!isNew && Model.TheatreProduct != null && !Model.TheatreProduct.IsActive)
                 {
                     DataService.DispatchRequest<ActivateTheatreProductRequest, EmptyResponse>(new ActivateTheatreProductRequest()
                     {
