@@ -160,11 +160,12 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
 		#endregion
 
 		/// <summary>
-		/// Subscribes before opening the popup so the edit view's change event is not missed. Each
-		/// call adds a subscription; a double-click followed by OK without a reply adds two.
+		/// Subscribes before opening the popup so the edit view's change event is not missed. Any
+		/// earlier subscription is removed first, so a double-click followed by OK leaves only one.
 		/// </summary>
 		private void EnterQuantity()
 		{
+            EventAggregator.GetEvent<SubComponentChangedEvent>().Unsubscribe(SubComponentQuantityChanged);
             EventAggregator.GetEvent<SubComponentChangedEvent>().Subscribe(SubComponentQuantityChanged);
 
             DataService.DispatchRequest(new GetStockRequest { EntityId = SelectedResult.Id }, (StockResponse response) =>
