@@ -84,17 +84,16 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
         private bool CanOverrideSaveCommand()
         {
             var kosongkah = false;
-            foreach (var property in Model.GetType().GetProperties())
+            foreach (var property in Model.StockChanges.GetType().GetProperties())
             {
 
-                // Reflection goes over the top-level model only. Fields held under StockChanges
-                // count through that one property, not one by one. Adding a property to the model
-                // can change whether Update is enabled.
+                // Reflection goes over the fields held under StockChanges, one by one. Adding a
+                // property to the changes object can change whether Update is enabled.
                 if (property.Name != "LastUpdateDate" && property.Name != "Version" && property.Name != "IsActive" && property.Name != "Id")
                 {
                     if (property.PropertyType == typeof(string))
                     {
-                        var value = property.GetValue(Model, null);
+                        var value = property.GetValue(Model.StockChanges, null);
 
                         if (value != null && !string.IsNullOrEmpty(value.ToString()))
                         {
@@ -103,7 +102,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                     }
                     else
                     {
-                        if (property.GetValue(Model, null) != null)
+                        if (property.GetValue(Model.StockChanges, null) != null)
                         {
                             kosongkah = true;
                         }
