@@ -324,6 +324,7 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
             // The subscription is added before navigating and removed in OnPackCreated, so each
             // Add or Clone handles exactly one created pack. Cancelling the popup leaves the
             // handler subscribed, so the next creation still updates the selected kit line.
+            EventAggregator.GetEvent<PackCreatedEvent>().Unsubscribe(OnPackCreated);
             EventAggregator.GetEvent<PackCreatedEvent>().Subscribe(OnPackCreated);
 
             var qry = new UriQuery();
@@ -415,6 +416,7 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
         {
             if (!CanDuplicate()) return;
 
+            EventAggregator.GetEvent<PackDuplicateEvent>().Unsubscribe(OnPackDuplicated);
             EventAggregator.GetEvent<PackDuplicateEvent>().Subscribe(OnPackDuplicated);
 
             var qry = new UriQuery();
@@ -439,6 +441,7 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
 
             if(!CanClonePack()) return;
 
+            EventAggregator.GetEvent<PackCreatedEvent>().Unsubscribe(OnPackCreated);
             EventAggregator.GetEvent<PackCreatedEvent>().Subscribe(OnPackCreated);
 
             var qry = new UriQuery();
