@@ -505,8 +505,7 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
             base.InitViewData();
 
             // The lookup lists are filled by asynchronous callbacks and start out as null. The
-            // Show...Selection methods loop over these lists without a null check, so opening a
-            // picker before its data arrives throws.
+            // Show...Selection methods open no picker while its list is still null.
             DataService.DispatchRequest<GetLoanKitReasonLookupListRequest, LookupListResponse>(
                 new GetLoanKitReasonLookupListRequest(),
                 response => _reasonsForLoan = new List<LookupHeaderDTO>(response.Entities.OrderBy(x => x.Description)));
@@ -746,6 +745,11 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
         #region Suppliers
         private void ShowSupplierSelection()
         {
+            if (_suppliers == null)
+            {
+                return;
+            }
+
             _selectedItemEnum = MultiSelectEnum.Suppliers;
 
             var selectedItemList = new List<SelectedItemViewModel>();
@@ -796,6 +800,11 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
         #region Reason For Loan
         private void ShowReasonSelection()
         {
+            if (_reasonsForLoan == null)
+            {
+                return;
+            }
+
             _selectedItemEnum = MultiSelectEnum.ReasonForLoan;
 
             var selectedItemList = new List<SelectedItemViewModel>();
@@ -842,6 +851,11 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
 
         private void ShowOrderedByOperatorSelection()
         {
+            if (_operators == null)
+            {
+                return;
+            }
+
             _selectedItemEnum = MultiSelectEnum.OrderedBy;
 
             var selectedItemList = new List<SelectedItemViewModel>();
@@ -885,6 +899,11 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
         #region Consultant
         private void ShowConsultantSelection()
         {
+            if (_consultants == null)
+            {
+                return;
+            }
+
             _selectedItemEnum = MultiSelectEnum.Consultant;
 
             var selectedItemList = new List<SelectedItemViewModel>();
@@ -931,6 +950,11 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
         #region Procedure
         private void ShowProcedureSelection()
         {
+            if (_procedures == null)
+            {
+                return;
+            }
+
             _selectedItemEnum = MultiSelectEnum.Procedure;
 
             var selectedItemList = new List<SelectedItemViewModel>();
