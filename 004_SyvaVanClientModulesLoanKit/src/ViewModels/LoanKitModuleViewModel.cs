@@ -705,9 +705,10 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
             // The session timeout is read when navigation happens, so a later change to the
             // setting applies only when the view is navigated to again.
             _sessionPeriod = SettingService.GetSystemSetting<Int32>(SystemSettingEnum.SessionUserTimeout);
-            // This subscription is made here and again when the view activates, while deactivation
-            // removes one of them. Prism's event aggregator can hold the same handler more than
-            // once.
+            // This subscription is made here and again when the view activates; each place removes
+            // any earlier one first, so deactivation removes the only one. Prism's event aggregator
+            // can hold the same handler more than once.
+            EventAggregator.GetEvent<SessionUserControlEvent>().Unsubscribe(OnSessionEvent);
             EventAggregator.GetEvent<SessionUserControlEvent>().Subscribe(OnSessionEvent);
 
         }
@@ -718,6 +719,7 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
         protected override void OnViewActivated()
         {
             EventAggregator.GetEvent<LoanKitOrderAddedEvent>().Subscribe(OnAddLoanKitOrder);
+            EventAggregator.GetEvent<SessionUserControlEvent>().Unsubscribe(OnSessionEvent);
             EventAggregator.GetEvent<SessionUserControlEvent>().Subscribe(OnSessionEvent);
             base.OnViewActivated();
         }
