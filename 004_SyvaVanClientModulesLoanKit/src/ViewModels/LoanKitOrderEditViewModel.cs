@@ -721,8 +721,9 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
 
                     // Each set is kept twice. _packs feeds the grid and has a real Id so it can be
                     // selected. Model.Packs is what gets saved, and an empty Id there marks the
-                    // set as new for the server. Both lists must keep the same order and count,
-                    // because Edit and Remove find the model entry by the grid index.
+                    // set as new for the server. The grid shows Model.Packs in the same order,
+                    // less the removed saved sets it has dropped, because Edit and Remove find the
+                    // model entry by the grid index.
                     var setDTO = new LoanKitPackDTO
                     {
                         Id = Guid.Empty,
@@ -777,8 +778,8 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
                     SelectedSet.IsModified = true;
 
                     // This relies on Packs and Model.Packs being in step by position. The set at
-                    // grid index n must be Model.Packs[n].
-                    var dispSet = Model.Packs.ElementAt(Packs.IndexOf(SelectedSet));
+                    // grid index n must be the nth entry of Model.Packs that the grid shows.
+                    var dispSet = Model.Packs.Where(p => p.IsActive || Packs.Contains(p)).ElementAt(Packs.IndexOf(SelectedSet));
                     dispSet.ProvisionalDescription = SelectedSet.ProvisionalDescription;
                     dispSet.IsModified = SelectedSet.IsModified;
 
@@ -841,13 +842,14 @@ namespace SyvaVan.Client.Modules.LoanKit.ViewModels
 
                         //just calling .remove() fails for existing set, it removes the set from the DTO,
                         //which breaks the observable list count
-                        if (Model.Packs[index].Id == Guid.Empty)
+                        var modelSet = Model.Packs.Where(p => p.IsActive || Packs.Contains(p)).ElementAt(index);
+                        if (modelSet.Id == Guid.Empty)
                         {
-                            Model.Packs.RemoveAt(index);
+                            Model.Packs.RemoveAt(Model.Packs.FindIndex(p => ReferenceEquals(p, modelSet)));
                         }
                         else
                         {
-                            Model.Packs[index].IsActive = false;
+                            modelSet.IsActive = false;
                         }
 
                         _packs.Remove(SelectedSet);
