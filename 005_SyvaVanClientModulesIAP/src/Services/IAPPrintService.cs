@@ -157,6 +157,7 @@ namespace SyvaVan.Client.Modules.IAP.Services
             _labelProcess = 0;
 
             _isMultiLot = true;
+            _isSoftPackChecklist = false;
 
             _laserPrinter = PrinterService.DefaultLaserPrinter;
 
@@ -409,8 +410,12 @@ namespace SyvaVan.Client.Modules.IAP.Services
                     if (_noOfMainLabels > 0 || _noOfSecondaryLabels > 0 || _noOfHeavyLabel > 0)
                     {
                         // Fetches the pack's main label data from the server and overrides its
-                        // dates. If that fails, _data stays null and the next line throws.
+                        // dates. If that fails, _data stays null and nothing is printed.
                         GetMainLabelData(data.PackId, manufacturerDate, expiryDate);
+                        if (_data == null)
+                        {
+                            return;
+                        }
 
                         // Label items are rebuilt from the soft pack lines in sort order, each
                         // given a new Id, replacing the server's item list.
@@ -687,9 +692,9 @@ namespace SyvaVan.Client.Modules.IAP.Services
 
             if (_isSoftPackChecklist)
             {
-                // Uses the soft pack checklist count without the quantity, whereas _noOfChecklists
-                // holds the count multiplied by quantity.
-                DirectPrintService.PrintSoftPackChecklist(_softPackdata, PrinterService.DefaultLaserPrinter, _softPackdata.NoOfChecklists, false);
+                // Uses _noOfChecklists, which holds the soft pack checklist count multiplied by
+                // quantity.
+                DirectPrintService.PrintSoftPackChecklist(_softPackdata, PrinterService.DefaultLaserPrinter, _noOfChecklists, false);
 
             }
             else
@@ -878,6 +883,13 @@ namespace SyvaVan.Client.Modules.IAP.Services
                     _data.ManufactureDate = manufacturerDate;
                 if(expiryDate.HasValue)
                     _data.ExpiresDate = expiryDate;
+            }
+            else
+            {
+                string reason = "Main label data not found";
+                if (!string.IsNullOrEmpty(response.FailureReason))
+                    reason = response.FailureReason;
+                RaiseNotificationRequest("Print Error", reason);
             }
         }
 
