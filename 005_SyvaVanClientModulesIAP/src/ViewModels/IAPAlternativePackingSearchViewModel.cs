@@ -83,9 +83,9 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         {
 			this._selectPackCommand = new DelegateCommand(SelectPack, this.CanSelectPack);
             this._locateRecordCommand = new DelegateCommand(LocateRecCommand, this.CanLocateRecord);
-            // Unlike SelectPackCommand this has no can-execute check, so a double click with
-            // nothing selected reaches SelectPack and throws.
-            this._doubleClickCommand = new DelegateCommand(this.SelectPack);
+            // Shares SelectPackCommand's can-execute check, so a double click with nothing
+            // selected does nothing.
+            this._doubleClickCommand = new DelegateCommand(this.SelectPack, this.CanSelectPack);
         }
 
         #endregion
@@ -677,6 +677,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
 
             // Enables or disables selecting as the selection changes.
             _selectPackCommand.RaiseCanExecuteChanged();
+            _doubleClickCommand.RaiseCanExecuteChanged();
         }
     }
 }
