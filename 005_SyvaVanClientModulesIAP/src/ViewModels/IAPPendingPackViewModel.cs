@@ -30,6 +30,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         /// </summary>
         private TimerInstance _refreshTimer;
         private int _gridRefreshRate;
+        private bool _isViewActive;
 
         //1.Trigger Navigation and config refresh rate
         
@@ -52,7 +53,10 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             DataService.DispatchRequest<SearchPackPendingViewRequest, PackPendingViewResponse>(true,
                 new SearchPackPendingViewRequest {EntityFilter = Filter}, response =>
                 {
-                    RefreshTimerStart();
+                    if (_isViewActive)
+                    {
+                        RefreshTimerStart();
+                    }
                     callback(response);
                 }
             );
@@ -92,6 +96,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             EventAggregator.GetEvent<PackChangedEvent>().Subscribe(OnPacksChanged);
             EventAggregator.GetEvent<SetCheckingProcessingEvent>().Subscribe(OnSetCheckingProcessing);
 
+            _isViewActive = true;
             RefreshTimerStart();
         }
 
@@ -103,6 +108,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             EventAggregator.GetEvent<PackChangedEvent>().Unsubscribe(OnPacksChanged);
             EventAggregator.GetEvent<SetCheckingProcessingEvent>().Unsubscribe(OnSetCheckingProcessing);
             
+            _isViewActive = false;
             RefreshTimerStop();
         }
 
