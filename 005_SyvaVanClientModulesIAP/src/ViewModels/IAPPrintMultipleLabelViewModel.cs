@@ -247,9 +247,9 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
 
         private void ValidatePack(ScanPackIAPMultiLabelDTO result)
         {
-            // A Sucessful status resets the model and only shows the message. Any other status
-            // keeps the pack's id and current lot and goes straight on to lot selection.
-            if (result.Status == ScanStatusEnum.Sucessful)
+            // Any status other than Sucessful resets the model and only shows the message. A
+            // Sucessful status keeps the pack's id and current lot and goes straight on to lot selection.
+            if (result.Status != ScanStatusEnum.Sucessful)
             {
                 CreateDefaultModel();
                 RaiseNotificationRequest("Multiple Labels", result.Information,
