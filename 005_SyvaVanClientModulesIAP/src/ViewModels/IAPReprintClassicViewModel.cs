@@ -210,13 +210,13 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             }
             set
             {
+                if (value)
+                {
+                    reprintType = ReprintTypeEnum.PrintChecklistOnly;
+                }
                 if (_isCLFocused != value)
                 {
                     _isCLFocused = value;
-                    if (_isCLFocused)
-                    {
-                        reprintType = ReprintTypeEnum.PrintChecklistOnly;
-                    }
                     RaisePropertyChanged(() => IsCLFocused);
                 }
             }
@@ -230,15 +230,13 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             }
             set
             {
+                if (value)
+                {
+                    reprintType = ReprintTypeEnum.PrintChecklistAndMainLabel;
+                }
                 if (_isCLMainFocused != value)
                 {
                     _isCLMainFocused = value;
-
-                    if (_isCLMainFocused)
-                    {
-                        reprintType = ReprintTypeEnum.PrintChecklistAndMainLabel;
-                    }
-
                     RaisePropertyChanged(() => IsCLMainFocused);
                 }
             }
@@ -252,15 +250,13 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             }
             set
             {
+                if (value)
+                {
+                    reprintType = ReprintTypeEnum.PrintMainLabelOnly;
+                }
                 if (_isMainFocused != value)
                 {
                     _isMainFocused = value;
-
-                    if (_isMainFocused)
-                    {
-                        reprintType = ReprintTypeEnum.PrintMainLabelOnly;
-                    }
-
                     RaisePropertyChanged(() => IsMainFocused);
                 }
             }
@@ -274,13 +270,13 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             }
             set
             {
+                if (value)
+                {
+                    reprintType = ReprintTypeEnum.PrintSecondaryLabelOnly;
+                }
                 if (_isSecFocused != value)
                 {
                     _isSecFocused = value;
-                    if (_isSecFocused)
-                    {
-                        reprintType = ReprintTypeEnum.PrintSecondaryLabelOnly;
-                    }
                     RaisePropertyChanged(() => IsSecFocused);
                 }
             }
@@ -294,15 +290,13 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             }
             set
             {
+                if (value)
+                {
+                    reprintType = ReprintTypeEnum.PrintMainAndSecondaryLabel;
+                }
                 if (_isMainSecFocused != value)
                 {
                     _isMainSecFocused = value;
-
-                    if (_isMainSecFocused)
-                    {
-                        reprintType = ReprintTypeEnum.PrintMainAndSecondaryLabel;
-                    }
-
                     RaisePropertyChanged(() => IsMainSecFocused);
                 }
             }
