@@ -87,6 +87,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                     var result = this.AuthorizationService.ScanValueApplyModifier(value);
                     this._scannedCode = result.Code;
                     this.RaisePropertyChanged(() => this.ScannedCode);
+                    this._scannedPackCommand.RaiseCanExecuteChanged();
 
                     // An auto-enter scan runs the scan command straight from the setter. Setting
                     // ScannedCode from code can therefore send a request too.
@@ -195,10 +196,13 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             {
                 if (result != null)
                 {
-                    this.ScannedCode = result.UniqueCode;
                     // This flag goes out with the next scan request and is cleared when its
-                    // response arrives.
+                    // response arrives. The scan modifier is applied to the code here, and only
+                    // the Execute call below starts a scan.
                     this._isLookupCode = true;
+                    this._scannedCode = this.AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                    this.RaisePropertyChanged(() => this.ScannedCode);
+                    this._scannedPackCommand.RaiseCanExecuteChanged();
                     this.ScannedPackCommand.Execute(null);
                 }
                 this.IsScanFocused = true;             
@@ -256,7 +260,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
 
         private bool CanScanPack()
         {
-            return this.ScannedCode != null || this.ScannedCode != string.Empty;
+            return this.ScannedCode != null && this.ScannedCode != string.Empty;
         }
 
         private void IAPPackTimerScan()
