@@ -240,7 +240,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             {
                 // Must list every function shown in this group; a function left out of this OR
                 // still disappears whenever all the others are disabled.
-                return IsProcessSupplementariesAllowed || IsProcessWorkOrderAllowed || IsBatchIssuesAllowed ||
+                return IsProcessSupplementariesAllowed || IsProcessWorkOrderAllowed || IsBatchIssuesAllowed || IsSoftPacksAllowed ||
                        IsInspectionAllowed || IsAdHocSetCheckingAllowed || IsVacuumPackingAllowed || IsTyphoonPackingAllowed ||
                        IsRejectToWashAllowed || IsPackExtraProcessAllowed || IsPackExternalDeconAllowed;
             }
