@@ -851,7 +851,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         {
             this.EventAggregator.GetEvent<UpdateLinenEvent>().Unsubscribe(SaveLinenData);
 
-            if (!string.IsNullOrEmpty(linen.UniqueCode))
+            if (!string.IsNullOrEmpty(linen.UniqueCode) && linen.IsUpdateSoftPackItem)
             {
                 DataService.DispatchRequest<SaveLinenResquest, LinenResponse>(
                    new SaveLinenResquest
@@ -1027,9 +1027,11 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             // either way.
             if (code != null)
             {
-                ScannedCode = code;
                 // A code chosen in a lookup is fed through the normal scan path, so warnings and
-                // batch checks still apply.
+                // batch checks still apply. The modifier is applied without its auto-enter, so
+                // only this DoScan runs.
+                _scannedCode = this.AuthorizationService.ScanValueApplyModifier(code).Code;
+                this.RaisePropertyChanged(() => this.ScannedCode);
                 this.DoScan.Execute(null);
             }
 

@@ -213,10 +213,11 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
 
         public override void Save()
         {
-            // Save does not persist anything itself. A valid item is handed back through OnGoBack,
-            // and an invalid one leaves the user on the screen.
+            // Save does not persist anything itself. A valid item is flagged and handed back through
+            // OnGoBack, and an invalid one leaves the user on the screen.
             if (this.IsValid)
             {
+                this.Model.IsUpdateSoftPackItem = true;
                 GoBack();
             }
         }
@@ -227,9 +228,10 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         /// </summary> 
         protected override void OnGoBack(bool canContinue)
         {
-            // Publishes the model on every way back, including a cancel, so listeners get the DTO
-            // whether or not it passed validation. The local list is not updated here; the calling
-            // screen takes the item from this event.
+            // Publishes the model on every way back, including a cancel, so the caller's one-shot
+            // subscription ends; only a model flagged by Save (IsUpdateSoftPackItem) is to be
+            // stored. The local list is not updated here; the calling screen takes the item from
+            // this event.
             EventAggregator.GetEvent<UpdateLinenEvent>().Publish(this.Model);
             base.OnGoBack(canContinue);
         }
