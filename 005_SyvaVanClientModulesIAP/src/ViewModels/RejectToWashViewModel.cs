@@ -684,7 +684,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
 
         private bool CanFinishItem()
         {
-            if (ItemsToReject.Any())
+            if (ItemsToReject.Any() && CanSave())
                 return true;
 
             return false;
@@ -748,12 +748,12 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
 
             if (result != null)
             {
-                // Setting ScannedCode runs the scan modifier, which may start a scan on its own if
-                // it returns auto-enter; the Execute call below starts one regardless.
-                ScannedCode = result.UniqueCode;
-                // This flag is set after ScannedCode is assigned, so any scan started by
-                // auto-enter in that setter does not see it.
+                // The scan modifier is applied to the code here, and only the Execute call below
+                // starts a scan.
                 _isLookupCode = true;
+                var modifierResult = AuthorizationService.ScanValueApplyModifier(result.UniqueCode);
+                _scannedCode = modifierResult.Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 
@@ -815,11 +815,8 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             switch (result.Status)
             {
                 case ScanStatusEnum.Success:
-                    // On success, GetPackAlerts may add the pack and call HandleScanResults itself
-                    // once alerts are resolved. The call that follows still runs straight away, so
-                    // results can be reported more than once for a single scan.
+                    // On success, GetPackAlerts reports the result once alerts are resolved.
                     GetPackAlerts(result);
-                    HandleScanResults(result);
                     break;
 
                 case ScanStatusEnum.Warning:
@@ -957,8 +954,8 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                             // below reports it as a failure with the alert's message.
                             result.Status = ScanStatusEnum.Failure;
                             result.Information = info;
+                            HandleScanResults(result);
                         }
-                        HandleScanResults(result);
                     }
                 };
 
@@ -975,8 +972,8 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             ScannedCode = string.Empty;
 
             // A warning history is only written when the user has acknowledged the warning.
-            // _warningDTO is cleared on every scan and when the warning is confirmed, so
-            // CreateWarningHistory finds nothing to send on this path.
+            // _warningDTO is cleared on every scan and set when the warning is confirmed, so
+            // CreateWarningHistory sends the acknowledged warning on this path.
             if (result.Status == ScanStatusEnum.Warning && _hasWarningAcknowledged)
             {
                 CreateWarningHistory();
@@ -1066,8 +1063,8 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
 
         public override bool CanSave()
         {
-            // Save is allowed only with the IAP reject permission; without it, Finish throws once
-            // confirmed.
+            // Save is allowed only with the IAP reject permission; without it, Finish is
+            // disabled.
             return AuthorizationService.HasPermission(PermissionEnum.IAPReject);
         }
 
@@ -1186,7 +1183,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         private void WarningConfirmed(WarningDTO dto)
         {
             EventAggregator.GetEvent<CompositePresentationEvent<WarningDTO>>().Unsubscribe(WarningConfirmed);
-            _warningDTO = null;
+            _warningDTO = dto;
             // A null DTO means the warning was cancelled, and the scan is then failed in the
             // client.
             if (dto != null)
