@@ -563,7 +563,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         private void SetItemMissing()
         {
             // There is nothing to mark when no quantity remains or the item is already Checked.
-            if (!SelectedItem.IsMissingEnabled)
+            if (SelectedItem == null || !SelectedItem.IsMissingEnabled)
                 return;
 
             _editQuantityRequest.Raise(
@@ -1201,6 +1201,12 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                 {
                     // Model must be set first, since SetPackItemStatus and the image request both
                     // read it. The callback runs last.
+                    if (response.Entity == null)
+                    {
+                        RaiseNotificationRequest("Pack not found", response.FailureReason);
+                        return;
+                    }
+
                     Model = response.Entity;
                     SetPackItemStatus();
 
