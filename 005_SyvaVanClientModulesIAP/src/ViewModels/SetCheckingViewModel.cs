@@ -459,6 +459,11 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
 
         private void CheckPackItem()
         {
+            if (String.IsNullOrEmpty(ScannedCode))
+            {
+                return;
+            }
+
             var checkedItem = CheckingItems.FirstOrDefault(x => x.GIAI == ScannedCode || x.UserCode == ScannedCode || x.BatchNo == ScannedCode);
 
             if (checkedItem != null)
@@ -495,6 +500,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                 }
                 changedItem.MissingQuantity = 0;
                 checkedItem.MissingQuantity = 0;
+                _setItemMissingCommand.RaiseCanExecuteChanged();
             }
             checkedItem.SetCheckingStatus = SetCheckingItemStatusEnum.CheckedItem;
             changedItem.SetCheckingStatus = SetCheckingItemStatusEnum.CheckedItem;
@@ -579,6 +585,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         private void SetPackItemMissing(ItemViewModel stock, int qtyMissing, string reason, Guid? supervisorId = null)
         {
             stock.MissingQuantity += qtyMissing;
+            _setItemMissingCommand.RaiseCanExecuteChanged();
             stock.SetCheckingStatus = SetCheckingItemStatusEnum.MissingItem;
 
             //Specify missing qty & do not return an item against an existing repair service
@@ -717,6 +724,11 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                 Entity = Model
             }, response =>
             {
+                if (!response.IsSuccess)
+                {
+                    RaiseNotificationRequest("Set Checking", "The set checking progress could not be saved.");
+                    return;
+                }
                 GoBack();
                 EventAggregator.GetEvent<CompositePresentationEvent<PackFullDTO>>().Publish(null);
                 EventAggregator.GetEvent<Infrastructure.Events.SetCheckingProcessingEvent>().Publish(null);
@@ -1291,6 +1303,12 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
                     },
                     response =>
                     {
+                        if (response.Entity == null)
+                        {
+                            RaiseNotificationRequest("Pack not found", response.FailureReason);
+                            return;
+                        }
+
                         Model = response.Entity;
 
                         SetPackItemStatus();
