@@ -45,6 +45,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         private bool _isScanFocused;
 	    private string _scannedCode;
 	    private bool _isLookupCode;
+	    private bool _isLookupScanSent;
         private PackViewModel _selectedPack;
         private ScanPackWashAreaArrivalDTO _lastScanResult;
 	    private ScanPackWashAreaArrivalDTO _scanResult;
@@ -231,12 +232,16 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
-                // The flag is set after ScannedCode is assigned, because the setter can
-                // auto-execute DoScan. In that case the request would be sent before the flag is
-                // set. The flag is cleared again when the response arrives.
+                // The flag is set before ScannedCode is assigned, because the setter can
+                // auto-execute DoScan. In that case no second scan is started here. The flag is
+                // cleared again when the response arrives.
                 _isLookupCode = true;
-                DoScan.Execute(null);
+                _isLookupScanSent = false;
+                ScannedCode = result.UniqueCode;
+                if (!_isLookupScanSent)
+                {
+                    DoScan.Execute(null);
+                }
             }
 
             IsScanFocused = true;
@@ -404,6 +409,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             if (!string.IsNullOrWhiteSpace(ScannedCode))
             {
                 _scanResult = null;
+                _isLookupScanSent = true;
 
 	            ScanRequestDTO request = new ScanRequestDTO
 	                {
@@ -520,11 +526,12 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                     "Scan Failed in client: Warning cancelled");
 
                 _scanResult.Status = ScanStatusEnum.Failed;
-                // Publishing here moves a running bulk add past a cancelled warning.
-                // HandleScanResults below publishes again when _isBulkAddPack is set, so in bulk
-                // mode a cancelled warning raises the event twice and BulkPackAddProcessed runs
-                // twice.
-                EventAggregator.GetEvent<PackScannedEvent>().Publish(Guid.Empty);
+                // In bulk mode HandleScanResults below publishes the event that moves a running
+                // bulk add past a cancelled warning, so it is published here only outside bulk mode.
+                if (!_isBulkAddPack)
+                {
+                    EventAggregator.GetEvent<PackScannedEvent>().Publish(Guid.Empty);
+                }
                 HandleScanResults();
             }
             else
