@@ -272,8 +272,11 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
+                // The scan modifier is applied to the code here, and only the Execute call below
+                // starts a scan.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 
@@ -903,6 +906,8 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         {
             OnFailedScan(result);
             HandleScanResults(result);
+            // Guid.Empty lets a bulk add loop advance past a failed pack.
+            EventAggregator.GetEvent<PackScannedEvent>().Publish(Guid.Empty);
         }
 
         /// <summary>
@@ -1850,10 +1855,23 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                         {
                             if (response.Entities.Any())
                             {
-                                // One confirmation popup is raised per trolley. Save is called in
-                                // the same callback, right after the popups are raised.
-                                foreach (var trolleyWithNtp in response.Entities)
+                                // One confirmation popup is raised per trolley, each after the
+                                // previous one is answered. Save is called after the last answer.
+                                var trolleys = response.Entities.ToList();
+                                Action<int> confirmNext = null;
+                                confirmNext = i =>
                                 {
+                                    if (i >= trolleys.Count)
+                                    {
+                                        if (_log.IsDebugEnabled)
+                                        {
+                                            _log.Debug($"{"Return Pack VM"}-{ "ReturnProcessUpdate3-3"}-{closeScreen}-{process.ToString()}");
+                                        }
+                                        Save(closeScreen);
+                                        return;
+                                    }
+
+                                    var trolleyWithNtp = trolleys[i];
                                     RaiseConfirmInteractionRequest("Trolley with non trackable items",
                                     "Please confirm if trolley " + trolleyWithNtp.Description + " is now empty",
                                     confirmed =>
@@ -1862,13 +1880,10 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                                         {
                                             _trolleysToEmpty.Add(trolleyWithNtp.Id);
                                         }
+                                        confirmNext(i + 1);
                                     });
-                                }
-                                if (_log.IsDebugEnabled)
-                                {
-                                    _log.Debug($"{"Return Pack VM"}-{ "ReturnProcessUpdate3-3"}-{closeScreen}-{process.ToString()}");
-                                }
-                                Save(closeScreen);
+                                };
+                                confirmNext(0);
 
                                 return;
                             }
