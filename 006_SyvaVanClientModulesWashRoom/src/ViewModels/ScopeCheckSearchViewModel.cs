@@ -51,7 +51,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         {
             _selectPackCommand = new DelegateCommand(SelectPack, CanSelectPack);
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
-            _doubleClickCommand = new DelegateCommand(SelectPack);
+            _doubleClickCommand = new DelegateCommand(SelectPack, CanSelectPack);
         }
         #endregion Constructor
 
@@ -426,6 +426,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
             // Select becomes available only once a result is chosen.
             _selectPackCommand.RaiseCanExecuteChanged();
+            _doubleClickCommand.RaiseCanExecuteChanged();
         }
 
         #endregion ViewFromViewModelCalls
