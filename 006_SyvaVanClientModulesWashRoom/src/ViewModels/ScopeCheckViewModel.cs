@@ -341,6 +341,21 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                     // before the callback so the view is up to date when navigation finishes.
                     Model = response.Entity;
                     RefreshReadOnlyFields();
+                    RaisePropertyChanged(() => BrushBatchNumber);
+                    RaisePropertyChanged(() => Comment);
+
+                    _valveSeperationPass = Model.ValveSeperationResult == true;
+                    _valveSeperationFail = Model.ValveSeperationResult == false;
+                    _leakTestPass = Model.LeakTestResult == true;
+                    _leakTestFail = Model.LeakTestResult == false;
+                    _visualInspectionPass = Model.VisualInspectionResult == true;
+                    _visualInspectionFail = Model.VisualInspectionResult == false;
+                    RaisePropertyChanged(() => ValveSeperationPass);
+                    RaisePropertyChanged(() => ValveSeperationFail);
+                    RaisePropertyChanged(() => LeakTestPass);
+                    RaisePropertyChanged(() => LeakTestFail);
+                    RaisePropertyChanged(() => VisualInspectionPass);
+                    RaisePropertyChanged(() => VisualInspectionFail);
                     callback.Invoke();
                 });
         }
@@ -348,17 +363,21 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         // Clear Views
         protected override void InitViewData()
         {
-            // The flags go through their setters, not the fields, so the Fail side is cleared as
-            // well, the model results go back to null and the view is notified, before the base
-            // clears the rest.
-            ValveSeperationPass = false;
-            ValveSeperationFail = false;
+            // For a new record the flags go through their setters, not the fields, so the Fail
+            // side is cleared as well, the model results go back to null and the view is notified,
+            // before the base clears the rest. A loaded record keeps the flags read from its
+            // results (this runs after the load).
+            if (!IsEditing)
+            {
+                ValveSeperationPass = false;
+                ValveSeperationFail = false;
 
-            LeakTestPass = false;
-            LeakTestFail = false;
+                LeakTestPass = false;
+                LeakTestFail = false;
 
-            VisualInspectionPass = false;
-            VisualInspectionFail = false;
+                VisualInspectionPass = false;
+                VisualInspectionFail = false;
+            }
             base.InitViewData();
         }
 
