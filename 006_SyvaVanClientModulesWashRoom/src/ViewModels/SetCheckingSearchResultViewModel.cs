@@ -45,9 +45,9 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         {
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
             _locateItemCommand = new DelegateCommand(OnLocateItemCommand, CanLocateItem);
-            // The grid command has no can-execute check; a null selection is caught by the guard
-            // inside OnLocateItemCommand.
-            _gridSelectCommand = new DelegateCommand(OnLocateItemCommand);
+            // The grid command has no can-execute check; a null selection is ignored before
+            // OnLocateItemCommand is called.
+            _gridSelectCommand = new DelegateCommand(() => { if (CanLocateItem()) OnLocateItemCommand(); });
         }
 
         #endregion
@@ -160,6 +160,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                     Filter.ExcludeNvalneNixable = value;
                     RaisePropertyChanged(() => ExcludeNvalneNixable);
                     _locateRecordCommand.RaiseCanExecuteChanged();
+                    _resetSearchToFirstPage = true;
                 }
             }
         }
@@ -177,6 +178,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                     Filter.SearchAllSites = value;
                     RaisePropertyChanged(() => SearchAllSites);
                     _locateRecordCommand.RaiseCanExecuteChanged();
+                    _resetSearchToFirstPage = true;
                 }
             }
         }
@@ -238,7 +240,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                         SearchText = null;
                     });
             }
-            else if (Results.Count == 1)
+            else if (Results.Count == 1 && Filter.PageNumber <= 1)
             {
                 SelectedResult=Results.First();
                 OnLocateItemCommand();
