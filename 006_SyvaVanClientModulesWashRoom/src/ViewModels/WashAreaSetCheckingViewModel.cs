@@ -390,7 +390,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
         private void CheckPackItem()
         {
-            ItemViewModel checkedItem = CheckingItems.FirstOrDefault(x => x.GIAI == ScannedCode || x.UserCode == ScannedCode || x.BatchNo == ScannedCode);
+            ItemViewModel checkedItem = string.IsNullOrEmpty(ScannedCode) ? null : CheckingItems.FirstOrDefault(x => x.GIAI == ScannedCode || x.UserCode == ScannedCode || x.BatchNo == ScannedCode);
 
             if (checkedItem != null)
             {
@@ -425,6 +425,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
                 modelItem.MissingQuantity = 0;
                 checkedItem.MissingQuantity = 0;
+                _setItemMissingCommand.RaiseCanExecuteChanged();
             }
 
             checkedItem.SetCheckingStatus = SetCheckingItemStatusEnum.IsChecked;
@@ -488,6 +489,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         private void SetPackItemMissing(ItemViewModel stock, int qtyMissing, String reason, Guid? supervisorId)
         {
             stock.MissingQuantity = stock.MissingQuantity + qtyMissing;
+            _setItemMissingCommand.RaiseCanExecuteChanged();
 
             stock.SetCheckingStatus = SetCheckingItemStatusEnum.IsMissing;
 
@@ -950,6 +952,11 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             DataService.DispatchRequest<WashAreaSetCheckingRequest, PackResponse>
                 (new WashAreaSetCheckingRequest { Entity = Model }, (response) =>
             {
+                if (!response.IsSuccess)
+                {
+                    RaiseNotificationRequest("Save failed", response.FailureReason);
+                    return;
+                }
 
                 if (!string.IsNullOrEmpty(_fromFunction))
                 {
