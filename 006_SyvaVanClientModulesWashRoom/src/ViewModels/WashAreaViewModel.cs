@@ -252,6 +252,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             {
                 _isResetCycleNumberVisible = value;
                 RaisePropertyChanged(() => IsResetCycleNumberVisible);
+                RaisePropertyChanged(() => IsDetailsGroupAllowed);
             }
         }
         public bool IsMachineCycleContentReportAllowed { get { return SettingService.GetBooleanSetting(SettingEnum.MachineCycleContentReportEnabled); } }
