@@ -415,10 +415,11 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
-                // This is set after ScannedCode on purpose. If the modifier auto-enters, that
-                // first scan goes out as a plain scan, and the scan below is flagged as a lookup.
+                // The scan modifier is applied to the code here, and only the Execute call below
+                // starts a scan, flagged as a lookup.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 
@@ -649,10 +650,9 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             // 100.
             if (Model.MaxStockItems > 0)
             {
-                // This sums QtyOfInstruments per row without multiplying by each row's Quantity.
-                // UpdateTotalQuantity does multiply, so the two totals differ when a loaded row
-                // has a quantity above 1.
-                long packsTotalQtyOfInstruments = Packs.Sum(x => x.QtyOfInstruments);
+                // This sums QtyOfInstruments multiplied by each row's Quantity, the same way
+                // UpdateTotalQuantity does.
+                long packsTotalQtyOfInstruments = Packs.Sum(x => x.QtyOfInstruments * x.Quantity);
                 qtyOfInstruments *= packQuantity;
 
                 if (packsTotalQtyOfInstruments + qtyOfInstruments > Model.MaxStockItems)
@@ -709,13 +709,11 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 else
                 {
                     AddPack(result);
-                    HandleScanResults(result);
                 }
             }
             else
             {
                 AddPack(result);
-                HandleScanResults(result);
             }
         }
 
@@ -730,7 +728,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 if (c == true)
                 {
                     // Subscribes before navigating to the set-check popup, and SetCheckCompleted
-                    // unsubscribes itself. A failed pack fetch leaves the subscription in place.
+                    // unsubscribes itself. A failed pack fetch removes the subscription.
                     EventAggregator.GetEvent<CompositePresentationEvent<PackFullDTO>>().Subscribe(
                         SetCheckCompleted);
                     DataService.DispatchRequest<GetPackForSetCheckingRequest, PackResponse>(new GetPackForSetCheckingRequest { EntityId = result.Pack.Id }, response =>
@@ -743,6 +741,10 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                             UriQuery parms = new UriQuery();
                             parms.Add("FromFunction", "Washer Cart Load");
                             NavigateToView("PopupRegion", "WashAreaSetCheckingView", parms, response.Entity);
+                        }
+                        else
+                        {
+                            EventAggregator.GetEvent<CompositePresentationEvent<PackFullDTO>>().Unsubscribe(SetCheckCompleted);
                         }
                     });
                 }
@@ -847,9 +849,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 }
             }
 
-            // Every path ends here. When this is reached through CheckForMandatorySetChecking,
-            // HandleScanResults is then called a second time by that caller, which plays the sound
-            // and raises ScannedCodeValidated twice.
+            // Every path ends here, so callers do not call HandleScanResults themselves.
             HandleScanResults(result);
         }
 
@@ -905,8 +905,8 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
         /// <summary>
         /// Null means the warning was cancelled. Otherwise the acknowledgement is kept so
-        /// SavePackForCart sends it with the pack, and the scan goes on to alerts without the
-        /// load-limit check.
+        /// SavePackForCart sends it with the pack, and the scan goes on to the load-limit check
+        /// and then alerts.
         /// </summary>
         private void WarningConfirmed(WarningDTO dto)
         {
@@ -925,7 +925,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 _hasWarningAcknowledged = true;
                 LastScanResult.Status = ScanStatusEnum.Ok;
                 LastScanResult.Information = "OK";
-                GetPackAlerts(LastScanResult);
+                CheckMaximumAfterScan(LastScanResult);
             }
         }
 
@@ -950,10 +950,10 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                     // increase is tested against the limit. Example: changing 2 to 5 tests +3
                     // packs and 3 × QtyOfInstruments instruments.
                     var packQtyChange = (int)confirmation.Content - SelectedPack.Quantity;
-                    // This product is passed in as qtyOfInstruments, and IsOverMaximumLoad
-                    // multiplies it by packQtyChange again. With 4 instruments and a change of +3,
-                    // the instrument check is given 4 × 3 × 3 = 36, not 12.
-                    long qtyOfInst = SelectedPack.QtyOfInstruments * packQtyChange;
+                    // The per-pack count is passed in as qtyOfInstruments, and IsOverMaximumLoad
+                    // multiplies it by packQtyChange. With 4 instruments and a change of +3,
+                    // the instrument check is given 4 × 3 = 12.
+                    long qtyOfInst = SelectedPack.QtyOfInstruments;
                     // Any reduction is accepted without a limit check. A change of 0 also passes
                     // when the cart is not already over the limit.
                     if (packQtyChange < 0 || !IsOverMaximumLoad(packQtyChange, qtyOfInst))
