@@ -722,10 +722,11 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
-                // The flag is set after ScannedCode, because the setter can trigger a scan itself
-                // through auto enter. It is cleared when the scan reply arrives.
+                // The scan modifier is applied to the code here, and only the Execute call below
+                // starts a scan. The flag is cleared when the scan reply arrives.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 
                 DoScan.Execute(null);
             }
@@ -922,7 +923,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 			// MaxStockItems of 110.
 			if (Model.MaxStockItems > 0)
 			{
-				var qty = Items.Sum(x => x.QtyOfInstruments);
+				var qty = Items.Sum(x => x.QtyOfInstruments * x.Quantity);
 
 				// When several packs are checked at once, the caller has already summed Quantity ×
 				// QtyOfInstruments. Multiplying again here would count each pack twice.
@@ -1023,6 +1024,10 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 								query.Add("FromFunction", "Washer Load");
 
 								NavigateToView("PopupRegion", "WashAreaSetCheckingView", query, response.Entity);
+							}
+							else
+							{
+								EventAggregator.GetEvent<CompositePresentationEvent<PackFullDTO>>().Unsubscribe(SetCheckCompleted);
 							}
 						});
 					}
@@ -1382,7 +1387,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 						var currentQty = (int)confirmation.Content - SelectedItem.Quantity;
 						var instrumentQty = SelectedItem.QtyOfInstruments * currentQty;
 
-						if (currentQty < 0 || !IsOverMaximumLoad(currentQty, instrumentQty, false))
+						if (currentQty < 0 || !IsOverMaximumLoad(currentQty, instrumentQty, true))
 						{
 							SelectedItem.Quantity = (int)confirmation.Content;
 							SavePackForWasher(SelectedItem, PackProcessTypeEnum.LoadUpdate);
@@ -2063,6 +2068,10 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             // WasherCartAdded tells the save which cart was just added. The cart is also kept in
             // WasherCarts for naming and unlocking later.
             Model.WasherCartAdded = washerCart;
+            if (Model.WasherCarts == null)
+            {
+                Model.WasherCarts = new List<WasherCartTrackingDTO>();
+            }
             Model.WasherCarts.Add(washerCart);
 
             Model.WasherProcessType = WasherProcessTypeEnum.CartLoadedOnWasher;
@@ -2868,9 +2877,9 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             scanPack.Status = ScanStatusEnum.Success;
             scanPack.Information = "OK";
 
-            // An accepted warning still goes through alerts and set checks before the pack is
-            // added.
-            GetPackAlerts(scanPack);
+            // An accepted warning still goes through the load-limit check, alerts and set checks
+            // before the pack is added.
+            CheckMaximumAfterScan(scanPack);
         }
 
         private void TrolleyWarning(ScanTrolleyWasherResultDTO result)
@@ -2952,7 +2961,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
         private void OnWasherNotesLoaded(IList<ForeignKeyItem> list)
         {
-            _washerNotes = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
+            WasherNotes = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
 
             // When editing, the load's current note is added if the lookup list does not already
             // have it, and the binding is refreshed after that.
