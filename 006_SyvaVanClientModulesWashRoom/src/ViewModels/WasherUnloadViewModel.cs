@@ -910,7 +910,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         }
 
         /// <summary>
-        /// When the printers are ready, Unload is always allowed. When they are not, only a trolley
+        /// When the printers are ready, Unload is allowed whenever CanSave holds. When they are not, only a trolley
         /// washer holding at least one trolley may unload, because trolley washers never print on
         /// unload (see CanPrintDocumentOnUnload). Even then CanSave must hold. A pack load with a
         /// printer set to screen can never be unloaded from here.
@@ -930,7 +930,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 return false;
             }
 
-            return true;
+            return CanSave();
         }
 
         /// <summary>
@@ -3233,7 +3233,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         /// </summary>
         private void OnWasherNotesLoaded(IList<ForeignKeyItem> list)
         {
-            _washerNotes = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
+            WasherNotes = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
 
             if (IsEditing)
             {
