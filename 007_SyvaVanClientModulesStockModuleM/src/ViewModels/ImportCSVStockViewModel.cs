@@ -156,6 +156,9 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
         public void OpenFile()
         {
             this.FileName = string.Empty;
+            this.Model.StockVersion1List = null;
+            this.Model.StockVersion2List = null;
+            this.SaveCommandCanExecuteChanged();
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Multiselect = false; // Only allow selecting of 1 file at a time
             dialog.Filter = "Document Files(*.CSV))|*.csv";
