@@ -119,9 +119,8 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
         }
 
         /// <summary>
-        /// The site list is assigned to the backing field, not the property, so no change
-        /// notification is raised when it arrives; a view bound before the callback returns will
-        /// not see it.
+        /// The site list is assigned through the property, so a change notification is raised
+        /// when it arrives; a view bound before the callback returns will still see it.
         /// </summary>
         protected override void InitViewData()
         {
@@ -130,7 +129,7 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
             _lookupService.GetAllSiteLocations(list =>
             {
                 // Sorted by Description so the dropdown lists sites alphabetically.
-                _siteLocationList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
+                SiteLocationList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
             }, false);
         }
 
