@@ -168,7 +168,8 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
         protected override bool CanDeactivate()
         {
             // Deactivating needs RemoveRecoverStockSupplier and an active selection. Activating
-            // needs a different permission, RecoverStockSupplier, and an inactive selection.
+            // needs RecoverStockSupplier or the combined RemoveRecoverStockSupplier, and an
+            // inactive selection.
             return this.SelectedResult != null && this.SelectedResult.IsActive &&
                 this.AuthorizationService.HasPermission(PermissionEnum.RemoveRecoverStockSupplier);
         }
@@ -176,7 +177,8 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
         protected override bool CanActivate()
         {
             return this.SelectedResult != null && !this.SelectedResult.IsActive &&
-                this.AuthorizationService.HasPermission(PermissionEnum.RecoverStockSupplier);
+                (this.AuthorizationService.HasPermission(PermissionEnum.RecoverStockSupplier) ||
+                this.AuthorizationService.HasPermission(PermissionEnum.RemoveRecoverStockSupplier));
         }
 
         /// <summary>
