@@ -70,6 +70,9 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
                     Filter.ImplantPackItemTypeId = null;
 
                     this.RaisePropertyChanged(() => this.PackItemId);
+                    this.RaisePropertyChanged(() => this.InstrumentPackItemTypeId);
+                    this.RaisePropertyChanged(() => this.LimitedUsePackItemTypeId);
+                    this.RaisePropertyChanged(() => this.ImplantPackItemTypeId);
                     // Both flags are derived from PackItemTypeId, so the views bound to them must
                     // be told to recheck when it changes.
                     this.RaisePropertyChanged(() => this.IsLimitedUseItem);
