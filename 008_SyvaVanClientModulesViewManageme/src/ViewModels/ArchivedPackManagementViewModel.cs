@@ -269,10 +269,15 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             // list is emptied.
             if(SelectedResults.Count() <= 1 && SelectedResult != null)
             {
+                var requestedId = SelectedResult.Id;
                 DataService.DispatchRequest<GetPackRequest, PackResponse>(
-                    new GetPackRequest { EntityId = SelectedResult.Id },
+                    new GetPackRequest { EntityId = requestedId },
                     (PackResponse response) =>
                     {
+                        if (SelectedResult == null || SelectedResult.Id != requestedId || SelectedResults.Count() > 1)
+                        {
+                            return;
+                        }
                         // The list is cleared inside the response as well, so responses that
                         // arrive late for earlier selections do not add their items on top of one
                         // another.
@@ -348,17 +353,17 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             // The id given during navigation narrows the results to one pack detail. QuickFilter
             // removes it again.
             _packDetailId = GetIdFromContext(navigationContext);
+            _fromFunction = GetValueFromContext("FromFunction");
 
             // if a PackDetailId is passed then we also want to filter on this PackDetailId
             if (_packDetailId != null)
             {
                 Filter.PackDetailIds = new List<Guid>() { _packDetailId.Value };
-                // The search here runs before _fromFunction is read below, so this first search
-                // uses the loan type from before the current navigation.
+                // _fromFunction has already been read above, so this first search uses the loan
+                // type of the current navigation.
                 this.Search();
                 
             }
-            _fromFunction = GetValueFromContext("FromFunction");
             RaisePropertyChanged(() => this.IsLoanKitView);
         }
         public override CompositePresentationEvent<PackFilterDTO> FilterChangedEvent
