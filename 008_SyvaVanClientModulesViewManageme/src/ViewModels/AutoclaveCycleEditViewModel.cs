@@ -35,17 +35,17 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         }
 
         /// <summary>
-        /// The changed event is published before the save request goes out, so subscribers receive
-        /// the unsaved Model even if the save later fails.
+        /// The changed event is published once the save response arrives, so subscribers receive
+        /// the saved entity.
         /// </summary>
         protected override void DispatchSaveRequest(Action<AutoclaveFullDTO> onSaved)
         {
             // Tags the save as a cycle correction, not a full edit of the autoclave record.
             Model.SaveProcess = "CycleEdit";
-            EventAggregator.GetEvent<AutoclaveChangedEvent>().Publish(Model);
 
             DataService.DispatchRequest<SaveAutoclaveRequest, AutoclaveResponse>(new SaveAutoclaveRequest { Entity = Model }, response =>
             {
+                    EventAggregator.GetEvent<AutoclaveChangedEvent>().Publish(response.Entity);
                     onSaved(response.Entity);
             });
         }
