@@ -65,12 +65,12 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
                 {
                     // The picked date is stored and then extended, so 05:00 on a chosen day
                     // becomes 23:59:59 that day, including scans made later that day.
-                    Filter.LatestScanDate = value;
+                    Filter.LatestScanDate = value.HasValue ? value.Value.Date : value;
                     //Extend the date to the end of the selected day.
                     var timeSpan = new TimeSpan(23, 59, 59);
                     Filter.LatestScanDate = Filter.LatestScanDate + timeSpan;
-                    // Only raised on change; setting the extended value again compares unequal and
-                    // adds a further 23:59:59.
+                    // Only raised on change; setting the extended value again compares equal and
+                    // leaves the stored date as it is.
                     RaisePropertyChanged(() => LatestScanDate);
                 }
             }
