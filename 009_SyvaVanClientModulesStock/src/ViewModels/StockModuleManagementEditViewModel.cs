@@ -174,7 +174,12 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
             if (dto != null)
             {
                 // StoreLocationList is only loaded when the model has a StockAreaLocationId;
-                // without one it stays null and this line throws.
+                // without one it starts as an empty list here.
+                if (StoreLocationList == null)
+                {
+                    StoreLocationList = new ObservableCollection<StoreLocationHeaderDTO>();
+                }
+
                 var storeLocation = StoreLocationList.Where(l => l.Id == dto.StoreLocationId)
                                                         .FirstOrDefault();
 
