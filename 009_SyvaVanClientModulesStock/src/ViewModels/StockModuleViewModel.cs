@@ -83,10 +83,9 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
             _stockStoreLocationCommand = new DelegateCommand(StockStoreLocation);
             _stockItemCommand = new DelegateCommand(StockItem);
             _stockManufacturerCommand = new DelegateCommand(StockManufacturer);
-            // Shares the handler with the locate command but has no CanExecute, so it stays
-            // enabled. The guard inside LocateAndMaintainStock throws when the selection is not a
-            // single row.
-            _stockMaintainGridCommand = new DelegateCommand(LocateAndMaintainStock);
+            // Shares the handler and CanExecute with the locate command, so it is disabled
+            // unless exactly one row is selected.
+            _stockMaintainGridCommand = new DelegateCommand(LocateAndMaintainStock, CanLocateAndMaintainStock);
             _stockSupplierCommand = new DelegateCommand(StockSupplier);
             _printTagLabelCommand = new DelegateCommand(PrintTagLabel, CanPrintTagLabel);
             _stockModuleSettingsCommand = new DelegateCommand(EditModuleSettings);
@@ -344,8 +343,8 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
         }
 
         /// <summary>
-        /// The command bound to the grid has no CanExecute, so this guard is what stops a call with
-        /// zero or several rows selected.
+        /// Guards against a call with zero or several rows selected, for example one made before
+        /// the view re-queries the command.
         /// </summary>
         private void LocateAndMaintainStock()
         {
@@ -571,13 +570,14 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
         }
 
         /// <summary>
-        /// Selection changes alter which commands can run, so both selection-dependent commands
+        /// Selection changes alter which commands can run, so the selection-dependent commands
         /// re-query CanExecute here.
         /// </summary>
         protected override void OnSelectedResultChanged()
         {
             base.OnSelectedResultChanged();
             _stockLocateAndMaintainCommand.RaiseCanExecuteChanged();
+            _stockMaintainGridCommand.RaiseCanExecuteChanged();
             _printTagLabelCommand.RaiseCanExecuteChanged();
         }
 
