@@ -76,7 +76,7 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
             {
                 if (!AuthorizationService.StockAreaLocationId.HasValue && Model.AreaLocationId == null)
                 {
-                    return true;
+                    return false;
                 }
 
                 return true;
