@@ -168,8 +168,13 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
             // A null result leaves the current store location unchanged.
             if (dto != null)
             {
-                // Requires StoreLocationList to be loaded; if the area-location request has not
-                // yet answered, the list is null and this throws.
+                // If the area-location request has not yet answered, the list is null; start an
+                // empty one so the picked entry can be added.
+                if (StoreLocationList == null)
+                {
+                    StoreLocationList = new ObservableCollection<StoreLocationHeaderDTO>();
+                }
+
                 var storeLocation = StoreLocationList.Where(l => l.Id == dto.StoreLocationId)
                                                         .FirstOrDefault();
 
