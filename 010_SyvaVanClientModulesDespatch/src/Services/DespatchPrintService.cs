@@ -178,6 +178,7 @@ namespace SyvaVan.Client.Modules.Despatch.Services
                 // A copy count of 1 takes the original packs that have no RemovalDate; the copy
                 // count goes to the printer instead.
                 _despatchInvoiceFull.DespatchInvoice.InvoicePacks.AddRange(GetPackList(combineInvoiceGroupId, 1));
+                _despatchInvoiceFull.DespatchInvoice.InvoiceTrolleys = GetTrolleyList(combineInvoiceGroupId, 1);
                 PrintTransferDeliveryNote(copies);
             }
 
@@ -294,8 +295,8 @@ namespace SyvaVan.Client.Modules.Despatch.Services
 
         /// <summary>
         /// Every step rebuilds InvoicePacks from the original invoice, so earlier steps leave
-        /// nothing behind in it. Only this step also rebuilds InvoiceTrolleys. Later steps keep the
-        /// trolley list built here.
+        /// nothing behind in it. This step and the trolley note step also rebuild InvoiceTrolleys.
+        /// The other later steps keep the trolley list built here.
         /// </summary>
         private void PrintInvoiceControl()
         {
@@ -511,11 +512,13 @@ namespace SyvaVan.Client.Modules.Despatch.Services
         private void PrintTrolleyNoteControl()
         {
             _despatchInvoiceFull.DespatchInvoice.InvoicePacks = new List<DespatchInvoicePackDTO>();
+            _despatchInvoiceFull.DespatchInvoice.InvoiceTrolleys = new List<DespatchInvoiceTrolleyDTO>();
             foreach (TransferPointPrintDTO tppCopy in _transferPointPrintQtyList)
             {
                 if (tppCopy.NoOfTrolleyNotes > 0)
                 {
                     _despatchInvoiceFull.DespatchInvoice.InvoicePacks.AddRange(GetPackList(tppCopy.Id, tppCopy.NoOfTrolleyNotes));
+                    _despatchInvoiceFull.DespatchInvoice.InvoiceTrolleys.AddRange(GetTrolleyList(tppCopy.Id, tppCopy.NoOfTrolleyNotes));
                 }
             }
             if (_despatchInvoiceFull.DespatchInvoice.InvoicePacks.Count > 0)
