@@ -411,10 +411,12 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe(SetSelectedScannedCode);
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
                 // This marks the request as a lookup code. The response callback resets it so the
-                // next normal scan is not treated as a lookup.
+                // next normal scan is not treated as a lookup. The modifier is applied without its
+                // auto-enter, so only the DoScan below dispatches.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
             IsScanFocused = true;
@@ -944,7 +946,15 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                 UpdateScanResultDetails(scanPack.Id, "Scan Failed in client: Warning cancelled");
                 _hasWarningAcknowledged = false;
                 scanPack.Status = ScanStatusEnum.Fail;
-                HandleScanResults(scanPack);
+                if (_addingPacksFromTrolley)
+                {
+                    _failedPacks.Add(scanPack.Pack);
+                    ProcessNextPackForTrolley();
+                }
+                else
+                {
+                    HandleScanResults(scanPack);
+                }
             }
             else
             {
@@ -1311,10 +1321,6 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             }
             Model.ReferenceSplitOn = _printOptionsData.ReferenceSplitOn;
             Save();
-            // The list is cleared straight after Save is called, so the rows no longer show once
-            // the issue has been requested.
-            _addedPackIds.Clear();
-            PacksToIssue.Clear();
         }
 
         private void UpdateTotalQuantity()
@@ -1821,6 +1827,9 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                     // view open.
                     if (response.IsSuccess)
                     {
+                        // The list is cleared only once the issue has been saved.
+                        _addedPackIds.Clear();
+                        PacksToIssue.Clear();
                         PrintInvoice(response.InvoicePrints);
                     }
                 });
