@@ -260,9 +260,10 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
             var multiSiteViewModelList = new List<SelectedItemViewModel>();
 
-            // _specialityList is filled asynchronously by InitViewData. This loop needs that
-            // callback to have run first, because enumerating a null list throws. The same applies
-            // to the other three Show methods.
+            // _specialityList is filled asynchronously by InitViewData. Until that callback has
+            // run the list is null and no dialog is opened. The same applies to the other three
+            // Show methods.
+            if (_specialityList == null) return;
             foreach (var lookup in _specialityList)
             {
                 multiSiteViewModelList.Add(new SelectedItemViewModel(lookup));
@@ -311,6 +312,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
             var multiSiteViewModelList = new List<SelectedItemViewModel>();
 
+            if (_itemTypeList == null) return;
             foreach (var site in _itemTypeList)
             {
                 multiSiteViewModelList.Add(new SelectedItemViewModel(site));
@@ -353,6 +355,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
             var multiSiteViewModelList = new List<SelectedItemViewModel>();
 
+            if (_transferPointList == null) return;
             foreach (var site in _transferPointList)
             {
                 multiSiteViewModelList.Add(new SelectedItemViewModel(site));
@@ -395,6 +398,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
             var multiSiteViewModelList = new List<SelectedItemViewModel>();
 
+            if (_storeLocationList == null) return;
             foreach (var site in _storeLocationList)
             {
                 multiSiteViewModelList.Add(new SelectedItemViewModel(site));
