@@ -94,7 +94,9 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
         public override void Save()
         {
             // The edited values must be copied into the DTO first, because DispatchSaveRequest
-            // looks at the IsChanged flags that this sets.
+            // looks at the IsChanged flags that this sets. Nothing is saved until the settings
+            // reply has arrived.
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
             base.Save();
         }
@@ -149,6 +151,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             private bool _referenceSplitByTP;
             private bool _referenceCombine;
             private bool _displayPrintOptionsOnIssue;
+            private bool? _ignoreTransferPointDespatchTabs;
 
             public bool DisplayPrintOptions
             {
@@ -326,6 +329,9 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                         case SettingEnum.DisplayPrintOptionsOnIssue:
                             DisplayPrintOptions = setting.BooleanValue.Value;
                             break;
+                        case SettingEnum.IgnoreTransferPointDespatchTabs:
+                            _ignoreTransferPointDespatchTabs = setting.BooleanValue;
+                            break;
                         // Only the values "None", "TransferPoint" and "Trolley" set the three
                         // reference flags; any other text leaves them all false.
                         case SettingEnum.ReferenceSplit:
@@ -369,7 +375,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                             CheckBool(setting, _displayPrintOptionsOnIssue);
                             break;
                         case SettingEnum.IgnoreTransferPointDespatchTabs:
-                            CheckBool(setting, _referenceSplitByTP);
+                            if (_ignoreTransferPointDespatchTabs.HasValue)
+                                CheckBool(setting, _ignoreTransferPointDespatchTabs.Value);
                             break;
                         case SettingEnum.ReferenceSplit:
                             CheckReferenceSplit(setting);
