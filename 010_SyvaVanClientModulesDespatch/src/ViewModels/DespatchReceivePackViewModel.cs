@@ -262,10 +262,12 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
                 // Marks the next request as a lookup. The flag is cleared when the server response
-                // arrives.
+                // arrives. The modifier is applied without its auto-enter, so only the DoScan below
+                // dispatches.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 
@@ -534,13 +536,9 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                 Models.Add(new DespatchReceiveDTO { ReceivePackTracking = p.Model, StoreLocationId = p.StoreLocationId });
             }
 
-            // Tracked ids and rows are cleared after Save is called. Save is handed the models
-            // built above.
+            // Tracked ids and rows are cleared once the save has answered. Save is handed the
+            // models built above.
             Save();
-
-            _addedPackIds.Clear();
-
-            PacksToReceive.Clear();
         }
 
         /// <summary>
@@ -1213,6 +1211,12 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                 },
                 response =>
                 {
+                    _addedPackIds.Clear();
+
+                    PacksToReceive.Clear();
+                    _confirmReceiveCommand.RaiseCanExecuteChanged();
+                    UpdateTotalQuantity();
+
                     // The server's returned entities are handed back to the base save flow.
                     onSaved(response.Entities);
                 });
