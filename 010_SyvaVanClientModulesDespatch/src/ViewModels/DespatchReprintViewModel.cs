@@ -279,11 +279,11 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 			EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe(SetSelectedScannedCode);
 			if (result != null)
 			{
-				ScannedCode = result.UniqueCode;
-				// This flag is set after ScannedCode is assigned. If the modifier requests
-				// auto-enter, that assignment dispatches a scan before the flag is true. The
-				// explicit DoScan below then dispatches with the flag set.
+				// The flag is set before the code is stored. The modifier is applied without its
+				// auto-enter, so only the explicit DoScan below dispatches, with the flag set.
 				_isLookupCode = true;
+				_scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+				RaisePropertyChanged(() => ScannedCode);
 				DoScan.Execute(null);
 			}
 			IsScanFocused = true;
