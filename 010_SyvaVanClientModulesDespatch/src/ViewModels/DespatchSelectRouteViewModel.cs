@@ -69,6 +69,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
         private void StartRoute()
         {
             //subscribe to the ScheduledRouteCreated event
+            EventAggregator.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<ScheduleDTO>>().Unsubscribe(ScheduledRouteCreated);
+            EventAggregator.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<ScheduleDTO>>().Unsubscribe(ScheduledCollectionRouteCreated);
             EventAggregator.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<ScheduleDTO>>().Subscribe(ScheduledRouteCreated);
 
             //get the schedule id
@@ -137,6 +139,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
         private void StartCollectionOnlyRoute()
         {
             //subscribe to the ScheduledCollectionRouteCreated event
+            EventAggregator.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<ScheduleDTO>>().Unsubscribe(ScheduledRouteCreated);
+            EventAggregator.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<ScheduleDTO>>().Unsubscribe(ScheduledCollectionRouteCreated);
             EventAggregator.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<ScheduleDTO>>().Subscribe(ScheduledCollectionRouteCreated);
 
             //get the schedule id
@@ -259,33 +263,32 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             if (SelectedResult != null)
             {
                 SelectedDespatchedRoute = null;
-
-                // Commands refresh only when a non-null result is chosen; clearing to null relies
-                // on the other handler's refresh.
-                _startRouteCommand.RaiseCanExecuteChanged();
-
-                _addItemsToRouteCommand.RaiseCanExecuteChanged();
-
-                _startCollectionOnlyRouteCommand.RaiseCanExecuteChanged();
             }
+
+            // Commands refresh on every change, including clearing to null.
+            _startRouteCommand.RaiseCanExecuteChanged();
+
+            _addItemsToRouteCommand.RaiseCanExecuteChanged();
+
+            _startCollectionOnlyRouteCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
-        /// Setting SelectedResult to null re-enters OnSelectedResultChanged, which does nothing for
-        /// null, so there is no loop.
+        /// Setting SelectedResult to null re-enters OnSelectedResultChanged, which only refreshes
+        /// commands for null, so there is no loop.
         /// </summary>
         private void OnSelectedDespatchedRouteChanged()
         {
             if (SelectedDespatchedRoute != null)
             {
                 SelectedResult = null;
-
-                _startRouteCommand.RaiseCanExecuteChanged();
-
-                _addItemsToRouteCommand.RaiseCanExecuteChanged();
-
-                _startCollectionOnlyRouteCommand.RaiseCanExecuteChanged();
             }
+
+            _startRouteCommand.RaiseCanExecuteChanged();
+
+            _addItemsToRouteCommand.RaiseCanExecuteChanged();
+
+            _startCollectionOnlyRouteCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
