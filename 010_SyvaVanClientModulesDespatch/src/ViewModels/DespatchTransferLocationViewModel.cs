@@ -200,7 +200,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe(SetSelectedScannedCode);
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                this.RaisePropertyChanged(() => this.ScannedCode);
                 // The flag is set after ScannedCode so the request below is marked as a lookup. It
                 // is cleared again when the response arrives.
                 this._isLookupCode = true;
