@@ -116,10 +116,12 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
             if(result != null)
             {
-                ScannedCode = result.UniqueCode;
                 // Marks the next request as a lookup code. The flag is cleared when the response
-                // arrives.
+                // arrives. The modifier is applied without its auto-enter, so only the DoScan below
+                // dispatches.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => this.ScannedCode);
                 DoScan.Execute(null);
             }
 
@@ -756,7 +758,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
         {
             if (canProceed)
             {
-                AddPack(result);
+                SetTransferPoint(result);
+                return;
             }
             else
             {
@@ -861,6 +864,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             // Every navigation starts with a fresh list and totals, so nothing is carried over
             // from an earlier trolley.
             this._packsToIssue = new ObservableCollection<DespatchIssueViewModel.PackViewModel>();
+            this.RaisePropertyChanged(() => this.PacksToIssue);
 
             this.Model = navigationContext.NavigationService.Region.Context as DespatchTransportTrolleyDTO;
             this._addedPackIds = new List<Guid>();
@@ -890,6 +894,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                             this._addedPackIds.Add(item.Id);
                         }
                         this.RaisePropertyChanged(() => this.PacksToIssue);
+                        this.UpdateTotalQuantity();
                     }
                 }
             }     
