@@ -180,12 +180,12 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe(SetSelectedPackScannedCode);
             if (result != null)
             {
-                // Setting ScannedCode may already trigger a scan through auto-enter; the explicit
-                // DoScan below then runs a second time with the same code.
-                ScannedCode = result.UniqueCode;
                 // Marks the next request as a lookup code; the flag is reset only when a scan
-                // response arrives.
+                // response arrives. The modifier is applied without its auto-enter, so only the
+                // DoScan below dispatches.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 
@@ -510,6 +510,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                 return;
             }
 
+            _hasWarningAcknowledged = true;
+            _warningDTO = dto;
             scanPack.Status = ScanStatusEnum.Success;
             scanPack.Information = "OK";
             // Goes through OnSuccessfulScan again, so the duplicate check and alert check run on
@@ -765,8 +767,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
         void CreateWarningHistory()
         {
-            // Nothing is saved when no warning has been stored; _warningDTO is only ever set to
-            // null in this file.
+            // Nothing is saved when no warning has been stored; _warningDTO is set only when a
+            // warning is confirmed.
             if (_warningDTO != null)
             {
                 _warningDTO.Module = AuthorizationService.ActiveModule;
@@ -820,7 +822,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
         {
             if (canProceed)
             {
-                AddPackDirectToTrolley(result);
+                SetTransferPoint(result);
+                return;
             }
             else
             {
@@ -1580,6 +1583,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                     if (trolley.PackCount == 0)
                     {
                         trolley.TransferPoint = null;
+                        _selectedTransferPointId = null;
+                        _selectedTransferPointName = string.Empty;
                     }
 
                     Trolleys.Add(trolley);
@@ -2102,7 +2107,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
         List<Guid> GetPackIdsToExclude()
         {
             UpdateTrolleys();
-            return Trolleys.Where(x => x.Packs != null).SelectMany(x => x.Packs).Select(x => x.PackTracking.PackId).ToList();
+            return Trolleys.Where(x => x != SelectedTrolley && x.Packs != null).SelectMany(x => x.Packs).Select(x => x.PackTracking.PackId).ToList();
         }
 
         /// <summary>
