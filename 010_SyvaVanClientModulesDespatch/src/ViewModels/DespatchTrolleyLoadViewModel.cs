@@ -294,10 +294,12 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
                 // The lookup flag goes with the next scan request and is cleared again when that
-                // response arrives.
+                // response arrives. The modifier is applied without its auto-enter, so only the
+                // DoScan below dispatches.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
             IsScanFocused = true;
@@ -1048,7 +1050,8 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
             // This warning appears when every pack is non-trackable, but not when the trolley is
             // empty.
-            if (Model.Packs.Any() &&
+            if (Model.Packs != null &&
+                Model.Packs.Any() &&
                 Model.Packs.All(x => x.IsTrackable == false))
             {
                 RaiseNotificationRequest("Trolley with non trackable items", "This trolley only has non trackable items associated with it. Please review and remove them if no longer on the trolley");
@@ -1201,7 +1204,7 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
 
             var message = string.Format("The Trolley is not set to go to the Item's default transfer point of {0}.  Please select which transfer point this Item should be despatched to.", result.Pack.DefaultTransferPointName);
 
-            if (includePackTP)
+            if (includePackTP && result.Pack.DespatchTransferPointId.HasValue)
             {
                 // The pack's own despatch point is put first in the list, so choosing it adds a
                 // new allowed point to the trolley.
