@@ -29,7 +29,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ValueConverters
 				throw new InvalidOperationException("The target must be a brush");
 
 			ScanStatusEnum status = (ScanStatusEnum)value;
-			if (status == ScanStatusEnum.ScanOK || status == ScanStatusEnum.Error)
+			if (status == ScanStatusEnum.ScanOK)
 			{
 				return new SolidColorBrush(Colors.Green);
 			}
