@@ -116,6 +116,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
             {
                 _isResetCycleNumberVisible = value;
                 RaisePropertyChanged(() => IsResetCycleNumberVisible);
+                RaisePropertyChanged(() => IsDetailsGroupAllowed);
             }
         }
 
