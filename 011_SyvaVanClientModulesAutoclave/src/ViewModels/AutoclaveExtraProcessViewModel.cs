@@ -1425,14 +1425,14 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                     else
                     {
                         //Store cycle to say this Ep didnt link with external cycle
-                        if (_externalCycleLinkDetails != null)
+                        if (_externalCycleLinkDetails == null)
                         {
-                            // This record is built separately, so _externalCycleLinkDetails still
-                            // holds the earlier link details after the ignore record is saved.
+                            // This record is built separately, so _externalCycleLinkDetails stays
+                            // empty after the ignore record is saved.
                             var cycleLinkDetails = new CycleExternalDetailDTO()
                             {
                                 CycleNo = Model.CycleNo,
-                                WasherId = Model.Id,
+                                AutoclaveId = Model.Id,
                                 CycleId = Model.CycleId,
                                 LinkType = CycleExternalLinkEnum.EProcessStart,
                                 LinkConfirmProcess = CycleExternalConfirmLinkEnum.ManualIgnore
@@ -1461,7 +1461,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                             },
                                             (ExternalCycleDetailResponse saveResponse) =>
                                             {
-                                                ExternalCycleNumber = (int)_externalCycleLinkDetails.CycleNo;
+                                                ExternalCycleNumber = (int)cycleLinkDetails.CycleNo;
                                             });
                         }
                         // Clearing the connection re-enables the cancel command, which requires
@@ -1536,7 +1536,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                 var externalCycleInHessdaResponse = DataService.DispatchRequest<GetMachineCycleDetailRequest, MachineCycleDetailResponse>(
                     new GetMachineCycleDetailRequest
                     {
-                        MachineType = TrackedEntityTypeEnum.Washer,
+                        MachineType = TrackedEntityTypeEnum.Autoclave,
                         MachineId = _autoclaveId,
                         CycleNo = hessdaNewCycleNumber
                     });
@@ -1821,13 +1821,12 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         }
 
         /// <summary>
-        /// Assigns the field directly, then adds the model's current note when editing, so a note
-        /// no longer in the list still shows. The change is raised only through that helper's
-        /// callback.
+        /// Sets the property, then adds the model's current note when editing, so a note no longer
+        /// in the list still shows. That helper's callback raises the change again.
         /// </summary>
         private void LoadAutoclaveNotes(IList<ForeignKeyItem> list)
         {
-            _autoclaveNotes = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
+            AutoclaveNotes = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
 
             if (IsEditing)
             {
