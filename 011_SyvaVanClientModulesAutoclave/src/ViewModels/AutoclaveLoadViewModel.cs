@@ -445,8 +445,11 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
+                // The modifier is applied without its auto-enter, so only the DoScan below
+                // dispatches, with the flag set.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
 
                 DoScan.Execute(null);
             }
@@ -700,9 +703,8 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
             }
             if (Model.MaxStockItems > 0)
             {
-                // This sums QtyOfInstruments for each row and does not multiply by row quantity.
-                // The incoming amount, by contrast, is multiplied.
-                var totalQtyOfInstruments = Packs.Sum(x => x.QtyOfInstruments);
+                // This sums QtyOfInstruments multiplied by row quantity for each row.
+                var totalQtyOfInstruments = Packs.Sum(x => x.QtyOfInstruments * x.Quantity);
                 // For a single scanned pack, the caller passes the instruments per pack, so it is
                 // multiplied by the pack quantity here. For a trolley or a failed load, the caller
                 // has already summed Quantity * QtyOfInstruments, so that total is used as it is.
@@ -877,7 +879,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                     // A lower quantity always passes. A higher one checks only the difference.
                     // Example: going from 4 to 7 checks 3 extra packs and 3 * QtyOfInstruments
                     // extra instruments.
-                    if (differenceQuantity < 0 || !IsOverMaximumLoad(differenceQuantity, differenceTotalStockQty, false))
+                    if (differenceQuantity < 0 || !IsOverMaximumLoad(differenceQuantity, differenceTotalStockQty, true))
                     {
                         SelectedPack.Quantity = editQuantity.Quantity;
                         SavePackForAutoclave(SelectedPack, PackProcessTypeEnum.Update);
