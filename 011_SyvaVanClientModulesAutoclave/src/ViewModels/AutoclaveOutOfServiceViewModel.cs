@@ -177,7 +177,8 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                                                                                         RequestProcess = _process
                                                                                       }, response =>
                                                                                          {
-                                                                                           AutoclaveList = new ObservableCollection<AutoclaveHeaderDTO>(response.Entities);
+                                                                                           if (response != null)
+                                                                                             AutoclaveList = new ObservableCollection<AutoclaveHeaderDTO>(response.Entities);
                                                                                          });
     }
 
