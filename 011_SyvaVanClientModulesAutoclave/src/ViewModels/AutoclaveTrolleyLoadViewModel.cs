@@ -513,7 +513,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
 
             if (Model.MaxStockItems > 0)
             {
-                if (Packs.Sum(x => x.QtyOfInstruments) + qtyOfInstruments > Model.MaxStockItems)
+                if (Packs.Sum(x => x.QtyOfInstruments * x.Quantity) + qtyOfInstruments > Model.MaxStockItems)
                 {
                     return true;
                 }
