@@ -35,6 +35,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         /// gives a 30000 interval.
         /// </summary>
         private int _refreshRate;
+        private bool _isViewActive;
 
         private ObservableCollection<AutoclaveTrolleyHeaderDTO> _autoclaveTrolleys;
         private readonly DelegateCommand<Guid?> _loadUnloadAutoclaveTrolleyCommand;
@@ -137,6 +138,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
             // a hidden board does not reload or react to pause and resume.
             EventAggregator.GetEvent<AutoclaveTrolleyLoadUpdatedEvent>().Subscribe(OnTrolleyChanged);
             EventAggregator.GetEvent<RefreshTimerControlEvent>().Subscribe(RefreshTimerControl);
+            _isViewActive = true;
             RefreshTimerStart();
         }
 
@@ -150,6 +152,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
 
             EventAggregator.GetEvent<AutoclaveTrolleyLoadUpdatedEvent>().Unsubscribe(OnTrolleyChanged);
             EventAggregator.GetEvent<RefreshTimerControlEvent>().Unsubscribe(RefreshTimerControl);
+            _isViewActive = false;
             RefreshTimerStop();
         }
 
@@ -186,7 +189,8 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                     AutoclaveTrolleys =
                         new ObservableCollection<AutoclaveTrolleyHeaderDTO>(response.Entities);
 
-                    RefreshTimerStart();
+                    if (_isViewActive)
+                        RefreshTimerStart();
                 });
         }
 
