@@ -2342,12 +2342,12 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                         RemoveExistingExternalLink(CycleExternalConfirmLinkEnum.RemovePrevious);
 
                     // Save the Link, so not asked again
-                    else if (_externalCycleLinkDetails != null)
+                    else
                     {
                         var _declinedLinkDetails = new CycleExternalDetailDTO
                         {
                             CycleNo = Model.CycleNo,
-                            WasherId = Model.Id,
+                            AutoclaveId = Model.Id,
                             CycleId = Model.CycleId,
                             LinkType = CycleExternalLinkEnum.Load,
                             LinkConfirmProcess = CycleExternalConfirmLinkEnum.Remove
@@ -2378,7 +2378,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                         },
                         (saveResponse) =>
                         {
-                            ExternalCycleNumber = (int)_externalCycleLinkDetails.CycleNo;
+                            ExternalCycleNumber = (int)_declinedLinkDetails.CycleNo;
                         });
                     }
 
@@ -2396,7 +2396,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         {
             // The unlink is asked for without waiting. Local link state is cleared at once, and
             // the server callback clears it again.
-            RemoveExternalLink(_externalCycleLinkDetails.Id, null);
+            RemoveExternalLink(_externalCycleLinkDetails.Id, confirmProcess);
 
             _externalCycleLinkDetails = null;
             Model.CycleExternalDetail = null;
@@ -2724,9 +2724,9 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
 
         private void OnSelectedNoteValuesReceived(IList<ForeignKeyItem> list)
         {
-            // The field is set directly, so the change is raised only from the helper's callback,
-            // and only while editing.
-            _autoclaveNotes = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
+            // The property is set so the change is raised here; while editing, the helper's
+            // callback raises it again when it adds the current note.
+            AutoclaveNotes = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
 
             if(base.IsEditing)
                 AutoclaveNotes.AddMachineNoteIfNotInList(Model.AutoclaveNoteId, () =>
