@@ -26,8 +26,8 @@ namespace SyvaVan.Client.Modules.SettingsManagement.CustomValidation
         }
 
         /// <summary>
-        /// Fails unless the update is a SystemSettingUpdateDTO that sets AutoMoveTrolleyCurrentSite
-        /// to true.
+        /// Passes unless the update is a SystemSettingUpdateDTO that sets AutoMoveTrolleyCurrentSite
+        /// to true and the server rejects the trolley sites.
         /// </summary>
         protected override bool IsValid(PropertyValidatorContext context)
         {          
@@ -52,7 +52,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.CustomValidation
                     }
                 }
             }
-            return false;
+            return true;
         }
     }
 }
