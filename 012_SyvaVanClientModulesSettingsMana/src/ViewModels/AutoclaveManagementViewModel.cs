@@ -630,6 +630,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             // Display order depends on Results holding at least one item, so it has to be
             // re-evaluated after every search and not on selection changes.
             _displayOrderCommand.RaiseCanExecuteChanged();
+            _resetCycleCommand.RaiseCanExecuteChanged();
         }
         #endregion
     }
