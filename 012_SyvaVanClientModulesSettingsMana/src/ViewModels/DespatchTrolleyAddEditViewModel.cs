@@ -389,12 +389,13 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         }
 
         /// <summary>
-        /// Adding checks InsertOrUpdateDespatchTrolley and editing checks
-        /// UpsertDespatchMoveLocation. IsUpdateAllowed accepts either one.
+        /// Adding checks InsertOrUpdateDespatchTrolley; editing accepts it or
+        /// UpsertDespatchMoveLocation, as IsUpdateAllowed does.
         /// </summary>
         protected override PermissionEnum GetSavePermission()
         {
-            return !IsEditing ? PermissionEnum.InsertOrUpdateDespatchTrolley : PermissionEnum.UpsertDespatchMoveLocation;
+            return IsEditing && AuthorizationService.HasPermission(PermissionEnum.UpsertDespatchMoveLocation)
+                ? PermissionEnum.UpsertDespatchMoveLocation : PermissionEnum.InsertOrUpdateDespatchTrolley;
         }
 
         protected override void DispatchSaveRequest(Action<TrolleyFullDTO> onSaved)
