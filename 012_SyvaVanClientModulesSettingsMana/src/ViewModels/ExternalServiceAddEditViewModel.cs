@@ -189,7 +189,12 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
             // Only locations not already held by another active service are offered; the exclusion
             // list comes from the region context set on navigation, so this assumes
-            // OnNavigatedToView ran first and the lookup callback has filled the list.
+            // OnNavigatedToView ran first. Nothing is shown until the lookup callback has filled the list.
+            if (_siteLocations == null)
+            {
+                return;
+            }
+
             foreach (ForeignKeyItem item in _siteLocations)
             {
                 if (!_existingSelectedSitesByOtherServices.Contains(item))
