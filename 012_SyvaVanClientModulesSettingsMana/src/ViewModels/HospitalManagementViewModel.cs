@@ -106,13 +106,13 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
 
         /// <summary>
-        /// Reactivation needs only an inactive selection. No permission is checked here, unlike
-        /// deactivate.
+        /// Reactivation needs an inactive selection and the same permission as deactivate.
         /// </summary>
         protected override bool CanActivate()
         {
             return SelectedResult != null &&
-                   !SelectedResult.IsActive;
+                   !SelectedResult.IsActive &&
+                   AuthorizationService.HasPermission(Common.Enums.PermissionEnum.GM_HOSPITAL_DEACTIVATE);
         }
 
         protected override void DispatchActivateRequest(Action<Common.Responses.EmptyResponse> callback)
