@@ -208,8 +208,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             Title = _isDecontaminationRequest ? "Assign Decontamination Logo" : "Assign Checklist Logo";
             Model.SiteID = id;
 
-            // Without a stored logo the response callback is never reached, so callback is never
-            // invoked on this path.
+            // Without a stored logo no request is made, and callback is invoked directly.
             if (_hasLogo)
             {
                 DataService.DispatchRequest<GetSiteLogoRequest, GetLogoResponse>(
@@ -221,7 +220,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                     response =>
                     {
                         // The custom message is replaced by the server's FailureReason when one is
-                        // given. The callback is not invoked on this path.
+                        // given. The callback is still invoked on this path.
                         if (response.IsSuccess == false || response.Entity == null)
                         {
                             string error = "There are no logo images available for the selected Site";
@@ -229,6 +228,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                                 error = response.FailureReason;
 
                             RaiseNotificationRequest("Unavailable Logo Image", error);
+                            callback();
                             return;
                         }
 
@@ -244,6 +244,10 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         callback();
 
                     });
+            }
+            else
+            {
+                callback();
             }
         }
 
