@@ -42,7 +42,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                 {
                     Model.CycleStartId = value;
                     this.RaisePropertyChanged(() => this.CycleNoStart);
-                    this.CycleNosEnd = GetCycleNumbersWithForeignKeysItem(value.Value, true);
+                    this.CycleNosEnd = value.HasValue ? GetCycleNumbersWithForeignKeysItem(value.Value, true) : this.CycleNos;
                     SetAllowedCycleNumberRange(true);
                 }
             }
@@ -306,7 +306,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             {
                 RaiseConfirmInteractionRequest(
                     "No End Cycle Number selected",
-                    $"Are you sure you want to change all the cycle numbers starting from {Model.CycleStartId} up to and including {Model.CycleNos.Max()}",
+                    $"Are you sure you want to change all the cycle numbers starting from {(Model.CycleStartId.HasValue ? GetCycleNumber(Model.CycleStartId.Value).ToString() : string.Empty)} up to and including {Model.CycleNos.Select(c => GetCycleNumber(c.Id)).DefaultIfEmpty().Max()}",
                     (confirm) =>
                     {
                         if (confirm)
