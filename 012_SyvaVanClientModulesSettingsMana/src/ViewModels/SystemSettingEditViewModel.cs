@@ -251,7 +251,8 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             // Copies the edited values back into the setting rows and sets their IsChanged flags
             // before the base save runs. DispatchSaveRequest relies on those flags to decide
-            // whether anything changed.
+            // whether anything changed. Nothing is saved until the settings reply has arrived.
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
             base.Save();
         }
