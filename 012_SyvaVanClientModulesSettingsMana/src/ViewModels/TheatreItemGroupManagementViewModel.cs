@@ -172,9 +172,11 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         protected override bool CanActivate()
         {
-            // Reactivation checks only the selection and the inactive state; no permission is
-            // checked here.
-            return SelectedResult != null && !SelectedResult.IsActive;
+            // Reactivation checks the selection, the inactive state and the same permission that
+            // deactivation requires.
+            return SelectedResult != null
+                && !SelectedResult.IsActive
+                && AuthorizationService.HasPermission(PermissionEnum.HealthEdgeTheatreItemGroupManagement_Deactivate);
         }
 
         protected override void DispatchActivateRequest(Action<EmptyResponse> callback)
