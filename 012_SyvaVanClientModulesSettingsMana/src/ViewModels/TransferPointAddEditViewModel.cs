@@ -2320,8 +2320,11 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                 SelectedInstrumentCharge.BaseCharge = content.BaseCharge;
                 SelectedInstrumentCharge.InstrumentCharge = content.InstrumentCharge;
                 SelectedInstrumentCharge.ComponentCharge = content.ComponentChange;
-                SelectedInstrumentCharge.ActionStatus = "Pending Edit";
-                SelectedInstrumentCharge.Action = ActionTypeEnum.Edit;
+                if (SelectedInstrumentCharge.Action != ActionTypeEnum.Add)
+                {
+                    SelectedInstrumentCharge.ActionStatus = "Pending Edit";
+                    SelectedInstrumentCharge.Action = ActionTypeEnum.Edit;
+                }
                 // Only a change of From moves the band boundaries. A charge-only edit just
                 // refreshes the list.
                 if (SelectedInstrumentCharge.From != content.QuantityFrom)
@@ -2349,10 +2352,10 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             {
                 if (c)
                 {
-                    // An empty Id is the marker for a band that was never saved, so that band is
+                    // An Add action is the marker for a band that was never saved, so that band is
                     // dropped from the model outright. Any other band is kept but marked inactive
                     // with a Remove action, so the save request still carries it.
-                    if (SelectedInstrumentCharge.Id == Guid.Empty)
+                    if (SelectedInstrumentCharge.Action == ActionTypeEnum.Add)
                     {
                         //is new record of this session so remove
                         Model.TransferPointInstrumentCharges.Remove(SelectedInstrumentCharge);
@@ -2450,9 +2453,9 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
             // The source id is matched against both keys, because it may come from either the pack
             // type list or the instrument type list.
-            var source = TransferPointInstrumentCharges.Where(x => 
+            var source = TransferPointInstrumentCharges.Where(x => x.IsActive && (
             (x.PackItemTypeId==content.SelectedSourceTypeId)||
-            (x.InstrumentPackItemTypeId== content.SelectedSourceTypeId));
+            (x.InstrumentPackItemTypeId== content.SelectedSourceTypeId)));
 
             // When the destination is not a pack item type, the copied bands fall under the
             // instrumentation pack type.
