@@ -361,8 +361,8 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
 
         protected override bool CanActivate()
         {
-            // Restore needs only an inactive selection; unlike remove, no permission is checked.
-            return SelectedResult != null && !SelectedResult.IsActive;
+            // Restore needs an inactive selection and, like remove, the remove permission.
+            return SelectedResult != null && !SelectedResult.IsActive && AuthorizationService.HasPermission(PermissionEnum.TransferPointRemove);
         }
 
         protected override void DispatchActivateRequest(Action<EmptyResponse> callback)
