@@ -1506,9 +1506,9 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         protected override void DispatchSaveRequest(Action<TransferPointsUpdateDTO> onSaved)
         {
             OnSaveSetSLAValues();
-            // Copies the ids given on navigation. This relies on the view having been opened for
-            // editing; in add mode _idList is never set.
-            Model.IdLists = _idList.ToList();
+            // Copies the ids given on navigation. In add mode _idList is never set, so an empty
+            // list is sent instead.
+            Model.IdLists = _idList != null ? _idList.ToList() : new List<Guid>();
             DataService.DispatchRequest<UpdateTransferPointRequest, TransferPointUpdateResponse>(new UpdateTransferPointRequest { Entity = Model },
                                                                                   response =>
                                                                                   {
