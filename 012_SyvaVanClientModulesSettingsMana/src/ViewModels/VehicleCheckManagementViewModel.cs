@@ -81,10 +81,10 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels {
                     Filter.VehicleCheckTypeId = _selectedVehicleCheckType.Id;
                     Search();
                 }
-                // Add and Duplicate depend on the selected type, so both must be requeried here;
-                // Edit depends on the selected result instead.
+                // Add, Duplicate and Edit depend on the selected type, so all must be requeried here.
                 _addCommand.RaiseCanExecuteChanged();
                 _duplicateCommand.RaiseCanExecuteChanged();
+                _editCommand.RaiseCanExecuteChanged();
             }
         }
         /// <summary>
@@ -150,6 +150,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels {
         /// Only active settings can be edited, so an inactive one has to be activated first.
         /// </summary>
         private bool CanEditItem() => SelectedResult != null && SelectedResult.IsActive &&
+            SelectedVehicleCheckType != null &&
             AuthorizationService.HasPermission(PermissionEnum.VehicleCheckSettingEdit);
 
         private void EditItem() {
@@ -158,8 +159,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels {
             }
             UriQuery query = new UriQuery();
             query.Add("id", SelectedResult.Id.ToString());
-            // This reads SelectedVehicleCheckType without a null check; CanEditItem does not cover
-            // it, so a selected result with no selected type would fail here.
+            // CanEditItem requires a selected type, so SelectedVehicleCheckType is set here.
             query.Add("AdditionalId", SelectedVehicleCheckType.Id.ToString());
             NavigateToView("PopupRegion", "VehicleCheckAddEditView", query, null);
         }
