@@ -151,9 +151,9 @@ namespace SyvaVan.Client.Modules.Transport.ViewModels
             _selectedItemEnum = MultiSelectEnum.Vehicle;
             var items = new List<SelectedItemViewModel>();
             // _vehicleList is set only when the site vehicle request answers; until then it is
-            // null and this loop throws. The list is a fresh copy each time, so the dialog's
+            // null and the dialog lists no vehicles. The list is a fresh copy each time, so the dialog's
             // checkbox state never leaks back into the source.
-            foreach (var fki in _vehicleList)
+            foreach (var fki in _vehicleList ?? Enumerable.Empty<ForeignKeyItem>())
                 items.Add(new SelectedItemViewModel(fki));
             // Pre-ticks vehicles already in the filter so reopening the dialog shows the current
             // choice; ids no longer in the site list are not shown but remain in the filter until
