@@ -63,6 +63,8 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
 
         IList<ForeignKeyItem> _transferPointList;
 
+        Guid? _siteId;
+
         #endregion
 
         #region C'Tors
@@ -498,6 +500,8 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         {
             Title = "Booking Module Settings";
 
+            _siteId = id;
+
             // In edit mode the navigation id is used as the site for all three parts of the
             // request.
             DataService.DispatchRequest<GetBookingsModuleSettingsRequest, BookingsModuleSettingsResponse>(
@@ -573,7 +577,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
 
             DataService.DispatchRequest<SaveBookingsModuleSettingsRequest, BookingsModuleSettingsResponse>(new SaveBookingsModuleSettingsRequest()
             {
-                SiteId = AuthorizationService.DefaultSiteLocationId,
+                SiteId = _siteId ?? AuthorizationService.DefaultSiteLocationId,
                 ModuleSettings = new BookingsModuleSettingsDTO()
                 {
                     SiteSettings = Model.SiteSettings,
@@ -596,7 +600,9 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         {
             // Setting wraps Model.SiteSettings, so this writes the edited values back into the
             // object that DispatchSaveRequest sends. It must run before the checks below and
-            // before base.Save, or the request carries the values as they were loaded.
+            // before base.Save, or the request carries the values as they were loaded. Nothing is
+            // saved until the settings reply has arrived.
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
 
             // Equal values are allowed, so 30/30 passes and 30/45 is rejected. Returning here
