@@ -165,8 +165,13 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         {
             List<SelectedItemViewModel> selectionList = new List<SelectedItemViewModel>();
 
-            // Throws if the speciality list has not loaded yet, or for loan kit views, which never
+            // Nothing is shown if the speciality list has not loaded yet, or for loan kit views, which never
             // load it. Contains relies on ForeignKeyItem equality to pre-tick the saved choices.
+            if (_specialityList == null)
+            {
+                return;
+            }
+
             foreach (var speciality in _specialityList)
             {
                 var itemViewModel = new SelectedItemViewModel(speciality);
