@@ -270,12 +270,15 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             DataService.DispatchRequest(new SaveConsultantPreferenceRequest { Entity = Model },
                 (ConsultantPreferenceResponse response) =>
                 {
-                    // onSaved runs before the event is published, so listeners see the saved
-                    // entity only after the base class has handled it.
-                    onSaved(response.Entity);
+                    if (response.IsSuccess && response.Entity != null)
+                    {
+                        // onSaved runs before the event is published, so listeners see the saved
+                        // entity only after the base class has handled it.
+                        onSaved(response.Entity);
 
-                    // Publish an event.
-                    EventAggregator.GetEvent<ConsultantPreferenceCreatedEvent>().Publish(response.Entity);
+                        // Publish an event.
+                        EventAggregator.GetEvent<ConsultantPreferenceCreatedEvent>().Publish(response.Entity);
+                    }
                 });
         }
 
@@ -377,7 +380,11 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         /// </summary>
         private void SpecialityChanged()
         {
-            // Assumes Specialities has loaded; before that this line throws on null.
+            // Until Specialities has loaded there is nothing to match the text against.
+            if (Specialities == null)
+            {
+                return;
+            }
             var specialityNames = Specialities.Select(x => x.Description);
 
             if (Speciality != null)
