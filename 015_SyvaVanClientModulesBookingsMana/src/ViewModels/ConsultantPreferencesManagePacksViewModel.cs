@@ -960,7 +960,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             // Selecting a preferred pack clears the other selections so that only one remove
             // command applies to a single item.
             SelectedAlternativePack = null;
-            SelectedLoanKitRequirement = null;
+            if (SelectedPreferredPack != null) SelectedLoanKitRequirement = null;
 
             _removePreferredCommand.RaiseCanExecuteChanged();
             _addAlternativeCommand.RaiseCanExecuteChanged();
@@ -969,9 +969,10 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
 
         void OnAlternativePackSelected()
         {            
-            SelectedLoanKitRequirement = null;
+            if (SelectedAlternativePack != null) SelectedLoanKitRequirement = null;
 
             _removeAlternativeCommand.RaiseCanExecuteChanged();
+            _removePreferredCommand.RaiseCanExecuteChanged();
             _removeLoanKitRequirementCommand.RaiseCanExecuteChanged();
         }
 
@@ -1113,7 +1114,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             DataService.DispatchRequest<SaveConsultantPreferenceRequest, ConsultantPreferenceResponse>
             (
                 new SaveConsultantPreferenceRequest { Entity = Model },
-                response => onSaved(response.Entity)
+                response => { if (response.IsSuccess && response.Entity != null) onSaved(response.Entity); }
             );
         }
 
