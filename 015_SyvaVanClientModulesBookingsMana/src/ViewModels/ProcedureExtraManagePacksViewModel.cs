@@ -689,6 +689,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         private void OnAlternativePackSelected()
         {
             _removeAlternativePackCommand.RaiseCanExecuteChanged();
+            _removePreferredPackCommand.RaiseCanExecuteChanged();
         }
 
         #endregion
