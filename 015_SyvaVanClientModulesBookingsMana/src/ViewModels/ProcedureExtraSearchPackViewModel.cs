@@ -49,7 +49,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         public ProcedureExtraSearchPackViewModel(IEventAggregator eventAggregator)
         {
             // Locate needs at least two characters of search text; the double click command has no
-            // can-execute check and relies on SelectPackPublish to reject an empty selection.
+            // can-execute check and ignores the click when nothing is selected.
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
             _selectPackCommand = new DelegateCommand(SelectPack, CanSelectPack);
             _doubleClickCommand = new DelegateCommand(SelectSinglePack);
@@ -122,6 +122,10 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         private void SelectSinglePack()
         {
             // Publishes only the focused row, even when several rows are selected.
+            if (SelectedResult == null || !CanSelectPack())
+            {
+                return;
+            }
             var packs = new List<LocatePackResultDTO>() { SelectedResult };
             SelectPackPublish(packs);
         }
