@@ -455,9 +455,9 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
 
         private void PopulateStorageCabinetNotes(IList<ForeignKeyItem> list)
         {
-            // The field is set directly, so no change is raised here; when editing, the helper
+            // The property is set so the change is raised here; when editing, the helper
             // adds the current note if it is missing and raises the change.
-            _storageCabinetNotes = new ObservableCollection<ForeignKeyItem>(list);
+            StorageCabinetNotes = new ObservableCollection<ForeignKeyItem>(list);
             if (IsEditing)
             {
                 StorageCabinetNotes.AddMachineNoteIfNotInList(Model.StorageCabinetNoteId, () => { RaisePropertyChanged(() => StorageCabinetNotes); });
