@@ -152,7 +152,8 @@ namespace SyvaVan.Client.Modules.WorkstationManagement.ViewModels
             Model.HospitalId = Guid.Empty;
             // Overrides the default machine name from CreateDefaultModel with the name passed in
             // navigation, if any.
-            Model.WorkstationName = _workstaionName;
+            if (!string.IsNullOrEmpty(_workstaionName))
+                Model.WorkstationName = _workstaionName;
             RaisePropertyChanged(() => HospitalId);
         }
 
