@@ -798,6 +798,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.Services
                     this._dataList = response.Entities;
                     callback();
                 }
+                else
+                {
+                    this.EventAggregator.GetEvent<PrintingChecklistCompletedEvent>().Unsubscribe(this.BatchPrintToPrinterControl);
+                    this.EventAggregator.GetEvent<PrintingLabelCompletedEvent>().Unsubscribe(this.BatchPrintToPrinterControl);
+                }
             });
         }
 
