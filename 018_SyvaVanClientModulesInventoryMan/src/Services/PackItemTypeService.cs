@@ -133,21 +133,24 @@ namespace SyvaVan.Client.Modules.InventoryManagement.Services
 
                 if (packItemLookup.Name == LookupNameEnum.LimitedUse)
                 {
-                    if (_dataService.GetAllLimitedUsePackItemTypes(false).FirstOrDefault(pi => pi.IsDefault) != null)
+                    LookupHeaderDTO limitedUseItem = _dataService.GetAllLimitedUsePackItemTypes(false).FirstOrDefault(pi => pi.IsDefault);
+
+                    if (limitedUseItem != null)
                     {
-                        // Here the id assigned is that of the default pack item type; the
-                        // limited-use list is only checked for having a default entry.
-                        dto.LimitedUsePackItemTypeId = packItemLookup.Id;
+                        // Here the id assigned is that of the default limited-use pack item type.
+                        dto.LimitedUsePackItemTypeId = limitedUseItem.Id;
                     }
                 }
 
                 if (packItemLookup.Name == LookupNameEnum.Implant)
                 {
-                    if (_dataService.GetAllImplantPackItemTypes(false).FirstOrDefault(pi => pi.IsDefault) != null)
+                    LookupHeaderDTO implantItem = _dataService.GetAllImplantPackItemTypes(false).FirstOrDefault(pi => pi.IsDefault);
+
+                    if (implantItem != null)
                     {
-                        // As with limited use, the implant list only gates the assignment, and the
-                        // pack item type id is stored.
-                        dto.ImplantPackItemTypeId = packItemLookup.Id;
+                        // As with limited use, the id of the default implant pack item type is
+                        // stored.
+                        dto.ImplantPackItemTypeId = implantItem.Id;
                     }
                 }
             }
