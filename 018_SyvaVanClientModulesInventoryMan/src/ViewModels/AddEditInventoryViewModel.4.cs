@@ -387,12 +387,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 {
                     _packItemTypes = value;
                     // Keeps Model.PackItemType's description in step with the newly assigned list.
-                    // The new list must not be null, and it must contain an entry whose Id equals
-                    // Model.PackItemTypeId. Otherwise FirstOrDefault yields null and reading
-                    // Description throws a NullReferenceException. Because this runs before the
+                    // The new list must not be null. If it has no entry whose Id equals
+                    // Model.PackItemTypeId, the description becomes null. Because this runs before the
                     // property change is raised, bindings see the updated description when they
                     // refresh.
-                    Model.PackItemType = value.Where(v => v.Id == Model.PackItemTypeId).FirstOrDefault().Description;
+                    Model.PackItemType = value.Where(v => v.Id == Model.PackItemTypeId).Select(v => v.Description).FirstOrDefault();
                     RaisePropertyChanged(() => PackItemTypes);
                 }
             }
