@@ -173,10 +173,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             RaisePropertyChanged(() => IsVersioningContentsChange);
             RaisePropertyChanged(() => IsVersioningAnyProperty);
 
+            _packTransferpointId = Guid.Empty;
             if (navigationContext.Parameters["TransferPointId"] != null)
             {
-                // An empty parameter leaves _packTransferpointId unchanged, so any value from an
-                // earlier navigation carries over.
+                // A missing or empty parameter leaves _packTransferpointId empty, so no value from
+                // an earlier navigation carries over.
                 if (navigationContext.Parameters["TransferPointId"] != string.Empty)
                 {
                     _packTransferpointId = Guid.Parse(navigationContext.Parameters["TransferPointId"]);
@@ -690,8 +691,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 if (_isCreateSingleItem)
                 {
                     // _singleItem is added only at save time, so the pack's item list does not
-                    // show it beforehand. A failed save that is retried would add it again.
-                    Model.Items.Add(_singleItem);
+                    // show it beforehand. A retried save does not add it a second time.
+                    if (!Model.Items.Contains(_singleItem))
+                    {
+                        Model.Items.Add(_singleItem);
+                    }
                     Model.IsCreatingSingleFromStock = true;
                 }
 
