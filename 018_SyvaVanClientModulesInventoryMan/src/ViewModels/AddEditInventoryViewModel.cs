@@ -459,9 +459,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     {
                         var selectedType = InstrumentPackItemTypes.FirstOrDefault(x => x.Id == InstrumentPackItemTypeId);
 
-                        // Name is nullable here, and .Value throws if a matched lookup has no
-                        // Name. InstrumentBaseType guards that case.
-                        if (selectedType != null && selectedType.Name.Value == LookupNameEnum.Instrument_Pack_Item_Type_Single)
+                        // Name is nullable here, and a matched lookup with no Name compares as
+                        // not equal, so it is not treated as the single type.
+                        if (selectedType != null && selectedType.Name == LookupNameEnum.Instrument_Pack_Item_Type_Single)
                             return true;
                     }
                 }
@@ -480,7 +480,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     {
                         var selectedType = InstrumentPackItemTypes.FirstOrDefault(x => x.Id == InstrumentPackItemTypeId);
 
-                        if (selectedType != null && selectedType.Name.Value == LookupNameEnum.Instrument_Pack_Item_Type_Scope)
+                        if (selectedType != null && selectedType.Name == LookupNameEnum.Instrument_Pack_Item_Type_Scope)
                             return true;
                     }
                 }
