@@ -340,7 +340,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 },
                 response =>
                 {
-
+                    if (!response.IsSuccess)
+                    {
+                        RaiseNotificationRequest(
+                            "Unable to save sub-component batch numbers",
+                            "The System is not able to save the sub-component batch numbers at this time");
+                    }
                 });
             }
 
