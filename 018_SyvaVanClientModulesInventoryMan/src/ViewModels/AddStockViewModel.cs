@@ -87,6 +87,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 {
                     _quantity = value;
                     RaisePropertyChanged(() => Quantity);
+                    _addToListCommand.RaiseCanExecuteChanged();
                 }
             }
         }
