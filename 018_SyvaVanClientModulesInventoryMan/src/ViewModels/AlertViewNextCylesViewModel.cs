@@ -127,8 +127,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         /// <summary>
         /// Works out the next flagged cycle: a future FlagFirstCycle wins, then a future
         /// FlagNextCycle, otherwise a multiple of FlagOccurence is stepped on from whichever base
-        /// is set. Those fallback branches read FlagOccurence.Value, so they need FlagOccurence to
-        /// have a value.
+        /// is set. Those fallback branches read FlagOccurence.Value, so they run only when
+        /// FlagOccurence has a non-zero value.
         /// </summary>
         private void AddAlert(string function, int lotNumber)
         {
@@ -144,7 +144,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 // flag next cycle
                 next = this.Model.FlagNextCycle.Value;
             }
-            else if (this.Model.FlagNextCycle.HasValue)
+            else if (this.Model.FlagNextCycle.HasValue && this.Model.FlagOccurence.GetValueOrDefault() != 0)
             {
                 // With current 25, next 10 and occurrence 5, m = 3, so next = 15 + 10 = 25.
                 decimal m = (this.Model.PackCurrentLotNumber - this.Model.FlagNextCycle.Value) / this.Model.FlagOccurence.Value;
@@ -155,7 +155,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 int inter = (int)(result * this.Model.FlagOccurence.Value);
                 next = inter + this.Model.FlagNextCycle.Value;
             }
-            else if (this.Model.FlagFirstCycle.HasValue)
+            else if (this.Model.FlagFirstCycle.HasValue && this.Model.FlagOccurence.GetValueOrDefault() != 0)
             {
                 decimal m = (this.Model.PackCurrentLotNumber - this.Model.FlagFirstCycle.Value) / this.Model.FlagOccurence.Value;
                 if (m == 0) m = 1;
@@ -163,7 +163,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 int inter = (int)(result * this.Model.FlagOccurence.Value);
                 next = inter + this.Model.FlagFirstCycle.Value; // Next >= FlagFirstCycle
             }
-            else
+            else if (this.Model.FlagOccurence.GetValueOrDefault() != 0)
             {
                 // With no base cycle, next is the current lot rounded down to a multiple: current
                 // 23 and occurrence 5 give 20.
