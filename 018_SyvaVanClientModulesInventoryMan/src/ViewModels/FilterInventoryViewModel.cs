@@ -261,6 +261,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 					Filter.ImplantPackItemSizeId = null;
 
 					RaisePropertyChanged(() => PackItemId);
+					RaisePropertyChanged(() => InstrumentPackItemTypeId);
+					RaisePropertyChanged(() => LimitedUsePackItemTypeId);
+					RaisePropertyChanged(() => InstrumentPackItemSizeId);
+					RaisePropertyChanged(() => LimitedUsePackItemSizeId);
+					RaisePropertyChanged(() => ImplantPackItemTypeId);
+					RaisePropertyChanged(() => ImplantPackItemSizeId);
 					// Both derived flags read Filter.PackItemTypeId, so they must be raised after
 					// it changes.
 					RaisePropertyChanged(() => IsLimitedUseItem);
@@ -296,9 +302,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		public bool WeightFromEnabled
 		{
-			// The "from" box is disabled only when the weight filter type is Between.
+			// The "from" box is enabled only when the weight filter type is Between.
 			// WeightFilterType raises this flag when it changes.
-			get { return Filter.WeightFilterType != ReportNumericFilterTypeEnum.Between; }
+			get { return Filter.WeightFilterType == ReportNumericFilterTypeEnum.Between; }
 		}
 
 		public bool IncludeInactive
@@ -1372,8 +1378,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 		/// <summary>
 		/// With fullReset true, every multi-select list is cleared. Otherwise only lists that are
 		/// present but empty become null, which keeps the filter's "not set" meaning as null.
-		/// TheatreStockGroupIds is not included in either branch, so an empty selection there
-		/// reaches the search as an empty list.
+		/// TheatreStockGroupIds is only included in the second branch, so an empty selection there
+		/// reaches the search as null.
 		/// </summary>
 		private void ResetMultiSiteLists(bool fullReset)
 		{
@@ -1449,6 +1455,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 					Filter.SkillLevelIds = null;
 				if (Filter.PackPriorities != null && Filter.PackPriorities.Count == 0)
 					Filter.PackPriorities = null;
+				if (Filter.TheatreStockGroupIds != null && Filter.TheatreStockGroupIds.Count == 0)
+					Filter.TheatreStockGroupIds = null;
 			}
 		}
 
@@ -1489,11 +1497,16 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowCurrentLocation()
 		{
+			// The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+			if (_transferPointList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.CurrentLocation;
 
 			// _transferPointList is filled asynchronously in InitViewData. It is null until that
-			// callback has run, and the foreach would throw if this opened before then. The same
-			// applies to every lookup list used by the other Show methods.
+			// callback has run, and no dialog is opened before then. The same applies to every
+			// lookup list used by the other Show methods.
 			var selectionList = new List<SelectedItemViewModel>();
 
 			foreach (var item in _transferPointList)
@@ -1533,6 +1546,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowSpeciality()
 		{
+			if (_packSpecialities == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.Speciality;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1570,6 +1587,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowCategory()
 		{
+			if (_packCategories == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.Category;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1611,6 +1632,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowDefaultTransferPoint()
 		{
+			if (_transferPointList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.DefaultTransferPoint;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1650,6 +1675,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowCostCentre()
 		{
+			if (_costCentreList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.CostCentre;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1687,6 +1716,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowBudgetHolder()
 		{
+			if (_budgetHolderList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.BudgetHolder;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1724,6 +1757,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 		
 		private void ShowLevel1()
 		{
+			if (_levelOneList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.Level1;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1761,6 +1798,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowLevel2()
 		{
+			if (_levelTwoList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.Level2;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1798,6 +1839,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowTheatreStockGroups()
 		{
+			if (_theatreItemGroupList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.TheatreStockGroups;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1840,6 +1885,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowOwnerSite()
 		{
+			if (_siteList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.OwnerSite;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1877,6 +1926,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowProcessingSite()
 		{
+			if (_processingSitesList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -1914,6 +1967,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowPositionTree()
 		{
+			if (_packStatusArea == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.Position;
 
 			var selectionList = new List<SelectedItemTreeViewModel>();
@@ -1996,6 +2053,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowRating()
 		{
+			if (_packRatings == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.Rating;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -2033,6 +2094,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowManualWashMethod()
 		{
+			if (_washMethods == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.ManualWashMethod;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -2072,6 +2137,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowUltrasonicWashMethod()
 		{
+			if (_washMethods == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.UltrasonicWashMethod;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -2109,6 +2178,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowMachineWashMethod()
 		{
+			if (_washMethods == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.MachineWashMethod;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -2146,6 +2219,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowSterileMethod()
 		{
+			if (_sterileMethods == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.SterileMethod;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -2183,6 +2260,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowSuppliers()
 		{
+			if (_suppliers == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.Suppliers;
 
 			var selectionList = new List<SelectedItemViewModel>();
@@ -2271,6 +2352,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
 		private void ShowSkillLevels()
 		{
+			if (_skillLevels == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.SkillLevel;
 
 			var selectionList = new List<SelectedItemViewModel>();
