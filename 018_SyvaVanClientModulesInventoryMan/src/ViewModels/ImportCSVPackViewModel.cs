@@ -295,6 +295,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             // least one row.
             if (_packCount == 0 || firstRecord == null)
             {
+                _packsV1 = null;
+                SaveCommandCanExecuteChanged();
                 string warningMessage = "The file has been loaded but there are no Items found in the file.";
                 RaiseNotificationRequest("CSV Validation Failed", warningMessage);
                 return;
@@ -323,10 +325,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     missingStockCode++;
             }
 
-            // Any missing required value stops validation here. Save is never re-evaluated on this
-            // path.
+            // Any missing required value stops validation here. The loaded rows are discarded and
+            // Save is re-evaluated on this path.
             if (missingPackDescription || missingPackUserCode || missingStockName > 0 || missingStockCode > 0)
             {
+                _packsV1 = null;
+                SaveCommandCanExecuteChanged();
                 string warningMessage = "The file has been loaded but fails basic validation";
                 warningMessage += System.Environment.NewLine + System.Environment.NewLine;
                 if (missingPackDescription)
@@ -585,6 +589,13 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 }
             }
 
+            // A rejected file's rows are discarded, so Save cannot import them.
+            if (badFile)
+            {
+                _packsV2 = null;
+                SaveCommandCanExecuteChanged();
+            }
+
             if(!badFile)
             {
             
@@ -606,9 +617,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     var missingDataNoteDetails = string.Empty;
 
 
-                    // If Enum.Parse or int.Parse throws, the remaining rows are not checked and
-                    // only the exception is reported. Execution then continues with the counts
-                    // gathered so far.
+                    // If Enum.Parse or int.Parse throws, the remaining rows are not checked, the
+                    // exception is reported and the file is treated as failing validation with the
+                    // counts gathered so far.
                     try
                     {
                         foreach (var record in _packsV2)
@@ -729,13 +740,16 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        missingData = true;
                         RaiseNotificationRequest("Error", ex.ToString());
                     }
 
-                    // Any fatal missing value stops validation here, and Save is never
-                    // re-evaluated on this path.
+                    // Any fatal missing value stops validation here. The loaded rows are
+                    // discarded and Save is re-evaluated on this path.
                     if (missingData)
                     {
+                        _packsV2 = null;
+                        SaveCommandCanExecuteChanged();
                         string warningMessage = "The file loaded but fails basic validation";
                         warningMessage += System.Environment.NewLine;
                         warningMessage += "Rows in File: " + rowCount.ToString();
@@ -842,8 +856,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         }
 
         /// <summary>
-        /// Version 1 also needs a transfer point chosen on screen, unless the Model's value is
-        /// null. Version 2 takes transfer points from the file, so loaded rows are enough.
+        /// Version 1 also needs a transfer point chosen on screen. Version 2 takes transfer
+        /// points from the file, so loaded rows are enough.
         /// </summary>
         public override bool CanSave()
         {
@@ -851,7 +865,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             {
                 if (_isVersionOne && _packsV1 != null)
                 {
-                    if (Model.ImportTransferPointId != Guid.Empty)
+                    if (Model.ImportTransferPointId.HasValue && Model.ImportTransferPointId.Value != Guid.Empty)
                         return true;
                 }
                 if(_isVersionTwo)
