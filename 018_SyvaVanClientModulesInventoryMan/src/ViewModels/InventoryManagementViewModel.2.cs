@@ -932,10 +932,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     },
                     new Action<PackSearchResponse>(response =>
                     {
-                        // The test is "more than one" rather than "any", so a single match never
-                        // raises the confirmation. The selected pack is removed from the list
-                        // shown to the user.
-                        if (response.Entities.Count > 1)
+                        // Any archived match raises the confirmation. The selected pack is
+                        // removed from the list shown to the user.
+                        if (response.Entities.Count > 0)
                         {
                             ShowArchiveExistConfirmation(response.Entities.Where(x => x.Id != SelectedResult.Id).ToList());
                         }
