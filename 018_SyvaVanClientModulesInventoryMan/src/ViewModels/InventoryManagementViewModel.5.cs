@@ -312,7 +312,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         {
             // Requires at least one active item. Inactive items in the selection are filtered out
             // in AssignDocument.
-            return SelectedResults.Any(x => x.IsActive) && AuthorizationService.HasPermission(PermissionEnum.AssignDocument);
+            return SelectedResults != null && SelectedResults.Any(x => x.IsActive) && AuthorizationService.HasPermission(PermissionEnum.AssignDocument);
         }
 
         private void AssignDocument()
