@@ -21,7 +21,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         private bool CanAddImage()
         {
-            return SelectedResults.Any(x => x.IsActive) && AuthorizationService.HasPermission(PermissionEnum.PackEdit);
+            return SelectedResults != null && SelectedResults.Any(x => x.IsActive) && AuthorizationService.HasPermission(PermissionEnum.PackEdit);
         }
 
         private void AddImage()
@@ -141,7 +141,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         private bool CanAddVideo()
         {
-            return SelectedResults.Any(x => x.IsActive) && AuthorizationService.HasPermission(PermissionEnum.PackEdit);
+            return SelectedResults != null && SelectedResults.Any(x => x.IsActive) && AuthorizationService.HasPermission(PermissionEnum.PackEdit);
         }
         
         private void AddVideo()
@@ -482,7 +482,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         private void UpdateComment()
         {
-            if (!CanUpdateAlert())
+            if (!CanUpdateComment())
                 return;
 
             NavigateToView("PopupRegion", "UpdateCommentManagementView", null, null);
