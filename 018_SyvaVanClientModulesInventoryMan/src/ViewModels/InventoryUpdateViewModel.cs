@@ -2048,8 +2048,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     this._idList.Remove(fail);
                 }
                 // This calls base.Save directly, not this.Save, so the versioning mapping and
-                // tracking validation do not run again. It also skips SetSLASettings and
-                // ClearRemovedSettings.
+                // tracking validation do not run again.
+                SetSLASettings();
+                ClearRemovedSettings();
                 base.Save();
             }
         }
