@@ -281,6 +281,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             // The subscription is dropped in AddHeaderToPackItemList, so the header is added only
             // once the edit popup publishes PackItemChangedEvent; if the popup never publishes,
             // the subscription stays in place.
+            EventAggregator.GetEvent<PackItemChangedEvent>().Unsubscribe(AddHeaderToPackItemList);
             EventAggregator.GetEvent<PackItemChangedEvent>().Subscribe(AddHeaderToPackItemList);
             NavigateToView("PopupRegion", "AddEditPackItemView", null, packItemCapture);
         }
@@ -420,6 +421,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         private void AddHeaderToPackItemList(PackItemDTO packItem)
         {
             EventAggregator.GetEvent<PackItemChangedEvent>().Unsubscribe(AddHeaderToPackItemList);
+            // A cancelled popup publishes null, and no header is added.
+            if (packItem == null)
+            {
+                return;
+            }
             foreach (var pack in Packs)
             {
                 pack.Items.Add(packItem);
