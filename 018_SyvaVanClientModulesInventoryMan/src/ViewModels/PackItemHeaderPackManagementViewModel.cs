@@ -220,7 +220,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 // NewHeaderId is set only here, so a replace update always passes through header
                 // selection before it is sent.
                 _packItemUpdateDTO.NewHeaderId = newHeader.Id;
-                PackItemHeaderHeaderDTO oldHeader = Results.First(x => x.Id == newHeader.Id);
+                PackItemHeaderHeaderDTO oldHeader = newHeader;
 
 
                 StringBuilder message = new StringBuilder();
