@@ -121,6 +121,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 {
                     _quantity = value;
                     RaisePropertyChanged(() => Quantity);
+                    _addToListCommand.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -138,6 +139,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 {
                     _isRemoveAll = value;
                     RaisePropertyChanged(() => IsRemoveAll);
+                    _addToListCommand.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -259,10 +261,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                          }
                          else
                          {
-                             // _selectedPackList is rebuilt here even if the user then declines,
-                             // but _selectedStock stays unchanged on decline, so the add command
-                             // still depends on an earlier accepted selection.
-                             _selectedPackList = new List<Guid>();
+                             // The valid packs are collected here and only become _selectedPackList
+                             // if the user accepts; on decline both _selectedStock and
+                             // _selectedPackList stay as they were.
+                             var validPackList = new List<Guid>();
                              StringBuilder builder = new StringBuilder();
                              builder.Append("Tray Set(s) ");
 
@@ -290,7 +292,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                                  }
                                  else
                                  {
-                                     _selectedPackList.Add(pack.Id);
+                                     validPackList.Add(pack.Id);
                                  }
                              }
                              if (invalidPackCount >= invalidPacksToShow)
@@ -315,6 +317,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                                      {
                                          _selectedStock = new StockHeaderDTO();
                                          _selectedStock = stockToRemove;
+                                         _selectedPackList = validPackList;
                                          RaisePropertyChanged(() => StockDescription);
                                          _addToListCommand.RaiseCanExecuteChanged();
                                      }
