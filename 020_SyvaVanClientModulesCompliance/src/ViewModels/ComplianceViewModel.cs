@@ -422,6 +422,10 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
                                     GetComplianceStatusRequest();
                                 });
                             }
+                            else
+                            {
+                                StatusRefreshTimerStart();
+                            }
                         }
                         );
                         return;
@@ -555,6 +559,11 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
         {
             StatusRefreshTimerStop();
             DataService.DispatchRequest<GetComplianceStatusRequest, ComplianceStatusResponse>(_backgroundSearch, new GetComplianceStatusRequest(), (ComplianceStatusResponse response) => {
+                // A reply that arrives after the view was closed starts no timer again.
+                if (!IsActive)
+                {
+                    return;
+                }
                 SetSLADisplay(response);
                 if (response.IsValidWorkstation)
                 {
@@ -570,6 +579,7 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
                 else
                 {
                     RaiseInvalidWorkstation();
+                    return;
                 }
                 StatusRefreshTimerStart();
             }
@@ -885,7 +895,9 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
                         CheckPagedResults(_backgroundSearch);
                         GetSummaryData();
                         _backgroundSearch = false;
-                        GridRefreshTimerStart();
+                        // A reply that arrives after the view was closed starts no timer again.
+                        if (IsActive)
+                            GridRefreshTimerStart();
                         _lastRefresh = DateTime.Now;
                         RaisePropertyChanged(() => LastRefresh);
                     });
