@@ -277,11 +277,12 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
-                // The flag is set after ScannedCode is assigned. That assignment can auto-enter a
-                // scan, and such a scan would go out with the flag still false. The flag is
-                // cleared again in the response of the next request.
+                // The flag is set before the code, and the code is stored without auto-enter, so
+                // exactly one scan goes out with the flag. The flag is cleared again in the
+                // response of the next request.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 
@@ -602,11 +603,10 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                             // only do check if addition of quantity
                             if (IsMaximumWeightVisible && SelectedPack.Quantity < response.Quantity)
                             {
-                                // SelectedPack.Weight is already pack weight times quantity, so
-                                // this adds a multiple of the row's total weight. Example: 2 packs
-                                // at 1.5 kg give a weight of 3.0; raising the quantity to 5 adds
-                                // 3.0 × 3 = 9.0.
-                                if (((SelectedPack.Weight * (response.Quantity - SelectedPack.Quantity)) + CurrentLoadedWeight()) > Model.MaximumWeight)
+                                // The single pack weight is used, so this adds the weight of the
+                                // extra packs only. Example: 2 packs at 1.5 kg; raising the
+                                // quantity to 5 adds 1.5 × 3 = 4.5.
+                                if (((SelectedPack.Model.PackWeight * (response.Quantity - SelectedPack.Quantity)) + CurrentLoadedWeight()) > Model.MaximumWeight)
                                 {
                                     var overMaxWeightText = string.Format("Changing the quantity will take the trolley over it's maximum weight.{0}{0}Do you wish to continue?", Environment.NewLine);
                                     RaiseConfirmInteractionRequest("Trolley Over Maximum Weight", overMaxWeightText, (c) =>
@@ -807,7 +807,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
             Packs.Clear();
 
             // Report user of trolley with non trackable items only
-            if (Model.Packs.Any() && Model.Packs.All(x => !x.IsTrackable))
+            if (Model.Packs != null && Model.Packs.Any() && Model.Packs.All(x => !x.IsTrackable))
             {
                 RaiseNotificationRequest("Trolley with non trackable items", "This trolley only has non trackable items associated with it. Please review and remove them if no longer on the trolley");
             }
