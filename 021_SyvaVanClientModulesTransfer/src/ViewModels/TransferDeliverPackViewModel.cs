@@ -227,7 +227,9 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
+                // The code is stored without auto-enter, so only the scan below is sent.
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 
@@ -351,6 +353,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             // be.
             _addedPackIds.Clear();
             PacksToDeliver.Clear();
+            UpdateTotalQuantity();
         }
 
         private void DispatchGetPackRequest()
