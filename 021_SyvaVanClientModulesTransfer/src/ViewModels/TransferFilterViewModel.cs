@@ -272,6 +272,11 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
         {
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> contentList = new List<SelectedItemViewModel>();
+            if (_specialityList == null)
+            {
+                return;
+            }
+
             foreach (LookupHeaderDTO item in _specialityList)
             {
                 contentList.Add(new SelectedItemViewModel(item));
@@ -318,6 +323,11 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
         {
             _selectedItemEnum = MultiSelectEnum.ItemType;
             List<SelectedItemViewModel> contentList = new List<SelectedItemViewModel>();
+            if (_itemTypeList == null)
+            {
+                return;
+            }
+
             foreach (LookupHeaderDTO item in _itemTypeList)
             {
                 contentList.Add(new SelectedItemViewModel(item));
