@@ -64,6 +64,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
         private void RefreshPacks()
         {
+            _backgroundSearch = true;
             Search();
         }
 
@@ -111,8 +112,9 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
         protected override void DispatchSearchRequest(Action<SearchEntityResponse<SSDPackHeaderDTO>> callback)
         {
             // The timer is stopped while a request is in flight and restarted only in the
-            // callback, so refreshes never overlap. Without that restart, automatic refreshing
-            // would stop after the first search.
+            // callback while the view is still active, so refreshes never overlap and a closed view
+            // stops polling. Without that restart, automatic refreshing would stop after the first
+            // search.
             RefreshTimerStop();
             var request = new SearchTransferSSDPackRequest {EntityFilter = Filter};
 
@@ -123,7 +125,10 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                                                                 {
                                                                     callback(response);
                                                                     _backgroundSearch = false;
-                                                                    RefreshTimerStart();
+                                                                    if (IsActive)
+                                                                    {
+                                                                        RefreshTimerStart();
+                                                                    }
                                                                 });
         }
 
