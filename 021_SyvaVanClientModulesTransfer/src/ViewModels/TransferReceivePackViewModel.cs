@@ -189,6 +189,8 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                     RaisePropertyChanged(() => SelectedPack);
                     RaisePropertyChanged(() => SelectedPacks);
                     _addItemToStoreLocationCommand.RaiseCanExecuteChanged();
+                    _editQuantityCommand.RaiseCanExecuteChanged();
+                    _removePackCommand.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -334,10 +336,11 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe(SetSelectedScannedCode);
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
                 // The code came from a lookup list rather than a barcode. The next request says
                 // so, and the flag is cleared when the reply arrives.
                 _isLookupCode = true;
+                _scannedCode = this.AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 
@@ -727,6 +730,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             Save();
             _addedPackIds.Clear();
             PacksToReceive.Clear();
+            UpdateTotalQuantity();
         }
 
         private void CheckForNTPOnTrolleys(IList<Guid> trolleysToCheck)
@@ -739,8 +743,17 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                     if (response.Entities.Any())
                     {
                         //For each trolley that hadd ntp the user would have to confirm if there are items left on trolley
-                        foreach (var trolleyWithNtp in response.Entities)
+                        var trolleys = response.Entities.ToList();
+                        Action<int> confirmNext = null;
+                        confirmNext = i =>
                         {
+                            if (i >= trolleys.Count)
+                            {
+                                SaveReceivePack();
+                                return;
+                            }
+
+                            var trolleyWithNtp = trolleys[i];
                             RaiseConfirmInteractionRequest(
                                 "Trolley with non trackable items",
                                 $"Please confirm if trolley {trolleyWithNtp.Description} is now empty",
@@ -753,9 +766,10 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                                          // request sends as TrolleysToEmpty.
                                          this._trolleysToEmpty.Add(trolleyWithNtp.Id);
                                     }
+                                    confirmNext(i + 1);
                                 });
-                        }
-                        SaveReceivePack();
+                        };
+                        confirmNext(0);
                     }
                     else
                     {
