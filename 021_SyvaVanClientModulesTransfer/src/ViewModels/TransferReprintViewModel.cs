@@ -39,6 +39,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
         private bool _isScanFocused;
         private string _scannedCode;
         private bool _isLookupCode;
+        private bool _isAutoEntered;
         private TransferReprintPackScanResultDTO _lastScanResult;
         private TransferWorkstationDTO _transferWorkstation;
         private readonly InteractionRequest<Confirmation> _transferPrintOption;
@@ -122,6 +123,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
                     // Auto-enter starts the scan as soon as the code is set, as if the user had
                     // pressed the scan command.
+                    _isAutoEntered = valueResult.IsAutoEnter;
                     if (valueResult.IsAutoEnter) DoScan.Execute(null);
                 }
 
@@ -224,13 +226,14 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
-                // Set after ScannedCode so the request dispatched below is marked as a lookup
+                // Set before ScannedCode so any request dispatched is marked as a lookup
                 // code; it is cleared when the response arrives.
                 _isLookupCode = true;
-                // Runs the scan even when the modifier already auto-entered it from the
-                // ScannedCode setter, so such a code can be requested twice.
-                DoScan.Execute(null);
+                _isAutoEntered = false;
+                ScannedCode = result.UniqueCode;
+                // Runs the scan only when the modifier did not already auto-enter it from the
+                // ScannedCode setter.
+                if (!_isAutoEntered) DoScan.Execute(null);
             }
 
             // Focus returns to the scan box whether or not a pack was picked.
