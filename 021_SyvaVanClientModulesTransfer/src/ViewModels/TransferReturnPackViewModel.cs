@@ -261,8 +261,11 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe(SetSelectedScannedCode);
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
+                // The code is stored without auto-enter, so only the scan below is sent, with
+                // the lookup flag.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
             IsScanFocused = true;
@@ -685,6 +688,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                         Save();
                         _addedPackIds.Clear();
                         PacksToTransfer.Clear();
+                        UpdateTotalQuantity();
                     }
                 });
             }
@@ -1227,12 +1231,12 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
         /// </summary>
         private void AddPack(ScanPackResultDTO result, DespatchTrolleyPackDTO trolley)
         {
-            PackViewModel _pack = new PackViewModel(result, false);
-
             if (result.ScannedLotNumber.HasValue)
             {
                 result.Pack.Lot = result.ScannedLotNumber.Value;
             }
+
+            PackViewModel _pack = new PackViewModel(result, false);
 
             PacksToTransfer.Insert(0, _pack);
 
@@ -1469,6 +1473,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             {
                 scanPack.Status = ScanStatusEnum.Failure;
                 HandleScanResults(scanPack);
+                _alertFoundCallback(false, scanPack.Information, scanPack);
                 return;
             }
 
