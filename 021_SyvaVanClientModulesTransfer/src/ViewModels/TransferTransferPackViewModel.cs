@@ -237,10 +237,12 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
                 // Marks the next request as a lookup code and not a barcode scan. The flag is
-                // reset when the response arrives.
+                // reset when the response arrives. The code is stored without auto-enter, so only
+                // the scan below is sent.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
             IsScanFocused = true;
@@ -556,6 +558,7 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             // through OnSaved.
             _addedPackIds.Clear();
             PacksToTransfer.Clear();
+            UpdateTotalQuantity();
         }
 
 
@@ -811,6 +814,10 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                 UpdateScanResultDetails(warningPack.Id, "Scan Failed in client: Warning cancelled");
                 warningPack.Status = ScanStatusEnum.Failed;
                 HandleScanResults(warningPack);
+                if (_addingFromInvoice)
+                {
+                    EventAggregator.GetEvent<PackScannedEvent>().Publish(Guid.Empty);
+                }
                 return;
             }
 
