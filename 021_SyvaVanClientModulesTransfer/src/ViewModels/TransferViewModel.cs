@@ -355,11 +355,11 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             _transferDataService.GetTransferWorkstation((response) =>
             {
                 _workstation = response;
-                // These two are the only properties read from the workstation, so they are the
-                // ones raised; IsActivityGroupAllowed also depends on IsTrolleyAllowed, but it is
-                // not raised here.
+                // These two are the only properties read from the workstation, and
+                // IsActivityGroupAllowed depends on IsTrolleyAllowed, so all three are raised.
                 RaisePropertyChanged(() => IsTrolleyAllowed);
                 RaisePropertyChanged(() => IsStoreLocationEnabled);
+                RaisePropertyChanged(() => IsActivityGroupAllowed);
             });
         }
 
