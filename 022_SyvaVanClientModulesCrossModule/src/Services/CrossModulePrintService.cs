@@ -87,6 +87,8 @@ namespace SyvaVan.Client.Modules.CrossModule.Services
                     FullMessage = ex.ToString(),
                     VersionError = false
                 });
+                EventAggregator.GetEvent<CompositePresentationEvent<PrintDecontaminationFullDTO>>()
+                    .Unsubscribe(PrintMultipleDeconCertificatesPrinted);
             }
         }
 
