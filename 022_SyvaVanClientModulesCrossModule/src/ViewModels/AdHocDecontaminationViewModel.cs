@@ -768,6 +768,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private void ShowContaminationType()
         {
             List<SelectedItemViewModel> listData = new List<SelectedItemViewModel>();
+            if (_contaminationTypes == null) return;
             foreach (var a in _contaminationTypes)
             {
                 listData.Add(new SelectedItemViewModel(a));
@@ -794,9 +795,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 // This builds a new list of only the ticked ids and writes it straight to the
                 // model, bypassing the ContaminationTypeIds setter and its notifications.
                 Model.ContaminationTypeIds = response.Where(x => x.IsSelected == true).Select(x => x.Id).ToList();
-                // Only the selection flag is raised here, because the property setter was
-                // bypassed.
+                // The selection flag and the reason-enabled state are raised here, because the
+                // property setter was bypassed.
                 RaisePropertyChanged(() => IsContaminationTypeSelected);
+                RaisePropertyChanged(() => IsContaminationReasonEnabled);
             }
 
         }
