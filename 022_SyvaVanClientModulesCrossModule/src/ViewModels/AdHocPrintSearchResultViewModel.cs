@@ -295,7 +295,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // A single match skips manual selection and prints at once. It still goes through
             // PrintRequest, so the skill check and the tray tag options dialog apply as if the
             // operator had clicked Print.
-            if (Results.Count == 1)
+            if (Results.Count == 1 && Filter.PageNumber == 1)
             {
                 SelectedResult = Results.First();
                 PrintRequest();
