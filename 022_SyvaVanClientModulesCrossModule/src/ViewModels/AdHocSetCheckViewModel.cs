@@ -350,16 +350,18 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         /// <summary>
         /// Matches the scan against batch number, user code or GIAI, in list order. The first match
         /// wins, so a code shared by two rows always checks the earlier one. An empty or null scan
-        /// can match a row whose codes are empty or null.
+        /// matches no row.
         /// </summary>
         private void CheckPackItem()
         {
             for (int index = 0; index < CheckingItems.Count; index++)
             {
-                if (ScannedCode == CheckingItems[index].BatchNo
+                if (!string.IsNullOrEmpty(ScannedCode)
+                    && (ScannedCode == CheckingItems[index].BatchNo
                     || ScannedCode == CheckingItems[index].UserCode
-                    || ScannedCode == CheckingItems[index].GIAI)
+                    || ScannedCode == CheckingItems[index].GIAI))
                 {
+                    var packItem = Model.Items.First(x => x.Id == CheckingItems[index].Id);
                     ScanStatus = ScanStatusEnum.Success;
                     SoundPlayerService.PlaySound("Success.wav");
                     ScanInformation = "Scanned Item Checked";
@@ -370,18 +372,18 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     // zeroes its missing count on both the DTO and the row.
                     if (CheckingItems[index].SetCheckingStatus == SetCheckingItemStatusEnum.Missing)
                     {
-                        foreach (var itemRepairService in Model.Items[index].ItemRepairService)
+                        foreach (var itemRepairService in packItem.ItemRepairService)
                             if (itemRepairService.ReturnDate == null)
                                 itemRepairService.ReturnDate = GetCurrentDateAndTimeInRegion();
                         
-                        Model.Items[index].MissingQuantity = 0;
+                        packItem.MissingQuantity = 0;
                         CheckingItems[index].MissingQuantity = 0;
                     }
                     //update status of scanned item
                     CheckingItems[index].SetCheckingStatus = SetCheckingItemStatusEnum.Checked;
                     // Both copies are updated, because FinishSetChecking reads the rows while the
                     // server receives Model.
-                    Model.Items[index].SetCheckingStatus = SetCheckingItemStatusEnum.Checked;
+                    packItem.SetCheckingStatus = SetCheckingItemStatusEnum.Checked;
                     // Selecting the scanned row also loads its stock images through the
                     // SelectedItem setter.
                     SelectedItem = CheckingItems[index];
@@ -906,7 +908,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         #endregion
         /// <summary>
         /// With no id in the navigation context nothing loads and Model stays unset. The reply is
-        /// used without checking IsSuccess, and SetPackItemStatus then reads Model.Items.
+        /// ignored when it has no pack, so SetPackItemStatus only reads a loaded Model.
         /// </summary>
         private void GetFullPackDetail(Guid? id)
         {
@@ -919,6 +921,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                         },
                     delegate(PackResponse response)
                         {
+                            if (response.Entity == null)
+                                return;
                             Model = response.Entity;
                             SetPackItemStatus();
                             if (Model.IsImageAssigned)
@@ -943,9 +947,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // overrides the constructor default each time a pack loads.
             _GIAIcodesAreMasked = !AuthorizationService.HasPermission(PermissionEnum.AllowedToShowMasked);
 
-            // Items are shown in SortOrder, but CheckPackItem writes back through Model.Items by
-            // the same index. Those writes hit the matching pack item only when Model.Items is
-            // already in SortOrder.
+            // Items are shown in SortOrder. CheckPackItem writes back to the pack item in
+            // Model.Items that has the same Id as the row.
             foreach (var packItem in Model.Items.OrderBy(x=>x.SortOrder))
             {
                 var itemViewModel = new ItemViewModel(packItem.Id)
