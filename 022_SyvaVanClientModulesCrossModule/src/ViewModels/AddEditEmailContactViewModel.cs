@@ -149,6 +149,11 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
               this.Model.Id = this._existingRecordId.Value;
             }
           }
+          else if (this.ShowExistingContactList && !this._existingRecordId.HasValue)
+          {
+            // With no contact chosen the model is a new contact again.
+            this.Model.Id = Guid.Empty;
+          }
 
           // EnableTextField depends on ExistingRecordId, so it is refreshed on every change,
           // including when the id is cleared.
@@ -291,7 +296,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
       {
         // A null list is replaced with an empty one so later lookups never meet a null collection.
         // With no contacts there is nothing to pick, so the list is hidden.
-        this._operatorContactEmailList = new ObservableCollection<ContactEmailDTO>(list ?? new List<ContactEmailDTO>());
+        this.OperatorContactEmailList = new ObservableCollection<ContactEmailDTO>(list ?? new List<ContactEmailDTO>());
         if (list == null || list.Count == 0)
         {
           this._showExistingContactList = false;
