@@ -557,7 +557,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 // Theatre settings are read only for instrument-usage alerts; every other area
                 // forces both flags off, so the plain operator badge flow is used.
-                _isTheatreNormalMode = SettingService.GetBooleanSetting(SettingEnum.TheatreOperatorManualMode);
+                _isTheatreNormalMode = !SettingService.GetBooleanSetting(SettingEnum.TheatreOperatorManualMode);
                 _isTheatreUserScan = SettingService.GetBooleanSetting(SettingEnum.RequireTheatreOperatorScan);
             }
             else
