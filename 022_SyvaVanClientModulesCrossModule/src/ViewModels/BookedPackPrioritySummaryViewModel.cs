@@ -30,6 +30,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private int _numberOfItemsOverdue;
         private int _numberOfItemsInJeopardy;
         private int _numberOfItemsValneNix;
+        private bool _isViewActive;
 
         /// <summary>
         /// Uses the same per-module refresh settings as the booked-items grid, so both views poll
@@ -161,13 +162,16 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
                         // Runs whatever the outcome, which keeps the polling loop alive after
                         // errors.
-                        RefreshTimerStart();
+                        if (_isViewActive)
+                            RefreshTimerStart();
                     });
         }
 
         protected override void OnViewActivated()
         {
             base.OnViewActivated();
+
+            _isViewActive = true;
 
             RefreshTimerStart();
 
@@ -177,6 +181,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         protected override void OnViewDeactivated()
         {
             base.OnViewDeactivated();
+
+            _isViewActive = false;
 
             RefreshTimerStop();
 
