@@ -28,6 +28,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private TrackedStatusAreaEnum _area;
         private bool _isSLA;
         private int _priorityGridRefreshRate;
+        private bool _isViewActive;
 
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
@@ -133,13 +134,14 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             Filter.SiteLocationId = AuthorizationService.DefaultSiteLocationId;
 
             // The timer is paused while a request is in flight so a slow response cannot overlap
-            // with a timed reload; it restarts only once the response arrives.
+            // with a timed reload; it restarts once the response arrives if the view is still active.
             RefreshTimerStop();
 
             DataService.DispatchRequest(true, new SearchBookedPackPriorityRequest { EntityFilter = Filter },
             (BookedPackPrioritySearchResponse response) =>
             {
-                RefreshTimerStart();
+                if (_isViewActive)
+                    RefreshTimerStart();
                 callback(response);
             });
         }
@@ -152,6 +154,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // OnViewDeactivated; keep the pairs matched or an inactive view keeps searching.
             EventAggregator.GetEvent<CompositePresentationEvent<BookedPackPriorityDTO>>().Subscribe(OnPackScan);
             EventAggregator.GetEvent<PackChangedEvent>().Subscribe(OnPacksChanged);
+            _isViewActive = true;
             RefreshTimerStart();
         }
 
@@ -161,6 +164,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
             EventAggregator.GetEvent<CompositePresentationEvent<BookedPackPriorityDTO>>().Unsubscribe(OnPackScan);
             EventAggregator.GetEvent<PackChangedEvent>().Unsubscribe(OnPacksChanged);
+            _isViewActive = false;
             RefreshTimerStop();
         }
 
