@@ -116,6 +116,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         protected override void OnSelectedResultChanged()
         {
             base.OnSelectedResultChanged();
+            this._editContactCommand.RaiseCanExecuteChanged();
         }
 
         protected override void DispatchSearchRequest(Action<Common.Responses.SearchEntityResponse<ContactHeaderDTO>> callback)
