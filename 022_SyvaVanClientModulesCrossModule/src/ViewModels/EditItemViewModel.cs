@@ -307,12 +307,12 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
         public string Comment
         {
-            // Unlike the other concession properties, Comment reads PackConcession with no null
-            // check and throws when no concession record exists.
-            get { return Model.PackConcession.Comment; }
+            // Like the other concession properties, Comment reads as empty and ignores assignments
+            // when no concession record exists.
+            get { return Model.PackConcession != null ? Model.PackConcession.Comment : string.Empty; }
             set
             {
-                if (Model.PackConcession.Comment != value)
+                if (Model.PackConcession != null && Model.PackConcession.Comment != value)
                 {
                     Model.PackConcession.Comment = value;
                     RaisePropertyChanged(() => Comment);
