@@ -571,11 +571,11 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
-                // Set after ScannedCode because that setter may already run the scan on
-                // auto-enter, before this flag is set; DoScan below then runs the scan with the
-                // flag.
+                // The flag is set before the code is stored. The modifier is applied without its
+                // auto-enter, so only the DoScan below runs the scan, with the flag set.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
             this.IsScanFocused = true;
@@ -680,8 +680,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             _hasWarningAcknowledged = false;
             _warningDTO = null;
             // Resets warning state before branching so a previous scan's acknowledgement cannot
-            // leak into this one; AddPack only records warning history when both the status is
-            // Warning and the flag was set by WarningConfirmed.
+            // leak into this one; AddPack only records warning history when the flag was set by
+            // WarningConfirmed.
             switch (result.Status)
             {
                 case ScanStatusEnum.Success:
@@ -962,7 +962,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             ScannedCode = string.Empty;
 
-            if (result.Status == ScanStatusEnum.Warning && _hasWarningAcknowledged)
+            if (_hasWarningAcknowledged)
             {
                 CreateWarningHistory();
             }
@@ -1485,14 +1485,13 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private void WarningConfirmed(WarningDTO dto)
         {
             this.EventAggregator.GetEvent<CompositePresentationEvent<WarningDTO>>().Unsubscribe(WarningConfirmed);
-            this._warningDTO = null;
+            this._warningDTO = dto;
             if (dto != null)
             {
                 _hasWarningAcknowledged = true;
                 // The acknowledged warning is converted to Success so GetPackAlerts and AddPack
                 // treat the pack as accepted, while _hasWarningAcknowledged stays true for that
-                // call. Status is no longer Warning when AddPack runs, so the history branch there
-                // does not fire from this path.
+                // call, so AddPack records the warning history from this path.
                 this.scanPack.Status = ScanStatusEnum.Success;
                 this.scanPack.Information = "OK";
                 this.GetPackAlerts(this.scanPack);
