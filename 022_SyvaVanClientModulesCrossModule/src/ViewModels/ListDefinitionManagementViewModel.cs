@@ -429,11 +429,16 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         /// <summary>
         /// Selects the first title of the current area. The field is written directly so the
         /// SelectedTitle setter does not fetch a second time, then one fetch is made and the change
-        /// is raised by hand. With no titles for the area, FirstOrDefault returns null.
+        /// is raised by hand. With no titles for the area, nothing is selected or fetched.
         /// </summary>
         private void SetDefaultTitle()
         {
-            _selectedTitle = _selectedTitleList.FirstOrDefault().TitleEnum;
+            TitleViewModel defaultTitle = _selectedTitleList.FirstOrDefault();
+            if (defaultTitle == null)
+            {
+                return;
+            }
+            _selectedTitle = defaultTitle.TitleEnum;
             GetLookupList();
             RaisePropertyChanged(() => SelectedTitle);
         }
