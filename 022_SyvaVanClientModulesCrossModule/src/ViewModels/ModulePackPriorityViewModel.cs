@@ -25,6 +25,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private int _priorityGridRefreshRate;
         private string _title;
         private bool _excludeLockedPacks;
+        private bool _viewActive;
 
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
@@ -108,7 +109,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 
                 (PriorityGridSearchResponse response) =>
                 {
-                    RefreshTimerStart();
+                    if (_viewActive)
+                    {
+                        RefreshTimerStart();
+                    }
                     callback(response);
                 });
         }
@@ -123,6 +127,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
            
             // Subscriptions and the timer live only while the view is active; deactivation undoes
             // both.
+            _viewActive = true;
             RefreshTimerStart();
         }
 
@@ -133,6 +138,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             EventAggregator.GetEvent<PackChangedEvent>().Unsubscribe(OnPacksChanged);
             EventAggregator.GetEvent<RefreshTimerControlEvent>().Unsubscribe(RefreshTimerControl);
 
+            _viewActive = false;
             RefreshTimerStop();
         }
 
