@@ -29,6 +29,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private ModuleEnum _currentModule;
         private Guid? _currentSiteLocationId;
         private string _title;
+        private bool _isViewActive;
 
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
@@ -82,9 +83,12 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             var request = new SearchPacksInAreaGridViewRequest { EntityFilter = Filter };
             DataService.DispatchRequest(true, request, (PacksInAreaGridSearchResponse response) =>
             {
-                // Restarted before handing results on, so refreshing continues even if the
-                // callback throws.
-                RefreshTimerStart();
+                // Restarted, while the view is active, before handing results on, so refreshing
+                // continues even if the callback throws.
+                if (_isViewActive)
+                {
+                    RefreshTimerStart();
+                }
                 callback(response);
             });
         }
@@ -92,6 +96,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         protected override void OnViewActivated()
         {
             base.OnViewActivated();
+            _isViewActive = true;
 
             // Subscriptions live only while the view is active and are removed on deactivation, so
             // a hidden grid neither searches nor keeps refreshing.
@@ -104,6 +109,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         protected override void OnViewDeactivated()
         {
             base.OnViewDeactivated();
+            _isViewActive = false;
 
             EventAggregator.GetEvent<PackChangedEvent>().Unsubscribe(OnPacksChanged);
             EventAggregator.GetEvent<RefreshTimerControlEvent>().Unsubscribe(RefreshTimerControl);
