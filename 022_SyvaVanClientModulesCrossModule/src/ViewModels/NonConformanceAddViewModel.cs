@@ -1640,29 +1640,33 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             ScanStatus = result.Status;
             ScanMessage = result.Warning;
 
-            Description = result.Pack.Description;
-            UserCode = result.Pack.UserCode;
-            GIAI = result.Pack.GIAI;
-            // Replaces the typed code with the pack's unique code from the result. This runs
-            // through the setter, so the scan modifier is applied again.
-            ScannedCode = result.Pack.UniqueCode;
-            DefaultTransferPoint = result.Pack.DefaultTransferPoint;
-
-            // A lot picked through the lookup is used only when it is lower than the pack's
-            // current lot. Otherwise the current lot is used. Example: with the pack at lot 5, a
-            // lookup lot of 3 gives Lot 3, and a lookup lot of 7 gives Lot 5. MaximumLot is always
-            // the pack's lot, which caps what can be entered.
-            if (_scannedLotNumber != null &&
-                (_scannedLotNumber < result.Pack.Lot))
+            if (result.Pack != null)
             {
-                Lot = (int)_scannedLotNumber;
-            }
-            else
-            {
-                Lot = result.Pack.Lot;
-            }
+                Description = result.Pack.Description;
+                UserCode = result.Pack.UserCode;
+                GIAI = result.Pack.GIAI;
+                // Replaces the typed code with the pack's unique code from the result. The scan
+                // modifier is applied again, without its auto-enter, so no second scan is sent.
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.Pack.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
+                DefaultTransferPoint = result.Pack.DefaultTransferPoint;
 
-            MaximumLot = result.Pack.Lot;
+                // A lot picked through the lookup is used only when it is lower than the pack's
+                // current lot. Otherwise the current lot is used. Example: with the pack at lot 5, a
+                // lookup lot of 3 gives Lot 3, and a lookup lot of 7 gives Lot 5. MaximumLot is always
+                // the pack's lot, which caps what can be entered.
+                if (_scannedLotNumber != null &&
+                    (_scannedLotNumber < result.Pack.Lot))
+                {
+                    Lot = (int)_scannedLotNumber;
+                }
+                else
+                {
+                    Lot = result.Pack.Lot;
+                }
+
+                MaximumLot = result.Pack.Lot;
+            }
 
             // Drops the previous pack and its item choices before looking at the new status. A
             // failed or declined scan then leaves no pack attached to the record.
@@ -1864,7 +1868,9 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
+                // The modifier is applied without its auto-enter, so only the DoScan below scans.
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 _scannedLotNumber = result.LotNumber;
                 DoScan.Execute(null);
             }
@@ -2006,7 +2012,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
         /// <summary>
         /// Shows the print dialog for one record. It prints only when the dialog is confirmed with
-        /// options.
+        /// options; otherwise it reports the print as done, so a save waiting on it closes.
         /// </summary>
         private void PrintCoverSheet(Guid ncId)
         {
@@ -2028,12 +2034,16 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                             printOption = (SelectPrintOptionParams)confirmation.Content;
                             PrintCoverSheetNow(printOption, ncId);
                         }
+                        else
+                        {
+                            EventAggregator.GetEvent<CompositePresentationEvent<NonConformancePrintDTO>>().Publish(null); // cancel print
+                        }
                     });
             }
         }
 
         /// <summary>
-        /// Publishes the chosen options, or null when confirmed without any, for
+        /// Publishes the chosen options, or null when cancelled or confirmed without any, for
         /// OnPrintOptionsSelectedMulti to pick up.
         /// </summary>
         private void GetPrintOptions()
@@ -2060,6 +2070,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                             EventAggregator.GetEvent<CompositePresentationEvent<SelectPrintOptionParams>>().Publish(null); // cancel print
                         }
                     }
+                    else
+                    {
+                        EventAggregator.GetEvent<CompositePresentationEvent<SelectPrintOptionParams>>().Publish(null); // cancel print
+                    }
                 });
         }
 
@@ -2072,15 +2086,15 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         #region pack item commands
 
         /// <summary>
-        /// Rebuilds the Model's item list from the user's current choices every time a save runs,
-        /// so only ticked items are saved.
+        /// Rebuilds the Model's item list from the user's current choices when a save runs and a
+        /// scan has supplied items, so only ticked items are saved.
         /// </summary>
         private void AddSelectedPackItems()
         {
-            Model.NonConformancePackItems.Clear();
-
             if (_availablePackItems.Count > 0)
             {
+                Model.NonConformancePackItems.Clear();
+
                 foreach (var item in _availablePackItems)
                 {
                     if (item.IsSelected)
@@ -2161,9 +2175,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             }
             else
             {
-                // Setting ScannedCode applies the scan modifier. If that reports auto-enter, the
-                // setter already runs DoScan before the explicit dispatch below.
-                ScannedCode = _multiPackCodes[_numberToAdd];
+                // The scan modifier is applied without its auto-enter, so only the dispatch below
+                // scans the code.
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(_multiPackCodes[_numberToAdd]).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DispatchGetPackRequest();
             }
         }
@@ -2374,7 +2389,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 {
                     if (confirmed)
                     {
-                        var removeId = SelectedPack.Id;
+                        var removeId = SelectedPack.PackId;
                         PacksToAdd.Remove(SelectedPack);
                         RemovePackFromNewPositionListVM(removeId);
 
@@ -3580,9 +3595,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 if (navigationContext.Parameters["UniqueCode"] != null)
                 {
-                    ScannedCode = navigationContext.Parameters["UniqueCode"];
-
-                    ScanPackLookUpResultDTO pack = new ScanPackLookUpResultDTO { UniqueCode = ScannedCode };
+                    ScanPackLookUpResultDTO pack = new ScanPackLookUpResultDTO { UniqueCode = navigationContext.Parameters["UniqueCode"] };
 
                     //set the lot number
                     if (navigationContext.Parameters["LotNumber"] != null)
