@@ -209,7 +209,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
         /// <summary>
         /// fullReset clears every multi-select list, position included. The partial reset only
-        /// turns empty lists into null and leaves PositionDescriptions alone.
+        /// turns empty lists into null.
         /// </summary>
         private void ResetMultiSiteLists(bool fullReset)
         {
@@ -234,6 +234,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     Filter.PackPriorities = null;
                 if ((Filter.SpecialityIds != null) && (Filter.SpecialityIds.Count == 0))
                     Filter.SpecialityIds = null;
+                if ((Filter.PositionDescriptions != null) && (Filter.PositionDescriptions.Count == 0))
+                    Filter.PositionDescriptions = null;
             }
         }
 
@@ -275,6 +277,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             _selectedItemEnum = MultiSelectEnum.ItemType;
             var content = new List<SelectedItemViewModel>();
 
+            if (_itemTypeList == null) return;
             foreach (var itemType in _itemTypeList)
             {
                 // Inactive item types are hidden unless the current filter already holds them, so
@@ -339,6 +342,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             var tps = new List<SelectedItemViewModel>();
+            if (_transferPointList == null) return;
             foreach (var transferPoint in _transferPointList)
             {
                 tps.Add(new SelectedItemViewModel(transferPoint));
@@ -427,6 +431,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             _selectedItemEnum = MultiSelectEnum.Speciality;
             var specialities = new List<SelectedItemViewModel>();
+            if (_packSpecialities == null) return;
             foreach (var spec in _packSpecialities)
             {
                 specialities.Add(new SelectedItemViewModel(spec));
@@ -467,6 +472,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             _selectedItemEnum = MultiSelectEnum.Position;
             var positions = new List<SelectedItemTreeViewModel>();
 
+            if (_packStatusArea == null) return;
             foreach (var position in _packStatusArea)
             {
                 var area = new SelectedItemTreeViewModel();
@@ -578,8 +584,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             base.InitViewData();
 
-            // The lookups are loaded by callbacks, and the Show methods loop over these fields
-            // with no null check, so a picker opened before its callback runs will throw.
+            // The lookups are loaded by callbacks; a picker opened before its callback runs shows
+            // no dialog.
             _dataService.GetAllCombinedPackItemTypes(
                 delegate(IList<LookupHeaderDTO> list)
                 {
