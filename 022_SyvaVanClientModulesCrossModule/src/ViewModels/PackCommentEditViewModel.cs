@@ -115,9 +115,21 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             // Writes the edited text back into the matching PackComments entries just before the
             // save request is built.
-            Model.PackComments.FirstOrDefault(c => c.Index == 0).Text = _comment1Text;
-            Model.PackComments.FirstOrDefault(c => c.Index == 1).Text = _comment2Text;
-            Model.PackComments.FirstOrDefault(c => c.Index == 2).Text = _comment3Text;
+            SetCommentText(0, _comment1Text);
+            SetCommentText(1, _comment2Text);
+            SetCommentText(2, _comment3Text);
+        }
+        private void SetCommentText(int index, string text)
+        {
+            var comment = Model.PackComments.FirstOrDefault(c => c.Index == index);
+            if (comment == null)
+            {
+                // A pack with no stored lines gets them here, printing on labels and checklists as
+                // a new comment does in the item editor.
+                comment = new PackCommentDTO { Index = index, IsLabel = true, IsCheckList = true };
+                Model.PackComments.Add(comment);
+            }
+            comment.Text = text;
         }
 
         protected override void CreateDefaultModel()
