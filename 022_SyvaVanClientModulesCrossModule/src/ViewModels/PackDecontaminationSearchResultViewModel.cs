@@ -41,9 +41,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             _syncDataService = syncDataService;
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
             _decontaminationCommand = new DelegateCommand(DecontaminationComment, CanDecontaminationComment);
-            // Unlike the decontamination command, this has no CanExecute guard. A double-click
-            // with nothing selected reaches the throw in DecontaminationComment.
-            _doubleClickCommand = new DelegateCommand(DecontaminationComment);
+            // Like the decontamination command, this can only run while a row is selected.
+            _doubleClickCommand = new DelegateCommand(DecontaminationComment, CanDecontaminationComment);
         }
 
         public ICommand DecontaminationCommand
@@ -206,7 +205,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 this.RaiseNotificationRequest("Search", string.Format("The search of '{0}' could not find any items at the correct position", this.Filter.QuickFind));
             }
-            else if (this.Results.Count == 1)
+            else if (this.Results.Count == 1 && this.Filter.PageNumber <= 1)
             {
                 this.SelectedResult = Results.First();
                 DecontaminationComment();
@@ -279,6 +278,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             base.OnSelectedResultChanged();
             // Keeps the decontamination button enabled only while a row is selected.
             _decontaminationCommand.RaiseCanExecuteChanged();
+            _doubleClickCommand.RaiseCanExecuteChanged();
         }
 
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
