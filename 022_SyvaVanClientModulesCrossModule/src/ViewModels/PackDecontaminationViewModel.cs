@@ -754,7 +754,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     (response) =>
                     {
                         _packDetail = response.Entity;
-                        CreateDecontaminationModel(_packDetail);
+                        if (_packDetail != null)
+                        {
+                            CreateDecontaminationModel(_packDetail);
+                        }
                     });
             }
         }
@@ -849,7 +852,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private void ShowContaminationType()
         {
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
-            // _contaminationTypes must already be loaded; Select on a null collection throws.
+            // Until _contaminationTypes has been loaded no dialog is shown.
+            if (_contaminationTypes == null) return;
             content.AddRange(_contaminationTypes.Select(x => new SelectedItemViewModel(x)));
 
             if (this.Model != null && this.Model.ContaminationTypeIds != null)
