@@ -109,7 +109,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // The grid command has no can-execute check, so this guard stops a publish with no
             // selection.
             if (!CanScanSelectPackItem())
-                throw new InvalidOperationException();
+                return;
 
             var uriQuery = new UriQuery();
             // Navigates back first, then publishes the chosen item for whoever opened the lookup.
