@@ -729,6 +729,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             // PackIds is filled only at save time from the current list. The list is the source of
             // truth until then.
+            Model.PackIds.Clear();
             foreach (var packDto in PacksToAdd)
             {
                 Model.PackIds.Add(packDto.PackId);
