@@ -258,10 +258,9 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
             if (dto != null)
             {
-                // Setting ScannedCode can already run the scan when the modifier marks it
-                // auto-enter. The explicit Execute below then sends a second request for the same
-                // code.
-                ScannedCode = dto.UniqueCode;
+                // The modifier is applied without its auto-enter, so only the Execute below scans.
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(dto.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 StockItemScanCommand.Execute(null);
             }
         }
@@ -291,6 +290,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 Supplier = entity.StockItem.SupplierName;
                 Model.UniqueCode = entity.StockItem.UniqueCode;
                 this._scannedStockShelfLife = entity.StockItem.ShelfLife;
+                StoreLocation = new IssueStockStoreLocationDTO();
+                SelectedStoreLocationId = Guid.Empty;
+                RaisePropertyChanged(() => Quantity);
+                RaisePropertyChanged(() => BatchReference);
                 GetStoreLocations(StockId);
             }
 
@@ -370,9 +373,9 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
         private bool CanSaveStock()
         {
-            // Save is enabled only once a store location has been chosen. An unset StoreLocationId
-            // equals Guid.Empty.
-            return (Model.StockId != null && StoreLocation.StoreLocationId != default);
+            // Save is enabled only once a stock item and a store location have been chosen. An
+            // unset StockId or StoreLocationId equals Guid.Empty.
+            return (Model.StockId != Guid.Empty && StoreLocation.StoreLocationId != default);
         }
 
         private void SaveStock()
@@ -402,15 +405,14 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
         /// <summary>
         /// Callers may pass a list that later comes back as StoreLocationList, so it is grouped
-        /// before use. Grouping keeps only the first row for each StoreLocationId, so
-        /// SelectedStoreLocation's expiry ordering only sees that first row.
+        /// before use. Grouping keeps the earliest-expiring row for each StoreLocationId.
         /// </summary>
         private void ResetStoreLocationSelection(IList<ReceiveStockHeaderDTO> receiveStocks)
         {
             this.StoreLocationList.Clear();
             // A new list is assigned, not filled in place, so property change notification fires
             // and bound views pick up the new rows.
-            this.StoreLocationList = receiveStocks.GroupBy(x => x.StoreLocationId).Select(y => y.First()).ToList();
+            this.StoreLocationList = receiveStocks.GroupBy(x => x.StoreLocationId).Select(y => y.OrderBy(x => x.ExpiryDate).First()).ToList();
         }
 
         #endregion
