@@ -98,7 +98,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                             // Repair and Service need a location. The first listed one is chosen
                             // only if none is set, so a location the user already chose is kept
                             // when switching between the two.
-                            if( !RepairServiceLocationId.HasValue && RepairServiceLocationList.Any() )
+                            if( !RepairServiceLocationId.HasValue && RepairServiceLocationList != null && RepairServiceLocationList.Any() )
                             {
                                 RepairServiceLocationId = RepairServiceLocationList.FirstOrDefault().Id;
                             }
@@ -281,15 +281,15 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         }
 
         /// <summary>
-        /// Comment reads PackConcession directly with no null check. It must only be bound while a
-        /// concession object exists.
+        /// Like the other concession properties, Comment reads as empty and ignores assignments
+        /// when no concession record exists.
         /// </summary>
         public string Comment
         {
-            get { return Model.PackConcession.Comment; }
+            get { return Model.PackConcession != null ? Model.PackConcession.Comment : string.Empty; }
             set
             {
-                if( Model.PackConcession.Comment != value )
+                if( Model.PackConcession != null && Model.PackConcession.Comment != value )
                 {
                     Model.PackConcession.Comment = value;
                     RaisePropertyChanged( () => Comment );
