@@ -62,9 +62,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
       // Create Commands
       _scanPackCommand = new DelegateCommand(ScanSelectedPackCommand, CanScanSelectedPack);
       _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
-      // Grid selection runs the same action as the scan command but has no can-execute check, so
-      // the check inside ScanSelectedPackCommand is what guards it.
-      _gridSelectCommand = new DelegateCommand(ScanSelectedPackCommand);
+      // Grid selection runs the same action and can-execute check as the scan command.
+      _gridSelectCommand = new DelegateCommand(ScanSelectedPackCommand, CanScanSelectedPack);
       _showPackBookingScheduleCommand = new DelegateCommand(ShowPackBookingSchedule, CanShowPackBookingSchedule);
       scanfilter = new ScanPackLookUpFilterDTO();
       _cancelCommand = new DelegateCommand(Cancel);
@@ -216,6 +215,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
           // Update command.
           _locateRecordCommand.RaiseCanExecuteChanged();
+
+          _resetSearchToFirstPage = true;
         }
       }
     }
@@ -239,6 +240,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
           // Update command.
           _locateRecordCommand.RaiseCanExecuteChanged();
+
+          _resetSearchToFirstPage = true;
         }
       }
     }
@@ -336,8 +339,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         throw new InvalidOperationException();
       }
 
-      // The page is reset only when the text has changed since the last search, so paging through
-      // the same results keeps its page.
+      // The page is reset only when the text or a filter option has changed since the last search,
+      // so paging through the same results keeps its page.
       if (_resetSearchToFirstPage == true)
       {
         // Reset to 1st result page since the scan has been changed.
@@ -469,7 +472,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
           IsFocused = true;  
         } );
       }
-      else if (Results.Count == 1 && !_dontAutoSelectSingleResult)
+      else if (Results.Count == 1 && !_dontAutoSelectSingleResult && Filter.PageNumber <= 1)
       {
         SelectedResult = Results.First();
         this.ScanSelectedPackCommand();
@@ -626,6 +629,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
       // Update commands.
       _scanPackCommand.RaiseCanExecuteChanged();
+      _gridSelectCommand.RaiseCanExecuteChanged();
       _showPackBookingScheduleCommand.RaiseCanExecuteChanged();
     }
   }
