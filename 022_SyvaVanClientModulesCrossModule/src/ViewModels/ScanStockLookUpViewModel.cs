@@ -108,7 +108,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 		{
 			this._scanStockCommand = new DelegateCommand(new Action(this.ScanSelectedStockCommand), new Func<bool>(this.CanScanSelectedStock));
 			this._locateRecordCommand = new DelegateCommand(new Action(this.LocateRecCommand), new Func<bool>(this.CanLocateRecord));
-			this._gridSelectCommand = new DelegateCommand(new Action(this.ScanSelectedStockCommand));
+			this._gridSelectCommand = new DelegateCommand(new Action(this.ScanSelectedStockCommand), new Func<bool>(this.CanScanSelectedStock));
 			this.scanfilter = new StockFilterDTO();
 			this.AddedStockList = new List<StockHeaderDTO>();
 			this._cancelCommand = new DelegateCommand(new Action(this.Cancel));
@@ -249,6 +249,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 		{
 			base.OnSelectedResultChanged();
 			this._scanStockCommand.RaiseCanExecuteChanged();
+			this._gridSelectCommand.RaiseCanExecuteChanged();
 		}
 	}
 }
