@@ -38,11 +38,11 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         [ImportingConstructor]
         public ScanStockManufacturerLookUpViewModel()
         {
-            // The grid double-click command has no can-execute check, so it relies on the throw in
-            // the handler when nothing is selected.
+            // The grid double-click command shares the can-execute check of the scan command, so it
+            // is disabled when nothing is selected.
             _scanStockManufacturerCommand = new DelegateCommand(ScanSelectedManufacturerCommand, CanScanSelectedManufacturer);
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
-            _gridSelectCommand = new DelegateCommand(ScanSelectedManufacturerCommand);
+            _gridSelectCommand = new DelegateCommand(ScanSelectedManufacturerCommand, CanScanSelectedManufacturer);
             scanfilter = new StockManufacturerLookupFilterDTO();
             _cancelCommand = new DelegateCommand(Cancel);
             ScannedCodeValidated = new InteractionRequest<Notification>();
@@ -205,6 +205,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // Reselection changes whether a manufacturer can be returned, so bound buttons must
             // requery.
             _scanStockManufacturerCommand.RaiseCanExecuteChanged();
+            _gridSelectCommand.RaiseCanExecuteChanged();
         }
         #endregion
 
