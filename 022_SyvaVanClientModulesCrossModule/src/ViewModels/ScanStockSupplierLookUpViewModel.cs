@@ -44,9 +44,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             _scanStockSupplierCommand = new DelegateCommand(ScanSelectedSupplierCommand, CanScanSelectedSupplier);
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
-            // Grid selection runs the same handler as the scan command but has no can-execute
-            // check, so the handler's own guard is what stops it when nothing is selected.
-            _gridSelectCommand = new DelegateCommand(ScanSelectedSupplierCommand);
+            // Grid selection runs the same handler and can-execute check as the scan command.
+            _gridSelectCommand = new DelegateCommand(ScanSelectedSupplierCommand, CanScanSelectedSupplier);
             scanfilter = new Common.TransferObjects.Stock.StockSupplierLookupFilterDTO();
 
             _cancelCommand = new DelegateCommand(Cancel);
@@ -253,6 +252,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // The scan command depends on a selection, so its enabled state must follow selection
             // changes.
             _scanStockSupplierCommand.RaiseCanExecuteChanged();
+            _gridSelectCommand.RaiseCanExecuteChanged();
         }
 
     }
