@@ -179,6 +179,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 
                 // Subscribes before starting the walk, because the walk can publish completion
                 // synchronously when no row is expired.
+                EventAggregator.GetEvent<CompositePresentationEvent<SelectStoreLocationViewModel>>().Unsubscribe(AddStoreLocationsComplete);
                 EventAggregator.GetEvent<CompositePresentationEvent<SelectStoreLocationViewModel>>().Subscribe(AddStoreLocationsComplete);
 
                 AddSelectedLocation(_selectedLocationList.ElementAt(_currentSelectedLocationIndex));
