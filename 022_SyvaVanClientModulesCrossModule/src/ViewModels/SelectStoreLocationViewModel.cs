@@ -86,6 +86,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                         this.RequiredQuantity = 0;
                     }
 
+                    this.RaisePropertyChanged(() => this.IsSelected);
                     this.RaisePropertyChanged(() => this.IsPrimary);
                     this.RaisePropertyChanged(() => this.IsAlternative);
                     this.RaisePropertyChanged(() => this.IsQuantityVisible);
@@ -119,6 +120,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
                     // Both flags and the quantity visibility are raised together, because setting
                     // either flag can change all three.
+                    this.RaisePropertyChanged(() => this.IsSelected);
                     this.RaisePropertyChanged(() => this.IsPrimary);
                     this.RaisePropertyChanged(() => this.IsAlternative);
                     this.RaisePropertyChanged(() => this.IsQuantityVisible);
