@@ -174,6 +174,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 _recordTransferRequest = value;
                 RaisePropertyChanged(() => RecordTransferRequest);
+
+                _okCommand.RaiseCanExecuteChanged();
             }
         }
         #endregion
