@@ -99,9 +99,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         /// </summary>
         private void SelectModules()
         {
-            // Writes the backing field directly, so no change notification is raised for the new
-            // collection here.
-            _moduleList = new ObservableCollection<ModuleDTO>();
+            // Sets the property, so a change notification is raised for the new collection here.
+            ModuleList = new ObservableCollection<ModuleDTO>();
             var currentModule = AuthorizationService.ActiveModule;
             var moduleDescription = AuthorizationService.ActiveModuleDescription;
             foreach (var module in _modules.OrderBy(x => x.ListOrder))
@@ -168,6 +167,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         /// </summary>
         private void CheckBeforeSave()
         {
+            if (_moduleList == null)
+            {
+                return;
+            }
             var selectedModule = _moduleList.FirstOrDefault(m => m.Id == Model.ModuleId);
             if (selectedModule != null)
             {
