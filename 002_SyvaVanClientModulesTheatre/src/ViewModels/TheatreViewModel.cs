@@ -75,7 +75,7 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
             _removeCommand = new DelegateCommand(Remove, CanRemove);
             _addCommand = new DelegateCommand(Add);
             _editCommand = new DelegateCommand(Edit, CanEdit);
-            _doubleClickCommand = new DelegateCommand(Edit);
+            _doubleClickCommand = new DelegateCommand(() => { if (CanEdit()) Edit(); });
             _signOffCommand = new DelegateCommand(SignOff, CanSignOff);
             _signOffAllCommand = new DelegateCommand(SignOffAll, CanSignOffAll);
             _addPatientIdCommand = new DelegateCommand(AddPatientId, CanAddPatientId);
@@ -733,6 +733,8 @@ namespace SyvaVan.Client.Modules.Theatre.ViewModels
                 EntityId = record.Id
             }, delegate(PatientRecordResponse response)
             {
+                if (response.Entity == null)
+                    return;
                 response.Entity.SignOffRecord = true;
                 UpdateSingleRecord(response.Entity, refresh, singleRecord);
             });
