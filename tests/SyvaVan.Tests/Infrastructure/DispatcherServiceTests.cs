@@ -65,6 +65,20 @@ namespace SyvaVan.Tests.Infrastructure
         }
 
         [Fact]
+        public void ABlockingRequestThatThrowsStillEndsTheBusyState()
+        {
+            var busy = new List<string>();
+            _events.GetEvent<BusyProcessBeginEvent>().Subscribe(e => busy.Add("begin"));
+            _events.GetEvent<BusyProcessEndEvent>().Subscribe(e => busy.Add("end"));
+            // An answer of another type than the one awaited makes the call throw.
+            StandInServer.SetAnswer<GetDateTimeRequest>(new SiteSettingsResponse());
+
+            Assert.Throws<InvalidOperationException>(() => _dispatcher.DispatchRequest<GetDateTimeRequest, DateTimeResponse>(new GetDateTimeRequest()));
+
+            Assert.Equal(new[] { "begin", "end" }, busy);
+        }
+
+        [Fact]
         public void LookupSiteOverridesTheStockSiteUntilTheNextAnswer()
         {
             Guid site = Guid.NewGuid(), lookupSite = Guid.NewGuid();

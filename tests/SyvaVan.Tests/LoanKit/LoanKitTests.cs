@@ -340,6 +340,22 @@ namespace SyvaVan.Tests.LoanKit
         }
 
         [Fact]
+        public void TheOrderListHandlesSessionEventsOnceAndNoneOnceLeft()
+        {
+            var orders = OpenOrders();
+            var finished = 0;
+            _kit.Parts.Events.GetEvent<OperatorProcessCompleteEvent>().Subscribe(o => finished++);
+
+            _kit.Parts.Events.GetEvent<SessionUserControlEvent>().Publish(SessionUserControlEnum.EndSession);
+            Assert.Equal(1, finished);
+
+            ((Microsoft.Practices.Prism.IActiveAware)orders).IsActive = false;
+            _kit.Parts.Events.GetEvent<SessionUserControlEvent>().Publish(SessionUserControlEnum.EndSession);
+
+            Assert.Equal(2, finished);
+        }
+
+        [Fact]
         public void TheOrderListsSessionAndShortcutsAskForTheOperatorScanOfTheirPermission()
         {
             var order = new LoanKitHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "LK1", Description = "Hip set" };

@@ -192,6 +192,19 @@ namespace SyvaVan.Tests.TheatreArea
             Assert.Same(saved, handedBack.Single().TheatreProduct);
         }
 
+        [Fact]
+        public void AStockItemsNoteIsEditedUnderItsStockType()
+        {
+            var stock = new PatientStockItemDTO { Id = Guid.NewGuid(), StockItemType = "Consumable", StockDescription = "Gauze" };
+            var main = OpenRecord(new PatientRecordFullDTO { Id = Guid.NewGuid(), Items = new List<PatientItemDTO>(), StockItems = new List<PatientStockItemDTO> { stock } });
+            var note = _kit.Parts.AddView("TheatreItemNoteAddEditView");
+
+            main.SelectedItem = main.PatientDetails.Single();
+            main.ItemNoteCommand.Execute(null);
+
+            Assert.Equal("Consumable", note.NavigatedTo.Single().Parameters["Category"]);
+        }
+
         /// <summary>
         /// A stock item scanned where stock adjustments are allowed opens its details (as the
         /// record opens them): a quantity of at least one is saved and handed back to the record.
@@ -348,6 +361,22 @@ namespace SyvaVan.Tests.TheatreArea
         }
 
         [Fact]
+        public void APatientIdTheServerMatchesToNothingIsSavedWithoutAWarning()
+        {
+            _kit.Settings(new Dictionary<SettingEnum, object> { { SettingEnum.PatientIdFormat, PatientIdFormatEnum.BasicNumeric.ToString() } }, System());
+            StandInServer.SetAnswer<ValidatePatientIdRequest>(new ValidatePatientIdResponse { Entity = new ValidatePatientIdDTO() });
+            StandInServer.SetAnswer<GetWarningsRequest>(new GetWarningResponse { Entity = new WarningDTO() });
+            var warning = _kit.Parts.AddView("WarningView");
+            var patientId = (PatientIdAddEditViewModel)_kit.Open<IPatientIdAddEditViewModel>("PopupRegion", "PatientIdAddEditView", null, "?id=" + Guid.NewGuid() + "&IsEditing=Add");
+
+            patientId.Model.PatientIdField = "12345";
+            patientId.Save();
+
+            Assert.Empty(warning.NavigatedTo);
+            Assert.Equal(new[] { PermissionEnum.TheatreScan }, _kit.ScannedFor());
+        }
+
+        [Fact]
         public void OpenRecordsAreManagedFromTheirOwnList()
         {
             var record = new PatientRecordHeaderDTO { Id = Guid.NewGuid() };
@@ -404,6 +433,27 @@ namespace SyvaVan.Tests.TheatreArea
             // The record's item list is sent as it stands (and refilled once the save answers).
             Assert.True(ScreenKit.Sent<SavePatientRecordRequest>().Single().Entity.PostSignOffSave);
             Assert.False(item.IsActive);
+            Assert.Equal("Not used", item.PatientItemHistory.Single(h => h.Action == "Removed").Comment);
+        }
+
+        [Fact]
+        public void AnItemWithNoHistoryYetIsRemovedFromASignedOffRecordWithItsReason()
+        {
+            var item = new PatientItemDTO { Id = Guid.NewGuid(), IsActive = true, Pack = new PackHeaderDTO { Id = Guid.NewGuid() } };
+            var recordId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetPatientRecordRequest>(new PatientRecordResponse { Entity = new PatientRecordFullDTO { Id = recordId, Items = new List<PatientItemDTO> { item } } });
+            var record = (PatientViewRecordPostSignOffViewModel)_kit.Open<IPatientViewRecordPostSignOffViewModel>("PopupRegion", "PatientViewRecordPostSignOffView", null, "?id=" + recordId);
+            _kit.Parts.Events.GetEvent<ShowQuickTextEvent>().Subscribe(e =>
+            {
+                var reason = (QuickTextDTO)e.Content;
+                reason.QuickText = "Not used";
+                e.Callback(true, reason);
+            });
+
+            record.SelectedItem = record.PatientDetails.Single();
+            record.RemoveItemCommand.Execute(null);
+
+            Assert.True(record.SaveFormCommand.CanExecute(null));
             Assert.Equal("Not used", item.PatientItemHistory.Single(h => h.Action == "Removed").Comment);
         }
 
