@@ -176,10 +176,12 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             {
                 if (result != null)
                 {
-                    ScannedCode = result.UniqueCode;
                     // The flag tells the server the code came from the lookup. It is cleared when
-                    // the response arrives.
+                    // the response arrives. The scan modifier is applied to the code here, and only
+                    // the Execute call below starts a scan.
                     _isLookupCode = true;
+                    _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                    RaisePropertyChanged(() => ScannedCode);
                     DoScan.Execute(null);
                 }
                 IsScanFocused = true;

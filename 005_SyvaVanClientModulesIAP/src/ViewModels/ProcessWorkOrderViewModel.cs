@@ -43,9 +43,8 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         public ProcessWorkOrderViewModel()
         {
             _processWorkOrderCommand = new DelegateCommand(ProcessWorkOrder, CanProcessWorkOrder);
-            // Grid selection skips the CanExecute check, so ProcessWorkOrder guards itself and
-            // throws when no row is selected.
-            _gridSelectCommand = new DelegateCommand(ProcessWorkOrder);
+            // Grid selection has no CanExecute check; with no row selected it does nothing.
+            _gridSelectCommand = new DelegateCommand(() => { if (CanProcessWorkOrder()) ProcessWorkOrder(); });
         }
 
         #endregion

@@ -54,7 +54,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         {
             _scanStockCommand = new DelegateCommand(ScanSelectedPackCommand, CanScanSelectedPack);
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
-            _gridSelectCommand = new DelegateCommand(ScanSelectedPackCommand);
+            _gridSelectCommand = new DelegateCommand(() => { if (CanScanSelectedPack()) ScanSelectedPackCommand(); });
             AddedStockList = new List<SoftPackStockHeaderDTO>();
             _cancelCommand = new DelegateCommand(Cancel);
             ScannedCodeValidated = new InteractionRequest<Notification>();

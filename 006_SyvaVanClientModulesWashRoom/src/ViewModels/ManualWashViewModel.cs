@@ -551,8 +551,11 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
             this.EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe (SetSelectedScannedCode);
             if (result != null)
             {
-                this.ScannedCode = result.UniqueCode;
+                // The scan modifier is applied to the code here, and only the Execute call below
+                // starts a scan.
                 this._isLookupCode = true;
+                this._scannedCode = this.AuthorizationService.ScanValueApplyModifier (result.UniqueCode).Code;
+                this.RaisePropertyChanged (() => this.ScannedCode);
                 this.DoScan.Execute (null);
             }
             this.IsScanFocused = true;
