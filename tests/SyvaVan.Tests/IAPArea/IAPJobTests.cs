@@ -196,7 +196,7 @@ namespace SyvaVan.Tests.IAPArea
             AnswerSettings(SettingEnum.IAPMultipleLabelLotNumberIncreasedBy1);
             StandInServer.SetAnswer<GetPackForIAPMultiLabelRequest>(new IAPMultiLabelScanPackResponse
             {
-                Entity = new ScanPackIAPMultiLabelDTO { Status = ScanStatusEnum.None, PackId = Guid.NewGuid(), LotNumber = 100 }
+                Entity = new ScanPackIAPMultiLabelDTO { Status = ScanStatusEnum.Sucessful, PackId = Guid.NewGuid(), LotNumber = 100 }
             });
             StandInServer.SetAnswer<GetAllWasherRequest>(new WasherListResponse { Entities = new List<WasherHeaderDTO>() });
             var screen = (IAPPrintMultipleLabelViewModel)Open<IIAPPrintMultipleLabelViewModel>("IAPPrintMultipleLabelView");
@@ -207,6 +207,59 @@ namespace SyvaVan.Tests.IAPArea
             Assert.Equal("P1", Sent<GetPackForIAPMultiLabelRequest>().Single().ScannedCode);
             Assert.Equal(new[] { PermissionEnum.ScanInIAPItem }, _scansAsked.Single().PermissionsRequired);
             Assert.Empty(Sent<SaveIAPMultipleLabelRequest>());
+        }
+
+        /// <summary>
+        /// A scan the server does not pass is neither saved nor printed: its message is shown and
+        /// no operator is asked for.
+        /// </summary>
+        [Fact]
+        public void MultipleLabelsShowTheMessageOfAFailedScanAndSaveNothing()
+        {
+            StandInServer.SetAnswer<GetPackForIAPMultiLabelRequest>(new IAPMultiLabelScanPackResponse
+            {
+                Entity = new ScanPackIAPMultiLabelDTO { Status = ScanStatusEnum.Failed, Information = "Pack not found" }
+            });
+            StandInServer.SetAnswer<GetAllWasherRequest>(new WasherListResponse { Entities = new List<WasherHeaderDTO>() });
+            var screen = (IAPPrintMultipleLabelViewModel)Open<IIAPPrintMultipleLabelViewModel>("IAPPrintMultipleLabelView");
+            screen.ScannedCode = "P2";
+
+            screen.PrintCommand.Execute(null);
+
+            Assert.Equal("Pack not found", _notices.Single().Content);
+            Assert.Empty(_scansAsked);
+            Assert.Empty(Sent<SaveIAPMultipleLabelRequest>());
+        }
+
+        /// <summary>
+        /// Soft pack labels are printed from the pack's main label data; when the server cannot
+        /// give it, the user is told its reason.
+        /// </summary>
+        [Fact]
+        public void ASoftPackPrintWhoseLabelDataCannotBeFetchedTellsTheUser()
+        {
+            StandInServer.SetAnswer<GetMainLabelDataRequest>(new MainLabelDataResponse { FailureReason = "No label data" });
+            var pack = new SoftPackLabelDTO { PackId = Guid.NewGuid(), NoOfMainLabels = 1, Items = new List<SoftPackItemLabelDTO>() };
+
+            _parts.Get<IIAPPrintService>().SoftPackPrintRequest(pack, 1, DateTime.Today, DateTime.Today.AddDays(30));
+
+            Assert.Equal(pack.PackId, Sent<GetMainLabelDataRequest>().Single().EntityId);
+            Assert.Equal("No label data", _notices.Single().Content);
+        }
+
+        /// <summary>
+        /// A double click on a results grid with no row chosen does nothing.
+        /// </summary>
+        [Fact]
+        public void ADoubleClickOnAGridWithNoRowChosenDoesNothing()
+        {
+            var search = SearchScopes(AlternativePackingMethodEnum.VacuumPack.ToString());
+            Assert.False(search.DoubleClickCommand.CanExecute(null));
+
+            var orders = (ProcessWorkOrderViewModel)Open<IProcessWorkOrderViewModel>("ProcessWorkOrderView");
+            orders.GridSelectCommand.Execute(null);
+
+            Assert.Empty(Sent<ProcessWorkOrderRequest>());
         }
 
         private IAPAlternativePackingSearchViewModel SearchScopes(string fromFunction, params PackHeaderDTO[] found)

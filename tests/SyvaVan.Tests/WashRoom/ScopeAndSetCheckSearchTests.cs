@@ -70,6 +70,31 @@ namespace SyvaVan.Tests.WashRoom
             Assert.DoesNotContain(search, _parts.ViewsIn("PopupRegion"));
         }
 
+        /// <summary>
+        /// A scope check opened with results already recorded shows them, and ticking one more
+        /// result keeps the recorded ones for the save.
+        /// </summary>
+        [Fact]
+        public void AScopeCheckShowsItsRecordedResultsAndKeepsThemWhenAnotherIsTicked()
+        {
+            StandInServer.SetAnswer<GetScopeCheckRequest>(new ScopeCheckResponse
+            {
+                Entity = new WashAreaScopeCheckDTO { Id = _pack.Id, ValveSeperationResult = true, LeakTestResult = false }
+            });
+            var search = OpenScopeSearch(_pack);
+            var check = (ScopeCheckViewModel)_parts.AddView("ScopeCheckView", _parts.Get<IScopeCheckViewModel>());
+            search.Filter.QuickFind = "SCOPE1";
+            search.LocateRecordCommand.Execute(null);
+
+            Assert.True(check.ValveSeperationPass);
+            Assert.True(check.LeakTestFail);
+            check.VisualInspectionPass = true;
+
+            Assert.Equal((bool?)true, check.Model.ValveSeperationResult);
+            Assert.Equal((bool?)false, check.Model.LeakTestResult);
+            Assert.Equal((bool?)true, check.Model.VisualInspectionResult);
+        }
+
         [Fact]
         public void AScopeSearchNeedsTwoCharactersAndTellsTheUserWhenNothingIsFound()
         {
@@ -96,6 +121,22 @@ namespace SyvaVan.Tests.WashRoom
 
             Assert.Equal("TRAY9", Sent<SearchSetCheckingPackRequest>().Single().EntityFilter.QuickFind);
             Assert.Equal(_pack.Id, Sent<GetPackForSetCheckingRequest>().Single().EntityId);
+        }
+
+        /// <summary>
+        /// A double click on a results grid with no row chosen does nothing.
+        /// </summary>
+        [Fact]
+        public void ADoubleClickOnAGridWithNoRowChosenDoesNothing()
+        {
+            var scopes = OpenScopeSearch();
+            Assert.False(scopes.DoubleClickCommand.CanExecute(null));
+
+            var packs = (SetCheckingSearchResultViewModel)_parts.AddView("SetCheckingSearchResultView", _parts.Get<ISetCheckingSearchResultViewModel>());
+            _parts.Navigate("PopupRegion", "SetCheckingSearchResultView");
+            packs.GridSelectCommand.Execute(null);
+
+            Assert.Empty(Sent<GetPackForSetCheckingRequest>());
         }
 
         [Fact]
