@@ -464,10 +464,12 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             // restored.
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
                 // Tells the server that the code came from the lookup rather than from the
-                // scanner. The flag is cleared again when the scan response arrives.
+                // scanner. The flag is cleared again when the scan response arrives. The modifier
+                // is applied without its auto-enter, so only the DoScan below dispatches.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 

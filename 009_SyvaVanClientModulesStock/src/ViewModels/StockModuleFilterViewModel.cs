@@ -316,7 +316,7 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
         #region Store Location
         /// <summary>
         /// The lookup list is filled by an asynchronous callback in InitViewData, so it stays null
-        /// until that call has returned.
+        /// until that call has returned; until then no dialogue is opened.
         /// </summary>
         private void ShowStoreLocation()
         {
@@ -324,6 +324,7 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
             _selectedItemEnum = MultiSelectEnum.StoreLocation;
             // Display callback to show the dialogue
             var lookup = new List<SelectedItemViewModel>();
+            if (_storeLocationList == null) return;
             foreach (var item in _storeLocationList) lookup.Add(new SelectedItemViewModel(item.StoreLocation, item.Id, item.IsActive));
             // IDs already in the filter are pre-ticked. An ID no longer in the lookup list is
             // simply not shown, but it stays in the filter until the user confirms the dialogue
@@ -361,8 +362,8 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
 
         #region Item Type
         /// <summary>
-        /// Same pattern as store locations. The list shows Description, and the lookup list must
-        /// already have arrived from InitViewData.
+        /// Same pattern as store locations. The list shows Description, and the dialogue opens only
+        /// once the lookup list has arrived from InitViewData.
         /// </summary>
         private void ShowItemType()
         {
@@ -370,6 +371,7 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
             _selectedItemEnum = MultiSelectEnum.ItemType;
             // Display callback to show the dialogue
             var lookup = new List<SelectedItemViewModel>();
+            if (_itemTypeList == null) return;
             foreach (var item in _itemTypeList) lookup.Add(new SelectedItemViewModel(item.Description, item.Id, item.IsActive));
             if (Filter != null && Filter.ItemTypeIds != null) // Mark those selected
                 foreach (var theChoice in lookup.Where(x => Filter.ItemTypeIds.Contains(x.Id)))
@@ -408,6 +410,7 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
             _selectedItemEnum = MultiSelectEnum.Manufacturer;
             // Display callback to show the dialogue
             var lookup = new List<SelectedItemViewModel>();
+            if (_manufacturerList == null) return;
             foreach (var item in _manufacturerList) lookup.Add(new SelectedItemViewModel(item.Description, item.Id, item.IsActive));
             if (Filter != null && Filter.ManufacturerIds != null) // Mark those selected
                 foreach (var theChoice in lookup.Where(x => Filter.ManufacturerIds.Contains(x.Id)))
@@ -445,6 +448,7 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
             _selectedItemEnum = MultiSelectEnum.Supplier;
             // Display callback to show the dialogue
             var lookup = new List<SelectedItemViewModel>();
+            if (_supplierList == null) return;
             foreach (var item in _supplierList) lookup.Add(new SelectedItemViewModel(item.Description, item.Id, item.IsActive));
             if (Filter != null && Filter.SupplierIds != null) // Mark those selected
                 foreach (var theChoice in lookup.Where(x => Filter.SupplierIds.Contains(x.Id)))

@@ -336,7 +336,9 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
 
             if (dto != null)
             {
-                ScannedCode = dto.UniqueCode;
+                // The modifier is applied without its auto-enter, so only the Execute below scans.
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(dto.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 StockItemScanCommand.Execute(null);
             }
         }

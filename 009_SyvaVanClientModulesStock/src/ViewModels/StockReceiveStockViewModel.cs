@@ -405,9 +405,10 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels {
             this.EventAggregator.GetEvent<CompositePresentationEvent<StockItemLookupDTO>>().Unsubscribe(StockItemSelectedFromLookup);
 
             if (dto != null) {
-                // Setting ScannedCode can itself trigger a scan when the modifier reports
-                // auto-enter. The explicit Execute below then submits it again.
-                ScannedCode = dto.UniqueCode;
+                // The modifier is applied without its auto-enter, so only the Execute below submits
+                // the scan.
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(dto.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 StockItemScanCommand.Execute(null);
             }
         }

@@ -259,10 +259,12 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
             EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe(SetSelectedScannedCode);
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
                 // This flag marks the next scan request as coming from a lookup. The scan response
-                // resets it.
+                // resets it. The modifier is applied without its auto-enter, so only the DoScan
+                // below dispatches.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 

@@ -463,10 +463,10 @@ namespace SyvaVan.Client.Modules.Despatch.ViewModels
                         // Anything that does not parse as a Guid is ignored.
                         if (Guid.TryParse(confirmation.Content.ToString(), out selectedId))
                         {
-                            // Setting ScannedCode goes through the modifier. If that marks the
-                            // code as auto-enter, DoScan starts the authorisation inside the
-                            // setter, and the call below asks again.
-                            ScannedCode = response.Entities.FirstOrDefault(x => x.Id == selectedId).UniqueCode;
+                            // The code goes through the modifier without its auto-enter, so only
+                            // the call below asks for the authorisation.
+                            _scannedCode = AuthorizationService.ScanValueApplyModifier(response.Entities.FirstOrDefault(x => x.Id == selectedId).UniqueCode).Code;
+                            RaisePropertyChanged(() => ScannedCode);
 
                             AuthoriseTrolleyRequest();
                         }
