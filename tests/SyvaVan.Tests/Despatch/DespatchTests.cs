@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
@@ -9,6 +11,7 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Despatch.CustomValidation;
+using SyvaVan.Client.Modules.Despatch.Models;
 using SyvaVan.Client.Modules.Despatch.Services;
 using SyvaVan.Client.Modules.Despatch.ViewModels;
 using SyvaVan.Client.Modules.Printing.DataServices;
@@ -359,6 +362,69 @@ namespace SyvaVan.Tests.DespatchJobs
             Assert.NotNull(settings.Setting);
             Assert.Equal(new[] { PermissionEnum.SiteSettingsEdit }, Assert.Single(_scans).PermissionsRequired);
             Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveSiteSettingsUpdateRequest>());
+        }
+
+        [Fact]
+        public void SavingThePrintSettingsLeavesTheIgnoreTransferPointTabsSettingAsStored()
+        {
+            var split = new SettingDTO { TextValue = "TransferPoint", SettingDefinition = new SettingDefinitionDTO { ReferenceCode = SettingEnum.ReferenceSplit } };
+            var ignoreTabs = new SettingDTO { BooleanValue = false, SettingDefinition = new SettingDefinitionDTO { ReferenceCode = SettingEnum.IgnoreTransferPointDespatchTabs } };
+            StandInServer.SetAnswer<GetSiteSettingsUpdateRequest>(new SiteSettingsUpdateResponse { Entity = new SiteSettingsUpdateDTO { Settings = new List<SettingDTO> { split, ignoreTabs } } });
+            var settings = (DespatchPrintSettingsEditViewModel)Open<IDespatchPrintSettingsEditViewModel>("DespatchPrintSettingsEditView");
+
+            settings.SaveCommand.Execute(null);
+
+            Assert.True(settings.Setting.ReferenceSplitByTP);
+            Assert.False(ignoreTabs.BooleanValue);
+            Assert.False(ignoreTabs.IsChanged);
+        }
+
+        [Fact]
+        public void TheTransferNoteAndTheTrolleyNoteListTheTrolleysOfTheirPacks()
+        {
+            var point = Guid.NewGuid();
+            Func<DespatchInvoiceDTO> invoice = () => new DespatchInvoiceDTO
+            {
+                Id = Guid.NewGuid(),
+                InvoicePacks = new List<DespatchInvoicePackDTO> { new DespatchInvoicePackDTO { Id = Guid.NewGuid(), TransferPointId = point } },
+                InvoiceTrolleys = new List<DespatchInvoiceTrolleyDTO> { new DespatchInvoiceTrolleyDTO { Id = Guid.NewGuid(), Code = "TR01", TransferPointId = point } }
+            };
+            var transferNote = _parts.AddView("DisplayDespatchTransferNoteView");
+            var trolleyNote = _parts.AddView("DisplayDespatchTrolleyNoteView");
+            var print = _parts.Get<IDespatchPrintService>();
+            Func<DespatchInvoiceDTO> shown = () => ((DespatchInvoiceFullDTO)_parts.Regions.Regions["PopupRegion"].Context).DespatchInvoice;
+
+            print.PrintDespatchTransferNote(invoice(), new DespatchPrintServiceDTO(), null, new DespatchPrintOptionsData());
+            Assert.Single(transferNote.NavigatedTo);
+            Assert.Equal("TR01", Assert.Single(shown().InvoiceTrolleys).Code);
+
+            // The transfer point asks for a trolley note only, no invoice.
+            StandInServer.SetAnswer<GetDespatchPrintServiceRequest>(new DespatchPrintServiceResponse
+            {
+                IsSuccess = true,
+                Entity = new DespatchPrintServiceDTO { TransferPointPrints = new List<TransferPointPrintDTO> { new TransferPointPrintDTO { Id = point, NoOfTrolleyNotes = 1 } } }
+            });
+            print.PrintDespatchDocuments(new List<DespatchInvoiceDTO> { invoice() }, null, new DespatchPrintOptionsData { ReferenceSplitByTrolley = true });
+            Assert.Single(trolleyNote.NavigatedTo);
+            Assert.Equal("TR01", Assert.Single(shown().InvoiceTrolleys).Code);
+        }
+
+        [Fact]
+        public void AnIssueTheServerDoesNotSaveKeepsItsScannedItems()
+        {
+            StandInServer.SetAnswer<SaveDespatchIssueRequest>(new DespatchIssueListResponse { IsSuccess = false });
+            var issue = _parts.WithoutItsConstructor<DespatchIssueViewModel>();
+            var rows = new ObservableCollection<DespatchIssueViewModel.PackViewModel>
+            {
+                new DespatchIssueViewModel.PackViewModel(new DespatchIssuePackFullDTO { Id = Guid.NewGuid(), Quantity = 1, IssueTransferPointId = Guid.NewGuid(), PackTracking = new PackTrackingDespatchIssueDTO() }, true)
+            };
+            typeof(DespatchIssueViewModel).GetField("_packsToIssue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(issue, rows);
+            typeof(DespatchIssueViewModel).GetField("_addedPackIds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(issue, new List<Guid>());
+
+            typeof(DespatchIssueViewModel).GetMethod("IssuePack", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(issue, null);
+
+            Assert.Single(Sent<SaveDespatchIssueRequest>().DespatchIssue.DespatchPackTracking);
+            Assert.Single(issue.PacksToIssue);
         }
 
         [Fact]

@@ -295,5 +295,23 @@ namespace SyvaVan.Tests.StockArea
             Assert.Empty(AllSent<SaveReceiveStockRequest>());
             Assert.Empty(AllSent<SaveStockItemTransferRequest>());
         }
+
+        [Fact]
+        public void AReceiptWithNoAreaTakesTheStoreLocationPickedInTheLookup()
+        {
+            var edit = (StockModuleManagementEditViewModel)Screen<IStockModuleManagementEditViewModel>("StockModuleManagementEditView");
+            var lookup = Parts.AddView("ScanStoreLocationLookUpView");
+            var receipt = new ReceiveStockFullDTO { Id = Guid.NewGuid(), ReceivedQuantity = 4 };
+            StandInServer.SetAnswer<GetReceiveStockRequest>(new ReceiveStockResponse { Entity = receipt });
+            Parts.Navigate("PopupRegion", "StockModuleManagementEditView?id=" + receipt.Id);
+
+            edit.StoreLocationLookUpCommand.Execute(null);
+            Parts.Events.GetEvent<CompositePresentationEvent<StoreLocationLookupDTO>>().Publish(new StoreLocationLookupDTO { StoreLocationId = _shelf.Id, StoreLocation = "Shelf A" });
+
+            Assert.Single(lookup.NavigatedTo);
+            Assert.Empty(AllSent<GetStoreLocationsByAreaLocationRequest>());
+            Assert.Equal(_shelf.Id, edit.SelectedStoreLocationId);
+            Assert.Equal("Shelf A", edit.StoreLocationList.Single().StoreLocation);
+        }
     }
 }

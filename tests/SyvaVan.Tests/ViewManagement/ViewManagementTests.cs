@@ -499,5 +499,14 @@ namespace SyvaVan.Tests.ViewManagement
             archive.QuickFindFilterCommand.Execute(null);
             Assert.Null(ScreenKit.Sent<SearchPackRequest>().Last().EntityFilter.PackDetailIds);
         }
+
+        [Fact]
+        public void OpenedFromTheLoanKitsForOnePackTheArchiveSearchesTheLoanKits()
+        {
+            var archive = (ArchivedPackManagementViewModel)Open<IArchivedPackManagementViewModel>("ArchivedPackManagementView", "?id=" + Guid.NewGuid() + "&FromFunction=LoanKit");
+
+            Assert.True(archive.IsLoanKitView);
+            Assert.Equal(new[] { LoanTypeEnum.LoanKit }, ScreenKit.Sent<SearchPackRequest>().Single().EntityFilter.LoanPackTypes.ToArray());
+        }
     }
 }
