@@ -142,6 +142,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         /// </summary>
         public override void Save()
         {
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
 
             // At least one failure route must stay selected: autoclave, pack room or wash room.

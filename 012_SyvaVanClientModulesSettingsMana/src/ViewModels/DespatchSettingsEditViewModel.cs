@@ -125,6 +125,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             // whether to send anything by reading the IsChanged flags that UpdateBaseModel sets on
             // the settings. If the order is swapped, edits made on screen are never seen and the
             // "nothing changed" message appears instead.
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
             base.Save();
         }

@@ -2347,6 +2347,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         /// </summary>
         public override void Save()
         {
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
             base.Save();
         }

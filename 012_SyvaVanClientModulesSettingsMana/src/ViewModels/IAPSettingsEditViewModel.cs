@@ -283,6 +283,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         public override void Save()
         {
             //Update Base Setting
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
 
             base.Save();

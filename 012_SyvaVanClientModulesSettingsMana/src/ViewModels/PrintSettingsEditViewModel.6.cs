@@ -51,6 +51,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             // Setting's edits are pushed into the model first, then the default print counts, so
             // that both are in place before the change check and the save request that base.Save
             // leads to.
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
 
             UpdateDefaultPrints();

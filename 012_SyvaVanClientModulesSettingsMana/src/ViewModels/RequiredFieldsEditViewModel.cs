@@ -1286,6 +1286,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
     /// </summary>
     public override void Save()
     {
+      if (Setting == null) return;
       Setting.UpdateBaseModel();
       ValidateRequiredFields();
     }

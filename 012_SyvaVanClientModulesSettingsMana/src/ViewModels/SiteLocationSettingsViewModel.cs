@@ -115,6 +115,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         /// </summary>
         public override void Save()
         {
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
             base.Save();
         }

@@ -119,6 +119,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             // The checkbox values live in the nested view model's own fields until this call
             // copies them into the DTO and flags the changed ones; it must run before base.Save so
             // the change check in DispatchSaveRequest sees them.
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
             base.Save();
         }

@@ -153,6 +153,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         public override void Save()
         {
             // Ensure the Settings have been updated on the model prior to the save.
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
 
             base.Save();

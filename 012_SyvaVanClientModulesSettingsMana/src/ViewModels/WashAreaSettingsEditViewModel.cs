@@ -133,6 +133,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         /// </summary>
         public override void Save()
         {
+            if (this.Setting == null) return;
             this.Setting.UpdateBaseModel();
             base.Save();
         }

@@ -627,6 +627,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             // Display order depends on the result list rather than the selection, so it is
             // refreshed after each search instead of on selection change.
             _displayOrderCommand.RaiseCanExecuteChanged();
+            _resetCycleCommand.RaiseCanExecuteChanged();
         }
         #endregion
         #endregion
