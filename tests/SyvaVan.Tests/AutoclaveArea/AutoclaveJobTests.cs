@@ -259,6 +259,20 @@ namespace SyvaVan.Tests.AutoclaveArea
             Assert.Equal(before + 1, Sent<GetAllAutoclaveTrolleyRequest>().Count);
         }
 
+        [Fact]
+        public void ATrolleyBoardHiddenWhileItReloadsDoesNotStartPollingAgain()
+        {
+            var board = OpenTrolleys();
+            _parts.Navigate("AutoclaveCentreDisplayRegion", "AutoclaveTrolleysView");
+            _parts.Events.GetEvent<BusyProcessBeginEvent>().Subscribe(b => _parts.Regions.Regions["AutoclaveCentreDisplayRegion"].Deactivate(board));
+
+            _parts.Events.GetEvent<AutoclaveTrolleyLoadUpdatedEvent>().Publish(null);
+
+            var timer = (TimerInstance)typeof(AutoclaveTrolleysViewModel).GetField("_refreshTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(board);
+            Assert.False(board.IsActive);
+            Assert.False(timer.IsRunning());
+        }
+
         /// <summary>
         /// The load screen's LoadFromTrolleyCommand opens these two popups: the loaded trolleys
         /// free of other sessions are offered, and the chosen one's packs are confirmed and
@@ -474,6 +488,28 @@ namespace SyvaVan.Tests.AutoclaveArea
             typeof(AutoclaveLoadViewModel).GetMethod("LocateScanPacks", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(screen, null);
 
             Assert.Equal(new[] { pack.PackId }, ((ScanPackLookUpFilterDTO)_parts.Regions.Regions["PopupRegion"].Context).AddedPackIds);
+        }
+
+        /// <summary>
+        /// The load screen is made without its constructor (see above); its instrument limit counts
+        /// every pack of each row already loaded.
+        /// </summary>
+        [Fact]
+        public void TheInstrumentLimitOfALoadCountsEveryPackOfItsRows()
+        {
+            var screen = _parts.WithoutItsConstructor<AutoclaveLoadViewModel>();
+            var packs = new ObservableCollection<AutoclaveLoadViewModel.PackViewModel>
+            {
+                new AutoclaveLoadViewModel.PackViewModel(new PackTrackingAutoclaveDTO { Quantity = 3, QtyOfInstruments = 5 }, false),
+                new AutoclaveLoadViewModel.PackViewModel(new PackTrackingAutoclaveDTO { Quantity = 3, QtyOfInstruments = 5 }, false)
+            };
+            typeof(AutoclaveLoadViewModel).GetField("_packs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, packs);
+            var isOverMaximumLoad = typeof(AutoclaveLoadViewModel).GetMethod("IsOverMaximumLoad", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            screen.Model = new AutoclaveLoadDTO { MaxStockItems = 34 };
+            Assert.True((bool)isOverMaximumLoad.Invoke(screen, new object[] { 1, 5L, false }));
+            screen.Model = new AutoclaveLoadDTO { MaxStockItems = 35 };
+            Assert.False((bool)isOverMaximumLoad.Invoke(screen, new object[] { 1, 5L, false }));
         }
 
         [Fact]

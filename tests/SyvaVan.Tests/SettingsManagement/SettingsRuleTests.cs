@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.SettingsManagement.Interactivity;
 using SyvaVan.Client.Modules.SettingsManagement.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
@@ -85,17 +88,18 @@ namespace SyvaVan.Tests.SettingsArea
         }
 
         [Fact]
-        public void AnInactiveTheatreItemGroupIsRestoredOnConfirmationAndTheListSearchedAgain()
+        public void AnInactiveTheatreItemGroupIsNotRestoredWithoutTheRightToRemoveGroups()
         {
             var group = new TheatreItemGroupDTO { Id = Guid.NewGuid(), IsActive = false };
             Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(e => e.CallbackWithConfirmation(true));
             var screen = Open<ITheatreItemGroupManagementViewModel>("TheatreItemGroupManagementView", region: "MainRegion");
             screen.SelectedResult = group;
 
-            screen.ActivateCommand.Execute(null);
+            Assert.False(screen.ActivateCommand.CanExecute(null));
+            Assert.Throws<InvalidOperationException>(() => screen.ActivateCommand.Execute(null));
 
-            Assert.Equal(group.Id, Sent<RecoverTheatreItemGroupRequest>().EntityId);
-            Assert.Equal(2, StandInServer.ReceivedRequests.OfType<SearchTheatreItemGroupRequest>().Count());
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<RecoverTheatreItemGroupRequest>());
+            Assert.Single(StandInServer.ReceivedRequests.OfType<SearchTheatreItemGroupRequest>());
         }
 
         [Fact]
@@ -134,6 +138,59 @@ namespace SyvaVan.Tests.SettingsArea
             Assert.Equal("5012300000421", screen.GlobalLocationNumber);
             screen.Model.GLNLocation = "12345678";
             Assert.False(screen.CanGenerateGLN());
+        }
+
+        /// <summary>
+        /// A band added in this session stays new when edited and is dropped when removed before
+        /// the save; a saved band that is removed is not copied to another item type.
+        /// </summary>
+        [Fact]
+        public void ChargingBandsChangedBeforeTheSaveKeepWhatTheSaveMustSend()
+        {
+            var instrumentation = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Instrumentation", Name = LookupNameEnum.PackItemInstrumentation };
+            var tray = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Tray" };
+            var bowl = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Bowl" };
+            var saved = new TransferPointInstrumentChargeDTO { Id = Guid.NewGuid(), IsActive = true, PackItemTypeId = tray.Id, From = 1, ItemTypeName = "Tray" };
+            var screen = (TransferPointAddEditViewModel)Parts.Get<ITransferPointAddEditViewModel>();
+            SetField(screen, "_packItemTypes", new List<LookupHeaderDTO> { instrumentation, tray, bowl });
+            SetField(screen, "_instrumentPackItemTypes", new List<LookupHeaderDTO>());
+            SetField(screen, "_packItemTypeInstrumentation", instrumentation.Id);
+            screen.Model = new TransferPointFullDTO { TransferPointInstrumentCharges = new List<TransferPointInstrumentChargeDTO> { saved } };
+            Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(e => e.CallbackWithConfirmation(true));
+            ((InteractionRequest<Confirmation>)screen.InstrumentChargeInteraction).Raised += (s, e) =>
+            {
+                ((AddEditTransferPointInstrumentChargeParams)((Confirmation)e.Context).Content).QuantityFrom = 1;
+                ((Confirmation)e.Context).Confirmed = true;
+                e.Callback();
+            };
+            ((InteractionRequest<Confirmation>)screen.CloneInstrumentChargeInteraction).Raised += (s, e) =>
+            {
+                var copy = (CloneTransferPointInstrumentChargeParams)((Confirmation)e.Context).Content;
+                copy.SelectedSourceTypeId = tray.Id;
+                copy.SelectedDestinationTypeId = bowl.Id;
+                ((Confirmation)e.Context).Confirmed = true;
+                e.Callback();
+            };
+
+            screen.AddInstrumentChargeCommand.Execute(null);
+            var added = screen.Model.TransferPointInstrumentCharges.Single(b => b != saved);
+            screen.SelectedInstrumentCharge = added;
+            screen.EditInstrumentChargeCommand.Execute(null);
+            Assert.Equal(ActionTypeEnum.Add, added.Action);
+            screen.RemoveInstrumentChargeCommand.Execute(null);
+            Assert.Equal(new[] { saved }, screen.Model.TransferPointInstrumentCharges);
+
+            screen.SelectedInstrumentCharge = saved;
+            screen.RemoveInstrumentChargeCommand.Execute(null);
+            screen.CloneInstrumentChargeCommand.Execute(null);
+
+            Assert.Equal(ActionTypeEnum.Remove, saved.Action);
+            Assert.Equal(new[] { saved }, screen.Model.TransferPointInstrumentCharges);
+        }
+
+        private static void SetField(object screen, string name, object value)
+        {
+            screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, value);
         }
 
         [Fact]
