@@ -44,8 +44,8 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         { 
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
             _selectPackCommand = new DelegateCommand(SelectPack, CanSelectPack); 
-            // Double-click adds only the row under the cursor, but publishing still requires at
-            // least one selected result.
+            // Double-click adds only the row under the cursor, and is ignored when nothing is
+            // selected.
             _doubleClickCommand = new DelegateCommand(SelectSinglePack);
 
             ScannedCodeValidated = new InteractionRequest<Notification>();
@@ -145,6 +145,10 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
 
         private void SelectSinglePack()
         {
+            if (SelectedResult == null || !CanSelectPack())
+            {
+                return;
+            }
             var packResults = new List<LocatePackResultDTO> { SelectedResult };
             SelectPackPublish(packResults);
         }

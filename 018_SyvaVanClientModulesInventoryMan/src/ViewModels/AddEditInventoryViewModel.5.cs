@@ -345,9 +345,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         }
 
         /// <summary>
-        /// When the selected id is not an instrument pack type, the code-type name falls back to
-        /// Implant or Instrument from IsImplantItem. That means a limited-use pack without an
-        /// instrument type asks for an Instrument code.
+        /// When the selected id is not an instrument pack type, or that type has no lookup name, the
+        /// code-type name falls back to Implant or Instrument from IsImplantItem. That means a
+        /// limited-use pack without an instrument type asks for an Instrument code.
         /// </summary>
         private void AssignUserCode()
         {
@@ -356,7 +356,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 throw new InvalidOperationException();
             }
             var packType = InstrumentPackItemTypes.FirstOrDefault(x => x.Id == InstrumentPackItemTypeId);
-            if (packType == null)
+            if (packType == null || !packType.Name.HasValue)
             {
                 if (IsImplantItem)
                     packType = new LookupHeaderDTO { Name = LookupNameEnum.Implant };
