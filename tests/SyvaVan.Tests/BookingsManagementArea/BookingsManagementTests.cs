@@ -42,7 +42,8 @@ namespace SyvaVan.Tests.BookingsManagementArea
                 typeof(ProcedureExtraManagePacksViewModel), typeof(ProcedureExtraMultiEditViewModel), typeof(BookingModuleSettingsEditViewModel), typeof(ConsultantPreferencesMultiEditViewModel), typeof(IImportConsultantPreferencesViewModel).Assembly.GetType(typeof(IImportConsultantPreferencesViewModel).Namespace + ".ImportConsultantPreferencesViewModel"), typeof(BackgroundProcessService),
                 typeof(AvailabilityCheckManagementViewModel), typeof(AvailabilityCheckEditViewModel), typeof(BookingsManagementDataService), typeof(LookupsDataService),
                 typeof(ConsultantPreferenceDuplicateValidator), typeof(ConsultantPreferenceHospitalValidator), typeof(ConsultantPreferenceVariantValidator),
-                typeof(ConsultantReferenceValidator), typeof(ProcedureCodeValidator), typeof(ProcedureExtraDescriptionValidator)
+                typeof(ConsultantReferenceValidator), typeof(ProcedureCodeValidator), typeof(ProcedureExtraDescriptionValidator),
+                typeof(ProcedureExtraSearchPackViewModel), typeof(ConsultantPreferencesSearchPackViewModel)
             }, "MainRegion", "PopupRegion");
             // The lists the screens pick from: none.
             StandInServer.SetAnswer<GetAllConsultantRequest>(new ConsultantListResponse { Entities = new List<ConsultantListDTO>() });
@@ -142,6 +143,39 @@ namespace SyvaVan.Tests.BookingsManagementArea
         }
 
         [Fact]
+        public void ALoanKitRequirementPickedWhileAPackIsSelectedStaysPicked()
+        {
+            var preference = Preference();
+            var pack = new ConsultantPreferencePreferredPackDTO { Id = Guid.NewGuid() };
+            var loanKit = new ConsultantPreferenceLoanKitRequirementDTO { Id = Guid.NewGuid() };
+            preference.PreferredPacks.Add(pack);
+            preference.LoanKitRequirements.Add(loanKit);
+            StandInServer.SetAnswer<GetConsultantPreferenceRequest>(new ConsultantPreferenceResponse { Entity = preference });
+            var packs = (ConsultantPreferencesManagePacksViewModel)Open<IConsultantPreferencesManagePacksViewModel>("ConsultantPreferencesManagePacksView", "?id=" + preference.Id);
+
+            packs.SelectedPreferredPack = pack;
+            packs.SelectedLoanKitRequirement = loanKit;
+
+            Assert.Null(packs.SelectedPreferredPack);
+            Assert.Same(loanKit, packs.SelectedLoanKitRequirement);
+        }
+
+        [Fact]
+        public void ADoubleClickOnAPackSearchWithNoRowSelectedPicksNothing()
+        {
+            var clusterSearch = (ProcedureExtraSearchPackViewModel)_kit.Parts.Get<IProcedureExtraSearchPackViewModel>();
+            var preferenceSearch = (ConsultantPreferencesSearchPackViewModel)_kit.Parts.Get<IConsultantPreferencesSearchPackViewModel>();
+            var picked = 0;
+            _kit.Parts.Events.GetEvent<PackProcedureExtraSearchEvent>().Subscribe(p => picked++);
+            _kit.Parts.Events.GetEvent<PackConsultantPreferenceSearchEvent>().Subscribe(p => picked++);
+
+            clusterSearch.DoubleClickCommand.Execute(null);
+            preferenceSearch.DoubleClickCommand.Execute(null);
+
+            Assert.Equal(0, picked);
+        }
+
+        [Fact]
         public void APreferenceIsLoadedToBeDuplicatedWithTheConsultantsAndProceduresToChooseFrom()
         {
             var preference = Preference();
@@ -196,6 +230,20 @@ namespace SyvaVan.Tests.BookingsManagementArea
 
             Assert.False(add.IsValid);
             Assert.Empty(ScreenKit.Sent<SaveConsultantRequest>());
+        }
+
+        [Fact]
+        public void ALoanKitConsultantOffersNoSpecialitiesToPick()
+        {
+            var add = (ConsultantAddEditViewModel)Open<IConsultantAddEditViewModel>("ConsultantAddEditView", "?FromFunction=LoanKit");
+            var asked = 0;
+            add.SelectedItemRequest.Raised += (sender, e) => asked++;
+
+            add.SelectSpecialityCommand.Execute(null);
+
+            Assert.True(add.IsLoanKitView);
+            Assert.Empty(ScreenKit.Sent<GetBookingProcedureSpecialityListRequest>());
+            Assert.Equal(0, asked);
         }
 
         [Fact]

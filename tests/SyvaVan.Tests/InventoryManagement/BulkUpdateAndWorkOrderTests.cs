@@ -72,6 +72,24 @@ namespace SyvaVan.Tests.InventoryScreens
         }
 
         [Fact]
+        public void ThePassingItemsAreSavedWithTheSlaPeriodTypedIn()
+        {
+            var screen = BulkUpdate();
+            StandInServer.SetAnswer<InventoryBulkUpdateValidateRequest>(new InventoryBulkUpdateValidateResponse
+            {
+                FailedPacks = new InventoryBulkUpdateValidateDTO { PackIds = new List<Guid> { _ortho.Id } }
+            });
+            screen.IsTrackable = true;
+            screen.SLADays = 2;
+            screen.SLAHours = 5;
+
+            screen.Save();
+            _questions.Single().CallbackWithConfirmation(true);
+
+            Assert.Equal(53, screen.Model.SLAPeriod);
+        }
+
+        [Fact]
         public void WhenEveryItemFailsTheTrackingCheckNothingIsSavedAndTheUserIsTold()
         {
             var screen = BulkUpdate();

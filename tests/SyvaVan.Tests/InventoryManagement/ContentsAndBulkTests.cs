@@ -41,7 +41,7 @@ namespace SyvaVan.Tests.InventoryScreens
 
         public ContentsAndBulkTests()
             : base(typeof(PackSectionGroupFilterViewModel), typeof(PackSectionGroupAddEditViewModel), typeof(AddEditPackItemViewModel), typeof(AddStockViewModel), typeof(ReplacePackDescriptionViewModel),
-                   typeof(PackItemBatchAddViewModel), typeof(FilterInventoryViewModel))
+                   typeof(PackItemBatchAddViewModel), typeof(FilterInventoryViewModel), typeof(StockQuickRemoveViewModel))
         {
             Parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(q => _questions.Add(q));
             Parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(n => _notices.Add(n));
@@ -179,6 +179,29 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.Equal(3, sent.StockList.Single().Quantity);
             Assert.False(sent.packVersionChange.IsNewVersionRequired);
             Assert.Equal(new PackFullDTO[] { null }, _packsChanged);
+        }
+
+        [Fact]
+        public void QuickRemoveKeepsTheItemsOfTheAcceptedStockWhenALaterStockIsDeclined()
+        {
+            var screen = (StockQuickRemoveViewModel)Screen<IStockQuickRemoveViewModel>("StockQuickRemoveView");
+            var ortho = new PackStockQuickUpdateDTO { Id = Guid.NewGuid(), Description = "Ortho Tray", UniqueCode = "TRAY01" };
+            var eye = new PackStockQuickUpdateDTO { Id = Guid.NewGuid(), Description = "Eye Set", UniqueCode = "TRAY02" };
+            Parts.Regions.Regions["PopupRegion"].Context = new List<PackStockQuickUpdateDTO> { ortho, eye };
+            Parts.Navigate("PopupRegion", "StockQuickRemoveView");
+            var forceps = new StockHeaderDTO { Id = Guid.NewGuid(), Description = "Forceps" };
+            var scissors = new StockHeaderDTO { Id = Guid.NewGuid(), Description = "Scissors" };
+
+            StandInServer.SetAnswer<CheckStockExistsInPackRequest>(new CheckStockExistsInPackResponse { Response = true });
+            Parts.Events.GetEvent<StockSelectedEvent>().Publish(forceps);
+            StandInServer.SetAnswer<CheckStockExistsInPackRequest>(new CheckStockExistsInPackResponse { PackEntityList = new List<Guid> { eye.Id } });
+            Parts.Events.GetEvent<StockSelectedEvent>().Publish(scissors);
+            _questions.Single().CallbackWithConfirmation(false);
+            screen.AddToListCommand.Execute(null);
+
+            var removed = screen.RemovedStock.Single();
+            Assert.Equal(forceps.Id, removed.StockId);
+            Assert.Equal(new[] { ortho.Id, eye.Id }, removed.PackIdList);
         }
 
         [Fact]

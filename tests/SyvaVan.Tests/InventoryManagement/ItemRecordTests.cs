@@ -31,7 +31,7 @@ namespace SyvaVan.Tests.InventoryScreens
 
         public ItemRecordTests()
             : base(typeof(AddEditInventoryViewModel), typeof(DuplicateInventoryViewModel), typeof(RepairSendViewModel),
-                   typeof(ServiceSendViewModel), typeof(RepairServiceReturnViewModel), typeof(CostAdjustmentManagementViewModel),
+                   typeof(ServiceSendViewModel), typeof(RepairServiceReturnViewModel), typeof(CostAdjustmentManagementViewModel), typeof(AlertViewNextCylesViewModel),
                    Type.GetType("SyvaVan.Client.Modules.InventoryManagement.ViewModels.ImportCSVPackViewModel, SyvaVan.Client.Modules.InventoryManagement"))
         {
             Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => _operatorAsked = r);
@@ -198,6 +198,32 @@ namespace SyvaVan.Tests.InventoryScreens
             Assert.StartsWith("Version 1", screen.VersionNote);
             Assert.False(screen.CanSave());
             Assert.False(screen.SaveCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void AnAlertFlaggedOnceAtACyclePassedShowsNoNextCycle()
+        {
+            var screen = (AlertViewNextCylesViewModel)Screen<IAlertViewNextCylesViewModel>("AlertViewNextCylesView");
+            Parts.Regions.Regions["PopupRegion"].Context = new PackAlertDTO { FlagFirstCycle = 10, PackCurrentLotNumber = 25, IsMsgDisplayedInPacking = true, IAPLotNumber = 25 };
+
+            Parts.Navigate("PopupRegion", "AlertViewNextCylesView");
+
+            var alert = screen.Alerts.Single();
+            Assert.Equal("IAP", alert.Function);
+            Assert.Equal(0, alert.FlagCycle);
+        }
+
+        [Fact]
+        public void ALimitedUseDefaultTypeTakesTheDefaultEntryOfTheLimitedUseList()
+        {
+            var drapes = new LookupHeaderDTO { Id = Guid.NewGuid(), Description = "Drapes", IsDefault = true };
+            StandInServer.SetAnswer<GetPackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { new LookupHeaderDTO { Id = Guid.NewGuid(), Name = LookupNameEnum.LimitedUse, IsDefault = true } } });
+            StandInServer.SetAnswer<GetLimitedUsePackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO> { new LookupHeaderDTO { Id = Guid.NewGuid() }, drapes } });
+            var filter = new PackFilterDTO();
+
+            Parts.Get<SyvaVan.Client.Modules.InventoryManagement.Services.IPackItemTypeService>().SetPackItemDefaults(filter);
+
+            Assert.Equal(drapes.Id, filter.LimitedUsePackItemTypeId);
         }
 
         [Fact]

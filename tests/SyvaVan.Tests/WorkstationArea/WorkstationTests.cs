@@ -233,6 +233,17 @@ namespace SyvaVan.Tests.WorkstationArea
         }
 
         [Fact]
+        public void ANewBookingAssignmentOpenedWithoutANameIsForThisWorkstation()
+        {
+            StandInServer.SetAnswer<GetAllHosptialBySiteRequest>(new HospitalListResponse { Entities = new List<ForeignKeyItem>() });
+
+            var assign = (BookingWorkstationAssignAddEditViewModel)_kit.Open<IBookingWorkstationAssignAddEditViewModel>("PopupRegion", "BookingWorkstationAssignAddEditView", null, "?HospitalId=");
+
+            Assert.False(assign.IsEditing);
+            Assert.Equal(Environment.MachineName, assign.MachineName);
+        }
+
+        [Fact]
         public void TheTransferAssignmentLoadsTheWorkstationAndItsListsAndSavesAValidOneOrLoadsAMultiWorkstationLicence()
         {
             var assignment = new TransferWorkstationDTO { Id = Guid.NewGuid(), WorkstationName = "WS2", TransferPointId = Guid.NewGuid(), DefaultCopies = 100 };
