@@ -446,6 +446,12 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
 
 		private void ShowSpeciality()
 		{
+			// The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+			if (_specialityList == null)
+			{
+				return;
+			}
+
 			_selectedItemEnum = MultiSelectEnum.Speciality;
 
 			var selectedItemViewModels = new List<SelectedItemViewModel>();
@@ -488,6 +494,11 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
 		#region Methods Transfer Point 
 		private void ShowTransferPoint()
 		{
+			if (_transferPointList == null)
+			{
+				return;
+			}
+
 			_selectedItemEnum = MultiSelectEnum.TransferPoint;
 
 			var selectedItemViewModels = new List<SelectedItemViewModel>();
@@ -525,6 +536,11 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
 		#region Current position filter methods
 		private void ShowPositionTree()
 		{
+			if (_packStatusArea == null)
+			{
+				return;
+			}
+
 			_selectedItemEnum = MultiSelectEnum.Position;
 
 			var selectedItemViewModels = new List<SelectedItemTreeViewModel>();
@@ -598,6 +614,11 @@ namespace SyvaVan.Client.Modules.Compliance.ViewModels
 
 		private void ShowItemType()
 		{
+			if (_itemTypeList == null)
+			{
+				return;
+			}
+
 			_selectedItemEnum = MultiSelectEnum.ItemType;
 
 			var selectedItemViewModels = new List<SelectedItemViewModel>();

@@ -843,7 +843,10 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                                                 // background. Searches started any other way are not
                                                 // background searches.
                                                 _backgroundSearch = false;
-                                                RefreshTimerStart();
+                                                if (IsActive)
+                                                {
+                                                    RefreshTimerStart();
+                                                }
                                             });
         }
 
