@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.Compliance.ViewModels;
+using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
 using SyvaVan.Common.Requests.Core;
@@ -23,8 +24,8 @@ namespace SyvaVan.Tests.Compliance
 {
     /// <summary>
     /// The SLA filter, composed by MEF from the real parts with the server stand-in. The board
-    /// (ComplianceViewModel) sets WPF converters up in its constructor, so it cannot be built
-    /// under Mono; the filter it opens is tested alone.
+    /// (ComplianceViewModel) sets WPF converters up in its constructor, so it is made here without
+    /// that constructor (its base class's constructor and MEF's imports run).
     /// </summary>
     public sealed class ComplianceTests : IDisposable
     {
@@ -34,7 +35,7 @@ namespace SyvaVan.Tests.Compliance
         public ComplianceTests()
         {
             StandInServer.Reset();
-            _parts = new ClientParts(new[] { typeof(ComplianceFilterViewModel), typeof(LookupsDataService), typeof(MenuItemViewModel) }, "PopupRegion", "MainRegion");
+            _parts = new ClientParts(new[] { typeof(ComplianceFilterViewModel), typeof(LookupsDataService), typeof(MenuItemViewModel), typeof(CommonViewModel) }, "PopupRegion", "MainRegion");
             _parts.Get<ISettingsService>().ClearSettingsCache();
             var pageSize = new SystemSettingDTO { SystemSetting = SystemSettingEnum.MinimumRecordsPerPage, Value = "25" };
             StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = new List<SettingDTO>(), SystemSettings = new List<SystemSettingDTO> { pageSize } } });
@@ -96,6 +97,29 @@ namespace SyvaVan.Tests.Compliance
             Assert.False(File.Exists(SavedFilter));
             Assert.Null(_filter.Description);
             Assert.Equal(new[] { "Filter settings has been saved. ", "Filter settings has been removed. " }, notices);
+        }
+
+        [Fact]
+        public void AWorkstationWithoutSLASettingsIsToldSoOnceAndItsStatusIsNotPolledAgain()
+        {
+            var settings = new List<SystemSettingDTO>
+            {
+                new SystemSettingDTO { SystemSetting = SystemSettingEnum.MinimumRecordsPerPage, Value = "25" },
+                new SystemSettingDTO { SystemSetting = SystemSettingEnum.DefaultGridPageSize, Value = "25" },
+                new SystemSettingDTO { SystemSetting = SystemSettingEnum.BookedPackGridSecondsRefresh, Value = "60" },
+                new SystemSettingDTO { SystemSetting = SystemSettingEnum.ComplianceStatusRefreshRate, Value = "60" }
+            };
+            _parts.Get<ISettingsService>().ClearSettingsCache();
+            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = new List<SettingDTO>(), SystemSettings = settings } });
+            var notices = new List<string>();
+            _parts.Events.GetEvent<ShowNotifcationEvent>().Subscribe(e => notices.Add(e.Title));
+            var board = _parts.AddView("ComplianceView", _parts.WithoutItsConstructor<ComplianceViewModel>());
+
+            _parts.Navigate("MainRegion", "ComplianceView");
+
+            Assert.Contains(StandInServer.ReceivedRequests, r => r is SyvaVan.Common.Requests.Compliance.GetComplianceStatusRequest);
+            Assert.Equal(new[] { "Settings" }, notices);
+            Assert.EndsWith("Status Timer stopped.", board.GridTimerToolTip);
         }
     }
 }

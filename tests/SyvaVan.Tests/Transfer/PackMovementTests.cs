@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Modules.Autoclave.ViewModels;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using SyvaVan.Client.Modules.Printing.DataServices;
 using SyvaVan.Client.Modules.Printing.Services;
@@ -10,13 +15,20 @@ using SyvaVan.Client.Modules.Transfer.Services;
 using SyvaVan.Client.Modules.Transfer.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Core;
+using SyvaVan.Common.Requests.Despatch;
 using SyvaVan.Common.Requests.Transfer;
 using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Core;
+using SyvaVan.Common.Responses.Despatch;
 using SyvaVan.Common.Responses.Transfer;
+using SyvaVan.Common.Responses.Washer;
 using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Core;
 using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.Transfer;
+using SyvaVan.Tests.Infrastructure;
 using SyvaVanServer;
 using Xunit;
 
@@ -26,8 +38,9 @@ namespace SyvaVan.Tests.Transfer
     /// The popups around the receive, deliver and transfer screens: the next transfer point
     /// chosen before a transfer, a trolley's or a delivery note's packs checked against this
     /// transfer point, and the transfer note printed. (The receive, deliver, transfer, return and
-    /// trolley load screens themselves set WPF colour converters as they are built, so they are
-    /// not built here.)
+    /// trolley load screens themselves set WPF colour converters as they are built; the trolley
+    /// load and the return are made here without that constructor: their base class's constructor
+    /// and MEF's imports run, and the lists the constructor would make are given.)
     /// </summary>
     public sealed class PackMovementTests : IDisposable
     {
@@ -206,6 +219,72 @@ namespace SyvaVan.Tests.Transfer
             Assert.Equal(transfer.Id, ScreenKit.Sent<GetTransferPrintRequest>().Single().EntityId);
             Assert.Equal("True", display.NavigatedTo.Single().Parameters["DataInContext"]);
             Assert.Same(note, _kit.Parts.Regions.Regions["PopupRegion"].Context);
+        }
+
+        private T Screen<T>(params string[] lists)
+        {
+            var screen = _kit.Parts.WithoutItsConstructor<T>();
+            foreach (var list in lists)
+            {
+                var field = typeof(T).GetField(list, BindingFlags.Instance | BindingFlags.NonPublic);
+                field.SetValue(screen, Activator.CreateInstance(field.FieldType));
+            }
+            return screen;
+        }
+
+        [Fact]
+        public void AnEmptyTrolleyOpensForLoading()
+        {
+            var trolleyId = Guid.NewGuid();
+            _kit.Settings(new Dictionary<SettingEnum, object> { { SettingEnum.DespatchIssueTrolleyButtonVisible, false } },
+                new Dictionary<SystemSettingEnum, string> { { SystemSettingEnum.TimeoutTrolleyLoadModule, "0" } });
+            StandInServer.SetAnswer<LockTrolleyForLoadRequest>(new LockUnlockResponse { IsSuccess = true });
+            StandInServer.SetAnswer<GetDespatchTrolleyLoadRequest>(new DespatchTrolleyLoadResponse { Entity = new DespatchTrolleyPackDTO { Id = trolleyId, DespatchTrolleyName = "Trolley 4" } });
+            var load = _kit.Parts.AddView("TransferTrolleyLoadView", Screen<TransferTrolleyLoadViewModel>("_packs"));
+
+            _kit.Parts.Regions.Regions["PopupRegion"].Context = Workstation;
+            _kit.Parts.Navigate("PopupRegion", "TransferTrolleyLoadView?id=" + trolleyId);
+
+            Assert.Equal(trolleyId, ScreenKit.Sent<GetDespatchTrolleyLoadRequest>().Single().EntityId);
+            Assert.Equal("Transfer Trolley - Trolley 4", load.Title);
+            Assert.Empty(load.Packs);
+            Assert.Empty(_kit.Notices);
+        }
+
+        [Fact]
+        public void ATrolleyReturnedToSSDGoesOnPastACancelledWarningSavesTheScannedLotAndLocksTheTrolley()
+        {
+            var workstation = new TransferWorkstationDTO { WorkstationId = Guid.NewGuid(), TransferPointId = Workstation.TransferPointId };
+            var trolley = new TrolleyHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "TR4", Status = TrackedEntityStatusEnum.Available };
+            var warned = new ScanPackResultDTO { Status = ScanStatusEnum.Warning, Pack = new PackHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "PK1", IsTrackable = true } };
+            var gauze = new ScanPackResultDTO { Status = ScanStatusEnum.Success, ScannedLotNumber = 7, Pack = new PackHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "GZ1", Lot = 1 } };
+            StandInServer.SetAnswer<GetTransferReturnRequest>(new TransferReturnResponse { Entity = new TransferReturnDTO { TransferPendingPacks = new List<TransferReturnPackDTO>() } });
+            StandInServer.SetAnswer<GetTrolleyScanRequest>(new TrolleyScanResponse { ScanTrolleyResult = new ScanTrolleyResultDTO { Status = ScanStatusEnum.Success, Trolley = trolley } });
+            StandInServer.SetAnswer<GetDespatchTrolleyPackRequest>(new DespatchTrolleyPackResponse
+            {
+                IsSuccess = true,
+                Entity = new DespatchTrolleyPackDTO { Id = trolley.Id, Packs = new List<PackTrackingDespatchIssueDTO> { new PackTrackingDespatchIssueDTO(), new PackTrackingDespatchIssueDTO() } }
+            });
+            StandInServer.SetAnswer<GetTrolleyForTransferReturnRequest>(new ScannedTrolleyResponse { ScanPackResults = new List<ScanPackResultDTO> { warned, gauze } });
+            StandInServer.SetAnswer<GetWarningsRequest>(new GetWarningResponse { Entity = new WarningDTO() });
+            StandInServer.SetAnswer<LockTrolleyForIssueRequest>(new LockUnlockResponse { IsSuccess = true });
+            var warning = _kit.Parts.AddView("WarningView");
+            var screen = Screen<TransferReturnPackViewModel>("_packsToReceive");
+            typeof(TransferReturnPackViewModel).GetProperty("ScannedCodeValidated").SetValue(screen, new InteractionRequest<Notification>());
+            _kit.Parts.AddView("TransferReturnPackView", screen);
+
+            _kit.Parts.Regions.Regions["PopupRegion"].Context = workstation;
+            _kit.Parts.Navigate("PopupRegion", "TransferReturnPackView?SelectionType=DefaultQuickIssue&TrolleyCode=TR4");
+            Assert.Single(warning.NavigatedTo);
+            Assert.Empty(ScreenKit.Sent<SaveTransferReturnPackRequest>());
+
+            // The operator cancels the warning on the first pack.
+            _kit.Parts.Events.GetEvent<CompositePresentationEvent<WarningDTO>>().Publish(null);
+
+            var saved = ScreenKit.Sent<SaveTransferReturnPackRequest>().Single().Entity;
+            Assert.Equal(gauze.Pack.Id, saved.PackId);
+            Assert.Equal(7, saved.LotNumber);
+            Assert.Equal(trolley.Id, ScreenKit.Sent<LockTrolleyForIssueRequest>().Single().TrolleyId);
         }
     }
 }
