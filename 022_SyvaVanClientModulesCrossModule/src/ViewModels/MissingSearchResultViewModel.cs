@@ -34,9 +34,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             _locateRecordCommand = new DelegateCommand( LocateRecCommand, CanLocateRecord );
             _missingItemCommand = new DelegateCommand( OnMissingItemCommand, CanMissingItemsCommand );
-            // A grid selection opens the details without a CanExecute predicate.
-            // OnMissingItemCommand still throws if nothing is selected.
-            _gridSelectCommand = new DelegateCommand( OnMissingItemCommand );
+            // A grid selection opens the details only while a row is selected.
+            _gridSelectCommand = new DelegateCommand( OnMissingItemCommand, CanMissingItemsCommand );
         }
         #endregion
 
@@ -101,6 +100,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     Filter.ExcludeNvalneNixable = value;
                     RaisePropertyChanged( () => ExcludeNvalneNixable );
                     _locateRecordCommand.RaiseCanExecuteChanged();
+                    _resetSearchToFirstPage = true;
                 }
             }
         }
@@ -120,6 +120,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     Filter.SearchAllSites = value;
                     RaisePropertyChanged( () => SearchAllSites );
                     _locateRecordCommand.RaiseCanExecuteChanged();
+                    _resetSearchToFirstPage = true;
                 }
             }
         }
@@ -253,6 +254,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             base.OnSelectedResultChanged();
 
             _missingItemCommand.RaiseCanExecuteChanged();
+            _gridSelectCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>

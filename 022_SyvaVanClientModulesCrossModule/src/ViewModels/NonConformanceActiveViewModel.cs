@@ -238,6 +238,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     this.RaisePropertyChanged(() => this.ExcludeNvalneNixable);
 
                     this._locateRecordCommand.RaiseCanExecuteChanged();
+
+                    this._resetSearchToFirstPage = true;
                 }
             }
         }
@@ -262,6 +264,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     this.RaisePropertyChanged(() => this.IncludeInactive);
 
                     this._locateRecordCommand.RaiseCanExecuteChanged();
+
+                    this._resetSearchToFirstPage = true;
                 }
             }
         }
@@ -286,6 +290,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     this.RaisePropertyChanged(() => this.SearchAllSites);
 
                     this._locateRecordCommand.RaiseCanExecuteChanged();
+
+                    this._resetSearchToFirstPage = true;
                 }
             }
         }

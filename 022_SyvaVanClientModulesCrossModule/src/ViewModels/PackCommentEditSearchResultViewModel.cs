@@ -72,6 +72,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     Filter.ExcludeNvalneNixable = value;
                     RaisePropertyChanged(() => ExcludeNvalneNixable);
                     _locateRecordCommand.RaiseCanExecuteChanged();
+                    _resetSearchToFirstPage = true;
                 }
             }
         }
@@ -90,6 +91,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     Filter.SearchAllSites = value;
                     RaisePropertyChanged(() => SearchAllSites);
                     _locateRecordCommand.RaiseCanExecuteChanged();
+                    _resetSearchToFirstPage = true;
                 }
             }
         }

@@ -36,9 +36,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
 
             _setPriorityCommand = new DelegateCommand(SetPriority, CanSetPriority);
-            // The grid command has no can-execute check. SetPriority's own guard throws if nothing
-            // is selected.
-            _gridSelectCommand = new DelegateCommand(SetPriority);
+            // The grid command shares the set priority command's check, so it needs a selection.
+            _gridSelectCommand = new DelegateCommand(SetPriority, CanSetPriority);
         }
 
         #endregion
@@ -120,6 +119,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                     RaisePropertyChanged(() => SearchAllSites);
 
                     _locateRecordCommand.RaiseCanExecuteChanged();
+
+                    _resetSearchToFirstPage = true;
                 }
             }
         }
@@ -325,6 +326,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             base.OnSelectedResultChanged();
 
             _setPriorityCommand.RaiseCanExecuteChanged();
+            _gridSelectCommand.RaiseCanExecuteChanged();
         }
 
         public override bool PerformInitialSearch

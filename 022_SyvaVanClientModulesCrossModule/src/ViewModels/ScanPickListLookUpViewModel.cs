@@ -43,8 +43,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             _scanPickListCommand = new DelegateCommand(ScanSelectedPickListCommand, CanScanSelectedPickList);
             // Locating is enabled only by search text, so it does not wait for a selection.
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
-            // This command has no can-execute check; the handler throws if nothing is selected.
-            _gridSelectCommand = new DelegateCommand(ScanSelectedPickListCommand);
+            // Like the scan command, this needs a selected row.
+            _gridSelectCommand = new DelegateCommand(ScanSelectedPickListCommand, CanScanSelectedPickList);
             scanfilter = new StockIssueFilterDTO();
             _cancelCommand = new DelegateCommand(Cancel);
             ScannedCodeValidated = new InteractionRequest<Notification>();
@@ -216,6 +216,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // Selection changes whether a pick list can be returned, so bound controls must
             // requery.
             _scanPickListCommand.RaiseCanExecuteChanged();
+            _gridSelectCommand.RaiseCanExecuteChanged();
         }
         #endregion
 

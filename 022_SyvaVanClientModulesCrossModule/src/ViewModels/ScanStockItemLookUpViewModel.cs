@@ -40,9 +40,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             
             _scanStockCommand = new DelegateCommand(ScanSelectedStockItemCommand, CanScanSelectedStockItem);
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
-            // This has no can-execute check. The handler throws if a grid row triggers it while
-            // nothing is selected.
-            _gridSelectCommand = new DelegateCommand(ScanSelectedStockItemCommand);
+            // Like the scan command, this needs a selected row.
+            _gridSelectCommand = new DelegateCommand(ScanSelectedStockItemCommand, CanScanSelectedStockItem);
             scanfilter = new StockItemLookupFilterDTO();
             _cancelCommand = new DelegateCommand(Cancel);
             this.ScannedCodeValidated = new InteractionRequest<Notification>();
@@ -305,6 +304,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // The scan command's enabled state depends on the selection, so it has to be
             // re-queried whenever the selection changes.
             this._scanStockCommand.RaiseCanExecuteChanged();
+            this._gridSelectCommand.RaiseCanExecuteChanged();
         }
 
         #endregion

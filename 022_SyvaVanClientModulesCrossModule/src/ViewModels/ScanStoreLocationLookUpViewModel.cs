@@ -46,9 +46,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             
             _scanStoreLocationCommand = new DelegateCommand(ScanSelectedStoreLocationCommand, CanScanSelectedStoreLocation);
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
-            // Unlike the scan command, this has no can-execute check. The handler's own guard
-            // throws if nothing is selected when a grid row triggers it.
-            _gridSelectCommand = new DelegateCommand(ScanSelectedStoreLocationCommand);
+            // Like the scan command, this needs a selected row.
+            _gridSelectCommand = new DelegateCommand(ScanSelectedStoreLocationCommand, CanScanSelectedStoreLocation);
             scanfilter = new StoreLocationLookupFilterDTO();
             _cancelCommand = new DelegateCommand(Cancel);
             // This request is created here but never raised in this class.
@@ -249,6 +248,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             // The scan command's enabled state depends on the selection, so it has to be
             // re-queried whenever the selection changes.
             this._scanStoreLocationCommand.RaiseCanExecuteChanged();
+            this._gridSelectCommand.RaiseCanExecuteChanged();
         }
 
         #endregion

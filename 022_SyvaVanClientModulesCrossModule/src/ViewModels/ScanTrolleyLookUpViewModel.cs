@@ -46,9 +46,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             this._scanTrolleyCommand = new DelegateCommand(this.ScanSelectedTrolleyCommand, this.CanScanSelectedTrolley);
             this._locateRecordCommand = new DelegateCommand(this.LocateRecCommand, this.CanLocateRecord);
-            // Selecting from the grid uses the same handler without a can-execute check, so the
-            // guard inside that handler decides.
-            this._gridSelectCommand = new DelegateCommand(this.ScanSelectedTrolleyCommand);
+            // Selecting from the grid uses the same handler and can-execute check.
+            this._gridSelectCommand = new DelegateCommand(this.ScanSelectedTrolleyCommand, this.CanScanSelectedTrolley);
             this.scanfilter = new TrolleyFilterDTO();
             this._cancelCommand = new DelegateCommand(this.Cancel);
 
@@ -309,6 +308,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             base.OnSelectedResultChanged();
             this._scanTrolleyCommand.RaiseCanExecuteChanged();
+            this._gridSelectCommand.RaiseCanExecuteChanged();
         }
 
 
