@@ -361,9 +361,10 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             EventAggregator.GetEvent<CompositePresentationEvent<ScanPackLookUpResultDTO>>().Unsubscribe(SetSelectedScannedCode);
             if (result != null)
             {
-                // Setting ScannedCode can already trigger a scan through auto-enter, so the
-                // explicit scan after it may send a second request for the same code.
-                ScannedCode = result.UniqueCode;
+                // The modifier is applied without its auto-enter, so only the DoScan below sends a
+                // request.
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 

@@ -742,9 +742,9 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
         private void SetWasherNotes(IList<ForeignKeyItem> list)
         {
-            // The field is assigned directly and raises no change. The callback above raises it
-            // only when a note is added.
-            _washerNotes = new ObservableCollection<ForeignKeyItem>(list);
+            // The property is set so the change is raised here; the callback below raises it
+            // again when a note is added.
+            WasherNotes = new ObservableCollection<ForeignKeyItem>(list);
             if (IsEditing)
             {
                 // In edit mode the note already assigned to the load is added to the lookup if it

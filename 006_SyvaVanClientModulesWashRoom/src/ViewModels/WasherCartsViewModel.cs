@@ -121,7 +121,9 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 response =>
                 {
                     WasherCarts = new ObservableCollection<WasherCartHeaderDTO>(response.Entities);
-                    RefreshTimerStart();
+                    // A reply that arrives after the board was hidden leaves the timer stopped.
+                    if (IsActive)
+                        RefreshTimerStart();
                 });
         }
 

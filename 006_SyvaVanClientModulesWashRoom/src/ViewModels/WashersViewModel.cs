@@ -263,7 +263,9 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                     // The whole collection is replaced, which raises one property change instead
                     // of per-item updates.
                     this.Washers = new ObservableCollection<WasherHeaderDTO>(response.Entities);
-                    this.RefreshTimerStart();
+                    // A reply that arrives after the board was hidden leaves the timer stopped.
+                    if (this.IsActive)
+                        this.RefreshTimerStart();
                 });
         }
 

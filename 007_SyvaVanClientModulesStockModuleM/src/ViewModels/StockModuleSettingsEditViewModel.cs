@@ -695,8 +695,8 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.ViewModels
         /// </summary>
         public override void Save()
         {
-            // Update model
-
+            // Update model; nothing is saved until the settings reply has arrived.
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
             ValidateRequiredFields();
 

@@ -606,7 +606,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
             
             if(Model.MaxStockItems > 0)
             {
-                var stockItemCount = Items.Sum(x => x.QtyOfInstruments);
+                var stockItemCount = Items.Sum(x => x.QtyOfInstruments * x.Quantity);
                 if (stockItemCount + qtyOfInstruments > Model.MaxStockItems)
                     return true;
             }

@@ -201,7 +201,9 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
                 // The collection is replaced rather than updated in place, so bindings see a
                 // single property change.
                 Autoclaves = new ObservableCollection<AutoclaveHeaderDTO>(response.Entities);
-                RefreshTimerStart();
+                // A reply that arrives after the board was hidden leaves the timer stopped.
+                if (IsActive)
+                    RefreshTimerStart();
             });
         }
 

@@ -434,7 +434,9 @@ namespace SyvaVan.Client.Modules.Transport.ViewModels
                         // replaced rather than changed in place, so the selection is lost.
                         this.Schedules = new ObservableCollection<ViewScheduleHeaderDTO>(dtoResponse.Entities.OrderBy(x => x.StartStop.Time));
 
-                        RefreshTimerStart();
+                        // A reply that arrives after the view was hidden leaves the timer stopped.
+                        if (IsActive)
+                            RefreshTimerStart();
 
                         callback(dtoResponse);
                     });

@@ -395,7 +395,8 @@ namespace SyvaVan.Client.Modules.TheatreManagement.ViewModels
             // The edited values are copied into the model's settings before the base save runs,
             // because DispatchSaveRequest decides whether to send anything by reading the
             // IsChanged flags that UpdateBaseModel sets. Reversing these two calls would make
-            // every save look unchanged.
+            // every save look unchanged. Nothing is saved until the settings reply has arrived.
+            if (Setting == null) return;
             Setting.UpdateBaseModel();
             base.Save();
         }

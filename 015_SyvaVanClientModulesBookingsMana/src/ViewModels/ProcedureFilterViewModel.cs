@@ -235,6 +235,11 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         /// </summary>
         private void ShowChapter()
         {
+            // Until the list has arrived (and never in the loan-kit view) no dialog is shown.
+            if (_chapterList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Chapter;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
             foreach (LookupHeaderDTO item in _chapterList)
@@ -282,6 +287,10 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         /// </summary>
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
             foreach (LookupHeaderDTO item in _specialityList)
@@ -364,9 +373,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             if (!_isLoanKitView)
             {
                 // In the loan-kit view these lists are never loaded, so _chapterList and
-                // _specialityList stay null and ShowChapter or ShowSpeciality would throw on the
-                // foreach. The chapter and speciality selectors must stay hidden while
-                // IsLoanKitView is true.
+                // _specialityList stay null and ShowChapter or ShowSpeciality open no dialog.
                 _dataService.GetBookingProcedureChapterList(list => _chapterList = new List<LookupHeaderDTO>(list.OrderBy(x => x.Description)), false);
                 _dataService.GetBookingProcedureSpecialityList(list => _specialityList = new List<LookupHeaderDTO>(list.OrderBy(x => x.Description)), false);
             }

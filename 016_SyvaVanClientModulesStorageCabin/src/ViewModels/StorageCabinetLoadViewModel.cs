@@ -289,8 +289,11 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
 
             if (result != null)
             {
-                ScannedCode = result.UniqueCode;
+                // The modifier is applied without its auto-enter, so only the DoScan below
+                // dispatches, with the flag set.
                 _isLookupCode = true;
+                _scannedCode = AuthorizationService.ScanValueApplyModifier(result.UniqueCode).Code;
+                RaisePropertyChanged(() => ScannedCode);
                 DoScan.Execute(null);
             }
 

@@ -190,7 +190,9 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
                 // The list is replaced, not changed in place, so the setter raises a change and
                 // bindings pick up the new rows.
                 StorageCabinets = new ObservableCollection<StorageCabinetHeaderDTO>(response.Entities);
-                RefreshTimerStart();
+                // A reply that arrives after the board was hidden leaves the timer stopped.
+                if (IsActive)
+                    RefreshTimerStart();
             });
         }
 

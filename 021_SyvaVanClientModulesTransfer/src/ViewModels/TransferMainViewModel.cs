@@ -1045,7 +1045,10 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                         // text is not a Guid, the choice is ignored.
                         if (Guid.TryParse(confirmation.Content.ToString(), out selectedId))
                         {
-                            ScannedCode = response.Entities.FirstOrDefault(x => x.Id == selectedId).UniqueCode;
+                            // The code goes through the modifier without its auto-enter, so only
+                            // the call below sends the trolley request.
+                            _scannedCode = AuthorizationService.ScanValueApplyModifier(response.Entities.FirstOrDefault(x => x.Id == selectedId).UniqueCode).Code;
+                            RaisePropertyChanged(() => ScannedCode);
                             DispatchGetTrolleyRequest();
                         }
                     }

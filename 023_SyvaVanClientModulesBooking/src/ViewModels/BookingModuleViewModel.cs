@@ -788,7 +788,9 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
                     {
                         callback(response);
                         _backgroundSearch = false;
-                        RefreshTimerStart();
+                        // A reply that arrives after the board was hidden leaves the timer stopped.
+                        if (IsActive)
+                            RefreshTimerStart();
                     }
                 );
             }
