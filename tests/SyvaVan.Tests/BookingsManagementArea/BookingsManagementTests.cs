@@ -43,7 +43,7 @@ namespace SyvaVan.Tests.BookingsManagementArea
                 typeof(AvailabilityCheckManagementViewModel), typeof(AvailabilityCheckEditViewModel), typeof(BookingsManagementDataService), typeof(LookupsDataService),
                 typeof(ConsultantPreferenceDuplicateValidator), typeof(ConsultantPreferenceHospitalValidator), typeof(ConsultantPreferenceVariantValidator),
                 typeof(ConsultantReferenceValidator), typeof(ProcedureCodeValidator), typeof(ProcedureExtraDescriptionValidator),
-                typeof(ProcedureExtraSearchPackViewModel), typeof(ConsultantPreferencesSearchPackViewModel)
+                typeof(ProcedureExtraSearchPackViewModel), typeof(ConsultantPreferencesSearchPackViewModel), typeof(ProcedureFilterViewModel)
             }, "MainRegion", "PopupRegion");
             // The lists the screens pick from: none.
             StandInServer.SetAnswer<GetAllConsultantRequest>(new ConsultantListResponse { Entities = new List<ConsultantListDTO>() });
@@ -77,6 +77,21 @@ namespace SyvaVan.Tests.BookingsManagementArea
         private T Open<T>(string viewName, string query = "", object data = null)
         {
             return _kit.Open<T>("PopupRegion", viewName, data, query);
+        }
+
+        [Fact]
+        public void TheProcedureFiltersPickersOpenNothingWhileTheirListsHaveNotArrived()
+        {
+            StandInServer.SetAnswer<GetBookingProcedureChapterListRequest>(Agatha.Common.ExceptionType.Business, new Agatha.Common.ExceptionInfo { Message = "lost", Type = "X" });
+            StandInServer.SetAnswer<GetBookingProcedureSpecialityListRequest>(Agatha.Common.ExceptionType.Business, new Agatha.Common.ExceptionInfo { Message = "lost", Type = "X" });
+            var filter = (ProcedureFilterViewModel)Open<IProcedureFilterViewModel>("ProcedureFilterView", data: new ProcedureFilterDTO());
+            var shown = 0;
+            filter.SelectedItemRequest.Raised += (sender, args) => shown++;
+
+            filter.SelectChapterCommand.Execute(null);
+            filter.SelectSpecialityCommand.Execute(null);
+
+            Assert.Equal(0, shown);
         }
 
         [Fact]

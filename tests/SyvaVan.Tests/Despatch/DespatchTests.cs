@@ -365,6 +365,19 @@ namespace SyvaVan.Tests.DespatchJobs
         }
 
         [Fact]
+        public void SavingThePrintSettingsBeforeTheirReplyHasArrivedSavesNothing()
+        {
+            StandInServer.SetAnswer<GetSiteSettingsUpdateRequest>(Agatha.Common.ExceptionType.Business, new Agatha.Common.ExceptionInfo { Message = "lost", Type = "X" });
+            var settings = (DespatchPrintSettingsEditViewModel)Open<IDespatchPrintSettingsEditViewModel>("DespatchPrintSettingsEditView");
+
+            settings.SaveCommand.Execute(null);
+
+            Assert.Null(settings.Setting);
+            Assert.Empty(_scans);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<SaveSiteSettingsUpdateRequest>());
+        }
+
+        [Fact]
         public void SavingThePrintSettingsLeavesTheIgnoreTransferPointTabsSettingAsStored()
         {
             var split = new SettingDTO { TextValue = "TransferPoint", SettingDefinition = new SettingDefinitionDTO { ReferenceCode = SettingEnum.ReferenceSplit } };

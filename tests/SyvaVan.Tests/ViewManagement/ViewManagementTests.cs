@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.InventoryManagement.Services;
@@ -164,6 +166,28 @@ namespace SyvaVan.Tests.ViewManagement
             Assert.Equal("Washer Already Locked", notice.Title);
             Assert.Equal("Locked by WS2", notice.Content);
             Assert.Empty(ScreenKit.Sent<GetWasherLoadRequest>());
+        }
+
+        /// <summary>
+        /// The screen is not shown (see above); its instrument limit counts every pack of each row
+        /// already added.
+        /// </summary>
+        [Fact]
+        public void TheInstrumentLimitOfAChamberCountsEveryPackOfItsRows()
+        {
+            var screen = (ActiveChambersAddItemViewModel)_kit.Parts.Get<IActiveChambersAddItemViewModel>();
+            var items = new ObservableCollection<ItemViewModel>
+            {
+                new ItemViewModel(new PackTrackingWasherDTO { Quantity = 3, QtyOfInstruments = 5 }, false, true),
+                new ItemViewModel(new PackTrackingWasherDTO { Quantity = 3, QtyOfInstruments = 5 }, false, true)
+            };
+            typeof(ActiveChambersAddItemViewModel).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, items);
+            var isOverMaximumLoad = typeof(ActiveChambersAddItemViewModel).GetMethod("IsOverMaximumLoad", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            screen.Model = new WasherLoadDTO { MaxStockItems = 34 };
+            Assert.True((bool)isOverMaximumLoad.Invoke(screen, new object[] { 1, 5L }));
+            screen.Model = new WasherLoadDTO { MaxStockItems = 35 };
+            Assert.False((bool)isOverMaximumLoad.Invoke(screen, new object[] { 1, 5L }));
         }
 
         [Fact]
