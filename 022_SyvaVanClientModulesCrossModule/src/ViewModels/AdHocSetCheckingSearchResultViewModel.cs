@@ -58,9 +58,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
     {
       this._locateRecordCommand = new DelegateCommand(this.LocateRecCommand, this.CanLocateRecord);
       this._adHocSetCheckCommand = new DelegateCommand(this.OnAdHocSetCheckCommand, this.CanAdHocSetCheck);
-      // Grid selection always runs the check command without a can-execute guard; the handler
-      // itself still throws if nothing is selected.
-      this._gridSelectCommand = new DelegateCommand(this.OnAdHocSetCheckCommand);
+      // Grid selection runs the check command and needs a selected row, as that command does.
+      this._gridSelectCommand = new DelegateCommand(this.OnAdHocSetCheckCommand, this.CanAdHocSetCheck);
     }
 
     /// <summary>Gets the title of the view.</summary>
@@ -141,6 +140,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
           this.Filter.ExcludeNvalneNixable = value;
           this.RaisePropertyChanged(() => this.ExcludeNvalneNixable);
           this._locateRecordCommand.RaiseCanExecuteChanged();
+          this._resetSearchToFirstPage = true;
         }
       }
     }
@@ -164,6 +164,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
           this.Filter.SearchAllSites = value;
           this.RaisePropertyChanged(() => this.SearchAllSites);
           this._locateRecordCommand.RaiseCanExecuteChanged();
+          this._resetSearchToFirstPage = true;
         }
       }
     }
@@ -248,7 +249,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         // opened directly, as if it had been double-clicked.
         this.RaiseNotificationRequest("Search", string.Format("The search of '{0}' could not find any items at the correct position", this.Filter.QuickFind));
       }
-      else if (this.Results.Count == 1)
+      else if (this.Results.Count == 1 && this.Filter.PageNumber <= 1)
       {
         this.SelectedResult = this.Results.First();
         this.OnAdHocSetCheckCommand();
@@ -303,6 +304,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
     {
       base.OnSelectedResultChanged();
       this._adHocSetCheckCommand.RaiseCanExecuteChanged();
+      this._gridSelectCommand.RaiseCanExecuteChanged();
     }
   }
 }

@@ -239,7 +239,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             }
             else
             {
-                if( Results.Count == 1 )
+                if( Results.Count == 1 && Filter.PageNumber <= 1 )
                 {
                     SelectedResult = Results.First();
                     OnMissingItemCommand();

@@ -159,7 +159,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 // An exact single match is selected and goes straight to editing; with two or more
                 // the user picks one.
-                if (Results.Count == 1)
+                if (Results.Count == 1 && Filter.PageNumber <= 1)
                 {
                     SelectedResult = Results.First();
                     EditComment();

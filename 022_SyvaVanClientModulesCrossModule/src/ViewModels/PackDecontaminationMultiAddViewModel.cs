@@ -607,6 +607,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         private void ShowContaminationType()
         {
             List<SelectedItemViewModel> lookups = new List<SelectedItemViewModel>();
+            if (_contaminationTypes == null) return;
             lookups.AddRange(
                 _contaminationTypes.Select(x =>
                 {

@@ -184,13 +184,14 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         }
 
         /// <summary>
-        /// Assumes ExtraProcessActions has been populated; a null collection throws in the foreach.
+        /// Shows no dialog until ExtraProcessActions has been populated.
         /// </summary>
         private void ShowExtraProcess()
         {
             _selectedItemEnum = MultiSelectEnum.ExtraProcess;
             var docsFrom = new List<SelectedItemViewModel>();
 
+            if (_extraProcessActions == null) return;
             foreach (LookupHeaderDTO extraProcessActions in _extraProcessActions)
             {
                 docsFrom.Add(new SelectedItemViewModel(extraProcessActions));

@@ -154,7 +154,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 // A single match is selected and returned at once, which closes this screen
                 // without the user clicking it.
-                if (Results.Count == 1)
+                if (Results.Count == 1 && Filter.PageNumber <= 1)
                 {
                     SelectedResult = Results.First();
                     SelectHeader();

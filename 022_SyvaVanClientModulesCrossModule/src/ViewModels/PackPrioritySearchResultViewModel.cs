@@ -281,7 +281,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             }
             else
             {
-                if (Results.Count == 1)
+                if (Results.Count == 1 && Filter.PageNumber <= 1)
                 {
                     SelectedResult = Results.First();
                     // A single match skips manual selection and runs the priority action at once.

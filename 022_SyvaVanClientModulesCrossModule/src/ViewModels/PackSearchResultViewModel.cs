@@ -140,7 +140,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             {
                 RaiseNotificationRequest("Search", string.Format("The search of '{0}' could not find any items at the correct position", Filter.QuickFind));
             }
-            else if (Results.Count == 1)
+            else if (Results.Count == 1 && Filter.PageNumber <= 1)
             {
                 SelectedResult = Results.First();
                 SelectPack();

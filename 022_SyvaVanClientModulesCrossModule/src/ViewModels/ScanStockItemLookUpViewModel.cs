@@ -150,6 +150,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 {
                     Filter.IncludeUnavailableStock = value;
                     RaisePropertyChanged(() => IncludeUnavailableStock);
+                    _resetSearchToFirstPage = true;
                 }
             }
         }

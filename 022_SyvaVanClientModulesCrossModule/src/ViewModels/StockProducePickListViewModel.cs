@@ -404,7 +404,9 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             base.EventAggregator.GetEvent<CompositePresentationEvent<StockItemLookupDTO>>().Unsubscribe(this.StockItemSelectedFromLookup);
             if (dto != null)
             {
-                this.ScannedCode = dto.UniqueCode;
+                // The modifier is applied without its auto-enter, so only the Execute below scans.
+                _scannedCode = this.AuthorizationService.ScanValueApplyModifier(dto.UniqueCode).Code;
+                base.RaisePropertyChanged(() => this.ScannedCode);
                 this.StockItemScanCommand.Execute(null);
             }
         }

@@ -42,9 +42,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         {
             _selectTrolleyCommand = new DelegateCommand(SelectTrolley, CanSelectTrolley);
             _locateRecordCommand = new DelegateCommand(LocateRecCommand, CanLocateRecord);
-            // Has no can-execute check, so a grid activation with nothing selected still reaches
-            // SelectTrolley and its guard throws.
-            _gridSelectCommand = new DelegateCommand(SelectTrolley);
+            // Like the select command, this needs a selected row.
+            _gridSelectCommand = new DelegateCommand(SelectTrolley, CanSelectTrolley);
             scanfilter = new TrolleyFilterDTO();
             _cancelCommand = new DelegateCommand(Cancel);
             ScannedCodeValidated = new InteractionRequest<Notification>();
@@ -287,6 +286,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             base.OnSelectedResultChanged();
 
             _selectTrolleyCommand.RaiseCanExecuteChanged();
+            _gridSelectCommand.RaiseCanExecuteChanged();
         }
 
         protected override void CreateDefaultFilter(Action<TrolleyFilterDTO> callback)

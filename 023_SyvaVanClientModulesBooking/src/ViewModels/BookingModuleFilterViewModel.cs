@@ -289,8 +289,8 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
         {
             base.InitViewData();
 
-            // These lookups are asynchronous. The selection commands enumerate the resulting
-            // lists, which stay null until each response arrives.
+            // These lookups are asynchronous. The resulting lists stay null until each response
+            // arrives, and until then their selection commands show no dialog.
             DataService.DispatchRequest<GetAllConsultantForHospitalRequest, ConsultantListResponse>(
                 new GetAllConsultantForHospitalRequest { HospitalId = AuthorizationService.WorkstationHospitalId },
                 response =>
@@ -631,6 +631,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             _selectedItemEnum = MultiSelectEnum.ProcedureCodes;
             var content = new List<SelectedItemViewModel>();
 
+            if (_procedureCodes == null) return;
             foreach (var code in _procedureCodes)
             {
                 content.Add(new SelectedItemViewModel(code.CodeAndDescription, code.Id, true));
@@ -673,6 +674,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             _selectedItemEnum = MultiSelectEnum.Hospital;
             var content = new List<SelectedItemViewModel>();
 
+            if (_hospitals == null) return;
             foreach (var hospital in _hospitals)
             {
                 content.Add(new SelectedItemViewModel(hospital.Description, hospital.Id, true));
@@ -743,6 +745,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             _selectedItemEnum = MultiSelectEnum.SiteLocation;
             var content = new List<SelectedItemViewModel>();
 
+            if (_siteLocations == null) return;
             foreach (var site in _siteLocations)
             {
                 content.Add(new SelectedItemViewModel(site));
@@ -783,6 +786,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             _selectedItemEnum = MultiSelectEnum.Consultant;
             var content = new List<SelectedItemViewModel>();
 
+            if (_consultants == null) return;
             foreach (var consultant in _consultants)
             {
                 content.Add(new SelectedItemViewModel(consultant.DisplayName, consultant.Id, true));

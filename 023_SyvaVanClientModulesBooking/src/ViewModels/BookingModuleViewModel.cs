@@ -39,7 +39,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             _quickFindFilterCommand = new DelegateCommand(QuickFilter);
             _clearQuickFindFilterCommand = new DelegateCommand(ClearQuickFilter);
             _viewCommand = new DelegateCommand(ViewItem, CanViewItem);
-            _doubleClickCommand = new DelegateCommand(ViewItem);
+            _doubleClickCommand = new DelegateCommand(ViewItem, CanViewItem);
             _refreshCommand = new DelegateCommand(RefreshView);
             _resyncBookingCommand = new DelegateCommand(ResyncBooking, CanResyncBooking);
             _sessionStartCommand = new DelegateCommand(SessionStart);
@@ -956,6 +956,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
         {
             base.OnSelectedResultChanged();
             _viewCommand.RaiseCanExecuteChanged();
+            _doubleClickCommand.RaiseCanExecuteChanged();
             _resyncBookingCommand.RaiseCanExecuteChanged();
             _viewConsultantPreferenceCommand.RaiseCanExecuteChanged();
 

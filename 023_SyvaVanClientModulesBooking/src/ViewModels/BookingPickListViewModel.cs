@@ -134,12 +134,13 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
 
         /// <summary>
         /// Builds a selection list of every loaded hospital and pre-ticks those already in the
-        /// filter. It relies on the hospital list having arrived from the request started in
-        /// OnNavigatedToView.
+        /// filter. No dialog is shown until the hospital list has arrived from the request
+        /// started in OnNavigatedToView.
         /// </summary>
         private void ShowHospitalSelection()
         {
             var hospitalItemViewModels = new List<SelectedItemViewModel>();
+            if (_hospitals == null) return;
             foreach (var hospital in _hospitals)
             {
                 hospitalItemViewModels.Add(new SelectedItemViewModel(hospital.Description,
