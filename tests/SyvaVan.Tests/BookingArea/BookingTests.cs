@@ -132,6 +132,17 @@ namespace SyvaVan.Tests.BookingArea
             Assert.Empty(_kit.Parts.ViewsIn("PopupRegion"));
         }
 
+        [Fact]
+        public void ADoubleClickOnTheGridWithNoBookingChosenDoesNothing()
+        {
+            var booking = new BookingHeaderDTO { Id = Guid.NewGuid() };
+            var bookings = OpenBookings(booking);
+            Assert.False(bookings.DoubleClickCommand.CanExecute(null));
+
+            bookings.SelectedResult = booking;
+            Assert.True(bookings.DoubleClickCommand.CanExecute(null));
+        }
+
         /// <summary>
         /// The workstation assigned a hospital in the assign popup (whose save, behind its operator
         /// scan, sets the workstation's hospital and hands the workstation back): the grid is
