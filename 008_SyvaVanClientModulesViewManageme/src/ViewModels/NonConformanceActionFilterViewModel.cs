@@ -695,11 +695,16 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
         private void ShowModule()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_moduleList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Module;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             // _moduleList is filled only when the GetAllLicensedModules callback runs in
-            // InitViewData. If that callback has not run yet, the list is null and this loop
-            // throws.
+            // InitViewData. If that callback has not run yet, the list is null and no dialog is
+            // opened.
             foreach (ForeignKeyItem item in _moduleList)
             {
                 content.Add(new SelectedItemViewModel(item));
@@ -748,10 +753,14 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
         private void ShowTheatre()
         {
+            if (_theatreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Theatre;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
-            // _theatreList is assigned only in the GetAllTheatres callback, and this loop depends
-            // on that callback having run first.
+            // _theatreList is assigned only in the GetAllTheatres callback, and no dialog is opened
+            // until that callback has run.
             foreach (ForeignKeyItem item in _theatreList)
             {
                 content.Add(new SelectedItemViewModel(item));
@@ -789,14 +798,18 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
         private void ShowPatientImpact()
         {
+            if (_patientImpacts == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.PatientImpact;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             // A synthetic row with Guid.Empty is put at the top, so "no patient impact" can be
             // chosen alongside real impacts. Its id goes into PatientImpactIds exactly like a real
             // id would.
             content.Add(new SelectedItemViewModel(new ForeignKeyItem { Id = Guid.Empty, Description = "No Patient Impact", IsActive = true }));
-            // _patientImpacts is assigned only in the GetPatientImpacts callback, so that callback
-            // must have run before the pop-up is opened.
+            // _patientImpacts is assigned only in the GetPatientImpacts callback, so the pop-up is
+            // opened only once that callback has run.
             foreach (LookupHeaderDTO item in _patientImpacts)
             {
                 content.Add(new SelectedItemViewModel(item));
@@ -834,6 +847,10 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
         private void ShowAccountableOperator()
         {
+            if (_accountableOperatorList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.AccountableOperator;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             // Guid.Empty stands for "no accountable operator" and is stored in
@@ -878,6 +895,10 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
         private void ShowActionStatus()
         {
+            if (_actionStatusList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ActionStatus;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             // Guid.Empty stands for "no action status set" and is kept in ActionStatusIds together
@@ -922,6 +943,10 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 
         private void ShowDefaultTransferPoint()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.DefaultTransferPoint;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             // _transferPointList is assigned only in the GetAllTransferPoints callback.

@@ -279,13 +279,16 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
 
         private void ShowChapter()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_chapterList == null)
+            {
+                return;
+            }
             //Multiselect
             _selectedItemEnum = MultiSelectEnum.Chapter;
 
             List<SelectedItemViewModel> items = new List<SelectedItemViewModel>();
 
-            // Assumes the chapter list has already arrived from InitViewData; if the lookup
-            // callback has not run yet, _chapterList is still null and this loop throws.
             foreach (var h in _chapterList)
             {
                 items.Add(new SelectedItemViewModel(h));
@@ -327,6 +330,10 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         }
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             //Multiselect
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
@@ -366,6 +373,10 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
 
         private void ShowProcedure()
         {
+            if (_procedureList == null)
+            {
+                return;
+            }
             //Multiselect
 
             _selectedItemEnum = MultiSelectEnum.Procedure;
@@ -410,6 +421,10 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
 
         private void ShowHospital()
         {
+            if (_hospitalList == null)
+            {
+                return;
+            }
             //Multiselect
 
             _selectedItemEnum = MultiSelectEnum.Hospital;
@@ -479,7 +494,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
         /// <summary>
         /// Each list is loaded by callback and sorted for display: chapters, specialities and
         /// hospitals by Description, procedures by Code. The Show methods read these fields, so
-        /// they must not run before the matching callback has filled them.
+        /// they open no dialog before the matching callback has filled them.
         /// </summary>
         protected override void InitViewData()
         {

@@ -482,14 +482,19 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 
             if (IsShowInactive)
             {
                 // _transferPointList is filled by an asynchronous lookup in InitViewData. This
-                // command has no can-execute guard, unlike the operator command, and relies on the
-                // list having arrived.
+                // command has no can-execute guard, unlike the operator command, but it opens no
+                // dialog until the list has arrived.
                 foreach (var transferPoint in _transferPointList)
                 {
                     list.Add(new SelectedItemViewModel(transferPoint));
@@ -545,6 +550,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 
@@ -594,6 +603,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowAutoclave()
         {
+            if (_autoclaveList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Autoclave;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 
@@ -647,6 +660,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 
@@ -754,6 +771,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 

@@ -530,6 +530,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         //Autoclave Select
         void ShowAutoclave()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_autoclaveList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Autoclave;
             List<SelectedItemViewModel> itemSource = new List<SelectedItemViewModel>();
             // With inactive items shown, every autoclave is listed.
@@ -587,6 +592,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         //Extra Process Select
         void ShowExtraProcess()
         {
+            if (_extraProcessList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ExtraProcess;
             List<SelectedItemViewModel> itemSource = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -689,6 +698,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         //Processing Site Select
         void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> itemSource = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -929,7 +942,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // The lookup lists arrive asynchronously and stay null until their callbacks run. The
-            // Show methods iterate them, so they depend on the fetch having completed first.
+            // Show methods iterate them, so they open no dialog until the fetch has completed.
             _dataService.GetAllAutoclaveList((list) => 
             {
                 _autoclaveList = new List<AutoclaveHeaderDTO>(list.OrderBy(x => x.Name));

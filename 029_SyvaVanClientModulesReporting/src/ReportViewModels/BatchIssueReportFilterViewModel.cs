@@ -328,11 +328,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region ProcessingSite
 
         /// <summary>
-        /// The processing site list is used directly here, so this needs the lookup callback to
-        /// have run first.
+        /// The processing site list is used directly here, so no dialog opens until the lookup
+        /// callback has run.
         /// </summary>
         private void ShowProcessingSite()
         {
+            // The list arrives asynchronously from InitViewData; until then no dialog is opened.
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -499,8 +504,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }, true);
 
             // Only the operator command has a can-execute check, so the command is refreshed here
-            // once its list arrives. The processing site command has no such check, so its list
-            // must be loaded before it is used.
+            // once its list arrives. The processing site command has no such check, but it opens no
+            // dialog until its list is loaded.
             _dataService.GetAllOperatorsFromTable(OperatorLookupTypeEnum.Filling, list =>
             {
                 _operatorList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));

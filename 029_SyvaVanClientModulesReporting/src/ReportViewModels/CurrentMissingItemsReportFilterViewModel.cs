@@ -477,6 +477,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -545,6 +550,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -604,6 +613,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -663,6 +676,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -768,8 +785,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
             #region Get Multi Select Selections
 
-            // Every lookup includes inactive records. The Show methods loop over these lists with
-            // no null check.
+            // Every lookup includes inactive records. The Show methods open no dialog until their
+            // list has arrived.
             _dataService.GetAllTransferPoints((list) =>
             {
                 _transferPointList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));

@@ -235,6 +235,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             this._selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> result = new List<SelectedItemViewModel>();
@@ -294,12 +299,15 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowPosition()
         {
+            if (_positionList == null)
+            {
+                return;
+            }
             this._selectedItemEnum = MultiSelectEnum.Position;
 
             List<SelectedItemViewModel> result = new List<SelectedItemViewModel>();
 
-            // First throws if the position list has no entry for the current area, and the list
-            // must have been loaded by InitViewData before this runs.
+            // First throws if the position list has no entry for the current area.
             foreach (var item in _positionList.First(x => x.Area == Filter.ProcessingArea).Statuses)
             {
                 // Each row carries the first status of its group as the name; the selection is
@@ -354,8 +362,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.InitViewData();
 
-            // Both lookups load asynchronously; the popups read these lists, so they work only
-            // once the callbacks have run.
+            // Both lookups load asynchronously; the popups read these lists, so they open only once
+            // the callbacks have run.
             _dataService.GetAllProcessingSiteLocations(list => 
             {
                 this._processingSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));

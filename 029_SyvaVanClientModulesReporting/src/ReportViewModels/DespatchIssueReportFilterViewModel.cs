@@ -967,6 +967,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -1043,6 +1048,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -1110,6 +1119,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowBudgetHolder()
         {
+            if (_budgetHolderList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.BudgetHolder;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -1178,6 +1191,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowLevel1()
         {
+            if (_level1List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level1;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -1246,6 +1263,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowLevel2()
         {
+            if (_level2List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level2;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -1315,6 +1336,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -1458,6 +1483,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -1527,6 +1556,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -1596,6 +1629,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowCostCentre()
         {
+            if (_costCentreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.CostCentre;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -1724,6 +1761,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowItemSize()
         {
+            if (_itemSizeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemSize;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -2014,8 +2055,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 _operatorList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
                 // The operator picker is disabled until this list arrives. Every other picker has
-                // no such guard and enumerates its list directly, so those lists must be loaded
-                // before a picker opens.
+                // no such guard and opens no dialog until its list has loaded.
                 _selectOperatorCommand.RaiseCanExecuteChanged();
             }, true);
 

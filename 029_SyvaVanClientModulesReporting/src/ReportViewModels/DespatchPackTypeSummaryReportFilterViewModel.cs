@@ -283,10 +283,15 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// Inactive item types are hidden unless IsShowInactive is set, but an inactive type that
         /// is already selected is still listed so it can be seen and deselected. Entries already in
-        /// the filter are pre-ticked. This needs _itemTypeList to be loaded by InitViewData first.
+        /// the filter are pre-ticked. No dialog opens until InitViewData has loaded _itemTypeList.
         /// </summary>
         private void ShowItemType()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             var selectList = new List<SelectedItemViewModel>();
 
@@ -345,6 +350,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             var selectList = new List<SelectedItemViewModel>();
 
@@ -399,6 +408,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             var selectList = new List<SelectedItemViewModel>();
 
@@ -471,9 +484,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             
-            // The lookup lists are filled through callbacks, so a selection dialog opened before
-            // its callback runs would find a null list. Processing sites and transfer points are
-            // sorted by description for display, and item types keep the service order.
+            // The lookup lists are filled through callbacks, so no selection dialog opens before
+            // its callback runs. Processing sites and transfer points are sorted by description for
+            // display, and item types keep the service order.
             _dataService.GetAllCombinedPackItemTypes(list => _itemTypeList = new List<LookupHeaderDTO>(list), true);
 
             _dataService.GetAllProcessingSiteLocations(list => _processingSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description)), true);

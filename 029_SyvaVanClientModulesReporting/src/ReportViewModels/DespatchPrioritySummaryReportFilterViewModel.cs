@@ -572,6 +572,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             var response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -622,6 +627,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             var response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -667,6 +676,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowBudgetHolder()
         {
+            if (_budgetHolderList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.BudgetHolder;
             var response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -712,6 +725,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel1()
         {
+            if (_level1List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level1;
             var response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -757,6 +774,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel2()
         {
+            if (_level2List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level2;
             var response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -802,6 +823,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             var response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -901,6 +926,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             var response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -946,6 +975,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
             var response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -991,6 +1024,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCostCentre()
         {
+            if (_costCentreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.CostCentre;
             var response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -1121,8 +1158,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// Lookups load asynchronously. Each _...List field stays null until its callback runs, and
-        /// every Show method except operator enumerates its list without a null check. The times
-        /// are converted back from the filter's TimeSpan so the time pickers show them.
+        /// every Show method except operator opens no dialog until then. The times are converted
+        /// back from the filter's TimeSpan so the time pickers show them.
         /// </summary>
         protected override void InitViewData()
         {

@@ -411,11 +411,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// Builds the transfer point choices and ticks those already in the filter. When inactive
         /// items are hidden, an inactive item is still listed if it is already selected, so
-        /// confirming does not drop it silently. The lookup list must be loaded by InitViewData
-        /// before this runs, or the foreach throws.
+        /// confirming does not drop it silently. No dialog opens until InitViewData has loaded the
+        /// lookup list.
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -469,6 +474,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowBudgetHolder()
         {
+            if (_budgetHolderList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.BudgetHolder;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -514,6 +523,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowLevel1()
         {
+            if (_level1List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level1;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -559,6 +572,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowLevel2()
         {
+            if (_level2List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level2;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -604,6 +621,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -649,6 +670,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 
@@ -694,6 +719,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowCostCentre()
         {
+            if (_costCentreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.CostCentre;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 

@@ -345,13 +345,18 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             this._selectedItemEnum = MultiSelectEnum.TransferPoint;
             var selectedItems = new List<SelectedItemViewModel>();
 
             if (this.IsShowInactive)
             {
-                // Both lookup lists are filled asynchronously in InitViewData, so this loop
-                // depends on that callback having run first.
+                // Both lookup lists are filled asynchronously in InitViewData, so no dialog opens
+                // until that callback has run.
                 foreach (var item in _transferPointList)
                 {
                     selectedItems.Add(new SelectedItemViewModel(item));
@@ -403,6 +408,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             this._selectedItemEnum = MultiSelectEnum.ProcessingSite;
             var selectedItems = new List<SelectedItemViewModel>();
 

@@ -768,6 +768,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             var items = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -825,6 +830,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             var items = new List<SelectedItemViewModel>();
@@ -878,6 +887,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowBudgetHolder()
         {
+            if (_budgetHolderList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.BudgetHolder;
 
             var items = new List<SelectedItemViewModel>();
@@ -931,6 +944,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel1()
         {
+            if (_level1List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level1;
 
             var items = new List<SelectedItemViewModel>();
@@ -984,6 +1001,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel2()
         {
+            if (_level2List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level2;
 
             var items = new List<SelectedItemViewModel>();
@@ -1037,6 +1058,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             var items = new List<SelectedItemViewModel>();
@@ -1155,6 +1180,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             var items = new List<SelectedItemViewModel>();
@@ -1208,6 +1237,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
 
             var items = new List<SelectedItemViewModel>();
@@ -1265,6 +1298,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCostCentre()
         {
+            if (_costCentreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.CostCentre;
 
             var items = new List<SelectedItemViewModel>();
@@ -1388,8 +1425,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // Each lookup arrives through a callback. Until a callback has run, its list field is
-            // null, and the matching Show method would throw when it walks that list. Only the
-            // operator command checks for this, through ShowOperatorEnabled.
+            // null, and the matching Show method opens no dialog. The operator command is also
+            // disabled until then, through ShowOperatorEnabled.
             _dataService.GetAllCombinedPackItemTypes(list => _itemTypeList = new List<LookupHeaderDTO>(list), true);
             _dataService.GetAllPackCategories(list => _categoryList = new List<LookupHeaderDTO>(list), true);
             _dataService.GetAllCostCentres(list => _costCentreList = new List<LookupHeaderDTO>(list), true);

@@ -334,6 +334,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -341,8 +346,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // already selected are always listed, so the user can still see and clear them.
             if (IsShowInactive)
             {
-                // _processingSiteList is filled by a callback in InitViewData, so this loop needs
-                // that lookup to have returned before the command runs.
+                // _processingSiteList is filled by a callback in InitViewData, so no dialog opens
+                // until that lookup has returned.
                 foreach (var item in _processingSiteList)
                     content.Add(new SelectedItemViewModel(item));
             }
@@ -386,6 +391,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -432,6 +441,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowPackType()
         {
+            if (_packTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.PackType;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();

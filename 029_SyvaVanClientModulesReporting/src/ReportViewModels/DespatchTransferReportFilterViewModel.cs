@@ -408,6 +408,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// Show methods follow the same rule for their own list and ids.
         /// </summary>
         void ShowSentTransferPoint() {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null) {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.SentTransferPoint;
             List<SelectedItemViewModel> selectedItems = new List<SelectedItemViewModel>();
             if (IsShowInactive) {
@@ -448,6 +452,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             get { return Filter.SentTransferPointIds != null && Filter.SentTransferPointIds.Count > 0; }
         }
         void ShowDestTransferPoint() {
+            if (_transferPointList == null) {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.DestTransferPoint;
             List<SelectedItemViewModel> selectedItems = new List<SelectedItemViewModel>();
             if (IsShowInactive) {
@@ -479,6 +486,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             get { return Filter.DestTransferPointIds != null && Filter.DestTransferPointIds.Count > 0; }
         }
         void ShowSpeciality() {
+            if (_specialityList == null) {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> selectedItems = new List<SelectedItemViewModel>();
             if (IsShowInactive) {
@@ -510,6 +520,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             get { return Filter.SpecialityIds != null && Filter.SpecialityIds.Count > 0; }
         }
         void ShowProcessingSite() {
+            if (_processingSiteList == null) {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> selectedItems = new List<SelectedItemViewModel>();
             if (IsShowInactive) {
@@ -579,6 +592,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             get { return Filter.OperatorIds != null && Filter.OperatorIds.Count > 0; }
         }
         void ShowItemType() {
+            if (_itemTypeList == null) {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             List<SelectedItemViewModel> selectedItems = new List<SelectedItemViewModel>();
             if (IsShowInactive) {
@@ -637,7 +653,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // The lookup loads fill the lists through callbacks. The other Show commands have no
-            // CanExecute guard, so they depend on these lists having loaded before they are used.
+            // CanExecute guard, but they open no dialog until these lists have loaded.
             _dataService.GetAllCombinedPackItemTypes(list => {
                 _itemTypeList = new List<LookupHeaderDTO>(list);
             }, true);

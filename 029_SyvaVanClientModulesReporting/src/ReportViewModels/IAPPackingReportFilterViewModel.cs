@@ -240,6 +240,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         // show the transfer point multi select dialog
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             // The dialog target has to be recorded before the dialog opens, because the response
             // handler switches on it.
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
@@ -304,6 +309,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         // show the speciality multi select dialog
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             List<SelectedItemViewModel> items = new List<SelectedItemViewModel>();
@@ -359,6 +368,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         // show the category multi select dialog
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
 
             List<SelectedItemViewModel> items = new List<SelectedItemViewModel>();
@@ -414,6 +427,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         // show the processing site multi select dialog
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> items = new List<SelectedItemViewModel>();
@@ -471,7 +488,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             // The operator list is loaded asynchronously. The command stays disabled until it
             // arrives, and the load callback raises CanExecuteChanged to enable it. The other
-            // lists have no such guard, so their Show methods assume loading has finished.
+            // lists have no such guard, but their Show methods open no dialog until loading has
+            // finished.
             return _operatorList != null;
         }
 
@@ -534,6 +552,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         // show the item type multi select display
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             List<SelectedItemViewModel> items = new List<SelectedItemViewModel>();

@@ -417,6 +417,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             var content = new List<SelectedItemViewModel>();
@@ -477,6 +482,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             var content = new List<SelectedItemViewModel>();
@@ -529,6 +538,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
 
             var content = new List<SelectedItemViewModel>();
@@ -581,6 +594,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             var content = new List<SelectedItemViewModel>();
@@ -694,6 +711,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             var content = new List<SelectedItemViewModel>();
@@ -749,9 +770,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region Methods
 
         /// <summary>
-        /// The lookup lists load through callbacks, and each Show method walks its list with no
-        /// null check. Opening a picker before its callback has run would throw, except for
-        /// operators, whose command is enabled only once _operatorList is set.
+        /// The lookup lists load through callbacks. A picker opened before its callback has run
+        /// opens no dialog, and the operator command is enabled only once _operatorList is set.
         /// </summary>
         protected override void InitViewData()
         {

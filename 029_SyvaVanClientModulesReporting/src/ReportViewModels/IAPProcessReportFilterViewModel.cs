@@ -562,13 +562,18 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
             {
                 // The list comes from InitViewData's asynchronous lookup, so it is null until that
-                // callback has run. Only the operator command guards this, through its can-execute
-                // check.
+                // callback has run. No dialog opens until then; the operator command is also
+                // disabled, through its can-execute check.
                 foreach (ForeignKeyItem item in _transferPointList)
                 {
                     list.Add(new SelectedItemViewModel(item));
@@ -634,6 +639,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -695,6 +704,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -828,6 +841,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -889,6 +906,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
             if (IsShowInactive)

@@ -357,6 +357,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
@@ -424,6 +429,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
@@ -559,6 +568,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();

@@ -394,11 +394,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// Builds the speciality choices. Inactive entries are listed only when IsShowInactive is
         /// set, or when they are already selected. This way a saved choice of an entry that is now
-        /// inactive can still be seen and cleared. If _specialityList has not loaded yet, the loop
-        /// throws.
+        /// inactive can still be seen and cleared. If _specialityList has not loaded yet, no dialog
+        /// opens.
         /// </summary>
         private void ShowSpeciality()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> svm = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -457,6 +462,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> res = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -573,6 +582,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             List<SelectedItemViewModel> svm = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -624,7 +637,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// Time pickers are filled from the TimeSpans already on the filter. The description match
         /// types are created only once. The lookup lists load through callbacks, so a Show method
-        /// called before its callback has run will fail on a null list.
+        /// called before its callback has run opens no dialog.
         /// </summary>
         protected override void InitViewData()
         {

@@ -778,6 +778,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             var content = new List<SelectedItemViewModel>();
 
@@ -848,6 +853,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             var content = new List<SelectedItemViewModel>();
 
@@ -912,6 +921,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
             var content = new List<SelectedItemViewModel>();
 
@@ -1128,6 +1141,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowLocation()
         {
+            if (_locationList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Location;
             var content = new List<SelectedItemViewModel>();
 

@@ -408,12 +408,17 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowPosition()
         {
+            // The lists arrive asynchronously once a source is chosen; until then no dialog is opened.
+            if (_positionList == null)
+            {
+                return;
+            }
             // Stores which list the dialog is for, so the shared confirmation callback can tell
             // where to send the result. This must be set before the request is raised.
             _selectedItemEnum = MultiSelectEnum.Position;
             var items = new List<SelectedItemViewModel>();
-            // Fails with an exception if the position list is null, which happens when no source
-            // is chosen or the fetch has not finished yet.
+            // No dialog opens while the position list is null, which happens when no source is
+            // chosen or the fetch has not finished yet.
             foreach (var item in _positionList)
             {
                 var selected = new ForeignKeyItem();
@@ -454,9 +459,13 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowMachine()
         {
+            if (_machineList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Machine;
             var items = new List<SelectedItemViewModel>();
-            // Fails with an exception if the machine list is null, which happens when no source is
+            // No dialog opens while the machine list is null, which happens when no source is
             // chosen or the fetch has not finished yet.
             foreach (var item in _machineList)
             {

@@ -142,6 +142,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
 		private void ShowProcessingSite()
 		{
+			// The list arrives asynchronously from InitViewData; until then no dialog is opened.
+			if (_processingSiteList == null)
+			{
+				return;
+			}
 			// Must be set before the dialog is raised, because the confirmation callback reads it
 			// to route the response.
 			_selectedItemEnum = MultiSelectEnum.ProcessingSite;

@@ -431,6 +431,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             // Set before raising the dialog so HandleMultiSelectResponse knows which filter list
             // the confirmed result belongs to.
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
@@ -439,8 +444,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
             if (IsShowInactive)
             {
-                // The lookup list is filled asynchronously by InitViewData. This expects the load
-                // to have completed before the command can run.
+                // The lookup list is filled asynchronously by InitViewData. No dialog opens until
+                // the load has completed.
                 foreach (var item in _processingSiteList)
                 {
                     content.Add(new SelectedItemViewModel(item));
@@ -508,6 +513,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowDespatchLocation()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.DespatchLocation;
 
             var content = new List<SelectedItemViewModel>();
@@ -568,6 +577,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             var content = new List<SelectedItemViewModel>();
@@ -628,6 +641,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             var content = new List<SelectedItemViewModel>();

@@ -38,8 +38,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             this._dataService = dataService;
             // Area and processing site commands have no CanExecute. ShowArea needs _areaList,
-            // which InitViewData fills. ShowProcessingSite needs _processingSiteList, which is set
-            // only when its load callback returns.
+            // which InitViewData fills. ShowProcessingSite opens no dialog until its load callback
+            // has set _processingSiteList.
             this._selectAreaCommand = new DelegateCommand(this.ShowArea);
             this._selectProcessingSiteCommand = new DelegateCommand(this.ShowProcessingSite);
             // Operators load asynchronously in InitViewData. The command stays disabled until the
@@ -583,6 +583,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite() 
         {
+            // The list arrives asynchronously from InitViewData; until then no dialog is opened.
+            if (this._processingSiteList == null)
+            {
+                return;
+            }
             this._selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> selecteditems = new List<SelectedItemViewModel>();
             // When inactive sites are hidden, any site already in the filter is still listed. That

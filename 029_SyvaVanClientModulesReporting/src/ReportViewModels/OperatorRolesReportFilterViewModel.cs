@@ -31,7 +31,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             _dataService = dataService;
 
             // Operator selection stays disabled until the operator lookup has loaded; role
-            // selection has no such guard, so ShowRole depends on _roleList having arrived.
+            // selection has no such guard, but ShowRole opens no dialog until _roleList has
+            // arrived.
             _selectOperatorCommand = new DelegateCommand(ShowOperator, ShowOperatorEnabled);
             _selectRoleCommand = new DelegateCommand(ShowRole);
             _selectedItemRequest = new InteractionRequest<Confirmation>();
@@ -121,6 +122,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowRole()
         {
+            // The list arrives asynchronously from InitViewData; until then no dialog is opened.
+            if (_roleList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Role;
 
             List<SelectedItemViewModel> data = new List<SelectedItemViewModel>();

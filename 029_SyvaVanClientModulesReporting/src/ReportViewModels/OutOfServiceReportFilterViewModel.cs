@@ -380,6 +380,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOutReason()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_outReasonList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OutReason;
             var items = new List<SelectedItemViewModel>();
             foreach (var item in _outReasonList)
@@ -433,6 +438,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowReturnReason()
         {
+            if (_returnReasonList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ReturnReason;
             var items = new List<SelectedItemViewModel>();
             foreach (var item in _returnReasonList)
@@ -482,6 +491,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             var items = new List<SelectedItemViewModel>();
             // When inactive items are hidden, a site that is already selected is still listed even

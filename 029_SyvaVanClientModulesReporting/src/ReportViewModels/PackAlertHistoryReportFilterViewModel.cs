@@ -400,13 +400,18 @@ IPackAlertHistoryReportFilterViewModel
 
 	void ShowSpeciality()
 	{
+		// The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+		if (_specialityList == null)
+		{
+			return;
+		}
 		_selectedItemEnum = MultiSelectEnum.Speciality;
 
 		var _list = new List<SelectedItemViewModel>();
 		if (IsShowInactive)
 		{
 			// _specialityList is filled asynchronously in InitViewData. Unlike operators, this
-			// command is not gated on the list being loaded.
+			// command is not disabled; it opens no dialog until the list has loaded.
 			foreach (LookupHeaderDTO speciality in _specialityList) _list.Add(new SelectedItemViewModel(speciality));
 		}
 		else
@@ -439,6 +444,10 @@ IPackAlertHistoryReportFilterViewModel
 
 	void ShowProcessingSite()
 	{
+		if (_processingSiteList == null)
+		{
+			return;
+		}
 		_selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
 		var _list = new List<SelectedItemViewModel>();

@@ -393,15 +393,20 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             var content = new List<SelectedItemViewModel>();
             // With inactive items hidden, inactive entries that are already selected are still
             // listed. Otherwise reopening the dialog would silently lose them from the filter.
             if (IsShowInactive)
             {
-                // Throws if the transfer point lookup has not returned yet, because the list stays
-                // null until then. Unlike the operator command, this command has no CanExecute
-                // guard.
+                // Opens no dialog if the transfer point lookup has not returned yet, because the
+                // list stays null until then. Unlike the operator command, this command has no
+                // CanExecute guard.
                 foreach (var item in _transferPointList)
                 {
                     content.Add(new SelectedItemViewModel(item));
@@ -452,6 +457,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             var content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -505,6 +514,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
             var content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -696,7 +709,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // Lookups fill asynchronously. Until each callback runs, its list is null, and the
-            // matching picker either throws or is disabled.
+            // matching picker either opens no dialog or is disabled.
             _dataService.GetAllTransferPoints(list =>
             {
                 _transferPointList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));

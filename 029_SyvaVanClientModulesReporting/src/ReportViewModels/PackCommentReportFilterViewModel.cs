@@ -498,6 +498,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             // The dialog callback dispatches on this field, so it must be set before
             // ShowMultiSelect is raised. Only one selection dialog can be pending at a time,
             // because a second one would overwrite the field.
@@ -555,6 +560,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
 
@@ -608,6 +617,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
 
@@ -661,6 +674,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
 
@@ -755,6 +772,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
 
@@ -827,7 +848,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // The lookup lists are filled in callbacks. Each Show method reads the matching list,
-            // so the dialogs depend on these calls having completed.
+            // so no dialog opens until these calls have completed.
             _dataService.GetAllTransferPoints(
                 list =>
                 {

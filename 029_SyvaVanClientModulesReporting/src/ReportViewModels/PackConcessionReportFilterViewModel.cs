@@ -416,6 +416,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            // The list arrives asynchronously from InitViewData; until then no dialog is opened.
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> listForeignKey = new List<SelectedItemViewModel>();
 
@@ -563,8 +568,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // The processing site list is loaded without enabling a command, unlike the operator
-            // list, so ShowProcessingSite relies on the load having finished before the user opens
-            // the picker.
+            // list, but ShowProcessingSite opens no dialog until the load has finished.
             _dataService.GetAllProcessingSiteLocations(list =>
             {
                 _processingSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));

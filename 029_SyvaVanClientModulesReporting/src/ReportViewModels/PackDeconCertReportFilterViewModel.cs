@@ -355,6 +355,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOwnerSite()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -416,6 +421,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();

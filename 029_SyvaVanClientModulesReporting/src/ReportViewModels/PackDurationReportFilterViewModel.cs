@@ -720,6 +720,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         // multi TransferPoint select code
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             var list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -770,6 +775,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             var list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -814,6 +823,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             var list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -859,6 +872,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCostCentre()
         {
+            if (_costCentreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.CostCentre;
             var list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -903,6 +920,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel1()
         {
+            if (_level1List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level1;
             var list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -947,6 +968,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel2()
         {
+            if (_level2List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level2;
             var list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -993,6 +1018,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowDespatchLocation()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.DespatchLocation;
             var list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -1036,6 +1065,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowDespatchCostCentre()
         {
+            if (_costCentreList == null)
+            {
+                return;
+            }
             // Draws on the shared cost centre list, but the selection is stored separately in
             // DespatchCostCentreIds.
             _selectedItemEnum = MultiSelectEnum.DespatchCostCentre;
@@ -1081,6 +1114,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowDespatchLevel1()
         {
+            if (_level1List == null)
+            {
+                return;
+            }
             // Draws on the shared level 1 list, but the selection is stored separately in
             // DespatchLevel1Ids.
             _selectedItemEnum = MultiSelectEnum.DespatchLevel1;
@@ -1126,6 +1163,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowDespatchLevel2()
         {
+            if (_level2List == null)
+            {
+                return;
+            }
             // Draws on the shared level 2 list, but the selection is stored separately in
             // DespatchLevel2Ids.
             _selectedItemEnum = MultiSelectEnum.DespatchLevel2;
@@ -1171,6 +1212,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             var list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -1259,6 +1304,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
             var list = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -1342,8 +1391,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // The lookup lists are filled inside the service callbacks. The Show methods enumerate
-            // these fields, so they need the callbacks to have run first. The processing site and
-            // transfer point lists are sorted by Description.
+            // these fields, so they open no dialog until the callbacks have run. The processing
+            // site and transfer point lists are sorted by Description.
             _dataService.GetAllCombinedPackItemTypes(list => _itemTypeList = new List<LookupHeaderDTO>(list), true);
             _dataService.GetAllProcessingSiteLocations(list => _processingSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description)), true);
             _dataService.GetAllTransferPoints(list => _transferPointList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description)), true);

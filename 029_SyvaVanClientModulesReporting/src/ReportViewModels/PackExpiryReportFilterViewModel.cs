@@ -642,12 +642,17 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// Builds the transfer point choices. When inactive items are hidden, an inactive item
         /// still appears if it is already in the filter, so a saved selection stays visible and can
         /// be unticked. The current ids are then ticked. Example: item B is inactive but its id is
-        /// in TransferPointIds; it is listed and shown as ticked. This throws if the lookup list
-        /// has not arrived yet, because _transferPointList is still null. The same shape repeats
-        /// for every Show method below.
+        /// in TransferPointIds; it is listed and shown as ticked. No dialog opens if the lookup
+        /// list has not arrived yet, because _transferPointList is still null. The same shape
+        /// repeats for every Show method below.
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             var items = new List<SelectedItemViewModel>();
@@ -709,6 +714,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCostCentre()
         {
+            if (_costCentreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.CostCentre;
 
             var items = new List<SelectedItemViewModel>();
@@ -761,6 +770,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowBudgetHolder()
         {
+            if (_budgetHolderList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.BudgetHolder;
 
             var items = new List<SelectedItemViewModel>();
@@ -813,6 +826,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel1()
         {
+            if (_level1List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level1;
 
             var items = new List<SelectedItemViewModel>();
@@ -865,6 +882,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel2()
         {
+            if (_level2List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level2;
 
             var items = new List<SelectedItemViewModel>();
@@ -917,6 +938,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowHospital()
         {
+            if (_hospitalList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Hospital;
 
             var items = new List<SelectedItemViewModel>();
@@ -969,6 +994,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             var items = new List<SelectedItemViewModel>();
@@ -1021,6 +1050,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             var items = new List<SelectedItemViewModel>();
@@ -1073,6 +1106,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
 
             var items = new List<SelectedItemViewModel>();
@@ -1129,6 +1166,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
 
             var items = new List<SelectedItemViewModel>();
@@ -1181,6 +1222,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             var items = new List<SelectedItemViewModel>();
@@ -1236,11 +1281,15 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// alphabetically. A child is ticked if its description is already in ProcessDescriptions.
         /// An area is ticked only when all of its children are ticked. Example: an area with three
         /// children, two of them saved, stays unticked. An area with no children counts as fully
-        /// ticked (0 == 0) whenever some process filter exists. This throws if _packStatusArea has
-        /// not loaded yet.
+        /// ticked (0 == 0) whenever some process filter exists. No dialog opens until
+        /// _packStatusArea has loaded.
         /// </summary>
         private void ShowProcessTree()
         {
+            if (_packStatusArea == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Process;
 
             var items = new List<SelectedItemTreeViewModel>();
@@ -1323,8 +1372,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// Seeds the fixed option lists once, guarded by null checks so repeated calls keep them,
         /// then requests every lookup. The lookups come back through callbacks, so a selector
-        /// opened before its list arrives finds that list still null. The trailing true passed to
-        /// most lookups is the same flag on every call. The area list call does not pass it.
+        /// opened before its list arrives opens no dialog. The trailing true passed to most lookups
+        /// is the same flag on every call. The area list call does not pass it.
         /// </summary>
         protected override void InitViewData()
         {

@@ -949,6 +949,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show machine selection
         private void ShowMachine()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_machineNameList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Machine;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -1021,6 +1026,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show machine trolley selection
         private void ShowMachineTrolley()
         {
+            if (_machineTrolleyList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.MachineTrolley;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -1085,6 +1094,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show Despatch Trolley selection
         private void ShowDespatchTrolley()
         {
+            if (_despatchTrolleyList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.DespatchTrolley;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -1149,6 +1162,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show transfer point selection
         private void ShowTransferPoint()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -1213,6 +1230,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show Theatre/Specialty selection
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -1277,6 +1298,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show Item Type selection
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -1341,6 +1366,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show owner site selection
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -1405,6 +1434,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show processing site selection
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -1541,6 +1574,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show process selection
         private void ShowProcessTree()
         {
+            if (_packStatusArea == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Process;
 
             List<SelectedItemTreeViewModel> mainItemList = new List<SelectedItemTreeViewModel>();
@@ -1633,6 +1670,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show Size selection
         private void ShowItemSize()
         {
+            if (_itemSizeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemSize;
 
             List<SelectedItemViewModel> itemList = new List<SelectedItemViewModel>();
@@ -1759,6 +1800,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         // Show default transfer point selection
         private void ShowDefaultTransferPoint()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             // This uses the same transfer point lookup as ShowTransferPoint but reads and writes
             // DefaultTransferPointIds, so the two selections are independent.
             _selectedItemEnum = MultiSelectEnum.DefaultTransferPoint;

@@ -425,6 +425,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     
     private void ShowOwnerSite()
     {
+      // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+      if (_ownerSiteList == null)
+      {
+        return;
+      }
       _selectedItemEnum = MultiSelectEnum.OwnerSite;
 
       var selectedItemListVM = new List<SelectedItemViewModel>();
@@ -483,6 +488,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
     private void ShowProcessingSite()
     {
+      if (_processingSiteList == null)
+      {
+        return;
+      }
       _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
       var selectedItemListVM = new List<SelectedItemViewModel>();
@@ -596,6 +605,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     
     private void ShowTransferPoint()
     {
+      if (_transferPointList == null)
+      {
+        return;
+      }
       _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
       var selectedItemListVM = new List<SelectedItemViewModel>();
@@ -648,6 +661,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
     private void ShowLockReason()
     {
+      if (_lockReasonList == null)
+      {
+        return;
+      }
       _selectedItemEnum = MultiSelectEnum.LockReason;
 
       var selectedItemListVM = new List<SelectedItemViewModel>();

@@ -996,6 +996,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             var transferPoints = new List<SelectedItemViewModel>();
 
@@ -1058,6 +1063,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             var specialities = new List<SelectedItemViewModel>();
 
@@ -1108,6 +1117,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             var itemTypes = new List<SelectedItemViewModel>();
 
@@ -1162,6 +1175,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowModule()
         {
+            if (_moduleList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Module;
             var moduleList = new List<SelectedItemViewModel>();
 
@@ -1217,6 +1234,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTheatre()
         {
+            if (_theatreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Theatre;
             var theatres = new List<SelectedItemViewModel>();
 
@@ -1267,6 +1288,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
             var ownerSites = new List<SelectedItemViewModel>();
 
@@ -1318,6 +1343,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             var processingSites = new List<SelectedItemViewModel>();
 
@@ -1482,6 +1511,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowNonConformanceReason()
         {
+            if (_nonConformanceReasonList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.NonConformanceReason;
             var ncReasonList = new List<SelectedItemViewModel>();
 
@@ -1532,6 +1565,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
 		private void ShowNonConformanceRootCause()
 		{
+			if (_nonConformanceRootCauseList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.NonConformanceRootCause;
 			var ncRootCauseList = new List<SelectedItemViewModel>();
 
@@ -1586,6 +1623,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessTree()
         {
+            if (_packStatusArea == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Process;
 
             var trackingAreas = new List<SelectedItemTreeViewModel>();
@@ -1673,6 +1714,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowNewProcessTree()
         {
+            if (_packNewStatusArea == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.NewProcess;
 
             var trackingAreas = new List<SelectedItemTreeViewModel>();
@@ -1749,6 +1794,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		/// </summary>
 		private void ShowCategory()
 		{
+			if (_packCategories == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.Category;
 			var categoryList = new List<SelectedItemViewModel>();
 
@@ -1798,6 +1847,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
 		private void ShowPatientImpact()
 		{
+			if (_patientImpacts == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.PatientImpact;
 			var patientImpactList = new List<SelectedItemViewModel>();
 	
@@ -1847,6 +1900,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
 		private void ShowAccountableOperator()
 		{
+			if (_accountableOperatorList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.AccountableOperator;
 
 			var accountableOperatorList = new List<SelectedItemViewModel>();
@@ -1964,8 +2021,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // Lookups load through callbacks. Until a callback has run, its backing list is null,
-            // and the matching Show method would fail on enumeration. Only the creation and
-            // sign-off operator commands are guarded through CanExecute.
+            // and the matching Show method opens no dialog. The creation and sign-off operator
+            // commands are also disabled through CanExecute.
             _dataService.GetAllNonConformanceReasons(list =>
             {
                 // Reasons, root causes, sites, theatres, transfer points, modules and operators

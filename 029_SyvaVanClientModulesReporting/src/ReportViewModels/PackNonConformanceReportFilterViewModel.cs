@@ -1074,6 +1074,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1127,6 +1132,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             // This follows the same show-active-or-already-selected rule as the transfer points.
@@ -1176,6 +1185,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1224,6 +1237,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowModule()
         {
+            if (_moduleList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Module;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1281,6 +1298,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTheatre()
         {
+            if (_theatreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Theatre;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1329,6 +1350,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             // Owner site follows the same active-or-selected rule. The default filter leaves owner
             // sites unset, but a reset restores the default site.
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
@@ -1379,6 +1404,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1546,6 +1575,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         
         private void ShowNonConformanceReason()
         {
+            if (_nonConformanceReasonList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.NonConformanceReason;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1594,6 +1627,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowNonConformanceRootCause()
         {
+            if (_nonConformanceRootCauseList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.NonConformanceRootCause;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1642,6 +1679,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         
         private void ShowProcessTree()
         {
+            if (_packStatusArea == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Process;
 
             List<SelectedItemTreeViewModel> content = new List<SelectedItemTreeViewModel>();
@@ -1717,6 +1758,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowNewProcessTree()
         {
+            if (_packNewStatusArea == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.NewProcess;
 
             List<SelectedItemTreeViewModel> content = new List<SelectedItemTreeViewModel>();
@@ -1795,6 +1840,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCategory()
         {
+            if (_packCategories == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1831,6 +1880,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowPatientImpact()
         {
+            if (_patientImpacts == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.PatientImpact;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1978,9 +2031,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 _concessionStatusList.Add(ConcessionStatusEnum.Pending);
             }
 
-            // The lookups are stored from callbacks. The Show* methods enumerate these fields
-            // directly, so each relies on its callback having already run. Lists sorted here are
-            // shown to the user in description order.
+            // The lookups are stored from callbacks. The Show* methods read these fields, so each
+            // opens no dialog until its callback has run. Lists sorted here are shown to the user
+            // in description order.
             _dataService.GetAllNonConformanceReasons((list) =>
             {
                 _nonConformanceReasonList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));

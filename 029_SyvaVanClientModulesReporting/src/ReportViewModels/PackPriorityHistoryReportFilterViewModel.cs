@@ -650,11 +650,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region Transfer Point
 
         /// <summary>
-        /// Builds the transfer point choices and ticks the ones already in the filter. This assumes
-        /// _transferPointList has loaded; the foreach would throw on a null list.
+        /// Builds the transfer point choices and ticks the ones already in the filter. No dialog
+        /// opens until _transferPointList has loaded.
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -724,6 +729,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -784,6 +793,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -842,6 +855,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -899,6 +916,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -956,6 +977,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowBudgetHolder()
         {
+            if (_budgetHolderList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.BudgetHolder;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -1013,6 +1038,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowLevel1()
         {
+            if (_level1List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level1;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -1070,6 +1099,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowLevel2()
         {
+            if (_level2List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level2;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
             if (IsShowInactive)

@@ -490,11 +490,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// When inactive sites are hidden, inactive ones that are already selected are still
-        /// listed, so a saved selection can be seen and removed. This assumes GetAllSiteLocations
-        /// has already called back; before that, _ownerSiteList is null.
+        /// listed, so a saved selection can be seen and removed. No dialog opens until
+        /// GetAllSiteLocations has called back; before that, _ownerSiteList is null.
         /// </summary>
         private void ShowOwnerSite()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
 
             var content = new List<SelectedItemViewModel>();
@@ -551,11 +556,15 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region TransferPoint
 
         /// <summary>
-        /// This works the same way as ShowOwnerSite, and relies on GetAllTransferPoints having
-        /// already called back.
+        /// This works the same way as ShowOwnerSite, and opens no dialog until GetAllTransferPoints
+        /// has called back.
         /// </summary>
         private void ShowTransferPoint()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             var content = new List<SelectedItemViewModel>();

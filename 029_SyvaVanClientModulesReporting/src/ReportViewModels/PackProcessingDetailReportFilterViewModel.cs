@@ -264,6 +264,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOwnerSite()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (this._ownerSiteList == null)
+            {
+                return;
+            }
             // The kind of list being shown is recorded here, because the confirmation callback
             // only gets the content back. HandleMultiSelectResponse reads this field to decide
             // which filter to update.
@@ -317,6 +322,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (this._itemTypeList == null)
+            {
+                return;
+            }
             this._selectedItemEnum = MultiSelectEnum.ItemType;
 
             var itemTypes = new List<SelectedItemViewModel>();
@@ -381,8 +390,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // The lookup lists are filled in callbacks. If a selection command runs before its
-            // callback has assigned the list, the foreach over a null list will throw. Owner sites
-            // are sorted by description, while item types keep the order the service returns.
+            // callback has assigned the list, no dialog opens. Owner sites are sorted by
+            // description, while item types keep the order the service returns.
             this._dataService.GetAllSiteLocations(list =>
             {
                 this._ownerSiteList = new List<ForeignKeyItem>(list.OrderBy(x => { return x.Description; }));

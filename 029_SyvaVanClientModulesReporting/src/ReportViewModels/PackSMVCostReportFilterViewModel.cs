@@ -343,6 +343,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             // Record which list is open, because the shared confirmation callback uses this value
             // to route the result.
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
@@ -351,9 +356,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             //Full list of Transfer Points
             if (IsShowInactive)
             {
-                // _transferPointList is filled asynchronously in InitViewData, and this loop
-                // assumes that has finished. If the command runs before the data arrives, the list
-                // is still null.
+                // _transferPointList is filled asynchronously in InitViewData. If the command runs
+                // before the data arrives, the list is still null and no dialog opens.
                 foreach (var item in _transferPointList)
                 {
                     selectedList.Add(new SelectedItemViewModel(item));
@@ -406,6 +410,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             var selectedList = new List<SelectedItemViewModel>();
 
@@ -454,6 +462,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
             var selectedList = new List<SelectedItemViewModel>();
 
@@ -502,6 +514,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
             var selectedList = new List<SelectedItemViewModel>();
 
@@ -564,7 +580,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 _descriptionFilterList.Add(ReportFilterTypeEnum.Contains);
             }
 
-            // The passed true flag and the list loads are asynchronous. The pickers only work once
+            // The passed true flag and the list loads are asynchronous. The pickers open only once
             // each callback has stored its list.
             _dataService.GetAllPackCategories(list =>
             {

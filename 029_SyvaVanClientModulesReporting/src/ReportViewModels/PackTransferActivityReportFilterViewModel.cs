@@ -482,6 +482,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		/// </summary>
 		private void ShowTransferPoint()
         {
+			// The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+			if (_transferPointList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.TransferPoint;
 
 			var content = new List<SelectedItemViewModel>();
@@ -541,6 +546,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
     	private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             var content = new List<SelectedItemViewModel>();
@@ -589,6 +598,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
 			var content = new List<SelectedItemViewModel>();

@@ -779,6 +779,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     private void ShowSpeciality()
     {
+      // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+      if (this._specialityList == null)
+        return;
       this._selectedItemEnum = PackTransferDurationReportFilterViewModel.MultiSelectEnum.Speciality;
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
@@ -838,6 +841,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     private void ShowProcessingSite()
     {
+      if (this._processingSiteList == null)
+        return;
       this._selectedItemEnum = PackTransferDurationReportFilterViewModel.MultiSelectEnum.ProcessingSite;
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
@@ -884,6 +889,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     private void ShowItemType()
     {
+      if (this._itemTypeList == null)
+        return;
       this._selectedItemEnum = PackTransferDurationReportFilterViewModel.MultiSelectEnum.ItemType;
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
@@ -976,6 +983,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     private void ShowCategory()
     {
+      if (this._categoryList == null)
+        return;
       this._selectedItemEnum = PackTransferDurationReportFilterViewModel.MultiSelectEnum.Category;
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
@@ -1023,6 +1032,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     private void ShowTransferPoint()
     {
+      if (this._transferPointList == null)
+        return;
       this._selectedItemEnum = PackTransferDurationReportFilterViewModel.MultiSelectEnum.TransferPoint;
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
@@ -1070,6 +1081,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     private void ShowCostCentre()
     {
+      if (this._costCentreList == null)
+        return;
       this._selectedItemEnum = PackTransferDurationReportFilterViewModel.MultiSelectEnum.CostCentre;
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
@@ -1117,6 +1130,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     private void ShowLevel1()
     {
+      if (this._level1List == null)
+        return;
       this._selectedItemEnum = PackTransferDurationReportFilterViewModel.MultiSelectEnum.Level1;
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
@@ -1164,6 +1179,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     private void ShowLevel2()
     {
+      if (this._level2List == null)
+        return;
       this._selectedItemEnum = PackTransferDurationReportFilterViewModel.MultiSelectEnum.Level2;
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
@@ -1256,8 +1273,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
     /// <summary>
     /// Loads lookups and rebuilds screen state each time the view initialises. The lookup lists are
-    /// filled by asynchronous callbacks, so a multi-select opened before its callback fires sees a
-    /// null list.
+    /// filled by asynchronous callbacks, so a multi-select opened before its callback fires opens
+    /// no dialog.
     /// </summary>
     protected override void InitViewData()
     {

@@ -310,6 +310,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             List<SelectedItemViewModel> dest = new List<SelectedItemViewModel>();
@@ -318,7 +323,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // selection is still visible and can be unticked.
             if (IsShowInactive)
             {
-                // This assumes the transfer point lookup has returned. Unlike the operator
+                // No dialog opens until the transfer point lookup has returned. Unlike the operator
                 // command, this command has no can-execute check on the list.
                 foreach (ForeignKeyItem item in _transferPointList)
                     dest.Add(new SelectedItemViewModel(item));
@@ -368,12 +373,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOwnerSite()
         {
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
 
             List<SelectedItemViewModel> dest = new List<SelectedItemViewModel>();
             if (IsShowInactive)
             {
-                // This assumes the site lookup has returned. There is no can-execute check
+                // No dialog opens until the site lookup has returned. There is no can-execute check
                 // guarding this command.
                 foreach (ForeignKeyItem item in _ownerSiteList)
                     dest.Add(new SelectedItemViewModel(item));

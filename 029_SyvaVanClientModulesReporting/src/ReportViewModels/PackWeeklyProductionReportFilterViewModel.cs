@@ -164,13 +164,18 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowOwnerSite()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_ownerSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.OwnerSite;
 
             List<SelectedItemViewModel> response = new List<SelectedItemViewModel>();
             if (IsShowInactive)
             {
                 // _ownerSiteList is filled by an asynchronous lookup in InitViewData. Until that
-                // lookup returns it is null, and this loop would throw.
+                // lookup returns it is null, and no dialog opens.
                 foreach (var item in _ownerSiteList)
                 {
                     response.Add(new SelectedItemViewModel(item));
@@ -223,6 +228,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> response = new List<SelectedItemViewModel>();

@@ -197,10 +197,13 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowRole()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_roleList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Role;
             var items = new List<SelectedItemViewModel>();
-            // This needs _roleList to be loaded by InitViewData first; foreach over a null list
-            // throws.
             if (IsShowInactive)
             {
                 // Get all items.
@@ -258,6 +261,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowPermissionTree()
         {
+            if (_permissionList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Permission;
             var response = new ObservableCollection<SelectedItemTreeViewModel>();
 

@@ -668,6 +668,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         void ShowSpeciality()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (this._specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -738,6 +743,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         void ShowProcessingSite()
         {
+            if (this._processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -799,6 +808,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         void ShowDespatchLocation()
         {
+            if (this._transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.DespatchLocation;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -860,6 +873,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         void ShowItemType()
         {
+            if (this._itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -1010,8 +1027,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // The lookup lists are assigned only inside these callbacks, and the Show methods loop
-            // over them. A Show method that runs before its callback has delivered would be
-            // looping over a null list.
+            // over them. A Show method that runs before its callback has delivered opens no dialog.
             this._dataService.GetAllCombinedPackItemTypes(list =>
             {
                 this._itemTypeList = new List<LookupHeaderDTO>(list);

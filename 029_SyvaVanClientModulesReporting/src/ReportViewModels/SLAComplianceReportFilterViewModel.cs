@@ -565,6 +565,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
@@ -572,7 +577,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             if (IsShowInactive)
             {
                 // _transferPointList is filled asynchronously in InitViewData. If it is used
-                // before the callback runs, it is still null and this loop throws.
+                // before the callback runs, it is still null and no dialog opens.
                 foreach (ForeignKeyItem item in _transferPointList)
                 {
                     list.Add(new SelectedItemViewModel(item));
@@ -628,6 +633,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
@@ -682,6 +691,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
@@ -736,6 +749,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();

@@ -414,14 +414,19 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
 		private void ShowProcessingSite()
 		{
+			// The list arrives asynchronously from InitViewData; until then no dialog is opened.
+			if (_processingSiteList == null)
+			{
+				return;
+			}
 			_selectedItemEnum = MultiSelectEnum.ProcessingSite;
 			List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
 			// With inactive sites hidden, an inactive site that is already in the filter is still
 			// listed, so the user can see it and deselect it.
 			if (IsShowInactive)
 			{
-				// The site list is filled by the lookup call in InitViewData; this method expects
-				// that list to be loaded before the command runs.
+				// The site list is filled by the lookup call in InitViewData; this method opens no
+				// dialog until that list is loaded.
 				foreach (ForeignKeyItem site in _processingSiteList)
 					content.Add(new SelectedItemViewModel(site));
 			}

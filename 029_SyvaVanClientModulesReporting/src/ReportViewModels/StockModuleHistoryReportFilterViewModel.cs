@@ -180,8 +180,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             _dataService = dataService;
 
-            // Only the operator command waits for its list. The other commands assume their lists
-            // have loaded by the time they are clicked.
+            // Only the operator command waits for its list. The other commands open no dialog until
+            // their lists have loaded.
             _selectOperatorCommand = new DelegateCommand(ShowOperator, ShowOperatorEnabled);
             _selectSupplierCommand = new DelegateCommand(ShowSupplier);
             _selectFromSiteLocationCommand  = new DelegateCommand(ShowFromSiteLocation);
@@ -594,6 +594,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSupplier()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_supplierList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Supplier;
 
             var content = new List<SelectedItemViewModel>();
@@ -651,6 +656,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         
         private void ShowFromSiteLocation()
         {
+            if (_fromSiteLocationList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.FromSiteLocation;
 
             var content = new List<SelectedItemViewModel>();
@@ -705,6 +714,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowToSiteLocation()
         {
+            if (_toSiteLocationList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ToSiteLocation;
 
             var content = new List<SelectedItemViewModel>();
@@ -808,6 +821,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel1()
         {
+            if (_Level1List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level1;
 
             var content = new List<SelectedItemViewModel>();
@@ -846,6 +863,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel2()
         {
+            if (_Level2List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level2;
 
             var content = new List<SelectedItemViewModel>();
@@ -884,6 +905,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowLevel3()
         {
+            if (_Level3List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level3;
 
             var content = new List<SelectedItemViewModel>();

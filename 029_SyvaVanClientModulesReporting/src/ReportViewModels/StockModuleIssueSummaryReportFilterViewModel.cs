@@ -327,6 +327,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSentFromLocation()
         {
+            // The list arrives asynchronously from InitViewData; until then no dialog is opened.
+            if (_stockAreaLocationList == null)
+            {
+                return;
+            }
 
             // This records which list the dialog is editing. HandleMultiSelectResponse reads it
             // when the confirmation callback fires, so it must be set before ShowMultiSelect.
@@ -391,6 +396,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSentToLocation()
         {
+            if (_stockAreaLocationList == null)
+            {
+                return;
+            }
 
             // This must be set before the dialog is raised, for the same reason as in
             // ShowSentFromLocation.
@@ -466,7 +475,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // The locations arrive through a callback. Until it runs, _stockAreaLocationList is
-            // null, and the Show…Location methods enumerate it without checking.
+            // null, and the Show…Location methods open no dialog.
             _dataService.GetAllStockAreaLocations(list =>
             {
                 // The list is sorted by name so the multi-select dialog shows locations

@@ -223,11 +223,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// Builds the location choices from the list loaded in InitViewData, so this needs that
-        /// load to have finished.
+        /// Builds the location choices from the list loaded in InitViewData, so no dialog opens
+        /// until that load has finished.
         /// </summary>
         private void ShowSiteLocation()
         {
+            // The list arrives asynchronously from InitViewData; until then no dialog is opened.
+            if (_siteLocationList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.SiteLocationIds;
             var helper = new List<SelectedItemViewModel>();
             if (IsShowInactive)

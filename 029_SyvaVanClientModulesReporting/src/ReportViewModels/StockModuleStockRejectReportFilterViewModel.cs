@@ -308,6 +308,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSupplier()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_supplierList == null)
+            {
+                return;
+            }
             // Record which list is being edited before the dialog opens. HandleMultiSelectResponse
             // uses this value to route the confirmed result.
             _selectedItemEnum = MultiSelectEnum.Supplier;
@@ -369,6 +374,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSiteLocation()
         {
+            if (_SiteLocationList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.SiteLocation;
             List<SelectedItemViewModel> locations = new List<SelectedItemViewModel>();
 
@@ -424,6 +433,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowRejectionReason()
         {
+            if (_rejectionReasonList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.RejectionReason;
             List<SelectedItemViewModel> reasons = new List<SelectedItemViewModel>();
             foreach (LookupHeaderDTO reason in _rejectionReasonList)

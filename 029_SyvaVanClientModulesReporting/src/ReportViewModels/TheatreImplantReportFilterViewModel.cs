@@ -71,8 +71,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             _dataService = dataService;
 
             _selectOperatorCommand = new DelegateCommand(ShowOperator, ShowOperatorEnabled);
-            // Unlike the operator command, these have no CanExecute check, so using them before
-            // the lists have loaded fails when the null list is enumerated.
+            // Unlike the operator command, these have no CanExecute check, but they open no dialog
+            // until the lists have loaded.
             _selectTheatreGroupCommand = new DelegateCommand(ShowTheatreGroup);
             _selectTheatreCommand = new DelegateCommand(ShowTheatre);
 
@@ -565,6 +565,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTheatreGroup()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_theatreGroupList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TheatreGroup;
 
             var theatreGroupListModels = new List<SelectedItemViewModel>();
@@ -620,6 +625,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTheatre()
         {
+            if (_theatreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Theatre;
 
             var theatreListModels = new List<SelectedItemViewModel>();

@@ -548,8 +548,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region Operator
 
         /// <summary>
-        /// Only the operator command has a can-execute check. The other Show methods enumerate
-        /// their lists directly and assume the lookup callbacks have already run.
+        /// Only the operator command has a can-execute check. The other Show methods open no dialog
+        /// until the lookup callbacks have run.
         /// </summary>
         private bool ShowOperatorEnabled()
         {
@@ -623,6 +623,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTheatreProductType()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_theatreProductTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TheatreProductType;
 
             var itemList = new List<SelectedItemViewModel>();
@@ -678,6 +683,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTheatreSupplier()
         {
+            if (_theatreSupplierList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Supplier;
 
             var itemList = new List<SelectedItemViewModel>();
@@ -732,6 +741,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTheatreGroup()
         {
+            if (_theatreGroupList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TheatreGroup;
 
             var itemList = new List<SelectedItemViewModel>();
@@ -786,6 +799,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTheatre()
         {
+            if (_theatreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Theatre;
 
             var itemList = new List<SelectedItemViewModel>();
@@ -840,6 +857,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowPackWarning()
         {
+            if (_packWarningList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.PackWarning;
 
             var itemList = new List<SelectedItemViewModel>();

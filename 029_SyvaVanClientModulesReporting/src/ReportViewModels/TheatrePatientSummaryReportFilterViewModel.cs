@@ -223,6 +223,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTheatre()
         {
+            // The list arrives asynchronously from InitViewData; until then no dialog is opened.
+            if (_theatreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Theatre;
             var items = new List<SelectedItemViewModel>();
 
@@ -239,8 +244,6 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 foreach (var item in _theatreList)
                 {
-                    // Assumes InitViewData's theatre lookup has returned; before that _theatreList
-                    // is null and the loop throws.
                     if (item.IsActive || (Filter != null && Filter.TheatreIds != null && Filter.TheatreIds.Contains(item.Id)))
                     {
                         items.Add(new SelectedItemViewModel(item));

@@ -294,13 +294,18 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProductType()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_productTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProductType;
 
             var modifyList = new List<SelectedItemViewModel>();
             if (IsShowInactive)
             {
-                // _productTypeList is filled asynchronously in InitViewData; the command will
-                // throw if invoked before that callback has run.
+                // _productTypeList is filled asynchronously in InitViewData; the command opens no
+                // dialog if invoked before that callback has run.
                 foreach (var item in _productTypeList) modifyList.Add(new SelectedItemViewModel(item));
             }
             else
@@ -348,6 +353,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowSupplier()
         {
+            if (_supplierList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Supplier;
 
             var modifyList = new List<SelectedItemViewModel>();

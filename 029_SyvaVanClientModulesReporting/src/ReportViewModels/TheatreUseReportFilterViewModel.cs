@@ -417,6 +417,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region Processing Site Filtering
         void ShowProcessingSite()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> sites = new List<SelectedItemViewModel>();
@@ -480,6 +485,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region Theatre Filtering
         void ShowTheatre()
         {
+            if (_theatreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Theatre;
 
             List<SelectedItemViewModel> sites = new List<SelectedItemViewModel>();
@@ -534,6 +543,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region Transfer Point Filtering
         void ShowTransferPoint()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             List<SelectedItemViewModel> sites = new List<SelectedItemViewModel>();
@@ -588,6 +601,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region Speciality Filtering
         void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             List<SelectedItemViewModel> sites = new List<SelectedItemViewModel>();

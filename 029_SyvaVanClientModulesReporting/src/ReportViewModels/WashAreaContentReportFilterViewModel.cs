@@ -567,11 +567,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// When inactive items are hidden, an inactive item is still listed if it is already
         /// selected. That keeps a saved selection visible and lets the user untick it. Items whose
-        /// ids are in the filter start ticked. This runs only after the lookup has loaded,
-        /// otherwise the list is null.
+        /// ids are in the filter start ticked. No dialog opens until the lookup has loaded, because
+        /// the list is null until then.
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -633,6 +638,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -690,6 +699,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -751,6 +764,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowWasher()
         {
+            if (_washerList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Washer;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -824,6 +841,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPointReturn()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPointReturn;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -881,6 +902,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();

@@ -418,6 +418,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		/// </summary>
 		private void ShowSpeciality()
 		{
+			// The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+			if (_specialityList == null) return;
 			_selectedItemEnum = MultiSelectEnum.Speciality;
 
 			var selectList = new List<SelectedItemViewModel> ();
@@ -482,6 +484,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		/// </summary>
 		private void ShowItemType()
 		{
+			if (_itemTypeList == null) return;
 			_selectedItemEnum = MultiSelectEnum.ItemType;
 
 			var selectList = new List<SelectedItemViewModel>();
@@ -539,6 +542,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		/// </summary>
 		private void ShowProcessingSite()
 		{
+			if (_processingSiteList == null) return;
 			_selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
 			var selectList = new List<SelectedItemViewModel>();

@@ -358,11 +358,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region Filter
 
         /// <summary>
-        /// The theatre list must already have been filled by InitViewData before this runs, because
-        /// the loops read it directly.
+        /// The loops read the theatre list directly, so no dialog opens until InitViewData has
+        /// filled it.
         /// </summary>
         private void ShowTheatre()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_theatreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Theatre;
             var content = new List<SelectedItemViewModel>();
 
@@ -427,6 +432,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             var content = new List<SelectedItemViewModel>();
 
@@ -478,6 +487,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowBudgetHolder()
         {
+            if (_budgetHolderList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.BudgetHolder;
             var content = new List<SelectedItemViewModel>();
 
@@ -529,6 +542,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowLevel1()
         {
+            if (_level1List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level1;
             var content = new List<SelectedItemViewModel>();
 
@@ -580,6 +597,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowLevel2()
         {
+            if (_level2List == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Level2;
             var content = new List<SelectedItemViewModel>();
 
@@ -632,6 +653,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             var content = new List<SelectedItemViewModel>();
 
@@ -683,6 +708,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowCategory()
         {
+            if (_categoryList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Category;
             var content = new List<SelectedItemViewModel>();
 
@@ -734,6 +763,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowCostCentre()
         {
+            if (_costCentreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.CostCentre;
             var content = new List<SelectedItemViewModel>();
 

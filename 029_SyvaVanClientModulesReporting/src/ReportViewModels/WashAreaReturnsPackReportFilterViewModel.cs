@@ -529,6 +529,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 
@@ -589,6 +594,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 
@@ -641,6 +650,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowItemType()
         {
+            if (_itemTypeList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ItemType;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 
@@ -692,6 +705,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowCostCentre()
         {
+            if (_costCentreList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.CostCentre;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 
@@ -743,6 +760,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> list = new List<SelectedItemViewModel>();
 

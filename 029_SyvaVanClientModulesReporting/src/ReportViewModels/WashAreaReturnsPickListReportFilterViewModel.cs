@@ -358,6 +358,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         void ShowTransferPoint()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_transferPointList == null)
+            {
+                return;
+            }
             // This must be set before the dialog opens, because the confirm callback reads it to
             // know which filter to update.
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
@@ -419,6 +424,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             // This must be set before the dialog opens; see ShowTransferPoint.
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -472,6 +481,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            if (_specialityList == null)
+            {
+                return;
+            }
             // This must be set before the dialog opens; see ShowTransferPoint.
             _selectedItemEnum = MultiSelectEnum.Speciality;
             List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
@@ -542,8 +555,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }
 
             // The lookup lists are filled by callbacks. The Show methods loop over these fields,
-            // so they rely on these callbacks having run. Transfer points and sites are sorted by
-            // description; specialities keep the order in which they arrive.
+            // so they open no dialog until these callbacks have run. Transfer points and sites are
+            // sorted by description; specialities keep the order in which they arrive.
             _dataService.GetAllTransferPoints(list => { _transferPointList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description)); }, true);
 
             _dataService.GetAllProcessingSiteLocations(list => { _processingSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description)); }, true);

@@ -475,6 +475,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowSpeciality()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_specialityList == null)
+            {
+                return;
+            }
             // Set before the dialog is raised, because the confirmation callback uses it to decide
             // which filter list the response updates.
             _selectedItemEnum = MultiSelectEnum.Speciality;
@@ -540,6 +545,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> selectedItems = new List<SelectedItemViewModel>();

@@ -446,6 +446,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowWasher()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_washerList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.Washer;
 
             List<SelectedItemViewModel> selectedItemList = new List<SelectedItemViewModel>();
@@ -515,6 +520,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowExtraProcess()
         {
+            if (_extraProcessList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ExtraProcess;
 
             List<SelectedItemViewModel> selectedItemList = new List<SelectedItemViewModel>();
@@ -622,6 +631,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
 
             List<SelectedItemViewModel> selectedItemList = new List<SelectedItemViewModel>();

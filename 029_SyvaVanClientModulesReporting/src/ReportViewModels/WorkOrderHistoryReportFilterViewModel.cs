@@ -320,6 +320,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowProcessingSite()
         {
+            // The lists arrive asynchronously from InitViewData; until then no dialog is opened.
+            if (_processingSiteList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.ProcessingSite;
             List<SelectedItemViewModel> write = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -427,6 +432,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         private void ShowTransferPoint()
         {
+            if (_transferPointList == null)
+            {
+                return;
+            }
             _selectedItemEnum = MultiSelectEnum.TransferPoint;
             List<SelectedItemViewModel> write = new List<SelectedItemViewModel>();
             if (IsShowInactive)
@@ -492,8 +501,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 _descriptionFilterList.Add(ReportFilterTypeEnum.StartsWith);
             }
             // Lookups arrive through callbacks and are sorted by description for display. The site
-            // and transfer-point commands use these lists without a null check. Only the operator
-            // command waits for its list, through its CanExecute.
+            // and transfer-point commands open no dialog until these lists have arrived. The
+            // operator command waits for its list through its CanExecute.
             _dataService.GetAllTransferPoints((list) => {_transferPointList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));}, true);
             _dataService.GetAllProcessingSiteLocations((list) => { _processingSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description)); }, true);
             _dataService.GetAllOperatorsFromTable(OperatorLookupTypeEnum.Transporter, (list) => 
