@@ -161,5 +161,26 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Same(contact, added);
             Assert.Equal("ward7@nhs.net", added.Email);
         }
+
+        [Fact]
+        public void AContactPickedThenUnpickedLeavesANewContactToAdd()
+        {
+            var existing = new ContactEmailDTO { Id = Guid.NewGuid(), Name = "Theatres", Email = "theatres@nhs.net" };
+            StandInServer.SetAnswer<GetAllOperatorContactEmailRequest>(new OperatorContactEmailListResponse { Entities = new List<ContactEmailDTO> { existing } });
+            ContactEmailDTO added = null;
+            _screens.Parts.Events.GetEvent<ContactEmailChangedEvent>().Subscribe(c => added = c);
+            var screen = (AddEditEmailContactViewModel)_screens.Open<IAddEditEmailContactViewModel>("AddEditEmailContactView", new UriQuery { { "IsEditing", "Add" } }, new ContactEmailDTO());
+            Assert.Same(existing, screen.OperatorContactEmailList.Single());
+
+            screen.ExistingRecordId = existing.Id;
+            Assert.Equal("Theatres", screen.Name);
+            screen.ExistingRecordId = null;
+            screen.Name = "Ward 7";
+            screen.Email = "ward7@nhs.net";
+            screen.SaveCommand.Execute();
+
+            Assert.Equal(Guid.Empty, added.Id);
+            Assert.Equal("ward7@nhs.net", added.Email);
+        }
     }
 }

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Events;
+using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Modules.CrossModule.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.ViewModels;
@@ -173,6 +176,39 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.False(screen.IsNotContaminated);
             Assert.True(screen.IsDeContaminateNotKnown);
             Assert.True(screen.IsContaminationReasonEnabled);
+        }
+
+        [Fact]
+        public void ACertificateForAPackNoLongerFoundOpensWithoutIt()
+        {
+            StandInServer.SetAnswer<GetAllRepairServiceLocationRequest>(new RepairServiceLocationListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetContaminationTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            StandInServer.SetAnswer<GetPackForDecontaminationRequest>(new PackDecontaminationResponse());
+
+            var screen = (PackDecontaminationViewModel)_jobs.Open<IPackDecontaminationViewModel>("PackDecontaminationView", new UriQuery { { "id", Guid.NewGuid().ToString() }, { "LotNumber", "12" } });
+
+            Assert.Contains(screen, _jobs.Parts.ViewsIn("PopupRegion"));
+            Assert.Null(screen.Model.Reference);
+        }
+
+        [Fact]
+        public void ACertificateRunStoppedByAFailedCertificateIsNotResumedByALaterPrint()
+        {
+            var first = Guid.NewGuid();
+            var last = Guid.NewGuid();
+            var errors = new List<string>();
+            _jobs.Parts.Events.GetEvent<ShowRequestResponseErrorEvent>().Subscribe(e => errors.Add(e.Title));
+            var service = _jobs.Parts.Get<ICrossModulePrintService>();
+
+            // The certificates' data cannot be loaded, so the first one printed fails.
+            service.PrintDecontaminationCertificates(new List<Guid> { first, last }, new DeconPrintOptionViewModel { SelectedPrinter = "Laser 1" });
+            Assert.Equal(last, CrossModuleJobs.Sent<GetPrintDecontaminationRequest>().EntityId);
+            Assert.Contains("Print Error", errors);
+
+            // Another certificate, printed later, reports that it was printed.
+            _jobs.Parts.Events.GetEvent<CompositePresentationEvent<PrintDecontaminationFullDTO>>().Publish(new PrintDecontaminationFullDTO());
+
+            Assert.Equal(last, CrossModuleJobs.Sent<GetPrintDecontaminationRequest>().EntityId);
         }
     }
 }

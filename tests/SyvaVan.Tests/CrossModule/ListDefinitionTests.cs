@@ -134,5 +134,16 @@ namespace SyvaVan.Tests.CrossModuleModule
             edit.SaveCommand.Execute();
             Assert.Equal(new[] { PermissionEnum.UpdateLookupDefinitionValue }, CrossModuleScreens.Permissions(_screens.Scans.Single()));
         }
+
+        [Fact]
+        public void TheListDefinitionsOfAStationWithoutAModuleOpenEmpty()
+        {
+            _screens.Parts.Authorization.OnModuleLoaded(ModuleEnum.CSSD_ModuleNotSpecified);
+
+            var lists = (ListDefinitionManagementViewModel)_screens.Open<IListDefinitionManagementViewModel>("ListDefinitionManagementView");
+
+            Assert.Contains(lists, _screens.Parts.ViewsIn("PopupRegion"));
+            Assert.Empty(lists.SelectedTitleList);
+        }
     }
 }

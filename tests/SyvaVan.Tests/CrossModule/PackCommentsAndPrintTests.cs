@@ -188,5 +188,26 @@ namespace SyvaVan.Tests.CrossModuleModule
         {
             Assert.ThrowsAny<Exception>(() => _screens.Open<IAdHocPrintSearchResultViewModel>("AdHocPrintSearchResultView"));
         }
+
+        [Fact]
+        public void ALastResultPageWithOnePackWaitsForTheChoiceOfIt()
+        {
+            StandInServer.SetAnswer<SearchPackRequest>(new PackSearchResponse { Entities = new List<PackHeaderDTO> { new PackHeaderDTO { Id = Guid.NewGuid() }, new PackHeaderDTO { Id = Guid.NewGuid() } }, TotalNumberOfRecords = 3 });
+            var preview = _screens.Parts.AddView("DisplayMainLabelView");
+            var print = (AdHocPrintSearchResultViewModel)_screens.Open<IAdHocPrintSearchResultViewModel>("AdHocPrintSearchResultView",
+                new UriQuery { { "LabelType", ReportTypeEnum.MainLabel.ToString() }, { "Module", ModuleEnum.Recon.ToString() } });
+            print.SearchText = "TRAY";
+            print.LocateRecordCommand.Execute(null);
+
+            StandInServer.SetAnswer<SearchPackRequest>(new PackSearchResponse { Entities = new List<PackHeaderDTO> { new PackHeaderDTO { Id = Guid.NewGuid() } }, TotalNumberOfRecords = 3 });
+            print.PageNumber = 2;
+            print.SearchCommand.Execute(null);
+
+            Assert.Single(print.Results);
+            Assert.Null(print.SelectedResult);
+            Assert.Empty(StandInServer.ReceivedRequests.OfType<GetMainLabelDataRequest>());
+            Assert.Empty(preview.NavigatedTo);
+            Assert.Contains(print, _screens.Parts.ViewsIn("PopupRegion"));
+        }
     }
 }

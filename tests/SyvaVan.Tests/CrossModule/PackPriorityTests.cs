@@ -136,5 +136,24 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Equal(ModuleEnum.Despatch, screen.Model.Module);
             Assert.False(screen.SaveCommand.CanExecute());
         }
+
+        [Fact]
+        public void ALaterPageWithOnePackWaitsForThePriorityToBeChosen()
+        {
+            var add = _jobs.Parts.AddView("PackPriorityAddView");
+            StandInServer.SetAnswer<SearchPackRequest>(new PackSearchResponse { Entities = new List<PackHeaderDTO> { new PackHeaderDTO { Id = Guid.NewGuid() }, new PackHeaderDTO { Id = Guid.NewGuid() } }, TotalNumberOfRecords = 3 });
+            var search = _jobs.Open<IPackPrioritySearchResultViewModel>("PackPrioritySearchResultView", new UriQuery { { "PriorityType", "Temporary" } });
+            Search.GetProperty("SearchText").SetValue(search, "TRAY");
+            ((ICommand)Search.GetProperty("LocateRecordCommand").GetValue(search)).Execute(null);
+
+            StandInServer.SetAnswer<SearchPackRequest>(new PackSearchResponse { Entities = new List<PackHeaderDTO> { new PackHeaderDTO { Id = Guid.NewGuid() } }, TotalNumberOfRecords = 3 });
+            search.Filter.PageNumber = 2;
+            search.SearchCommand.Execute(null);
+
+            Assert.Single(search.Results);
+            Assert.Null(search.SelectedResult);
+            Assert.Empty(add.NavigatedTo);
+            Assert.Contains(search, _jobs.Parts.ViewsIn("PopupRegion"));
+        }
     }
 }

@@ -8,6 +8,7 @@ using SyvaVan.Client.Modules.WashRoom.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Inventory;
 using SyvaVan.Common.Responses.Inventory;
+using SyvaVan.Common.TransferObjects.Despatch;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVanServer;
 using Xunit;
@@ -20,9 +21,11 @@ namespace SyvaVan.Tests.CrossModuleModule
     /// </summary>
     public sealed class PackSearchTests : IDisposable
     {
+        private static readonly Type SetCheckingSearch = typeof(IAdHocSetCheckingSearchResultViewModel).Assembly.GetType("SyvaVan.Client.Modules.CrossModule.ViewModels.AdHocSetCheckingSearchResultViewModel");
+
         private readonly CrossModuleJobs _jobs = new CrossModuleJobs(CrossModuleJobs.PrintParts.Concat(new[]
         {
-            typeof(CommonViewModel), typeof(WashAreaViewModel), typeof(PackSearchResultViewModel)
+            typeof(CommonViewModel), typeof(WashAreaViewModel), typeof(PackSearchResultViewModel), SetCheckingSearch, typeof(TrolleyResetSearchViewModel)
         }).ToArray());
 
         private readonly PackHeaderDTO _pack = new PackHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "TRAY1", Lot = 3 };
@@ -96,6 +99,25 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Contains("'TRAY9' could not find any items", _jobs.Notices.Single().Content.ToString());
             Assert.Empty(screen.NavigatedTo);
             Assert.False(search.SelectPackCommand.CanExecute(null));
+        }
+
+        /// <summary>
+        /// The result grids of the cross-module searches (trolley reset, ad-hoc set checking): a
+        /// grid pick with no row chosen does nothing.
+        /// </summary>
+        [Fact]
+        public void AGridPickedWithNoRowChosenDoesNothing()
+        {
+            var trolleys = (TrolleyResetSearchViewModel)_jobs.Open<ITrolleyResetSearchViewModel>("TrolleyResetSearchView");
+            var packs = _jobs.Open<IAdHocSetCheckingSearchResultViewModel>("AdHocSetCheckingSearchResultView");
+
+            Assert.False(trolleys.GridSelectCommand.CanExecute(null));
+            Assert.False(packs.GridSelectCommand.CanExecute(null));
+
+            trolleys.SelectedResult = new TrolleyResetDTO { Id = Guid.NewGuid() };
+            packs.SelectedResult = new PackHeaderDTO { Id = Guid.NewGuid() };
+            Assert.True(trolleys.GridSelectCommand.CanExecute(null));
+            Assert.True(packs.GridSelectCommand.CanExecute(null));
         }
     }
 }
