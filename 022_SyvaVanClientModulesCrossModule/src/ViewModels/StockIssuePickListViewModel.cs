@@ -709,9 +709,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             this.EventAggregator.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<IssueStockDTO>>().Unsubscribe(OnStoreLocationSelected);
             if ((issueStock != null) && (issueStock.StoreLocations != null))
             {
-                // Matched on description, not StockId, so an existing row is replaced and not
-                // duplicated.
-                IssueStockViewModel alreadyExist = IssueStockList.Where(x => x.Stock.StockDescription == issueStock.StockDescription)
+                // Matched on StockId, so the existing row is replaced and not duplicated.
+                IssueStockViewModel alreadyExist = IssueStockList.Where(x => x.Stock.StockId == issueStock.StockId)
                                                                  .FirstOrDefault();
                 if (alreadyExist != null)
                 {
@@ -746,6 +745,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
         private void EditSelectedLocationQuantity()
         {
+            if (SelectedIssueStockStoreLocation == null)
+                return;
             this._editQuantityRequest.Raise(new Confirmation() { Title = "Edit Quantity", Content = SelectedIssueStockStoreLocation.IssueQuantity },
                 confirmation =>
                 {
@@ -830,9 +831,9 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             this.EventAggregator.GetEvent<Microsoft.Practices.Prism.Events.CompositePresentationEvent<IssueStockDTO>>().Unsubscribe(OnIssueStockAdded);
             if (stock != null)
             {
-                // Matched on description; after the operator confirms, the DTO in
-                // SelectedIssue.IssueStocks is then swapped by StockId.
-                IssueStockViewModel alreadyExist = IssueStockList.Where(x => x.Stock.StockDescription == stock.StockDescription)
+                // Matched on StockId; after the operator confirms, the DTO in
+                // SelectedIssue.IssueStocks is swapped by StockId too.
+                IssueStockViewModel alreadyExist = IssueStockList.Where(x => x.Stock.StockId == stock.StockId)
                                                                  .FirstOrDefault();
                 if (alreadyExist != null)
                 {
