@@ -439,10 +439,9 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                 // GetStockRequest.
                 this.ScannedCode = String.Empty;
 
-                // An existing line is matched by StockDescription, not StockId. Two stock items
-                // with the same description are treated as one line here, while Equals and
-                // GetHashCode compare StockId.
-                var alreadyExist = this.IssueStocks.Where(x => x.Stock.StockDescription == entity.StockItem.Description).FirstOrDefault();
+                // An existing line is matched by StockId, the same key that Equals and
+                // GetHashCode compare.
+                var alreadyExist = this.IssueStocks.Where(x => x.Stock.StockId == entity.StockItem.Id).FirstOrDefault();
                 if (alreadyExist == null)
                 {
                     var issueStock = new IssueStockDTO
@@ -503,7 +502,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
             if (issueStock != null && issueStock.StoreLocations != null)
             {
-                var issuestockVM = this.IssueStocks.Where(x => x.Stock.StockDescription == issueStock.StockDescription).FirstOrDefault();
+                var issuestockVM = this.IssueStocks.Where(x => x.Stock.StockId == issueStock.StockId).FirstOrDefault();
                 if (issuestockVM != null)
                 {
                     issuestockVM.Stock = issueStock;
@@ -576,6 +575,11 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
         private void EditSelectedLocationQuantity()
         {
+            if (this.SelectedIssueStockStoreLocation == null)
+            {
+                return;
+            }
+
             // The dialog starts at the current quantity capped to what remains. For example, with
             // 8 set and 5 remaining it opens at 5, with a maximum of 5.
             _editQuantityRequest.Raise(
