@@ -69,7 +69,9 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
                 throw new InvalidOperationException();
 
             // Subscribes before navigating so the picker's published choice is caught;
-            // SwapPreference unsubscribes again after one use.
+            // SwapPreference unsubscribes again after one use. A picker closed without a choice
+            // publishes nothing, so its subscription is removed first and the swap runs once.
+            EventAggregator.GetEvent<CompositePresentationEvent<ConsultantPreferenceHeaderDTO>>().Unsubscribe(SwapPreference);
             EventAggregator.GetEvent<CompositePresentationEvent<ConsultantPreferenceHeaderDTO>>().Subscribe(SwapPreference);
 
             var parameters = new UriQuery();
