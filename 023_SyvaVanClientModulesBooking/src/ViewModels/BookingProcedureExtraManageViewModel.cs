@@ -463,8 +463,8 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
 
         /// <summary>
         /// Maps a loaded status onto the three option flags. Selected and both to-be states all
-        /// mean the pick list. Received kit sets the external option but leaves the declaration
-        /// hidden. Any unknown status falls back to not required.
+        /// mean the pick list. Received kit sets the external option but keeps its status and
+        /// leaves the declaration hidden. Any unknown status falls back to not required.
         /// </summary>
         private void SetProcedureExtraSelection(BookingProcedureExtraStatusEnum selection)
         {
@@ -483,6 +483,8 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
                     break;
                 case BookingProcedureExtraStatusEnum.ExternalKitReceived:
                     ProcedureExtraExternalKit = true;
+                    ShowExternalKitReceivedDeclaration = false;
+                    Model.ProcedureExtraStatus = BookingProcedureExtraStatusEnum.ExternalKitReceived;
                     break;
                 case BookingProcedureExtraStatusEnum.NotRequired:
                 default:
@@ -531,6 +533,9 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
 
         private void FilterProcedureExtraBySupplier()
         {
+            if (_allProcedureExtraParents == null)
+                return;
+
             var currentSelectedParentId = SelectedProcedureExtraParent != null
                 ? SelectedProcedureExtraParent.ProcedureExtraId
                 : Guid.Empty;
@@ -708,6 +713,10 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
                 _allProcedureExtraParents = new List<ProcedureExtraDataModel>(models);
 
                 ProcedureExtraParents = new ObservableCollection<ProcedureExtraDataModel>(models.OrderBy(x => x.Description));
+
+                // A supplier picked before the list arrived is applied now.
+                if (_bookingSupplierId.HasValue)
+                    FilterProcedureExtraBySupplier();
             }, Model.ConsultantPreferenceIds);
         }
 
