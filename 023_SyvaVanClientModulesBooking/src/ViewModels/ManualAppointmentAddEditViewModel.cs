@@ -394,8 +394,12 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
                     RaiseNotificationRequest("Booking Appointment Sent", message, () =>
                     {
                         
-                        // The saved callback runs only after the user dismisses the notification.
-                        onSaved(response.Entity);
+                        // The saved callback runs only after the user dismisses the notification,
+                        // and only when the request was sent.
+                        if (response.IsSuccess)
+                        {
+                            onSaved(response.Entity);
+                        }
                     });
 
                     
