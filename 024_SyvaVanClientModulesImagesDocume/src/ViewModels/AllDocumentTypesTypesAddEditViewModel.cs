@@ -417,6 +417,12 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                     }
                 }, response =>
                    {
+                       if (response.Entities == null)
+                       {
+                           RaiseNotificationRequest("Error", response.FailureReason);
+                           return;
+                       }
+
                        // Dirty is cleared first so that the selection changes below do not ask to
                        // discard changes.
                        _isDirty = false;
@@ -714,8 +720,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         protected override void Uploader(string filename, Stream data, bool invalidfile = false)
         {
             // The whole file is held in memory, and its length must fit in an int.
-            byte[] buffer = new byte[data.Length];
-            data.Read(buffer, 0, (int)data.Length);
+            byte[] buffer = new BinaryReader(data).ReadBytes((int)data.Length);
             Model.DocumentStream = buffer;
             // This goes through the setter, which marks the record dirty and refreshes the
             // buttons; in the add screen that enables Assign.
