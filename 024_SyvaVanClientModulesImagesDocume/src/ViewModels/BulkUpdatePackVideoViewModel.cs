@@ -132,9 +132,9 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                         RaisePropertyChanged(() => VideoName);
                     }
 
-                    // This setter does not refresh the command itself; it relies on the VideoName
-                    // setter or the next edit to do so.
+                    // The command is refreshed here too, so a link without a title turns Update off.
                     _isDirty = true;
+                    _updateCommand.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -218,10 +218,11 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             // The stream is uploaded first and the stored name returned by the uploader replaces
             // the local name before the request is sent.
-            if (this.VideoStream != null)
+            if (this.VideoStream != null && !string.IsNullOrEmpty(this.VideoName))
             {
                 Model.OriginalVideoName = Path.GetFileName(this.VideoName);
                 Model.VideoName = MediaUploader.Upload(this.VideoStream, Model.OriginalVideoName);
+                this.VideoStream = null;
             }
 
             DataService.DispatchRequest<BulkUpdatePackVideoRequest, EmptyResponse>(new BulkUpdatePackVideoRequest { Entity = this.Model }, response =>
