@@ -262,8 +262,15 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 		protected override void Uploader(string filename, System.IO.Stream data, bool invalidfile = false)
         {
             var documentBytes = new byte[data.Length];
-            // A single Read is assumed to return the whole stream.
-            data.Read(documentBytes, 0, (int)data.Length);
+            // Reads repeatedly until the whole stream has been copied.
+            int offset = 0;
+            while (offset < documentBytes.Length)
+            {
+                int read = data.Read(documentBytes, offset, documentBytes.Length - offset);
+                if (read <= 0)
+                    break;
+                offset += read;
+            }
             Model.DocumentStream = documentBytes;
             DocumentName = filename;
         }
