@@ -149,9 +149,10 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                         VideoName = string.Empty;
                         RaisePropertyChanged(() => VideoName);
                     }
-                    // ExternalUrl does not refresh the command itself, so CanUpdate may be stale
-                    // until another setter raises it.
+                    // ExternalUrl refreshes the command itself, so CanUpdate reflects the title
+                    // requirement.
                     _isDirty = true;
+                    _updateCommand.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -232,10 +233,11 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             // The upload happens synchronously before the request, and the stored name is replaced
             // with the name MediaUploader returns; the original file name is kept separately.
-            if (VideoStream != null)
+            if (VideoStream != null && !string.IsNullOrEmpty(VideoName))
             {
                 Model.OriginalVideoName = Path.GetFileName(VideoName);
                 Model.VideoName = MediaUploader.Upload(VideoStream, Model.OriginalVideoName);
+                VideoStream = null;
             }
 
             DataService.DispatchRequest<BulkUpdateStockVideoRequest, EmptyResponse>(new BulkUpdateStockVideoRequest { Entity = Model }, response =>
