@@ -441,11 +441,12 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         #endregion ViewModel Properties
 
         /// <summary>
-        /// Subscribes to NewTraySelectedEvent each time Open runs. Running Open again adds another
-        /// subscription, and OnNewTraySelected then runs once per subscription.
+        /// Subscribes to NewTraySelectedEvent each time Open runs, dropping any earlier subscription
+        /// first, so OnNewTraySelected runs once per tray selection.
         /// </summary>
         private void Open()
         {
+            EventAggregator.GetEvent<CompositePresentationEvent<NewTraySelectedEvent>>().Unsubscribe(OnNewTraySelected);
             EventAggregator.GetEvent<CompositePresentationEvent<NewTraySelectedEvent>>().Subscribe(OnNewTraySelected);
             // The flag is set before LocateCommand runs, so the shared locate screen can tell it
             // was started from here and should report back through NewTraySelectedEvent.
@@ -483,6 +484,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             if (SelectedImage != null && SelectedImage.IsResized)
             {
+                var requestedImage = SelectedImage;
                 // Pack images and stock images are separate entities with separate requests.
                 // IsPack decides which Id and which DTO receive the new stream.
                 if (SelectedImage.IsPack)
@@ -493,9 +495,10 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                         {
                             if (response.Entity != null)
                             {
-                                SelectedImage.Image.ImageStream = response.Entity.ImageStream;
-                                SelectedImage.Image.IsResized = response.Entity.IsResized;
-                                GetSelectedImage();
+                                requestedImage.Image.ImageStream = response.Entity.ImageStream;
+                                requestedImage.Image.IsResized = response.Entity.IsResized;
+                                if (requestedImage == SelectedImage)
+                                    GetSelectedImage();
                             }
                             else
                                 RaiseNotificationRequest("Image not found", response.FailureReason);
@@ -509,9 +512,10 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                         {
                             if (response.Entity != null)
                             {
-                                SelectedImage.StockImage.ImageStream = response.Entity.ImageStream;
-                                SelectedImage.StockImage.IsResized = response.Entity.IsResized;
-                                GetSelectedImage();
+                                requestedImage.StockImage.ImageStream = response.Entity.ImageStream;
+                                requestedImage.StockImage.IsResized = response.Entity.IsResized;
+                                if (requestedImage == SelectedImage)
+                                    GetSelectedImage();
                             }
                             else
                                 RaiseNotificationRequest("Image not found", response.FailureReason);
@@ -936,13 +940,13 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         }
 
         /// <summary>
-        /// Requires Images and DocumentList to be non-null. Every path that selects a pack or item
-        /// creates them first through ClearExistingObjects.
+        /// Gives Images and DocumentList new collections, so replies for an earlier selection fill
+        /// lists that are no longer shown.
         /// </summary>
         private void CheckForImageOrDocument()
         {
-            Images.Clear();
-            DocumentList.Clear();
+            Images = new ObservableCollection<ImageViewModel>();
+            DocumentList = new ObservableCollection<DocumentVideoViewModel>();
             SelectedImage = null;
             SelectedDocument = null;
             bool isMediaHolder = false;
@@ -997,6 +1001,8 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             if (SelectedPackItem != null)
             {
+                var images = Images;
+                var documents = DocumentList;
                 if (SelectedPackItem.IsStockImageAssigned) 
                 {
                     DataService.DispatchRequest<SearchStockImageRequest, StockImageSearchResponse>(
@@ -1013,8 +1019,10 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                             // images.
                             foreach (var img in response.Entities.OrderByDescending(x => x.LastUpdateDate).ToList())
                             {
-                                Images.Add(new ImageViewModel(img));
+                                images.Add(new ImageViewModel(img));
                             }
+                            if (images != Images)
+                                return;
                             SelectedImage = Images.FirstOrDefault(x => x.IsDefault);
                             if(SelectedImage == null)
                                 SelectedImage = Images.FirstOrDefault();
@@ -1037,7 +1045,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                             // on which reply arrives first.
                             foreach (var doc in response.Entities.OrderByDescending(x => x.LastUpdateDate).ToList())
                             {
-                                DocumentList.Add(new DocumentVideoViewModel(doc));
+                                documents.Add(new DocumentVideoViewModel(doc));
                             }
                         });
                 }
@@ -1054,7 +1062,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                         {
                             foreach (var doc in response.Entities.OrderByDescending(x => x.LastUpdateDate).ToList())
                             {
-                                DocumentList.Add(new DocumentVideoViewModel(doc));
+                                documents.Add(new DocumentVideoViewModel(doc));
                             }
                         });
                 }
@@ -1065,6 +1073,8 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             if (SelectedPack != null)
             {
+                var images = Images;
+                var documents = DocumentList;
                 if (SelectedPack.IsImageAssigned)
                 {
                     DataService.DispatchRequest<SearchPackImageRequest, PackImageSearchResponse>(
@@ -1078,8 +1088,10 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                         {
                             foreach (var img in response.Entities.OrderByDescending(x => x.LastUpdateDate).ToList())
                             {
-                                Images.Add(new ImageViewModel(img));
+                                images.Add(new ImageViewModel(img));
                             }
+                            if (images != Images)
+                                return;
                             SelectedImage = Images.FirstOrDefault(x => x.IsDefault);
                             if (SelectedImage == null)
                                 SelectedImage = Images.FirstOrDefault();
@@ -1099,7 +1111,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                         {
                             foreach (var doc in response.Entities.OrderByDescending(x => x.LastUpdateDate).ToList())
                             {
-                                DocumentList.Add(new DocumentVideoViewModel(doc));
+                                documents.Add(new DocumentVideoViewModel(doc));
                             }
                         });
                 }
@@ -1116,7 +1128,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                         {
                             foreach (var doc in response.Entities.OrderByDescending(x => x.LastUpdateDate).ToList())
                             {
-                                DocumentList.Add(new DocumentVideoViewModel(doc));
+                                documents.Add(new DocumentVideoViewModel(doc));
                             }
                         });
                 }
