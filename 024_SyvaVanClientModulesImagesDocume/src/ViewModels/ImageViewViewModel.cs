@@ -163,9 +163,12 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                 {
                     _selectedImage = value;
                     RaisePropertyChanged(() => SelectedImage);
-                    // Decodes the bytes immediately, so SelectedImage must never be set to null
-                    // through this setter or ResetImage throws.
+                    // Decodes the bytes immediately; a null selection clears OldImage.
                     ResetImage();
+                    RaisePropertyChanged(() => ImageNotes);
+                    RaisePropertyChanged(() => IsDefault);
+                    RaisePropertyChanged(() => IsChecklist);
+                    RaisePropertyChanged(() => PrintWithChecklist);
                     // Both commands depend on SelectedImage, so their CanExecute is re-queried
                     // after every change.
                     _viewImageCommand.RaiseCanExecuteChanged();
@@ -223,7 +226,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 
         private void ResetImage()
         {
-            OldImage = ImageDocumentHelper.GetBitmapImage(SelectedImage.ImageStream);
+            OldImage = SelectedImage == null ? null : ImageDocumentHelper.GetBitmapImage(SelectedImage.ImageStream);
             RaisePropertyChanged(() => OldImage);
         }
 
