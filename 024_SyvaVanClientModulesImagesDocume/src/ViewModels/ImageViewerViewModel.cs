@@ -285,11 +285,12 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             if (SelectedImage != null && SelectedImage.IsImageResized)
             {
+                MediaFileDTO requestedImage = SelectedImage;
                 // _mediaSource holds the value parsed at navigation, so the request uses the same
                 // media type as the list.
                 DataService.DispatchRequest<GetMediaFileForEntityRequest, MediaFileResponse>(new GetMediaFileForEntityRequest()
                                                                                             {
-                                                                                                EntityId = SelectedImage.Id,
+                                                                                                EntityId = requestedImage.Id,
                                                                                                 MediaType = _mediaSource,
                                                                                                 IgnoreResizeOption = true
                                                                                             }, (response) =>
@@ -298,9 +299,12 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                     // shown.
                     if (response.Entity != null)
                     {
-                        SelectedImage.FileStream = response.Entity.FileStream;
-                        SelectedImage.IsImageResized = response.Entity.IsImageResized;
-                        GetSelectedImage();
+                        requestedImage.FileStream = response.Entity.FileStream;
+                        requestedImage.IsImageResized = response.Entity.IsImageResized;
+                        if (SelectedImage == requestedImage)
+                        {
+                            GetSelectedImage();
+                        }
                     }
                     else
                     {
