@@ -332,7 +332,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
             {
                 _dontSaveJustThrowMediaEvent = true;
                 FileType = ImageAndDocumentTypeEnum.Image;
-                AllowFileTypeSelection = true;
+                AllowFileTypeSelection = false;
             }
             else
             {
@@ -374,8 +374,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             // Assumes the stream reports its length and fits in an int; the whole file is held in
             // memory.
-            byte[] bytes = new byte[data.Length];
-            data.Read(bytes, 0, ((int)data.Length));
+            byte[] bytes = new BinaryReader(data).ReadBytes((int)data.Length);
             //Set the datastream to the model and filename 
             Model.FileStream = bytes;
             Model.FileName = fileName;
