@@ -358,6 +358,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
             // server for the full-resolution file.
             if (SelectedImage != null && SelectedImage.IsImageResized)
             {
+                var requestedImage = SelectedImage;
                 DataService.DispatchRequest<GetNonConformanceMediaFileRequest, GetNonConformanceMediaFileResponse>(new GetNonConformanceMediaFileRequest
                 {
                     EntityId = SelectedImage.Id,
@@ -370,9 +371,12 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                           // The fetched stream overwrites the one on the shared list item, so
                           // later previews, zoom and print of this image use the full-resolution
                           // version.
-                          SelectedImage.FileStream = response.Entity.FileStream;
-                          SelectedImage.IsImageResized = response.Entity.IsImageResized;
-                          GetSelectedImage();
+                          requestedImage.FileStream = response.Entity.FileStream;
+                          requestedImage.IsImageResized = response.Entity.IsImageResized;
+                          if (requestedImage == SelectedImage)
+                          {
+                              GetSelectedImage();
+                          }
                       }
                       else
                       {
