@@ -284,6 +284,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 
 			_updateDocumentCommand.RaiseCanExecuteChanged();
 			_removeDocumentCommand.RaiseCanExecuteChanged();
+			_viewDocumentCommand.RaiseCanExecuteChanged();
 		}
 
 		#region Lookups
@@ -422,6 +423,12 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 				DataService.DispatchRequest<SearchStockDocumentRequest,
 					StockDocumentSearchResponse>(new SearchStockDocumentRequest {EntityFilter = new StockDocumentFilterDTO{ StockId = _idList.FirstOrDefault()}}, response =>
 						{
+							if (response.Entities == null)
+							{
+								RaiseNotificationRequest("Error", response.FailureReason);
+								return;
+							}
+
 							// Cleared before reselecting so the reselection below does not prompt
 							// to discard changes that were just saved.
 							_isDirty = false;
@@ -591,13 +598,12 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 		}
 
 		/// <summary>
-		/// Reads the whole stream into memory; the cast to int limits files to int.MaxValue bytes,
-		/// and a single Read call is relied on to fill the buffer.
+		/// Reads the whole stream into memory, reading until every byte has arrived; the cast to
+		/// int limits files to int.MaxValue bytes.
 		/// </summary>
 		protected override void Uploader(string filename, Stream data, bool invalidfile = false)
 		{
-			var bytes = new byte[data.Length];
-			data.Read(bytes, 0, (int)data.Length);
+			var bytes = new BinaryReader(data).ReadBytes((int)data.Length);
 			Model.DocumentStream = bytes;
 			DocumentName = filename;
 
