@@ -274,6 +274,8 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 
 			_updateImageCommand.RaiseCanExecuteChanged();
 			_removeImageCommand.RaiseCanExecuteChanged();
+			_viewImageCommand.RaiseCanExecuteChanged();
+			_printImageCommand.RaiseCanExecuteChanged();
 		}
 
 		/// <summary>
@@ -507,7 +509,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 			{
 				Model.PictureStream = newImage;
 				NewImage = ImageDocumentHelper.GetBitmapImage(newImage);
-				_isDirty = true;
+				ResetDirtyFlag();
 			}
 			// Set even when newImage is null, so a cancelled or failed resize is not offered again
 			// for the same model.
@@ -544,8 +546,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 		protected override void Uploader(string filename, Stream data, bool invalidfile = false)
 		{
 			// Reads the whole upload into memory; a stream longer than int.MaxValue does not fit.
-			byte[] buffer = new byte[data.Length];
-			data.Read(buffer, 0, (int)data.Length);
+			byte[] buffer = new BinaryReader(data).ReadBytes((int)data.Length);
 			Model.PictureStream = buffer;
 			FileName = filename;
 			NewImage = ImageDocumentHelper.GetBitmapImage(buffer);
