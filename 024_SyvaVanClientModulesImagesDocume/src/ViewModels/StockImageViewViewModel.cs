@@ -152,9 +152,11 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
                 {
                     _selectedImage = value;
                     RaisePropertyChanged(()=>SelectedImage);
-                    // ResetImage reads SelectedImage.ImageStream, so assigning null here fails
-                    // inside ResetImage.
+                    // ResetImage reads SelectedImage.ImageStream, or clears OldImage when null is
+                    // assigned.
                     ResetImage();
+                    RaisePropertyChanged(() => ImageNotes);
+                    RaisePropertyChanged(() => IsDefault);
                     _viewImageCommand.RaiseCanExecuteChanged();
                     _printImageCommand.RaiseCanExecuteChanged();
                 }
@@ -260,7 +262,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             // OldImage holds the decoded bitmap of the current selection. It is what the full-size
             // popup receives, so it must be rebuilt on every selection change.
-            OldImage = ImageDocumentHelper.GetBitmapImage(SelectedImage.ImageStream);
+            OldImage = SelectedImage == null ? null : ImageDocumentHelper.GetBitmapImage(SelectedImage.ImageStream);
             RaisePropertyChanged(() => OldImage);
         }
 
