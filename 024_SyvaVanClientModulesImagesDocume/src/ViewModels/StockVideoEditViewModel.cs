@@ -227,6 +227,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
             // The backing field is cleared directly so that picking the same file again still
             // counts as a change in the VideoName setter.
             _videoName = string.Empty;
+            VideoStream = null;
             RaisePropertyChanged(() => SelectedVideo);
 
             ResetModel();
@@ -270,6 +271,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
             _assignVideoCommand.RaiseCanExecuteChanged();
             _updateVideoCommand.RaiseCanExecuteChanged();
             _removeVideoCommand.RaiseCanExecuteChanged();
+            _viewVideoCommand.RaiseCanExecuteChanged();
         }
         #endregion
 
@@ -492,13 +494,14 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
             // All ids are sent with the save, while the video search uses only the first id.
             Model.TrayIDList = _idList.ToList();
             //since we're saving we should send the video stream now.
-            if (VideoStream != null)
+            if (VideoStream != null && !string.IsNullOrEmpty(VideoName))
             {
                 // The file is uploaded before the save request. Model.Name is replaced by the name
                 // the uploader returns, and OriginalName keeps only the file part of the chosen
                 // path.
                 Model.OriginalName = Path.GetFileName(VideoName);
                 Model.Name = MediaUploader.Upload(VideoStream, Model.OriginalName);
+                VideoStream = null;
             }
             DataService.DispatchRequest<AddVideoToStockRequest, SaveVideoResponse>(
                 new AddVideoToStockRequest { Entity = Model, Action = _actionType },
