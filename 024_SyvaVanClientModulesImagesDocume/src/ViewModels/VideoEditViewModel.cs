@@ -224,6 +224,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             _selectedVideo = newSelectedVideo;
             _videoName = string.Empty;
+            VideoStream = null;
             RaisePropertyChanged(() => SelectedVideo);
             ResetModel();
         }
@@ -546,10 +547,11 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
             // A stream exists only after a file has been browsed. The stored Name then becomes the
             // value returned by the uploader, and OriginalName keeps the local file name. The
             // upload runs synchronously before the save request is sent.
-            if (VideoStream != null)
+            if (VideoStream != null && !string.IsNullOrEmpty(VideoName))
             {
                 Model.OriginalName = Path.GetFileName(VideoName);
                 Model.Name = MediaUploader.Upload(VideoStream, Model.OriginalName);
+                VideoStream = null;
             }
 
             DataService.DispatchRequest(new AddVideoToTrayRequest { Entity = Model, Action = _actionType },
