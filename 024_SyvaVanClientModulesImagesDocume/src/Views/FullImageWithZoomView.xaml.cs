@@ -179,8 +179,8 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.Views
             double mMin = 0.5;
             double mInitial = 1.0;
 
-            // ActualWidth is 0 before layout, and the 750 and 1500 divisions then give infinite
-            // limits.
+            // ActualWidth is 0 before layout; the defaults above are kept then, as the 750 and
+            // 1500 divisions would give infinite limits.
             if (Img.ActualWidth > 1000)
             {
                 mMax = 1.5;
@@ -193,7 +193,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.Views
                 mMax = 1700 / Img.ActualWidth;
                 mInitial = (mMax - mMin) / 2 + mMin;
             }
-            else
+            else if (Img.ActualWidth > 0)
             {
                 mMin = 750 / Img.ActualWidth;
                 mMax = 1500 / Img.ActualWidth;
