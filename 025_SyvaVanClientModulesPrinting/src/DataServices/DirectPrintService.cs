@@ -324,9 +324,10 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
         GetLabelPrintSize(reportName);
 
         IEnumerable<LocalReport> reports = localReports;
+        var groupIndex = i;
         PrintDirectService.Print(ref reports, printer, copies, false, true, _labelSettingSize, _labelReportSize, () =>
         {
-          if (i == 0)
+          if (groupIndex == 0)
           {
             EventAggregator.GetEvent<PrintingLabelCompletedEvent>().Publish(null);
             dataList = null;
@@ -388,9 +389,10 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
         GetLabelPrintSize(reportName);
 
         IEnumerable<LocalReport> reports = localReports;
+        var groupIndex = i;
         PrintDirectService.Print(ref reports, printer, copies, false, true, _labelSettingSize, _labelReportSize, () =>
         {
-          if (i == 0)
+          if (groupIndex == 0)
           {
             EventAggregator.GetEvent<PrintingLabelCompletedEvent>().Publish(null);
             dataList = null;
@@ -722,19 +724,20 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
             if (reportList.Count > 0)
             {
               IEnumerable<LocalReport> batchReports = reportList;
+              var batchList = reportList;
+
+              //clear it
+              reportList = new List<LocalReport>();
               PrintDirectService.Print(ref batchReports, printer, 1, true, () =>
               {
                 // Batch callbacks publish completion for the pack being processed when the batch
                 // was sent, while the final print publishes null.
                 EventAggregator.GetEvent<PrintingChecklistCompletedEvent>().Publish(data);
-                foreach (var localreport in reportList)
+                foreach (var localreport in batchList)
                 {
                   localreport.ReleaseSandboxAppDomain();
                   localreport.Dispose();
                 }
-
-                //clear it
-                reportList = new List<LocalReport>();
               });
             }
           }
@@ -788,17 +791,18 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
             if (reportList.Count > 0)
             {
               IEnumerable<LocalReport> batchReports = reportList;
+              var batchList = reportList;
+
+              //clear it
+              reportList = new List<LocalReport>();
               PrintDirectService.Print(ref batchReports, printer, 1, true, () =>
               {
                 EventAggregator.GetEvent<PrintingChecklistCompletedEvent>().Publish(data);
-                foreach (var localreport in reportList)
+                foreach (var localreport in batchList)
                 {
                   localreport.ReleaseSandboxAppDomain();
                   localreport.Dispose();
                 }
-
-                //clear it
-                reportList = new List<LocalReport>();
               });
             }
           }
@@ -901,22 +905,23 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
             if (tfsReportList.Any())
             {
               IEnumerable<LocalReport> batchTfsReports = tfsReportList;
+              var batchTfsList = tfsReportList;
+              var batchChecklistList = checklistReportList;
+              tfsReportList = new List<LocalReport>();
+              checklistReportList = new List<LocalReport>();
               PrintDirectService.Print(ref batchTfsReports, printer, noFlyerSheet, true, () =>
               {
-                foreach (var localreport in tfsReportList)
+                foreach (var localreport in batchTfsList)
                 {
                   localreport.ReleaseSandboxAppDomain();
                   localreport.Dispose();
                 }
 
-                tfsReportList = new List<LocalReport>();
-
-                if (checklistReportList.Any())
+                if (batchChecklistList.Any())
                 {
-                  IEnumerable<LocalReport> batchChecklistReports = checklistReportList;
+                  IEnumerable<LocalReport> batchChecklistReports = batchChecklistList;
                   PrintDirectService.Print(ref batchChecklistReports, printer, noChecklist, true, () =>
                   {
-                    checklistReportList = new List<LocalReport>();
                   });
                 }
               });
@@ -924,9 +929,9 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
             else if (checklistReportList.Any())
             {
               IEnumerable<LocalReport> batchChecklistReports = checklistReportList;
+              checklistReportList = new List<LocalReport>();
               PrintDirectService.Print(ref batchChecklistReports, printer, noChecklist, true, () =>
               {
-                checklistReportList = new List<LocalReport>();
               });
             }
           }
@@ -1011,10 +1016,11 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
             if (reportList.Count > 0)
             {
               IEnumerable<LocalReport> batchReports = reportList;
+
+              //clear it
+              reportList = new List<LocalReport>();
               PrintDirectService.Print(ref batchReports, printer, 1, true, () =>
               {
-                //clear it
-                reportList = new List<LocalReport>();
               });
             }
           }
@@ -1029,8 +1035,8 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
         if (reportList.Count > 0)
         {
           IEnumerable<LocalReport> reports = reportList;
-          // noChecklist is passed as copies here even though the list already holds the copies.
-          PrintDirectService.Print(ref reports, printer, noChecklist, true, () =>
+          // The copies are already built into the list, so Print is called with 1.
+          PrintDirectService.Print(ref reports, printer, 1, true, () =>
           {
             EventAggregator.GetEvent<PrintingMultiChecklistCompletedEvent>().Publish(data);
             data = null;
@@ -1088,16 +1094,17 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
             }
             
             IEnumerable<LocalReport> batchReports = reportList;
+            var batchList = reportList;
+
+            //clear it
+            reportList = new List<LocalReport>();
             PrintDirectService.Print(ref batchReports, printer, 1, true, true, _labelSettingSize, _labelReportSize, () =>
             {
-              foreach (var localreport in reportList)
+              foreach (var localreport in batchList)
               {
                 localreport.ReleaseSandboxAppDomain();
                 localreport.Dispose();
               }
-
-              //clear it
-              reportList = new List<LocalReport>();
             });
           }
         }
@@ -1165,16 +1172,17 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
             }
             
             IEnumerable<LocalReport> batchReports = reportList;
+            var batchList = reportList;
+
+            //clear it
+            reportList = new List<LocalReport>();
             PrintDirectService.Print(ref batchReports, printer, 1, true, true, _labelSettingSize, _labelReportSize, () =>
             {
-              foreach (var localreport in reportList)
+              foreach (var localreport in batchList)
               {
                 localreport.ReleaseSandboxAppDomain();
                 localreport.Dispose();
               }
-
-              //clear it
-              reportList = new List<LocalReport>();
             });
           }
         }
@@ -1302,9 +1310,10 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
           GetLabelPrintSize(reportName);
 
           IEnumerable<LocalReport> reports = localReports;
+          var groupIndex = i;
           PrintDirectService.Print(ref reports, printer, 1, false, true, _labelSettingSize, _labelReportSize, () =>
           {
-            if (i == 0)
+            if (groupIndex == 0)
             {
               EventAggregator.GetEvent<PrintingLabelCompletedEvent>().Publish(null);
               dataList = null;
