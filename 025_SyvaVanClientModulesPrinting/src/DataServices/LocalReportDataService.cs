@@ -3011,7 +3011,7 @@ namespace SyvaVan.Client.Modules.Printing.DataServices
             }
             if (isFormat6)
             {
-                bool showOperatorDetail = SettingService.GetBooleanSetting(SettingEnum.HideSterilizingTechnician);
+                bool showOperatorDetail = !SettingService.GetBooleanSetting(SettingEnum.HideSterilizingTechnician);
 
                 SetParameter(controlledReport, "ShowOperatorDetail", showOperatorDetail.ToString());
             }
