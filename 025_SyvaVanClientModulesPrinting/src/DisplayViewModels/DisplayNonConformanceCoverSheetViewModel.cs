@@ -71,8 +71,9 @@ namespace SyvaVan.Client.Modules.Printing.DisplayViewModels
                                                 {
                                                     if (response.IsSuccess)
                                                     {
-                                                        // On success only the navigation continues; Model is
-                                                        // not assigned from the response on this path.
+                                                        // On success Model is assigned from the response and the
+                                                        // navigation continues.
+                                                        Model = response.Entity;
                                                         base.OnNavigatedToView(navigationContext, () => callback());
                                                     }
                                                     else
@@ -82,8 +83,7 @@ namespace SyvaVan.Client.Modules.Printing.DisplayViewModels
             }
         }
         /// <summary>
-        /// Uses whatever Model holds when the base class asks for the report, so on the server path
-        /// it is the value held before this navigation.
+        /// Uses whatever Model holds when the base class asks for the report.
         /// </summary>
         protected override LocalReportDataViewModel GenerateLocalReport()
         {
