@@ -46,25 +46,28 @@ namespace SyvaVan.Client.Modules.Printing.Services
         /// <summary>
         /// Prints all reports as one job. Every report in the sequence is released and disposed
         /// afterwards, whether printing succeeded or failed, so callers must not reuse them.
-        /// Building the document renders every page, so rendering errors arise before the try
-        /// block.
+        /// Building the document renders every page, so it is done inside the try block and
+        /// rendering errors get the same cleanup.
         /// </summary>
         private void PrintRequest(ref IEnumerable<LocalReport> reports, string printer, int copies, bool hidePrintDialog, bool isLabel, Size? labelSettingSize, Size? labelReportSize, Action callback)
         {
-            var rpt = new ReportPrintDocument(reports, printer, (short)copies, isLabel, labelSettingSize, labelReportSize, callback);
+            ReportPrintDocument rpt = null;
             PrintController controller = null;
             var isResetCallback = false;
-
-            // Set only when no dialog is wanted; otherwise the document keeps its default
-            // controller.
-            if (hidePrintDialog)
-            {
-                controller = new StandardPrintController();
-                rpt.PrintController = controller;
-            }
+            var isCallbackDone = false;
 
             try
             {
+                rpt = new ReportPrintDocument(reports, printer, (short)copies, isLabel, labelSettingSize, labelReportSize, () => { isCallbackDone = true; callback(); });
+
+                // Set only when no dialog is wanted; otherwise the document keeps its default
+                // controller.
+                if (hidePrintDialog)
+                {
+                    controller = new StandardPrintController();
+                    rpt.PrintController = controller;
+                }
+
                 // Print raises BeginPrint, then QueryPageSettings and PrintPage for each page,
                 // then EndPrint, which invokes the callback.
                 rpt.Print();
@@ -104,7 +107,11 @@ namespace SyvaVan.Client.Modules.Printing.Services
                     report.Dispose();
                 }
 
-                rpt.Dispose();
+                if (rpt != null)
+                {
+                    rpt.Dispose();
+                }
+
                 controller = null;
                 // Rendered EMF page streams can be large enough to sit on the large object heap.
                 // This compacts that heap once, on the forced collection below.
@@ -112,8 +119,8 @@ namespace SyvaVan.Client.Modules.Printing.Services
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
 
-                // Only on the failure path; a normal run has already called it from OnEndPrint.
-                if (isResetCallback)
+                // Only on the failure path, and only when OnEndPrint has not already called it.
+                if (isResetCallback && !isCallbackDone)
                 {
                     callback();
                 }
@@ -196,7 +203,15 @@ namespace SyvaVan.Client.Modules.Printing.Services
                 log.Debug(string.Format("{0}~{1}~Render Start", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, System.Reflection.MethodBase.GetCurrentMethod().Name));
 
                 // Every page stream exists before Print is called.
-                RenderAllLocalReportPages(reports);
+                try
+                {
+                    RenderAllLocalReportPages(reports);
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
+                }
 
                 log.Debug(string.Format("{0}~{1}~Render End", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, System.Reflection.MethodBase.GetCurrentMethod().Name));
             }
@@ -237,7 +252,7 @@ namespace SyvaVan.Client.Modules.Printing.Services
                 base.OnEndPrint(e);
 
                 // Completion callback for a normal run; PrintRequest calls it only when printing
-                // threw.
+                // threw before this ran.
                 _callback();
             }
 
