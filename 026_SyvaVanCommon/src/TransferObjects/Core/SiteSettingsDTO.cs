@@ -61,7 +61,7 @@ namespace SyvaVan.Common.TransferObjects.Core
             {
                 // When no stored setting exists, a blank one is built from the matching
                 // definition. The definition may be null if none carries the code, and then the
-                // later lookup by reference code dereferences a null definition.
+                // setting is returned without being kept in Settings.
                 var definition =
                     SettingDefinitions.FirstOrDefault(d => d.ReferenceCode == setting);
                 // The new setting belongs to this site by Id and starts active, with no value set,
@@ -74,7 +74,10 @@ namespace SyvaVan.Common.TransferObjects.Core
                 };
                 // Adding it to Settings means a later call finds this same object, and a setter
                 // writes into it instead of creating a second entry.
-                Settings.Add(result);
+                if (definition != null)
+                {
+                    Settings.Add(result);
+                }
             }
 
             return result;
