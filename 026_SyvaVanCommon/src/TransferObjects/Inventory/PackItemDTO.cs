@@ -71,8 +71,8 @@ namespace SyvaVan.Common.TransferObjects.Inventory
         public Guid CorrelationId { get; set; }
 
         /// <summary>
-        /// Copies scalar fields and deep-copies the three child lists. ComplexityRating is not
-        /// copied, so the clone keeps the default of 0. Because LineType is set before
+        /// Copies scalar fields and deep-copies the three child lists. ComplexityRating is
+        /// copied as well. Because LineType is set before
         /// LineTypeDescription in the initializer, the copied description wins over the one the
         /// setter writes.
         /// </summary>
@@ -106,6 +106,7 @@ namespace SyvaVan.Common.TransferObjects.Inventory
                 IsStockImageAssigned = IsStockImageAssigned,
                 IsStockDocAssigned = IsStockDocAssigned,
                 IsStockVideoAssigned = IsStockVideoAssigned,
+                ComplexityRating = ComplexityRating,
                 GIAI = GIAI,
                 GIAIRef = GIAIRef,
                 HasSubComponents = HasSubComponents,
