@@ -44,6 +44,7 @@ namespace SyvaVan.Common.TransferObjects.Inventory
                 Reason = Reason,
                 SentDate = SentDate,
                 SentOperatorId = SentOperatorId,
+                CreationDate = CreationDate,
                 ReturnDate = ReturnDate,
                 ReturnOperatorId = ReturnOperatorId,
                 SupervisorOverride = SupervisorOverride,
