@@ -58,8 +58,8 @@ namespace SyvaVan.Common.TransferObjects.Loan
         /// </summary>
         public object Clone()
         {
-            // Packs is assigned, not copied, so both objects share one list and a pack added to
-            // either shows in both.
+            // Packs is copied into a new list, so adding or removing a pack on either object
+            // does not change the other; the pack objects themselves are shared.
             return new LoanKitFullDTO()
             {
                 Id = this.Id,
@@ -83,7 +83,7 @@ namespace SyvaVan.Common.TransferObjects.Loan
                 CreationDate = this.CreationDate,
                 OrderDate = this.OrderDate,
                 OrderedByOperatorName = this.OrderedByOperatorName,
-                Packs = this.Packs,
+                Packs = this.Packs == null ? null : new List<LoanKitPackDTO>(this.Packs),
                 BookingId = this.BookingId,
                 ConsultantId = this.ConsultantId,
                 ProcedureId = this.ProcedureId,
