@@ -495,6 +495,7 @@ namespace SyvaVan.Common.TransferObjects.Report
             retVal.Speciality = Speciality;
             retVal.PackedBy = PackedBy;
             retVal.PackedByID = PackedByID;
+            retVal.ShelfLifeOverride = ShelfLifeOverride;
             retVal.Product = Product;
             retVal.Manufacturer = Manufacturer;
             retVal.Model = Model;
@@ -517,6 +518,7 @@ namespace SyvaVan.Common.TransferObjects.Report
             retVal.IsObsoleteVersion = IsObsoleteVersion;
             retVal.ShowAssembledBy = ShowAssembledBy;
             retVal.PriorityType = PriorityType;
+            retVal.SystemPriorityType = SystemPriorityType;
             retVal.PriorityTransferPoint = PriorityTransferPoint;
             retVal.PriorityComment = PriorityComment;
             retVal.PackItemTypeName = PackItemTypeName;
