@@ -114,6 +114,9 @@ namespace SyvaVan.Common.TransferObjects.Report
 
                 IsActive = this.IsActive,
                 RaisedInModule = this.RaisedInModule,
+                RootCauseReason = this.RootCauseReason,
+                ImmediateAction = this.ImmediateAction,
+                DefaultTransferPoint = this.DefaultTransferPoint,
                 ReasonDetail = this.ReasonDetail,
                 RootCauseDetail = this.RootCauseDetail,
                 CorrectiveAction = this.CorrectiveAction,
