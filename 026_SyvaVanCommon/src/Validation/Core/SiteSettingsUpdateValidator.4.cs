@@ -45,14 +45,10 @@ namespace SyvaVan.Common.Validation.Core
             this.RuleFor(s => s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.ShowRatingOnLabel)).Equal(true);
             this.RuleFor(s => s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.StockCodeDisplay)).Equal(true);
             this.RuleFor(s => s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.ShowPost97RatingMessage)).Equal(true);
-            // The three conditions must stay in this order. The && short-circuit means
-            // FirstOrDefault is reached only after Exists has confirmed a ShowPost97RatingMessage
-            // entry. If that entry were absent, FirstOrDefault would return null and reading
-            // BooleanValue would throw. BooleanValue is compared with "== true", so a null value
-            // counts the same as false. For example, the text setting present with
-            // ShowPost97RatingMessage present but BooleanValue null or false yields false; with
-            // BooleanValue true it yields true.
-            this.RuleFor(s => s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.Post97RatingMessageText) && s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.ShowPost97RatingMessage) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.ShowPost97RatingMessage).BooleanValue == true);
+            // The rating message text must be present while ShowPost97RatingMessage is on. The
+            // When guard checks Exists before reading BooleanValue, so an absent switch skips the
+            // rule instead of throwing; a null or false BooleanValue skips it too.
+            this.RuleFor(s => s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.Post97RatingMessageText) && s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.ShowPost97RatingMessage) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.ShowPost97RatingMessage).BooleanValue == true).Equal(true).When(s => s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.ShowPost97RatingMessage) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.ShowPost97RatingMessage).BooleanValue == true);
             // The header, footer and user-defined label groups each need their display switch and
             // both text lines present. The text lines are required even when the display switch is
             // off, because only presence is checked.
