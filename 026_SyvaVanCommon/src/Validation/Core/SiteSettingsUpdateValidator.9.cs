@@ -25,156 +25,121 @@ namespace SyvaVan.Common.Validation.Core
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    // A missing setting fails this rule rather than passing. The update must carry
-                    // the stock table name and the Sapphire Theatre switch, with the switch set to
-                    // true.
-                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreStockTableName))
+                    // With the Sapphire Theatre switch present and true, the update must carry the
+                    // stock table name. Comparing the nullable BooleanValue with true yields false
+                    // for null, so a switch with no value counts as off.
+                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreEnabled) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreEnabled).BooleanValue == true)
                     {
-                        if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreEnabled))
-                        {
-                            // Comparing the nullable BooleanValue with true yields false for null,
-                            // so a switch with no value counts as off. The cast never sees null.
-                            return (bool)(s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreEnabled).BooleanValue == true);
-                        }
+                        return s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreStockTableName);
                     }
-                    return false;
+                    return true;
                 });
 
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    // Pack table follows the same rule as the stock table: present, with
-                    // SapphireTheatreEnabled present and true.
-                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatrePackTableName))
+                    // Pack table follows the same rule as the stock table: required while
+                    // SapphireTheatreEnabled is present and true.
+                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreEnabled) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreEnabled).BooleanValue == true)
                     {
-                        if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreEnabled))
-                        {
-                            return (bool)(s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatreEnabled).BooleanValue == true);
-                        }
+                        return s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SapphireTheatrePackTableName);
                     }
-                    return false;
+                    return true;
                 });
             //TOMS
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    // Unlike the rules below, this one tests the switch alone. Every update must
-                    // contain TOMSEnabled with a value of true, otherwise validation fails.
+                    // Unlike the rules below, this one tests the switch alone. When TOMSEnabled is
+                    // present it must carry a value.
                     if (s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled) != null)
                     {
                         // First is reached only after FirstOrDefault found a match, so it cannot
-                        // throw here. A null value falls through to false.
-                        if (s.Settings.First(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled).BooleanValue != null) return (bool)(s.Settings.First(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled).BooleanValue);
+                        // throw here. A null value fails the rule.
+                        return s.Settings.First(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled).BooleanValue != null;
                     }
-                    return false;
+                    return true;
                 });
 
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    // The connection string is accepted only together with TOMSEnabled set to
-                    // true.
-                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSConnectionString))
+                    // The connection string is required while TOMSEnabled is present and true.
+                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled).BooleanValue == true)
                     {
-                        if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled))
-                        {
-                            return (bool)(s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled).BooleanValue == true);
-                        }
+                        return s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSConnectionString);
                     }
-                    return false;
+                    return true;
                 });
 
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSTableName))
+                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled).BooleanValue == true)
                     {
-                        if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled))
-                        {
-                            return (bool)(s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSEnabled).BooleanValue == true);
-                        }
+                        return s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.TOMSTableName);
                     }
-                    return false;
+                    return true;
                 });
             //Steelco
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    // Same shape as the TOMS switch rule: SteelcoActive must be present and true
-                    // in every update.
+                    // Same shape as the TOMS switch rule: when SteelcoActive is present it must
+                    // carry a value.
                     if (s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive) != null)
                     {
-                        if (s.Settings.First(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive).BooleanValue != null) return (bool)(s.Settings.First(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive).BooleanValue);
+                        return s.Settings.First(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive).BooleanValue != null;
                     }
-                    return false;
+                    return true;
                 });
 
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    // The Steelco connection string requires SteelcoActive to be present and true.
-                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoConnectionString))
+                    // The Steelco connection string is required while SteelcoActive is present and
+                    // true.
+                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive).BooleanValue == true)
                     {
-                        if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive))
-                        {
-                            return (bool)(s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive).BooleanValue == true);
-                        }
+                        return s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoConnectionString);
                     }
-                    return false;
+                    return true;
                 });
 
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoTableName))
+                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive).BooleanValue == true)
                     {
-                        if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive))
-                        {
-                            return (bool)(s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoActive).BooleanValue == true);
-                        }
+                        return s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.SteelcoTableName);
                     }
-                    return false;
+                    return true;
                 });
 
             //Vacuum Packing
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    // The wet expiry period needs two switches. IAPAllowVacuumPacking and
-                    // IAPVacuumPackingEnableWetPacking must both be present and true.
-                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPVacuumPackingWetExpiryPeriod))
+                    // With IAPAllowVacuumPacking and IAPVacuumPackingEnableWetPacking both present
+                    // and true, the wet expiry period must be present.
+                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPAllowVacuumPacking) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPAllowVacuumPacking).BooleanValue == true
+                        && s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPVacuumPackingEnableWetPacking) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPVacuumPackingEnableWetPacking).BooleanValue == true)
                     {
-                        if(s.Settings.Exists(x=> x.SettingDefinition.ReferenceCode == SettingEnum.IAPAllowVacuumPacking))
-                        {
-                            // When the outer allow switch is off or null, evaluation skips the
-                            // wet-packing check and ends at the shared false below.
-                            if((bool)(s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPAllowVacuumPacking).BooleanValue == true))
-                            {
-                                if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPVacuumPackingEnableWetPacking))
-                                {
-                                    return (bool)(s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPVacuumPackingEnableWetPacking).BooleanValue == true);
-                                }
-                            }
-                        }
+                        return s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPVacuumPackingWetExpiryPeriod);
                     }
-                    // Any missing link in the chain (period, allow switch or wet switch) lands
-                    // here and fails the rule.
-                    return false;
+                    return true;
                 });
             //Typhoon Packing
             this.RuleFor(s => s)
                 .Must(s =>
                 {
-                    // The Typhoon expiry period requires IAPAllowTyphoonPacking to be present and
-                    // true. A null value counts as off.
-                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPTyphoonPackingExpiryPeriod))
+                    // The Typhoon expiry period is required while IAPAllowTyphoonPacking is present
+                    // and true. A null value counts as off.
+                    if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPAllowTyphoonPacking) && s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPAllowTyphoonPacking).BooleanValue == true)
                     {
-                        if (s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPAllowTyphoonPacking))
-                        {
-                            return (bool)(s.Settings.FirstOrDefault(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPAllowTyphoonPacking).BooleanValue == true);
-                        }
+                        return s.Settings.Exists(x => x.SettingDefinition.ReferenceCode == SettingEnum.IAPTyphoonPackingExpiryPeriod);
                     }
-                    return false;
+                    return true;
                 });
         }
     }
