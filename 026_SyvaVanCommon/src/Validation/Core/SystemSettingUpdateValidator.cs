@@ -47,7 +47,7 @@ namespace SyvaVan.Common.Validation.Core
                         // The range 5 to 998 stops one below the maximum's upper bound of 999.
                         // That leaves room for the cross-check above, so minimum 998 with maximum
                         // 999 still passes.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.LoginPasswordMinimumLength).NumberValue.Value).NotNull().InclusiveBetween(5, 998).WithMessage("Password Minimum Length Must Be Between 5 and 998");
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.LoginPasswordMinimumLength).NumberValue).NotNull().InclusiveBetween(5, 998).WithMessage("Password Minimum Length Must Be Between 5 and 998");
                     });
 
                     //Password Maximum Length (Min 6 Max 999)
@@ -56,21 +56,21 @@ namespace SyvaVan.Common.Validation.Core
                         // The range 6 to 999 starts one above the minimum's lower bound of 5. That
                         // way both ranges can satisfy the strict greater-than rule, for example
                         // minimum 5 with maximum 6.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.LoginPasswordMaximumLength).NumberValue.Value).NotNull().InclusiveBetween(6, 999).WithMessage("Password Maximum Length Must Be Between 6 and 999");
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.LoginPasswordMaximumLength).NumberValue).NotNull().InclusiveBetween(6, 999).WithMessage("Password Maximum Length Must Be Between 6 and 999");
                     });
 
                     //Password History (Min 0 Max 24)
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.LoginPasswordHistory), () =>
                     {
                         // Both bounds are inclusive, so 0 and 24 are both accepted.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.LoginPasswordHistory).NumberValue.Value).NotNull().InclusiveBetween(0, 24).WithMessage("Password History Must Be Between 0 and 24");
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.LoginPasswordHistory).NumberValue).NotNull().InclusiveBetween(0, 24).WithMessage("Password History Must Be Between 0 and 24");
                     });
 
                     //Password Expiration (Min 0 Max 999)
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.LoginPasswordMaximumAge), () =>
                     {
                         // Both bounds are inclusive, so 0 and 999 are both accepted.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.LoginPasswordMaximumAge).NumberValue.Value).NotNull().InclusiveBetween(0, 999).WithMessage("Password Maximum Age Must Be Between 0 and 999");
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.LoginPasswordMaximumAge).NumberValue).NotNull().InclusiveBetween(0, 999).WithMessage("Password Maximum Age Must Be Between 0 and 999");
                     });
 
                     //Email Password
@@ -176,46 +176,46 @@ namespace SyvaVan.Common.Validation.Core
                         // Refresh rates are range-checked inclusively and carry no custom message,
                         // so FluentValidation's default message is shown. Most screens accept 10
                         // to 9999.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.WashAreaPriorityGridRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(10, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.WashAreaPriorityGridRefreshRate).NumberValue).NotNull().InclusiveBetween(10, 9999);
                     });
                     //IAPPriorityGrid
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.IAPPriorityGridRefreshRate), () =>
                     {
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.IAPPriorityGridRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(10, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.IAPPriorityGridRefreshRate).NumberValue).NotNull().InclusiveBetween(10, 9999);
                     });
                     //AutoclavePriorityGrid
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.AutoclavePriorityGridRefreshRate), () =>
                     {
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.AutoclavePriorityGridRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(10, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.AutoclavePriorityGridRefreshRate).NumberValue).NotNull().InclusiveBetween(10, 9999);
                     });
                     //DespatchPriorityGrid
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.DespatchPriorityGridRefreshRate), () =>
                     {
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.DespatchPriorityGridRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(10, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.DespatchPriorityGridRefreshRate).NumberValue).NotNull().InclusiveBetween(10, 9999);
                     });
                     //SLAGrid
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.SLAGridRefreshRate), () =>
                     {
                         // The SLA grid has the highest floor of all the screens: 300 to 9999, so
                         // 299 is rejected.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.SLAGridRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(300, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.SLAGridRefreshRate).NumberValue).NotNull().InclusiveBetween(300, 9999);
                     });
                     //SLAStatus
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.SLAStatusRefreshRate), () =>
                     {
                         // The SLA status floor is 30, higher than the 10 used by the area views
                         // and priority grids.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.SLAStatusRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(30, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.SLAStatusRefreshRate).NumberValue).NotNull().InclusiveBetween(30, 9999);
                     });
                     //WashAreaView
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.WashAreaViewRefreshRate), () =>
                     {
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.WashAreaViewRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(10, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.WashAreaViewRefreshRate).NumberValue).NotNull().InclusiveBetween(10, 9999);
                     });
                     //AutoclaveView
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.AutoclaveAreaViewRefreshRate), () =>
                     {
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.AutoclaveAreaViewRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(10, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.AutoclaveAreaViewRefreshRate).NumberValue).NotNull().InclusiveBetween(10, 9999);
                     });
                     //TransferGrid
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.TransferGridRefreshRate), () =>
@@ -223,31 +223,31 @@ namespace SyvaVan.Common.Validation.Core
                         // The transfer, transport and booking grids share a floor of 60. A value
                         // of 59 is rejected here, even though it would pass on the wash-area
                         // grids.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.TransferGridRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(60, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.TransferGridRefreshRate).NumberValue).NotNull().InclusiveBetween(60, 9999);
                     });
                     //TransportGrid
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.TransportGridRefreshRateSeconds), () =>
                     {
                         // The key's name says this value is in seconds; it uses the same 60 to
                         // 9999 range as the transfer grid.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.TransportGridRefreshRateSeconds).NumberValue.Value).NotNull().InclusiveBetween(60, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.TransportGridRefreshRateSeconds).NumberValue).NotNull().InclusiveBetween(60, 9999);
                     });
                     //BookingGrid
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.BookingGridRefreshRate), () =>
                     {
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.BookingGridRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(60, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.BookingGridRefreshRate).NumberValue).NotNull().InclusiveBetween(60, 9999);
                     });
                     //StorageCabinetArea
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.StorageCabinetAreaViewRefreshRate), () =>
                     {
                         // The storage cabinet view and priority grid use the common 10 to 9999
                         // range.
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.StorageCabinetAreaViewRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(10, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.StorageCabinetAreaViewRefreshRate).NumberValue).NotNull().InclusiveBetween(10, 9999);
                     });
                     //StorageCabinetAreaPriorityGridRefreshRate
                     When(s => s.SystemSettings.Exists(x => x.SystemSetting == SystemSettingEnum.StorageCabinetAreaPriorityGridRefreshRate), () =>
                     {
-                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.StorageCabinetAreaPriorityGridRefreshRate).NumberValue.Value).NotNull().InclusiveBetween(10, 9999);
+                        RuleFor(s => s.SystemSettings.FirstOrDefault(x => x.SystemSetting == SystemSettingEnum.StorageCabinetAreaPriorityGridRefreshRate).NumberValue).NotNull().InclusiveBetween(10, 9999);
                     });
                 });
         }
