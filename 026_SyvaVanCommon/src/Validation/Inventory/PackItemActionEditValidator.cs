@@ -45,7 +45,7 @@ namespace SyvaVan.Common.Validation.Inventory
             //past
             //This rule only applies to concessions that are new
             RuleFor(nc => nc.PackConcession.ConcessionExpiryDate)
-                .GreaterThanOrEqualTo(DateTime.Today)
+                .GreaterThanOrEqualTo(nc => DateTime.Today)
                 .When(nc => (nc.PackConcession != null
                              && nc.PackConcession.ConcessionExpiryDate.HasValue
                              && nc.PackConcession.Id == Guid.Empty))
@@ -62,6 +62,8 @@ namespace SyvaVan.Common.Validation.Inventory
             // The comment holds who agreed the concession and is checked only when AllowConcession
             // is true.
             RuleFor(nc => nc.PackConcession.Comment)
+               .NotNull()
+               .WithMessage("Who Agreed Concession Must Be Entered, Up To 500 Characters Allowed")
                .Length(1, 500)
                .When(nc => nc.AllowConcession == true)
                .WithMessage("Who Agreed Concession Must Be Entered, Up To 500 Characters Allowed");
