@@ -52,7 +52,7 @@ namespace SyvaVan.Common.Validation.Inventory
             //past
             //This rule only applies to concessions that are new
             RuleFor(nc => nc.PackConcession.ConcessionExpiryDate)
-                .GreaterThanOrEqualTo(DateTime.Today)
+                .GreaterThanOrEqualTo(nc => DateTime.Today)
                 .When(nc => (nc.PackConcession != null
                              && nc.PackConcession.ConcessionExpiryDate.HasValue
                              && nc.PackConcession.Id == Guid.Empty))
@@ -66,9 +66,11 @@ namespace SyvaVan.Common.Validation.Inventory
                 .When(nc => nc.PackConcession != null && (nc.PackConcession.ConcessionExpiryDate.HasValue || nc.PackConcession.LockOnConcessionExpiryDate == true))
                 .WithMessage("Continue To Use Under Concession Must Be Set If Other Concession Options Are Entered");
 
-            // When AllowConcession is true the comment must be 1 to 500 characters, so an empty
-            // string fails the length check.
+            // When AllowConcession is true the comment must be 1 to 500 characters, so a null or
+            // empty string fails.
             RuleFor(nc => nc.PackConcession.Comment)
+               .NotNull()
+               .WithMessage("Who Agreed Concession Must Be Entered, Up To 500 Characters Allowed")
                .Length(1, 500)
                .When(nc => nc.AllowConcession == true)
                .WithMessage("Who Agreed Concession Must Be Entered, Up To 500 Characters Allowed");
