@@ -160,7 +160,7 @@ namespace SyvaVan.Common.Validation.Inventory
             RuleFor(p => p.MustInspectWashArea).NotEmpty().When(p => p.CreationType == PackCreationType.ImportSetup);
             RuleFor(p => p.MustInspectIAP).NotEmpty().When(p => p.CreationType == PackCreationType.ImportSetup);
             
-            RuleFor(p => p.MustInspectIAP).Equal(p => false).When(p => p.CreationType == PackCreationType.ImportSetup).WithMessage("You can't select 'Skip IAP' and 'Inspect after Packing'");
+            RuleFor(p => p.MustInspectIAP).Equal(p => false).When(p => p.CreationType == PackCreationType.ImportSetup && p.IsPackingSkipped == true).WithMessage("You can't select 'Skip IAP' and 'Inspect after Packing'");
             RuleFor(p => p.MustSetCheckWashArea).Equal(p => false).When(p => p.CreationType == PackCreationType.ImportSetup).WithMessage("Must Set Check In Wash Area Only Applies To Trackable Items'");
             /////////////////////////////////////////////////////////////////
             /////////////////////////////////////////////////////////////////
