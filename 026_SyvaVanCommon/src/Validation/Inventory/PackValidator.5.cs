@@ -360,8 +360,8 @@ namespace SyvaVan.Common.Validation.Inventory
                     && reader.GetBooleanSetting(SettingEnum.RequiredFieldWashMethod));
 
             // Unlike most settings rules, this one applies to every item type. When the setting is
-            // on, SkipPacking has to be false.
-            RuleFor(p => p.SkipPacking).Equal(false).WithMessage(string.Format(Row.FieldMustBeTrue,Labels.SkipPacking)).WithName(Labels.SkipPacking)
+            // on, SkipPacking has to be true.
+            RuleFor(p => p.SkipPacking).Equal(true).WithMessage(string.Format(Row.FieldMustBeTrue,Labels.SkipPacking)).WithName(Labels.SkipPacking)
                 .When(p => reader.GetBooleanSetting(SettingEnum.RequiredFieldSkipPacking));
 
             RuleFor(p => p.CEMark).NotEmpty().WithMessage(string.Format(Row.FieldRequired,Labels.CEMark)).WithName(Labels.CEMark)
