@@ -25,6 +25,7 @@ namespace SyvaVan.Common.Validation.Inventory
                 // An external URL makes Title mandatory; both Title rules can report on the same
                 // value.
                 RuleFor(w => w.Title)
+                    .NotNull().WithMessage("Title is required, if external URL")
                     .Length(1, 50).WithMessage("Title is required, if external URL")
                     .When(x => !string.IsNullOrEmpty(x.ExternalUrl));
 
