@@ -32,7 +32,7 @@ namespace SyvaVan.Common.Validation.Stock
                     .When(x => x.IsRejected == false);
 
                 RuleFor(x => x.ProductionDate.Value)
-                    .LessThanOrEqualTo(System.DateTime.Now)
+                    .LessThanOrEqualTo(x => System.DateTime.Now)
                     .When(x => x.ProductionDate.HasValue);
 
                 // Skipped unless both dates are set, so a missing date never fails here.
