@@ -17,7 +17,7 @@ namespace SyvaVan.Common.Validation.Stock
                     .Length(1, 25).WithMessage(x => string.Format("{0} must be between 1 and 25 characters.", x.label1));
                 // Level 2 is checked only when level 3 is filled; with level 3 empty, level 2 may
                 // stay blank.
-                RuleFor(x => x.StoreLocationLevel2).Length(1, 25)
+                RuleFor(x => x.StoreLocationLevel2).NotNull().WithMessage(x => string.Format("{0} must be selected before {1} is selected", x.label2, x.label3)).Length(1, 25)
                     .When(x => !string.IsNullOrEmpty(x.StoreLocationLevel3)).WithMessage(x => string.Format("{0} must be selected before {1} is selected", x.label2, x.label3));
             });
 
