@@ -130,9 +130,12 @@ namespace SyvaVan.Client.Modules.Authorisation.ViewModels
                 }
                 else
                 {
-                    // Scripts are refreshed even on failure, so the list still shows what the
-                    // server reports before the error appears.
-                    UpdateScripts(response);
+                    // Scripts a failed reply still lists are refreshed before the error appears;
+                    // a reply without scripts shows only the error.
+                    if (response.ScriptsToProcess != null && response.ScriptsToProcess.Any())
+                    {
+                        UpdateScripts(response);
+                    }
 
                     ShowErrorMessage(response.FailureReason);
                 }
