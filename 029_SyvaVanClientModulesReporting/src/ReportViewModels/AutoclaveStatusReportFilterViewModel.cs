@@ -468,6 +468,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 Filter.OperatorIds = null;
             }
+
+            if (Filter.AutoclaveStatusList != null && Filter.AutoclaveStatusList.Count == 0)
+            {
+                Filter.AutoclaveStatusList = null;
+            }
         }
 
         /// <summary>
@@ -919,7 +924,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                     _operatorList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
                     _refreshOperatorList = false;
                     EventAggregator.GetEvent<ReportFilterDataEvent>().Publish(MultiSelectEnum.Operator.ToString());
-                }, true, DateFrom.Value);
+                }, true, DateFrom.Value.Date);
         }
 
         #endregion
@@ -976,13 +981,13 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportAutoclaveStatusFilterDTO> callback)
         {
-            // Each new default filter starts at the current date and time, with no time-of-day
+            // Each new default filter starts at the start of today, with no time-of-day
             // limits.
             base.CreateDefaultFilter((filter) =>
             {
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 
                 callback(filter);
             });
