@@ -61,7 +61,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
             // By default the report covers yesterday, the IAP area and the user's default site
             // only.
-            Filter.Date = DateTime.Now.AddDays(-1);
+            Filter.Date = DateTime.Today.AddDays(-1);
             Filter.ProcessingArea = ReportProcessingAreaEnum.IAP;
             Filter.ProcessingSiteIds = new List<Guid>();
             Filter.ProcessingSiteIds.Add(AuthorizationService.DefaultSiteLocationId);
@@ -165,11 +165,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }));
 
             // Add hourly totals to the first lookup type
-            var firstLookupType = packChart.Where(x => x.Type != "Other Item Types").Select(x => x.Type).First();
-            // Hourly totals go only on the rows of one named type, so the chart shows each hour's
-            // total once. Each total adds up every row for that hour, merged rows included. If
-            // hour 9 has rows with counts 4, 6 and 2, the total is 12.
-            foreach (var pcl in packChart.Where(x => x.Type == firstLookupType))
+            var firstLookupType = packChart.Where(x => x.Type != "Other Item Types").Select(x => x.Type).FirstOrDefault();
+            // Hourly totals go on one row per hour, the row of the first named type where the hour
+            // has one, so the chart shows each hour's total once. Each total adds up every row for
+            // that hour, merged rows included. If hour 9 has rows with counts 4, 6 and 2, the total is 12.
+            foreach (var pcl in packChart.GroupBy(x => x.Hour).Select(g => g.FirstOrDefault(x => x.Type == firstLookupType) ?? g.First()))
             {
                 pcl.TotalCount = Results.Where(x => x.Hour == pcl.Hour).Sum(x => x.Count);
             }
