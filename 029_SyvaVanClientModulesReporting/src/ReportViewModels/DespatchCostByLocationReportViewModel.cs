@@ -46,17 +46,18 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                {
                    // The default keeps date and time as separate bounds (independent, not linked).
                    // The title built in BindDataSources reads the same IsTimeLinkedToDate flag.
-                   filter.DateFrom = DateTime.Now;
+                   filter.DateFrom = DateTime.Today;
                    filter.IsTimeIndependentFromDate = true;
                    filter.IsTimeLinkedToDate = false;
+                   // The processing-site list is always replaced with just the user's default site,
+                   // so any earlier selection is dropped.
+                   filter.ProcessingSiteIds = new List<Guid>();
+                   filter.ProcessingSiteIds.Add(this.AuthorizationService.DefaultSiteLocationId);
                    callback(filter);
                });
 
             
-                // The processing-site list is always replaced with just the user's default site,
-                // so any earlier selection is dropped.
-                this.Filter.ProcessingSiteIds = new List<Guid>();
-                this.Filter.ProcessingSiteIds.Add(this.AuthorizationService.DefaultSiteLocationId);
+
             
 
         }
