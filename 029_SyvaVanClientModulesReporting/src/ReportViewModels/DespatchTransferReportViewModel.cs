@@ -54,17 +54,17 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // return.
             base.CreateDefaultFilter((filter) =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
 
+                // Set on the filter handed to the callback, before the caller receives it; the
+                // site list is replaced, never appended to.
+                filter.ProcessingSiteIds = new List<Guid>();
+                filter.ProcessingSiteIds.Add(this.AuthorizationService.DefaultSiteLocationId);
+
                 callback(filter);   
             });
-
-            // Runs after the base call returns, so it assumes the base has already assigned Filter
-            // by then; the site list is replaced, never appended to.
-            this.Filter.ProcessingSiteIds = new List<Guid>();
-            this.Filter.ProcessingSiteIds.Add(this.AuthorizationService.DefaultSiteLocationId);
         }
 
         protected override void DispatchSearchRequest(Action<SearchEntityResponse<ReportDespatchTransferDTO>> callback)
