@@ -241,10 +241,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                     Filter.DataSetConnection = value;
                     RaisePropertyChanged(() => DataSetConnection);
                     // Keeps the display name in step with the selected id so the report title can
-                    // use it. The lookup expects DataSetConnectionList to be loaded and to contain
-                    // the id; setting an id before the list arrives, or setting one not in it,
-                    // fails on the null result.
-                    Filter.DataSetConnectionName = _dataSetConnectionList.Where(x => x.Id == value).FirstOrDefault().Description;
+                    // use it. Setting an id before DataSetConnectionList arrives, or setting one not
+                    // in it, leaves the name empty.
+                    Filter.DataSetConnectionName = _dataSetConnectionList?.Where(x => x.Id == value).FirstOrDefault()?.Description;
                 }
             }
         }
@@ -469,27 +468,26 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             }, false);
 
             // The data set list is sorted by description and the first entry is preselected, so a
-            // filter always starts with a data set. An empty list makes FirstOrDefault return null
-            // and the Id access fails.
+            // filter always starts with a data set. An empty list leaves no data set selected.
             _dataService.GetAllDataSetConnections(list =>
             {
                 DataSetConnectionList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
                 // Assigned through the property, not the field, so DataSetConnectionName is filled
                 // in and the view is notified.
-                DataSetConnection = _dataSetConnectionList.FirstOrDefault().Id;
+                DataSetConnection = _dataSetConnectionList.FirstOrDefault()?.Id;
             }, true);
 
         }
 
         /// <summary>
-        /// Default filter uses the first data set in the loaded list; this relies on
-        /// GetAllDataSetConnections having already completed with at least one entry.
+        /// Default filter uses the first data set in the loaded list; if GetAllDataSetConnections
+        /// has not completed yet or returned no entries, no data set is set.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportLegacyTheatreFilterDTO> callback)
         {
             base.CreateDefaultFilter(filter =>
             {
-                filter.DataSetConnection = _dataSetConnectionList.FirstOrDefault().Id;
+                filter.DataSetConnection = _dataSetConnectionList?.FirstOrDefault()?.Id;
                 callback(filter);
             });
             // Runs straight after base.CreateDefaultFilter is requested, not inside its callback,
