@@ -50,9 +50,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         protected override DataTable GetDataTable()
         {
             var data = Results.ToList();
-            // Areas are deduplicated on name together with display order. One name with two orders
-            // would add the same column name twice, and DataTable rejects duplicate names.
-            var areas = Results.Select(x => new { x.AreaName, x.AreaDisplayOrder }).Distinct().OrderBy(x => x.AreaDisplayOrder).Select(x => x.AreaName).ToList();
+            // Areas are deduplicated on name and ordered by their lowest display order, so each
+            // name adds its columns once, as DataTable rejects duplicate names.
+            var areas = Results.GroupBy(x => x.AreaName).OrderBy(g => g.Min(x => x.AreaDisplayOrder)).Select(g => g.Key).ToList();
             var table = new DataTable("OperatorProductionDateTotals");
             var inttype = Type.GetType("System.Int32");
 
@@ -94,7 +94,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 // With no filter date, the range comes from the data. An empty result with no
                 // DateFrom makes Min throw.
                 var minDate = Filter.DateFrom ?? Results.Min(x => x.Date);
-                var maxDate = Filter.DateTo ?? Results.Max(x => x.Date);
+                var maxDate = Filter.DateTo ?? (Results.Any() ? Results.Max(x => x.Date) : minDate);
 
                 var dates = new List<DateTime>();
                 // Every calendar day gets 24 rows per operator, even when the hour has no data.
@@ -228,8 +228,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
-                // Defaults are start now, time treated independently of date, and item counts with
+                filter.DateFrom = DateTime.Today;
+                // Defaults are start today, time treated independently of date, and item counts with
                 // missing items removed.
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
