@@ -37,7 +37,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             table.Columns.Add("OPERATOR NAME");
             foreach (ForeignKeyItem column in columns.OrderBy(x => x.Description))
             {
-                table.Columns.Add(column.Description.ToUpper());
+                if (!table.Columns.Contains(column.Description.ToUpper()))
+                {
+                    table.Columns.Add(column.Description.ToUpper());
+                }
             }
 
             int columnCount = table.Columns.Count;
