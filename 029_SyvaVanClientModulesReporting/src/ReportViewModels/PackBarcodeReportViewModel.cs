@@ -103,8 +103,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <param name="callback">the callback method to call on completion of the search request</param>
         protected override void DispatchSearchRequest(Action<Common.Responses.SearchEntityResponse<ReportPackBarcodeDTO>> callback)
         {
-            // This replaces the whole PackFilter each time, including the site lists that
-            // SetFilter set on the old one.
+            // After the first search Filter.PackFilter is this same object, so the site lists
+            // SetFilter sets on it are kept.
             Filter.PackFilter = _packFilter;
             DataService.DispatchRequest<SearchReportPackBarcodeRequest, ReportPackBarcodeResponse>(new SearchReportPackBarcodeRequest()
             {
