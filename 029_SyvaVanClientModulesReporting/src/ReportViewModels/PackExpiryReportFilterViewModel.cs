@@ -188,7 +188,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// Hospital options show once the hospital list has arrived with at least one entry.
-        /// Nothing here raises a change for it when the list loads.
+        /// The hospital lookup callback raises a change for it when the list loads.
         /// </summary>
         public bool ShowHospitalOption
         {
@@ -546,7 +546,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// Clears one multi-select by the Filter property name passed from the base class. The
         /// strings must match the property names exactly; an unknown name does nothing. HospitalIds
-        /// has no case here, so it cannot be cleared this way.
+        /// is cleared here like the other lists.
         /// </summary>
         protected override void ClearMultiSelection(String fieldId)
         {
@@ -571,6 +571,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 case "Level2Ids":
                     Filter.Level2Ids = null;
                     RaisePropertyChanged(() => IsLevel2Selected);
+                    break;
+                case "HospitalIds":
+                    Filter.HospitalIds = null;
+                    RaisePropertyChanged(() => IsHospitalSelected);
                     break;
                 case "SpecialityIds":
                     Filter.SpecialityIds = null;
@@ -1473,7 +1477,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 true);
 
             _dataService.GetAllHospitals(list =>
-                _hospitalList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description)),
+                {
+                    _hospitalList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description));
+                    RaisePropertyChanged(() => ShowHospitalOption);
+                },
                 true);
 
             _dataService.GetAllPackSpecialities(list =>
@@ -1491,7 +1498,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             _dataService.GetTrackingHistoryAreaList(list =>
                 _packStatusArea = new List<TrackingStatusAreaDTO>(list));
 
-            // The owner site callback is the only one that raises a change, because
+            // The owner site callback raises a change, because
             // IsDisplayOwnerSite depends on this list being populated.
             _dataService.GetAllSiteLocations(list =>
                 {
@@ -1513,8 +1520,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// Builds the default filter by passing a callback that stamps DateFrom with the current
-        /// time. The owner site and processing site lists, summary group and count are then set on
+        /// Builds the default filter by passing a callback that stamps DateFrom with the start of
+        /// today. The owner site and processing site lists, summary group and count are then set on
         /// Filter straight after the base call returns. These lines assume Filter is already
         /// assigned by then; if the base assigns it only inside the callback later, they would run
         /// against the previous filter or null.
@@ -1523,9 +1530,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
                 {
-                    // A fresh default filter starts its date range at the moment the screen builds
-                    // it, so by default only packs expiring from now on fall in range.
-                    filter.DateFrom = DateTime.Now; 
+                    // A fresh default filter starts its date range at the start of the day the
+                    // screen builds it, so by default packs expiring from today on fall in range.
+                    filter.DateFrom = DateTime.Today; 
                     callback(filter);
                 });
 
