@@ -1759,7 +1759,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
                 // the enum name.
                 foreach (var item in Filter.LoanPackTypes)
                 {
-                    itemList.FirstOrDefault(x => x.Name == item.ToString()).IsSelected = true;
+                    SelectedItemViewModel matchingItem = itemList.FirstOrDefault(x => x.Name == item.ToString());
+                    if (matchingItem != null)
+                    {
+                        matchingItem.IsSelected = true;
+                    }
                 }
             }
 
@@ -2341,7 +2345,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
                 // Set the default dates
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 // The two modes are set as opposites so exactly one time option is selected.
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
