@@ -43,9 +43,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter(
                 filter =>
                 {
-                    // The receive date lower bound defaults to now before the caller gets the
-                    // filter.
-                    filter.EndDateFrom = DateTime.Now; 
+                    // The receive date lower bound defaults to the start of today before the
+                    // caller gets the filter.
+                    filter.EndDateFrom = DateTime.Today; 
                     callback(filter);
                 });
 
@@ -76,8 +76,12 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             this.BindDataSource(reportViewer, "Packs", Results);
 
+            ReportCommonDataViewModel.StringOne = string.Empty;
+            ReportCommonDataViewModel.StringTwo = string.Empty;
+            ReportCommonDataViewModel.QuantityOne = 0;
+
             // Average throws on an empty sequence, so both averages are computed only when results
-            // exist.
+            // exist; otherwise they stay cleared.
             if (Results.Any())
             {
                 // Duration is averaged in minutes, so an average of 90.75 gives 1 h 30 m 45 s
@@ -99,7 +103,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 ReportCommonDataViewModel.StringOne += " m";
 
                 // Only packs with WasLocked false count toward the second average; if none
-                // qualify, StringTwo and QuantityOne keep whatever they held before.
+                // qualify, StringTwo and QuantityOne stay cleared.
                 var noLocking = Results.Where(x => x.WasLocked == false).ToList();
                 if (noLocking.Any())
                 {
