@@ -102,7 +102,8 @@ public sealed class PackVersionHistoryReportViewModel : ReportSearchResultsViewM
                                      // A null id leaves the search unrestricted to one item. A
                                      // value limits the results to that item's versions.
                                      filter.PackId = _packId;
-                                     filter.DateFrom = DateTime.Now;
+                                     if (!_packId.HasValue)
+                                         filter.DateFrom = DateTime.Today;
                                      callback(filter);
                                  });
     }
