@@ -320,9 +320,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                         childItem.IsSelected = true;
                     }
 
-                    // A group shows as ticked whenever all of its children are ticked, even if the
-                    // group's own Id is not in the filter.
-                    if (item.Children.Count() == item.Children.Where(x => x.IsSelected).Count())
+                    // A group with children shows as ticked whenever all of its children are ticked,
+                    // even if the group's own Id is not in the filter.
+                    if (item.Children.Count() > 0 && item.Children.Count() == item.Children.Where(x => x.IsSelected).Count())
                     {
                         item.IsSelected = true;
                     }
