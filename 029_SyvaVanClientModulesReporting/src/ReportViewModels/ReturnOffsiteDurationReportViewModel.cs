@@ -130,8 +130,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
             {
-                // By default the return range starts from the current time.
-                filter.ReturnDateFrom = DateTime.Now;
+                // By default the return range starts from the start of today.
+                filter.ReturnDateFrom = DateTime.Today;
                 callback(filter);
             });
 
@@ -168,7 +168,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 // Duration is in minutes, matching the "DURATION IN MINS" export header. The Any()
                 // guard is needed because Average throws on an empty sequence. With no results,
-                // StringOne is left as it was.
+                // StringOne is cleared.
                 var averageOffsiteDurationTimeSpan = TimeSpan.FromMinutes(Results.Average(x => x.Duration));
                 // Rounds the average to the nearest minute for display. Only more than 30 seconds
                 // carries into the next minute; exactly 30 does not, and milliseconds are ignored.
@@ -186,6 +186,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 ReportCommonDataViewModel.StringOne = ReportCommonDataViewModel.StringOne + " h ";
                 ReportCommonDataViewModel.StringOne = ReportCommonDataViewModel.StringOne + averageOffsiteDurationTimeSpan.Minutes;
                 ReportCommonDataViewModel.StringOne = ReportCommonDataViewModel.StringOne + " m";
+            }
+            else
+            {
+                ReportCommonDataViewModel.StringOne = string.Empty;
             }
 
             var despatchFilterText = ReportCommonDataViewModel.SetDateTimeTitle(Filter.DespatchDateFrom, Filter.DespatchDateTo, Filter.DespatchTimeFrom,
