@@ -1020,15 +1020,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         protected override void CreateDefaultFilter(System.Action<ReportSLAComplianceFilterDTO> callback)
         {
             // The time properties are nulled inside the callback so the pickers clear when the
-            // default filter arrives. EndDateFrom defaults to the moment the filter is created,
-            // not to midnight.
+            // default filter arrives. EndDateFrom defaults to the start of today, at midnight.
             base.CreateDefaultFilter((filter) =>
             {
                 StartTimeFrom = null;
                 StartTimeTo = null;
                 EndTimeFrom = null;
                 EndTimeTo = null;
-                filter.EndDateFrom = DateTime.Now; // Default to today
+                filter.EndDateFrom = DateTime.Today; // Default to today
                 callback(filter);
             });
 
