@@ -52,8 +52,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter(
                 filter =>
                 {
-                    // The default filter sets only the end-date lower bound, to the current time.
-                    filter.EndDateFrom = DateTime.Now;
+                    // The default filter sets only the end-date lower bound, to the start of today.
+                    filter.EndDateFrom = DateTime.Today;
                     callback(filter);
                 });
 
@@ -82,7 +82,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             BindDataSource(reportViewer, "Packs", Results);
 
             // Counts, average and legends are only set when there are rows. With an empty result
-            // they keep whatever values they already held.
+            // they are cleared.
             if (Results.Any())
             {
                 ReportCommonDataViewModel.QuantityOne = Results.Where(x => x.IsCompliant).Count();
@@ -128,6 +128,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 stringBuilder2.AppendLine("MDe\t-\tMobile Route Transfer Point Delivered");
 
                 ReportCommonDataViewModel.StringThree = stringBuilder2.ToString();
+            }
+            else
+            {
+                ReportCommonDataViewModel.QuantityOne = 0;
+                ReportCommonDataViewModel.QuantityTwo = 0;
+                ReportCommonDataViewModel.StringOne = string.Empty;
+                ReportCommonDataViewModel.StringTwo = string.Empty;
+                ReportCommonDataViewModel.StringThree = string.Empty;
             }
 
             var startDate = ReportCommonDataViewModel.SetDateTimeTitle(Filter.StartDateFrom, Filter.StartDateTo, Filter.StartTimeFrom, Filter.StartTimeTo, false);
