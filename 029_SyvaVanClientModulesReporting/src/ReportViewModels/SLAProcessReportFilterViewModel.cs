@@ -1065,7 +1065,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// The base builds the default filter and calls this delegate. The time pickers are reset
         /// through their setters, so Filter's time spans are cleared too, and the end date defaults
-        /// to now.
+        /// to the start of today.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportSLAProcessFilterDTO> callback)
         {
@@ -1075,7 +1075,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 StartTimeTo = null;
                 EndTimeFrom = null;
                 EndTimeTo = null;
-                filter.EndDateFrom = DateTime.Now;
+                filter.EndDateFrom = DateTime.Today;
                 callback(filter);
             });
             // This runs after the base call returns and writes to Filter, not to the delegate's
