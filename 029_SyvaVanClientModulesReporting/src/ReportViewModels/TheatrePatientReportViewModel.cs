@@ -160,6 +160,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // a new line only when a Created line is already there.
             string createTo = ReportCommonDataViewModel.SetDateTimeTitle(Filter.CreateDateFrom, Filter.CreateDateTo, Filter.CreateTimeFrom, Filter.CreateTimeTo, false);
             string signOffTo = ReportCommonDataViewModel.SetDateTimeTitle(Filter.SignOffDateFrom, Filter.SignOffDateTo, Filter.SignOffTimeFrom, Filter.SignOffTimeTo, false);
+            ReportCommonDataViewModel.ReportTitleLine2 = string.Empty;
             if (!string.IsNullOrEmpty(createTo))
                 ReportCommonDataViewModel.ReportTitleLine2 = "Created " + createTo;
             if (!string.IsNullOrEmpty(signOffTo))
