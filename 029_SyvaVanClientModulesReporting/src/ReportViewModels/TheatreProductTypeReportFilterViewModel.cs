@@ -186,14 +186,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         public bool ProductDisplayType
         {
             get { return Filter.DisplayType == "Product"; }
-            set { if (Filter.DisplayType != "Product") DisplayType = "Product"; }
+            set { if (value && Filter.DisplayType != "Product") DisplayType = "Product"; }
         }
 
 
         public bool ProductTypeDisplayType
         {
             get { return Filter.DisplayType == "ProductType"; }
-            set { if (Filter.DisplayType != "ProductType") DisplayType = "ProductType"; }
+            set { if (value && Filter.DisplayType != "ProductType") DisplayType = "ProductType"; }
         }
 
 
@@ -404,8 +404,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         #region CSSD Overrides
         /// <summary>
-        /// New filters default to grouping by product type, summary level, and a start date of now.
-        /// The saved-filter state is then reset, so the new filter is not linked to a saved one.
+        /// New filters default to grouping by product type, summary level, and a start date of
+        /// today. The saved-filter state is then reset, so the new filter is not linked to a saved
+        /// one.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportTheatreProductTypeFilterDTO> callback)
         {
@@ -413,7 +414,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 filter.DisplayDetails = false;
                 filter.DisplayType = "ProductType";
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 
