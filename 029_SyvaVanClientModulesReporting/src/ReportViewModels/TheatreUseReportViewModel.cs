@@ -67,16 +67,15 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 {
                     // Only the start date is defaulted here; the end date and times keep whatever
                     // the base filter gives them.
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
+
+                    // The site list is replaced with a new list holding only the user's default
+                    // site.
+                    filter.ProcessingSiteIds = new List<Guid>();
+                    filter.ProcessingSiteIds.Add(this.AuthorizationService.DefaultSiteLocationId);
 
                     callback(filter);
                 });
-
-
-            // Runs after the base call, so the site list is replaced with a new list holding only
-            // the user's default site.
-            this.Filter.ProcessingSiteIds = new List<Guid>();
-            this.Filter.ProcessingSiteIds.Add(this.AuthorizationService.DefaultSiteLocationId);
         }
 
         /// <summary>
