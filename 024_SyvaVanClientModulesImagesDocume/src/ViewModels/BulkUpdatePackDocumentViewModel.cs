@@ -232,10 +232,8 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 
         protected override void Uploader(string filename, System.IO.Stream data, bool invalidfile = false)
         {
-            byte[] bytes = new byte[data.Length];
-            // A single Read may return fewer bytes than requested, and the cast assumes the file
-            // is under 2 GB.
-            data.Read(bytes, 0, (int)data.Length);
+            // Reads until the whole file has arrived; the cast assumes the file is under 2 GB.
+            byte[] bytes = new System.IO.BinaryReader(data).ReadBytes((int)data.Length);
 
             base.Model.DocumentStream = bytes;
             this.DocumentName = filename;

@@ -320,8 +320,7 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             // The whole upload is buffered into memory as a byte array, which the size checks and
             // resize work on.
-            var contents = new byte[data.Length];
-            data.Read(contents, 0, (int)data.Length);
+            var contents = new BinaryReader(data).ReadBytes((int)data.Length);
             Model.PictureStream = contents;
             FileName = filename;
             NewImage = ImageDocumentHelper.GetBitmapImage(contents);

@@ -285,10 +285,9 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
 
 		protected override void Uploader(string filename, System.IO.Stream data, bool invalidfile = false)
         {
-            // A single Read call is assumed to fill the whole buffer; streams longer than
-            // int.MaxValue cannot be handled.
-            var imageBytes = new byte[data.Length];
-            data.Read(imageBytes, 0, (int)data.Length);
+            // Reads until the whole stream has arrived; streams longer than int.MaxValue cannot be
+            // handled.
+            var imageBytes = new System.IO.BinaryReader(data).ReadBytes((int)data.Length);
             Model.PictureStream = imageBytes;
             // FileName is set before the size check so that CanUpdate already treats an image as
             // chosen.

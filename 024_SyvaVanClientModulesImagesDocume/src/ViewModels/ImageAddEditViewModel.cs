@@ -853,10 +853,9 @@ namespace SyvaVan.Client.Modules.ImagesDocumentsManagement.ViewModels
         {
             if (_log.IsInfoEnabled)
                 _log.InfoFormat("{0}-{1}-{2}", "ImageAddEditViewModel", " Upload File", filename);
-            // The whole file is read into memory in a single Read call. The cast to int limits
-            // files to 2 GB.
-            byte[] bytes = new byte[data.Length];
-            data.Read(bytes, 0, (int)data.Length);
+            // The whole file is read into memory, until every byte has arrived. The cast to int
+            // limits files to 2 GB.
+            byte[] bytes = new BinaryReader(data).ReadBytes((int)data.Length);
             if (_log.IsInfoEnabled)
                 _log.InfoFormat("{0}-{1}-{2}-{3}", "ImageAddEditViewModel", " Upload File", "File data read", data.Length);
             base.Model.PictureStream = bytes;
