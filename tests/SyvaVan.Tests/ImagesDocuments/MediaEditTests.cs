@@ -65,6 +65,19 @@ namespace SyvaVan.Tests.ImagesDocuments
         }
 
         [Fact]
+        public void APackDocumentSearchTheServerFailsIsReported()
+        {
+            StandInServer.SetAnswer<SearchPackDocumentRequest>(new PackDocumentSearchResponse { FailureReason = "Search failed" });
+
+            _screens.Open<IAllDocumentTypesAddEditViewModel, AllDocumentTypesTypesAddEditViewModel>("AllDocumentTypesAddEditView", null,
+                MediaScreens.Ids(new[] { _item }, "IsEditing", "True"));
+
+            var notice = Assert.Single(_screens.Notices);
+            Assert.Equal("Error", notice.Title);
+            Assert.Equal("Search failed", notice.Content);
+        }
+
+        [Fact]
         public void AddingADocumentToPacksNeedsAFileThenAsksForAnOperatorWhoMayAssignDocuments()
         {
             var screen = _screens.Open<IAllDocumentTypesAddEditViewModel, AllDocumentTypesTypesAddEditViewModel>("AllDocumentTypesAddEditView", null,
@@ -136,6 +149,23 @@ namespace SyvaVan.Tests.ImagesDocuments
         }
 
         [Fact]
+        public void EditingAStockItemsDocumentTurnsViewOff()
+        {
+            var document = new StockDocumentDTO { Id = Guid.NewGuid(), Title = "IFU" };
+            StandInServer.SetAnswer<SearchStockDocumentRequest>(new StockDocumentSearchResponse { Entities = new[] { document } });
+            var screen = _screens.Open<IStockDocumentAddEditViewModel, StockDocumentAddEditViewModel>("StockDocumentAddEditView", null, MediaScreens.Ids(new[] { _item }, "IsEditing", "True"));
+            screen.SelectedDocument = document;
+            // A bound button asks CanExecute again when the command says it may have changed.
+            var enabled = screen.ViewDocumentCommand.CanExecute(null);
+            screen.ViewDocumentCommand.CanExecuteChanged += (s, e) => enabled = screen.ViewDocumentCommand.CanExecute(null);
+            Assert.True(enabled);
+
+            screen.DocumentNotes = "Revised";
+
+            Assert.False(enabled);
+        }
+
+        [Fact]
         public void AddingADocumentToAStockItemNeedsAFileThenAsksForAnOperatorWhoMayCreateStockDocuments()
         {
             var add = _screens.Open<IStockDocumentAddEditViewModel, StockDocumentAddEditViewModel>("StockDocumentAddEditView", null, MediaScreens.Ids(new[] { _item }));
@@ -158,6 +188,22 @@ namespace SyvaVan.Tests.ImagesDocuments
             Assert.Equal(_item, StandInServer.ReceivedRequests.OfType<SearchStockVideoRequest>().Single().EntityFilter.StockId);
             Assert.Equal(new[] { video }, screen.StockVideos);
             Assert.True(screen.IsViewOnly);
+        }
+
+        [Fact]
+        public void EditingAStockItemsVideoTurnsViewOff()
+        {
+            var video = new StockVideoDTO { Id = Guid.NewGuid(), Title = "Drill care" };
+            StandInServer.SetAnswer<SearchStockVideoRequest>(new StockVideoSearchResponse { Entities = new[] { video } });
+            var screen = _screens.Open<IStockVideoAddEditViewModel, StockVideoEditViewModel>("StockVideoAddEditView", null, MediaScreens.Ids(new[] { _item }, "IsEditing", "True"));
+            screen.SelectedVideo = video;
+            var enabled = screen.ViewVideoCommand.CanExecute(null);
+            screen.ViewVideoCommand.CanExecuteChanged += (s, e) => enabled = screen.ViewVideoCommand.CanExecute(null);
+            Assert.True(enabled);
+
+            screen.VideoNotes = "Revised";
+
+            Assert.False(enabled);
         }
 
         [Fact]

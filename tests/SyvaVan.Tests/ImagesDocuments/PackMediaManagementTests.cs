@@ -156,5 +156,19 @@ namespace SyvaVan.Tests.ImagesDocuments
             Assert.Equal(new[] { PermissionEnum.ItemDocumentBulkUpdate }, Assert.Single(_screens.Scans).PermissionsRequired);
             Assert.Empty(StandInServer.ReceivedRequests.OfType<BulkUpdatePackVideoRequest>());
         }
+
+        [Fact]
+        public void BulkVideoUpdateTurnsOffWhenALinkWithoutATitleFollowsAnEdit()
+        {
+            var update = _screens.Open<IBulkUpdatePackVideoViewModel, BulkUpdatePackVideoViewModel>("BulkUpdatePackVideoView", null, MediaScreens.Ids(new[] { Guid.NewGuid() }));
+            var enabled = update.UpdateCommand.CanExecute(null);
+            update.UpdateCommand.CanExecuteChanged += (s, e) => enabled = update.UpdateCommand.CanExecute(null);
+            update.IsDefault = true;
+            Assert.True(enabled);
+
+            update.ExternalUrl = "http://videos.invalid/tray";
+
+            Assert.False(enabled);
+        }
     }
 }

@@ -123,5 +123,19 @@ namespace SyvaVan.Tests.ImagesDocuments
             Assert.Equal(new[] { PermissionEnum.AdminEditStockItem }, Assert.Single(_screens.Scans).PermissionsRequired);
             Assert.Empty(StandInServer.ReceivedRequests.OfType<BulkUpdateStockVideoRequest>());
         }
+
+        [Fact]
+        public void BulkStockVideoUpdateTurnsOffWhenALinkWithoutATitleFollowsAnEdit()
+        {
+            var update = _screens.Open<IBulkUpdateStockVideoViewModel, BulkUpdateStockVideoViewModel>("BulkUpdateStockVideoView", null, MediaScreens.Ids(_stock));
+            var enabled = update.UpdateCommand.CanExecute(null);
+            update.UpdateCommand.CanExecuteChanged += (s, e) => enabled = update.UpdateCommand.CanExecute(null);
+            update.Notes = "Revised";
+            Assert.True(enabled);
+
+            update.ExternalUrl = "http://videos.invalid/drill";
+
+            Assert.False(enabled);
+        }
     }
 }
