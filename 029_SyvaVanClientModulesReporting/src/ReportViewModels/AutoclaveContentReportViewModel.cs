@@ -144,10 +144,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         protected override void CreateDefaultFilter(Action<ReportAutoclaveContentFilterDTO> callback)
         {
             // The base supplies the filter through the callback; DateFrom is set before the
-            // callback is passed the filter, so the default search starts from now.
+            // callback is passed the filter, so the default search starts from the start of today.
             base.CreateDefaultFilter((filter) =>
                 {
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     callback(filter);
                 });
             // Runs after the base call returns and replaces any site list on Filter with just the

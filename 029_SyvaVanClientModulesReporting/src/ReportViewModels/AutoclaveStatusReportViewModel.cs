@@ -80,14 +80,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// The base builds the filter and calls back with it; the date defaults to now before the
-        /// caller receives it.
+        /// The base builds the filter and calls back with it; the date defaults to the start of
+        /// today before the caller receives it.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportAutoclaveStatusFilterDTO> callback)
         {
             base.CreateDefaultFilter((ReportAutoclaveStatusFilterDTO filter) =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback.Invoke(filter);
             });
 

@@ -527,9 +527,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         #region ReportFilterViewModel Overrides
 
         /// <summary>
-        /// The base callback sets the default DateFrom to now and clears both times. The default
-        /// site list is set after base.CreateDefaultFilter returns and works on Filter, not the
-        /// callback's filter argument.
+        /// The base callback sets the default DateFrom to the start of today and clears both times.
+        /// The default site list is set after base.CreateDefaultFilter returns and works on Filter,
+        /// not the callback's filter argument.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportBatchIssueFilterDTO> callback)
         {
@@ -538,7 +538,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 //set some defaults
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;                 //Date From
+                filter.DateFrom = DateTime.Today;                 //Date From
 
                 callback.Invoke(filter);
             });

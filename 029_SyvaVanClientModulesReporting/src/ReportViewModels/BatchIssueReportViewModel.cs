@@ -46,10 +46,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportBatchIssueFilterDTO> callback)
         {
-            // The callback receives the filter with the date already set to now.
+            // The callback receives the filter with the date already set to the start of today.
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -825,8 +825,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// The base callback clears the time pickers and sets DateFrom to now on the new filter
-        /// before handing it on.
+        /// The base callback clears the time pickers and sets DateFrom to the start of today on the
+        /// new filter before handing it on.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportCurrentMissingFilterDTO> callback)
         {
@@ -834,7 +834,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 callback(filter);
             });

@@ -173,11 +173,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportCurrentMissingFilterDTO> callback)
         {
-            // DateFrom is set to the current date and time, not midnight, so the default range
-            // begins at the moment the filter is created.
+            // DateFrom is set to midnight today, so the default range
+            // begins at the start of the day the filter is created.
             base.CreateDefaultFilter((ReportCurrentMissingFilterDTO filter) =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -385,7 +385,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter(filter =>
             {
                 // The report date defaults to yesterday, the last full day of production.
-                filter.Date = DateTime.Now.AddDays(-1);
+                filter.Date = DateTime.Today.AddDays(-1);
                 filter.ProcessingArea = ReportProcessingAreaEnum.Packing;
                 
                 callback(filter);

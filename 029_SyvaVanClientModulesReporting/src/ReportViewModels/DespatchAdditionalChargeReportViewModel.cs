@@ -55,7 +55,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter((filter) =>
             {
                 // Set the defaults.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 // Time is filtered on its own rather than as part of each date, and the title
                 // built in BindDataSources reads this same flag.
                 filter.IsTimeIndependentFromDate = true;

@@ -1396,7 +1396,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                     // TimeSpan values are cleared with them.
                     TimeFrom = null;
                     TimeTo = null;
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     filter.IsTimeIndependentFromDate = true;
                     filter.IsTimeLinkedToDate = false;
                     callback.Invoke(filter);

@@ -67,8 +67,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels {
         /// <param name="callback">The callback.</param>
         protected override void CreateDefaultFilter(Action<ReportDespatchInstrumentBandingFilterDTO> callback) {
             base.CreateDefaultFilter((filter) => {
-                // The default date range starts now, with time handled apart from the date.
-                filter.DateFrom = DateTime.Now;
+                // The default date range starts at the start of today, with time handled apart from
+                // the date.
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
                 callback(filter);

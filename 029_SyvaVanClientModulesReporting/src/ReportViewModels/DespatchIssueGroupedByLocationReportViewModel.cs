@@ -179,7 +179,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // are set before the caller receives the filter.
             base.CreateDefaultFilter((filter) =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
                 callback(filter);

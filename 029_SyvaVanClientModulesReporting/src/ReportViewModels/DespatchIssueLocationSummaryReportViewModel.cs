@@ -63,7 +63,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter(
                 (filter) =>
                 {
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     filter.IsTimeIndependentFromDate = true;  
                     filter.IsTimeLinkedToDate = false;
                     callback.Invoke(filter);

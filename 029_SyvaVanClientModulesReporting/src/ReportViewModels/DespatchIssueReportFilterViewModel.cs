@@ -2105,9 +2105,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 {
                     TimeFrom = null;
                     TimeTo = null;
-                    // A new default filter starts on the current date and time, with no time of
+                    // A new default filter starts at the start of today, with no time of
                     // day limits.
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     callback(filter);
                 });
 

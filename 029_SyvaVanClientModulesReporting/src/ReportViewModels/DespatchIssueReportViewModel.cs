@@ -163,10 +163,10 @@ public sealed class DespatchIssueReportViewModel : ReportSearchResultsViewModel<
 				{
 						base.CreateDefaultFilter(filter =>
 						{
-								// Only the start date is defaulted, to now;
+								// Only the start date is defaulted, to the start of today;
 								// IsTimeIndependentFromDate and IsTimeLinkedToDate are set so the
 								// time range is not tied to the dates.
-								filter.DateFrom = DateTime.Now;
+								filter.DateFrom = DateTime.Today;
 								filter.IsTimeIndependentFromDate = true;
 								filter.IsTimeLinkedToDate = false;
 								callback(filter);

@@ -57,7 +57,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter((filter) =>
             {
                 // Set the defaults.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
 

@@ -514,7 +514,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                {
                    TimeFrom = null;
                    TimeTo = null;
-                   filter.DateFrom = DateTime.Now;
+                   filter.DateFrom = DateTime.Today;
                    filter.IsTimeIndependentFromDate = true;
                    filter.IsTimeLinkedToDate = false;
 

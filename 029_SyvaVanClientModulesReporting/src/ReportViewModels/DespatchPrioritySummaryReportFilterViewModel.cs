@@ -1243,7 +1243,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// The default filter starts from the current date with time independent from date.
+        /// The default filter starts from the start of today with time independent from date.
         /// Processing site is preset to the user's default site, so a fresh filter is scoped to one
         /// site rather than all.
         /// </summary>
@@ -1253,7 +1253,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
                 callback(filter);

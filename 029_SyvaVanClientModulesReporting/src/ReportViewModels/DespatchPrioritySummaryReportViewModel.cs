@@ -70,8 +70,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // filter object it creates before the caller sees it.
             base.CreateDefaultFilter(filter =>
             {
-                // The range starts at the current moment, with time treated apart from the date.
-                filter.DateFrom = DateTime.Now;
+                // The range starts at the start of today, with time treated apart from the date.
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
                 callback(filter);

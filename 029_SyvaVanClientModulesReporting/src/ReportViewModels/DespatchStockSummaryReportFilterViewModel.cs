@@ -524,7 +524,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                     this.TimeTo = null;
 
                     //follow timeline filter default settings
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     filter.IsTimeIndependentFromDate = true;
                     filter.IsTimeLinkedToDate = false;
 

@@ -55,7 +55,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 filter =>
                 {
                     //follow timeline filter default settings
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     filter.IsTimeIndependentFromDate = true;
                     filter.IsTimeLinkedToDate = false;
 

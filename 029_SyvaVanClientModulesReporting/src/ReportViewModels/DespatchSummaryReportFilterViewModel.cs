@@ -1474,9 +1474,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 // Time
                 TimeFrom = null;
                 TimeTo = null;
-                // The default filter starts from the current date and time, with time independent
+                // The default filter starts from the start of today, with time independent
                 // from date.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
                 callback(filter);

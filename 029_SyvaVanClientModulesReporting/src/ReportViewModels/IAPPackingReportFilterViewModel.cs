@@ -882,9 +882,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                                              // default settings
                                              TimeFrom = null;
                                              TimeTo = null;
-                                             // A new default filter starts from the current date,
+                                             // A new default filter starts from the start of today,
                                              // with times cleared.
-                                             filter.DateFrom = DateTime.Now;
+                                             filter.DateFrom = DateTime.Today;
 
                                              callback(filter);
                                          });

@@ -41,11 +41,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportIAPPackingFilterDTO> callback)
         {
-            // DateFrom is stamped to now inside the delegate, before the caller receives the
-            // filter.
+            // DateFrom is stamped to the start of today inside the delegate, before the caller
+            // receives the filter.
             base.CreateDefaultFilter(delegate(ReportIAPPackingFilterDTO filter)
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

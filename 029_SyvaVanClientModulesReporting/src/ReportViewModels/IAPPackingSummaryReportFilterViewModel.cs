@@ -854,7 +854,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 callback(filter);
             });

@@ -51,11 +51,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportIAPPackingFilterDTO> callback)
         {
-            // The lambda runs inside the base call, so DateFrom defaults to the current time
+            // The lambda runs inside the base call, so DateFrom defaults to the start of today
             // before the caller gets the filter.
             base.CreateDefaultFilter(filter =>
                            {
-                               filter.DateFrom = DateTime.Now;
+                               filter.DateFrom = DateTime.Today;
                                callback(filter);
                            });
             // This runs after the base call and expects Filter to be set by then; the default site

@@ -1041,7 +1041,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 TimeTo = null;
 
                 //SET DEFAULT FILTER
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 //CALL CALLBACK WITH FILTER
                 callback(filter);

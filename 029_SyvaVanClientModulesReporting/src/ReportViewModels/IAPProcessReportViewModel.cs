@@ -51,11 +51,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportIAPProcessFilterDTO> callback)
         {
-            // The base supplies the filter through the callback. DateFrom is set to the current
-            // moment before the caller receives it.
+            // The base supplies the filter through the callback. DateFrom is set to the start of
+            // today before the caller receives it.
             base.CreateDefaultFilter(delegate (ReportIAPProcessFilterDTO filter)
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -700,9 +700,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// The base callback runs first and clears the times and sets DateFrom to now; the
-        /// processing site is then replaced with the user's default site, so a fresh filter is
-        /// limited to their own site. ResetSavedFilter runs last, after the site list is in place.
+        /// The base callback runs first and clears the times and sets DateFrom to the start of
+        /// today; the processing site is then replaced with the user's default site, so a fresh
+        /// filter is limited to their own site. ResetSavedFilter runs last, after the site list is
+        /// in place.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportIAPTyphoonPackingFilterDTO> callback)
         {
@@ -712,7 +713,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 {
                     this.TimeFrom = null;
                     this.TimeTo = null;
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
 
                     callback(filter);
                 });

@@ -46,9 +46,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(delegate(ReportIAPTyphoonPackingFilterDTO filter)
             {
-                // DateFrom takes the current time of day as well as today's date; DateTo is left
+                // DateFrom takes the start of today; DateTo is left
                 // as the base default produced it.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -707,9 +707,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 {
                     TimeFrom = null;
                     TimeTo = null;
-                    // The default date range starts at the current local date and time, and the
+                    // The default date range starts at the start of today, and the
                     // end is left open.
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     callback(filter); //Call back with initialised filter
                 });
 

@@ -52,7 +52,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter(filter =>
             {
                 //The date from can vary so is set here
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback.Invoke(filter);
             });
 

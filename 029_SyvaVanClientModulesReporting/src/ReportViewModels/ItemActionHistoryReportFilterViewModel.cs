@@ -1464,7 +1464,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 TimeFrom = null;
                 TimeTo = null;
                 // This one is Dates, not time...
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

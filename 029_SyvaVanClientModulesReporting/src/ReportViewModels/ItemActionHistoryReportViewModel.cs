@@ -179,7 +179,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // Filter after the base call returns.
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
             // The default site list holds only the user's default site location.

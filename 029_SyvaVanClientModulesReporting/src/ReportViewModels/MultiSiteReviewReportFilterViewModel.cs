@@ -222,7 +222,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		{
 			base.CreateDefaultFilter((filter) =>
 			{
-				filter.DateFrom = DateTime.Now;
+				filter.DateFrom = DateTime.Today;
 				callback.Invoke(filter);
 			});
 			// Runs after the base call returns, so the site selection is cleared on the current

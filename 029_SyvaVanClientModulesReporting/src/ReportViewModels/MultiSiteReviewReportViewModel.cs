@@ -42,7 +42,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		{
 			base.CreateDefaultFilter((filter) =>
 			{
-				filter.DateFrom = DateTime.Now;
+				filter.DateFrom = DateTime.Today;
 				callback.Invoke(filter);
 			});
 			// Set on the current Filter after the base call, so no site restriction carries over

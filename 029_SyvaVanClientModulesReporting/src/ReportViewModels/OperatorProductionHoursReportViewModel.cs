@@ -58,7 +58,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter((filter) =>
             {
-                filter.DateFrom = System.DateTime.Now;
+                filter.DateFrom = System.DateTime.Today;
                 // Time of day is kept apart from the dates by default, and the same
                 // IsTimeLinkedToDate flag is passed on when the title line is built.
                 filter.IsTimeIndependentFromDate = true;

@@ -800,8 +800,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 // Filter.TimeFrom and Filter.TimeTo are both cleared together.
                 this.TimeFrom = null;
                 this.TimeTo = null;
-                // A new filter starts from the current date and time, with no end date.
-                filter.DateFrom = DateTime.Now;
+                // A new filter starts from the start of today, with no end date.
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
                 filter.SummaryCount = ReportFilterLookupsEnum.Combined;

@@ -38,7 +38,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		protected override DataTable GetDataTable()
 		{
 			var results = Results.ToList();
-			var areas = Results.Select(x => new { x.AreaName, x.AreaDisplayOrder }).Distinct().OrderBy(x => x.AreaDisplayOrder).Select(x => x.AreaName).ToList();
+			// Areas are deduplicated on name and ordered by their lowest display order, so each name
+			// adds its columns once, as DataTable rejects duplicate names.
+			var areas = Results.GroupBy(x => x.AreaName).OrderBy(g => g.Min(x => x.AreaDisplayOrder)).Select(g => g.Key).ToList();
 			var dt = new DataTable("OperatorProductionDateTotals");
 			var IntType = Type.GetType("System.Int32");
 			var Summary = "ITEM";
@@ -137,7 +139,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 			base.CreateDefaultFilter(filter =>
 			{
 				// The default range starts today, and the time is kept separate from the date.
-				filter.DateFrom = DateTime.Now;
+				filter.DateFrom = DateTime.Today;
 				filter.IsTimeIndependentFromDate = true;
 				filter.IsTimeLinkedToDate = false;
 				filter.SummaryCount = ReportFilterLookupsEnum.ItemCount;

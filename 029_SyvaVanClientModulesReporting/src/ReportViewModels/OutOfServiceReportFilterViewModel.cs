@@ -816,11 +816,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportOutOfServiceFilterDTO> callback)
         {
-            // The default filter from the base class gets ReturnDateFrom set to the current time
+            // The default filter from the base class gets ReturnDateFrom set to the start of today
             // before it is handed to the caller.
             base.CreateDefaultFilter(filter =>
             {
-                filter.ReturnDateFrom = DateTime.Now;
+                filter.ReturnDateFrom = DateTime.Today;
                 callback.Invoke(filter);
             });
 

@@ -44,9 +44,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
             {
-                // Defaults the return-date start to the current moment, so by default only items
-                // returned from now on are listed.
-                filter.ReturnDateFrom = DateTime.Now;
+                // Defaults the return-date start to the start of today, so by default only items
+                // returned from today on are listed.
+                filter.ReturnDateFrom = DateTime.Today;
                 callback(filter);
             });
             // Runs after the base call returns, so it relies on Filter already being set by then;
@@ -113,14 +113,18 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // row.
             var count = this.Results.Where(x => x.ReturnDate != null).Count();
 
-            // Guards against dividing by zero when nothing has been returned; StringTwo then keeps
-            // whatever value it already had.
+            // Guards against dividing by zero when nothing has been returned; StringTwo is then
+            // cleared.
             if (count > 0)
             {
                 // Integer division drops leftover minutes, e.g. 430 minutes over 3 items gives 143
                 // m, shown as 2 h 23 m.
                 time = new TimeSpan(0, (int)time.TotalMinutes / count, 0);
                 this.ReportCommonDataViewModel.StringTwo = ((int)time.TotalHours).ToString() + " h " + time.Minutes.ToString() + " m";
+            }
+            else
+            {
+                this.ReportCommonDataViewModel.StringTwo = string.Empty;
             }
             List<ReportCommonDataViewModel> listCommonData = new List<ReportCommonDataViewModel>();
             listCommonData.Add(this.ReportCommonDataViewModel);

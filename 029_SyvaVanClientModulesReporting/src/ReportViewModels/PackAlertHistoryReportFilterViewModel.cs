@@ -592,7 +592,7 @@ IPackAlertHistoryReportFilterViewModel
 			TimeTo = null;
 
 			// Only DateFrom is set, so a new default filter has no upper date bound.
-			filter.DateFrom = DateTime.Now;
+			filter.DateFrom = DateTime.Today;
 
 			callback(filter);
 		});

@@ -55,7 +55,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 			    {
 			        // Only DateFrom is seeded; DateTo and the time fields keep whatever the base
 			        // filter gives them.
-			        filter.DateFrom = DateTime.Now;
+			        filter.DateFrom = DateTime.Today;
 			        callback(filter);
 			    });
 			// Runs right after the base call returns; if the base creates the filter

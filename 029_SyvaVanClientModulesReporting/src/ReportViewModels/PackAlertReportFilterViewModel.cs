@@ -751,12 +751,12 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         protected override void CreateDefaultFilter(Action<ReportPackAlertFilterDTO> callback)
         {
             // The callback clears the time pickers, and with them Filter.TimeFrom and TimeTo, and
-            // starts the creation range at the current moment.
+            // starts the creation range at the start of today.
             base.CreateDefaultFilter((filter) =>
             {
                 TimeFrom = null;
                 TimeTo = null;
-                filter.CreateDateFrom = DateTime.Now;
+                filter.CreateDateFrom = DateTime.Today;
 
                 callback(filter);
             });

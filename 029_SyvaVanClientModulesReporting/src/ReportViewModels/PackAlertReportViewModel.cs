@@ -49,8 +49,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		{
 			base.CreateDefaultFilter(filter =>
 				{
-					// The default creation date starts at the current moment.
-					filter.CreateDateFrom = DateTime.Now;
+					// The default creation date starts at the start of today.
+					filter.CreateDateFrom = DateTime.Today;
 					callback(filter);
 				});
 

@@ -604,10 +604,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter(filter =>
             {
                 // Times are cleared through the properties so the backing fields and the Filter
-                // TimeSpans both reset; the date range starts at now.
+                // TimeSpans both reset; the date range starts at the start of today.
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 callback(filter);
             });

@@ -183,7 +183,7 @@ public sealed class PackConcessionReportViewModel : ReportSearchResultsViewModel
         // the base filter carries before the caller receives it.
         base.CreateDefaultFilter(filter =>
         {
-            filter.DateFrom = DateTime.Now;
+            filter.DateFrom = DateTime.Today;
             callback(filter);
         });
 

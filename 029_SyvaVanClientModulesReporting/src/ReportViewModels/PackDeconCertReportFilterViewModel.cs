@@ -596,8 +596,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 TimeFrom = null;
                 TimeTo = null;
 
-                // A new default filter starts from the current moment, with no end date.
-                filter.DateFrom = DateTime.Now as DateTime?;
+                // A new default filter starts from the start of today, with no end date.
+                filter.DateFrom = DateTime.Today as DateTime?;
 
                 callback(filter);
             }));

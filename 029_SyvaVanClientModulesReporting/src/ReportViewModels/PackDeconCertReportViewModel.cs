@@ -67,8 +67,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // before they are populated.
             base.CreateDefaultFilter((ReportPackDeconCertFilterDTO filter) =>
             {
-                // DateTime.Now includes the time of day, not just today's date.
-                filter.DateFrom = DateTime.Now;
+                // DateTime.Today is today's date, with no time of day.
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -1417,7 +1417,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// The wrapped callback clears the four time pickers and sets the despatch-from date to the
-        /// current time before passing the filter on.
+        /// start of today before passing the filter on.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportPackDurationFilterDTO> callback)
         {
@@ -1427,7 +1427,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 StartTimeTo = null;
                 EndTimeFrom = null;
                 EndTimeTo = null;
-                filter.EndDateFrom = DateTime.Now;
+                filter.EndDateFrom = DateTime.Today;
                 callback(filter);
             });
             // Processing site gets the user's default site, and the selected indicator is notified

@@ -51,7 +51,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		{
 			base.CreateDefaultFilter( filter =>
 			{
-				filter.EndDateFrom = DateTime.Now;
+				filter.EndDateFrom = DateTime.Today;
 				callback( filter );
 			} );
 
@@ -74,6 +74,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		{
 			base.BindDataSource( reportViewer, "Packs", Results );
 
+			// The summary is cleared first, so a search with no (unlocked) rows shows none.
+			ReportCommonDataViewModel.StringOne = string.Empty;
+			ReportCommonDataViewModel.StringTwo = string.Empty;
+			ReportCommonDataViewModel.StringThree = string.Empty;
+			ReportCommonDataViewModel.QuantityOne = 0;
 			if( Results.Any() )
 			{
 				if( Filter.GroupByTransferPoint )
@@ -112,7 +117,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 					}
 				}
 				// Average throws on an empty sequence, so it must stay inside the Any check. With
-				// no results, the summary strings are left as they were.
+				// no results, the summary strings stay cleared.
 				var avg = Results.Average( x => x.Duration );
 				ReportCommonDataViewModel.StringOne = GetTimeFromMinutes( avg );
 				var unlockedRes = Results.Where( x => x.WasLocked == false );

@@ -206,14 +206,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// The base creates the filter and calls back with DateFrom set to now; the site and
-        /// summary defaults below are then written onto this.Filter.
+        /// The base creates the filter and calls back with DateFrom set to the start of today; the
+        /// site and summary defaults below are then written onto this.Filter.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportPackExpiryFilterDTO> callback)
         {
             base.CreateDefaultFilter(filter =>
                 {
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     callback(filter);
                 });
 

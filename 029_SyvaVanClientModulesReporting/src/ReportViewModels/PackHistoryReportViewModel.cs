@@ -142,14 +142,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// The date defaults to now, and the owner and processing sites default to the user's
-        /// default site.
+        /// The date defaults to the start of today, and the owner and processing sites default to
+        /// the user's default site.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportPackHistoryFilterDTO> callback)
         {
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
                 callback(filter);

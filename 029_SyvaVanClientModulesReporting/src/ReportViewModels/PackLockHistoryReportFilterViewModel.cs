@@ -800,8 +800,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         TimeFrom = null;
         TimeTo = null;
 
-        // The start date defaults to the current moment, time of day included.
-        filter.DateFrom = DateTime.Now;
+        // The start date defaults to the start of today.
+        filter.DateFrom = DateTime.Today;
 
         callback(filter);
       });

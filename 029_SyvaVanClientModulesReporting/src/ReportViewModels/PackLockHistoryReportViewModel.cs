@@ -62,11 +62,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportPackLockFilterDTO> callback)
         {
-            // Start date defaults to now. The site lists are set after the base call and go on
-            // this.Filter, so they assume Filter is already set by then.
+            // Start date defaults to the start of today. The site lists are set after the base call
+            // and go on this.Filter, so they assume Filter is already set by then.
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
             this.Filter.OwnerSiteIds = new List<Guid>();

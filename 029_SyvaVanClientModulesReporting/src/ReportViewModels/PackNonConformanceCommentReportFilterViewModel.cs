@@ -2137,9 +2137,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// The base callback resets the time pickers and sets DateFrom to now. The processing-site
-        /// default and the ad hoc Exclude default are then applied to Filter after the base call
-        /// returns.
+        /// The base callback resets the time pickers and sets DateFrom to the start of today. The
+        /// processing-site default and the ad hoc Exclude default are then applied to Filter after
+        /// the base call returns.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportNonConformanceCommentFilterDTO> callback)
         {
@@ -2150,8 +2150,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                     ActionTimeFrom = null;
                     ActionTimeTo = null;
                 
-                    // A new default filter starts from the current date.
-                    filter.DateFrom = DateTime.Now;
+                    // A new default filter starts from the start of today.
+                    filter.DateFrom = DateTime.Today;
                     callback(filter);
                 }
             );

@@ -150,7 +150,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

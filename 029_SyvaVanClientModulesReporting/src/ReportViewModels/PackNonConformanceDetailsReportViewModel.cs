@@ -182,15 +182,15 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// The base callback sets the start date to now before passing the filter on. The site
-        /// lists and the ad hoc exclusion are assigned to Filter afterwards, so they rely on Filter
-        /// already holding the new object when the base call returns.
+        /// The base callback sets the start date to the start of today before passing the filter
+        /// on. The site lists and the ad hoc exclusion are assigned to Filter afterwards, so they
+        /// rely on Filter already holding the new object when the base call returns.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportNonConformanceFilterDTO> callback)
         {
             base.CreateDefaultFilter(delegate(ReportNonConformanceFilterDTO filter)
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -2143,15 +2143,15 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportNonConformanceFilterDTO> callback)
         {
-            // The callback clears all four time pickers and defaults DateFrom to the current date
-            // and time before passing the filter on.
+            // The callback clears all four time pickers and defaults DateFrom to the start of
+            // today before passing the filter on.
             base.CreateDefaultFilter((filter) =>
             {
                 TimeFrom = null;
                 TimeTo = null;
                 ActionTimeFrom = null;
                 ActionTimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

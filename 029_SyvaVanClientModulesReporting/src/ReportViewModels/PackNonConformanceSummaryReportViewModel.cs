@@ -115,7 +115,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter(filter =>
                 {
                     // The default range starts today.
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     callback(filter);
                 });
             // Owner and processing sites both default to the user's default site only, and ad hoc

@@ -1316,8 +1316,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// Builds a fresh filter. The times are cleared, the date from defaults to now, time is set
-        /// independent of date, and owner site defaults to the user's site.
+        /// Builds a fresh filter. The times are cleared, the date from defaults to the start of
+        /// today, time is set independent of date, and owner site defaults to the user's site.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportPackPriorityFilterDTO> callback)
         {
@@ -1328,8 +1328,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 TimeFrom = null;
                 TimeTo = null;
 
-                //From Date defaults to Now
-                filter.DateFrom = DateTime.Now;
+                //From Date defaults to Today
+                filter.DateFrom = DateTime.Today;
                 // Both flags are set explicitly so they never agree. UpdateFilterSettingsAfterLoad
                 // treats agreement as invalid.
                 filter.IsTimeIndependentFromDate = true;

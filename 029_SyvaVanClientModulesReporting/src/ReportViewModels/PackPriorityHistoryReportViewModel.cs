@@ -113,7 +113,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // they only stick if Filter already holds the filter object by then.
             base.CreateDefaultFilter(filter =>
               {
-                  filter.DateFrom = DateTime.Now;
+                  filter.DateFrom = DateTime.Today;
                   filter.IsTimeIndependentFromDate = true;
                   filter.IsTimeLinkedToDate = false;
 

@@ -158,7 +158,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // receives the filter already filled in.
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
                 callback(filter);

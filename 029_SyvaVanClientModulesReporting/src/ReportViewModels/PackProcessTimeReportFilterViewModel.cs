@@ -733,8 +733,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// The base callback clears the time pickers and sets the start date to now. The owner site
-        /// and default stages below are set after the base call returns, on the current Filter.
+        /// The base callback clears the time pickers and sets the start date to the start of today.
+        /// The owner site and default stages below are set after the base call returns, on the
+        /// current Filter.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportPackProcessTimeFilterDTO> callback)
         {
@@ -745,7 +746,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 EndTimeFrom = null;
                 EndTimeTo = null;
 
-                filter.StartDateFrom = DateTime.Now;
+                filter.StartDateFrom = DateTime.Today;
 
                 callback(filter);
             });

@@ -80,7 +80,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             base.CreateDefaultFilter(
                 filter =>
                     {
-                        filter.StartDateFrom = DateTime.Now;
+                        filter.StartDateFrom = DateTime.Today;
                         callback(filter);
                     });
 

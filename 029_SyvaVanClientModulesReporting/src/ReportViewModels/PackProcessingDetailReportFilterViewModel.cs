@@ -414,9 +414,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
             {
-                // The default return date starts at the current time minus one day, not at
-                // midnight. For example, a run at 14:30 begins the range at 14:30 the day before.
-                filter.ReturnDateFrom = DateTime.Now.AddDays(-1);
+                // The default return date starts at the start of yesterday. For example, a run at
+                // 14:30 begins the range at midnight the day before.
+                filter.ReturnDateFrom = DateTime.Today.AddDays(-1);
                 callback(filter);
             });
 

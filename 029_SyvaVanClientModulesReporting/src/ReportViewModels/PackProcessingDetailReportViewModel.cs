@@ -209,9 +209,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter((filter) =>
             {
-                // The default return window starts one day before the current local time, for
-                // example 10:00 today gives 10:00 yesterday.
-                filter.ReturnDateFrom = DateTime.Now.AddDays(-1);
+                // The default return window starts at the start of yesterday, for
+                // example 10:00 today gives 00:00 yesterday.
+                filter.ReturnDateFrom = DateTime.Today.AddDays(-1);
                 callback(filter);
             });
             Filter.OwnerSiteIds = new System.Collections.Generic.List<Guid>();

@@ -738,7 +738,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// The base builds the filter and then calls back. Times are cleared and the start date is
-        /// set to now before the caller receives it.
+        /// set to the start of today before the caller receives it.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportPackTransferActivityFilterDTO> callback)
         {
@@ -746,7 +746,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 {
                     TimeFrom = null;
                     TimeTo = null;
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     callback(filter);                
                 });
 

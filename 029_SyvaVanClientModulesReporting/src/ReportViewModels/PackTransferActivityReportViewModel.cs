@@ -49,11 +49,11 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportPackTransferActivityFilterDTO> callback)
         {
-            // Only the start date is defaulted to now; the end date and times keep whatever the
-            // base filter sets.
+            // Only the start date is defaulted to the start of today; the end date and times keep
+            // whatever the base filter sets.
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 callback(filter);
             });

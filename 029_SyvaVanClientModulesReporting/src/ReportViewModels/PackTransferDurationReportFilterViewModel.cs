@@ -252,7 +252,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
     /// <summary>
     /// The receive date maps to the filter's EndDateFrom. A new default filter starts it at the
-    /// current moment.
+    /// start of today.
     /// </summary>
     public DateTime? ReceiveDateFrom
     {
@@ -1384,7 +1384,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
     /// <summary>
     /// Builds a fresh filter through the base class. The callback clears the four time pickers and
-    /// starts the receive date range at the current moment. The processing-site default is applied
+    /// starts the receive date range at the start of today. The processing-site default is applied
     /// afterwards, to whatever this.Filter holds once the base call returns.
     /// </summary>
     protected override void CreateDefaultFilter(Action<ReportPackDurationFilterDTO> callback)
@@ -1397,7 +1397,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         this.StartTimeTo = new DateTime?();
         this.EndTimeFrom = new DateTime?();
         this.EndTimeTo = new DateTime?();
-        filter.EndDateFrom = new DateTime?(DateTime.Now);
+        filter.EndDateFrom = new DateTime?(DateTime.Today);
         callback(filter);
       }));
       // A new filter starts restricted to the user's default site. ResetMultiSiteLists(true)

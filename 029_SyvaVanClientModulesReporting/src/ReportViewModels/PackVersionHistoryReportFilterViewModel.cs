@@ -537,8 +537,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 TimeFrom = null;
                 TimeTo = null;
 
-                // A new default filter starts from the current date and time.
-                filter.DateFrom = DateTime.Now;
+                // A new default filter starts from the start of today.
+                filter.DateFrom = DateTime.Today;
 
                 callback(filter);
                 

@@ -31,14 +31,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             IEnumerable<ForeignKeyItem> columns = Results.SelectMany(x => x.RoleList).Distinct();
 
-            // One column per distinct role across all results, sorted by description. Distinct
-            // relies on ForeignKeyItem equality; two items sharing a description but not equal
-            // would both try to add the same upper-cased column name and the Add would throw.
+            // One column per distinct role across all results, sorted by description. Roles whose
+            // upper-cased descriptions are equal share one column.
             DataTable table = new DataTable("OperatorRolesData");
             table.Columns.Add("PERMISSION NAME");
             foreach (ForeignKeyItem column in columns.OrderBy(x => x.Description))
             {
-                table.Columns.Add(column.Description.ToUpper());
+                if (!table.Columns.Contains(column.Description.ToUpper()))
+                {
+                    table.Columns.Add(column.Description.ToUpper());
+                }
             }
 
             int columnCount = table.Columns.Count;

@@ -1070,7 +1070,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// The time-backing fields are cleared directly rather than through their setters, so no
         /// change notification fires and the filter's TimeSpan fields are left as the base default
-        /// set them. The return-from date defaults to the current date and time.
+        /// set them. The return-from date defaults to the start of today.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportReturnOffsiteDurationFilterDTO> callback)
         {
@@ -1084,7 +1084,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                     this._endTimeFrom = null;
                 if (this._endTimeTo != null)
                     this._endTimeTo = null;
-                filter.ReturnDateFrom = DateTime.Now;
+                filter.ReturnDateFrom = DateTime.Today;
 
                 callback(filter);
             });

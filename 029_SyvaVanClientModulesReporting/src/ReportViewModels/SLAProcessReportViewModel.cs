@@ -65,7 +65,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // before passing it on.
             base.CreateDefaultFilter((filter) =>
             {
-                filter.EndDateFrom = DateTime.Now;
+                filter.EndDateFrom = DateTime.Today;
                 callback(filter);
             });
 			
@@ -89,8 +89,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             #region Generate data for the report
 
-            // With no results the "Records" source is never bound, but the title and the
-            // ReportData source below are still set.
+            // With no results the "Records" source is never bound and the summary is cleared,
+            // but the title and the ReportData source below are still set.
             if (this.Results.Any())
             {
                 this.ReportCommonDataViewModel.QuantityOne = this.Results.Where(x => x.IsCompliant == true).Count();
@@ -162,6 +162,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 }
 
                 BindDataSource(reportViewer, "Records", dataSource);
+            }
+            else
+            {
+                this.ReportCommonDataViewModel.QuantityOne = 0;
+                this.ReportCommonDataViewModel.QuantityTwo = 0;
+                this.ReportCommonDataViewModel.StringOne = string.Empty;
+                this.ReportCommonDataViewModel.StringTwo = string.Empty;
+                this.ReportCommonDataViewModel.StringThree = string.Empty;
             }
 
             #endregion

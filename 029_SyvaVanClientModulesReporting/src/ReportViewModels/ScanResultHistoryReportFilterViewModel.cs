@@ -487,13 +487,13 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		protected override void CreateDefaultFilter(Action<ReportScanResultHistoryFilterDTO> callback)
 		{
 			// TimeFrom and TimeTo are cleared through their setters inside the callback, so the
-			// matching Filter time spans are cleared as well; the date range starts at the current
-			// moment.
+			// matching Filter time spans are cleared as well; the date range starts at the start of
+			// today.
 			base.CreateDefaultFilter(filter =>
 			{
 				TimeFrom = null;
 				TimeTo = null;
-				filter.DateFrom = DateTime.Now;
+				filter.DateFrom = DateTime.Today;
 				callback(filter);
 			});
 			// The default site is set after the base call, on the Filter property rather than on

@@ -176,8 +176,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
             {
-                // The default start is the current date and time, not midnight.
-                filter.DateFrom = DateTime.Now;
+                // The default start is midnight today.
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -1115,10 +1115,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 TimeFrom = null;
                 TimeTo = null;
 
-                // A new default filter starts its date range at the current moment. The
+                // A new default filter starts its date range at the start of today. The
                 // time-of-day pickers are cleared so they don't carry over values from the
                 // previous filter.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

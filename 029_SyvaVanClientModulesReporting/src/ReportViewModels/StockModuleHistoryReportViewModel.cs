@@ -51,8 +51,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
             {
-                // The default range starts at the current date and time rather than at midnight.
-                filter.DateFrom = DateTime.Now;
+                // The default range starts at midnight today.
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
             // Only adds the user's stock location when the filter carries no source locations, so

@@ -513,7 +513,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 DateTo = null;
 
                 // Only default DateFrom to give 'Todays Stock Issue Summary' by default
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 callback(filter);
             });

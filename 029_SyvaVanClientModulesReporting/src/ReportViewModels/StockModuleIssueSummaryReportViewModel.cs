@@ -37,7 +37,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// The default filter starts at today's date and is passed on through the callback; the
-        /// current DateTime.Now is used, including its time part.
+        /// start of today (DateTime.Today) is used, with no time part.
         /// </summary>
         protected override void CreateDefaultFilter(Action<StockReportIssueSummaryFilterDTO> callback)
         {
@@ -45,7 +45,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                (
                filter =>
                {
-                   filter.DateFrom = DateTime.Now;
+                   filter.DateFrom = DateTime.Today;
                    
                    callback(filter);
                });

@@ -236,7 +236,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 TimeTo = null;
                 DateFrom = null;
                 DateTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 
                 callback.Invoke(filter);
             });

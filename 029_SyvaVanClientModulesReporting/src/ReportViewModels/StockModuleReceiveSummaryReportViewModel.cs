@@ -65,9 +65,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(delegate(StockReportReceiveSummaryFilterDTO filter)
             {
-                // Default search starts from the current moment; DateTo and the times are left to
+                // Default search starts from the start of today; DateTo and the times are left to
                 // the base defaults.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 callback.Invoke(filter);
             });

@@ -550,14 +550,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<StockReportRejectionFilterDTO> callback)
         {
-            // A new default filter clears both times and sets the start date to the current moment
+            // A new default filter clears both times and sets the start date to the start of today
             // before handing the filter to the caller.
             base.CreateDefaultFilter((filter) =>
             {
                 TimeFrom = null;
                 TimeTo = null;
 
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 callback(filter);
             });

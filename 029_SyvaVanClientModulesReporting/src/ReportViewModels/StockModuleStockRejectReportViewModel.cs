@@ -47,9 +47,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
             {
-                // DateTime.Now carries the current time of day as well as today's date; only
+                // DateTime.Today is the start of today, with no time of day; only
                 // DateFrom is overridden, the rest keeps the base defaults.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
         }

@@ -785,7 +785,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 SignOffTimeTo = null;
 
                 //set default sign off dates
-                filter.SignOffDateFrom = DateTime.Now;
+                filter.SignOffDateFrom = DateTime.Today;
 
                 callback(filter);
             });            

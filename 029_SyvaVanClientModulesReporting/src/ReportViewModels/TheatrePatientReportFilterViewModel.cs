@@ -1054,7 +1054,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// The time properties are reset through their setters, so the filter's time spans are
-        /// cleared as well. The defaults then restrict the search to sign-offs from now onward.
+        /// cleared as well. The defaults then restrict the search to sign-offs from the start of
+        /// today onward.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportTheatrePatientFilterDTO> callback)
         {
@@ -1067,7 +1068,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 SignOffTimeTo = null;
 
                 // Only search on completed Theatre Patient History Reports
-                filter.SignOffDateFrom = DateTime.Now;
+                filter.SignOffDateFrom = DateTime.Today;
 
                 callback(filter);
             });

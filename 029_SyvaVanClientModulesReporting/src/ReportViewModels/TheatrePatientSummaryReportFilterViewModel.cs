@@ -336,7 +336,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                                // the filter TimeSpans.
                                CreateTimeFrom = null;
                                CreateTimeTo = null;
-                               filter.CreateDateFrom = DateTime.Now;
+                               filter.CreateDateFrom = DateTime.Today;
                                callback(filter);
                            });
 

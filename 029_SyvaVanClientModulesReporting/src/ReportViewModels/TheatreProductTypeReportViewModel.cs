@@ -62,7 +62,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 filter.DisplayDetails = false;
                 filter.DisplayType = "ProductType";
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
         }

@@ -731,7 +731,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 // the view all stay in step.
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -1134,8 +1134,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// The base creates the new filter and then calls this lambda. Inside it, the time pickers
-        /// are cleared and DateFrom defaults to now, before the caller's callback runs. The
-        /// statements after the base call assume Filter is already assigned when the base returns.
+        /// are cleared and DateFrom defaults to the start of today, before the caller's callback
+        /// runs. The statements after the base call assume Filter is already assigned when the base
+        /// returns.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportWashAreaContentFilterDTO> callback)
         {
@@ -1143,7 +1144,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -160,9 +160,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // below assumes Filter is already set once the call returns.
             base.CreateDefaultFilter(filter =>
             {
-                // The default start date is the moment the filter is created, so it includes the
-                // current time of day.
-                filter.DateFrom = DateTime.Now;
+                // The default start date is the start of the day the filter is created, with no
+                // time of day.
+                filter.DateFrom = DateTime.Today;
                 callback.Invoke(filter);
             });
             

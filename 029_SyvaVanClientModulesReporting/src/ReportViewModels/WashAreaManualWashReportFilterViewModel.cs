@@ -738,8 +738,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 		#region IReportCriteria
 
 		/// <summary>
-		/// The default filter starts from now with no time limits. After the base call returns, the
-		/// processing site is set to the user's default site, and any saved filter choice is reset.
+		/// The default filter starts from the start of today with no time limits. After the base
+		/// call returns, the processing site is set to the user's default site, and any saved
+		/// filter choice is reset.
 		/// </summary>
 		protected override void CreateDefaultFilter(Action<ReportWashAreaManualWashFilterDTO> callback)
 		{
@@ -748,7 +749,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 				TimeFrom = null;
 				TimeTo = null;
 
-				filter.DateFrom = DateTime.Now;
+				filter.DateFrom = DateTime.Today;
 
 				callback(filter);
 			});

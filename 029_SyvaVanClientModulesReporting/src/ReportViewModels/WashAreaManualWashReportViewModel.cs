@@ -41,7 +41,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // opens on today rather than an empty date.
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -159,7 +159,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 // Makes the time range apply separately from the date range. The title below uses
                 // IsTimeLinkedToDate, which is false here, to word the date range to match.
                 filter.IsTimeIndependentFromDate = true;

@@ -848,13 +848,13 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         protected override void CreateDefaultFilter(Action<ReportWashAreaReturnsByLocationTotalFilterDTO> callback)
         {
-            // The default filter gets DateFrom set to now and both times cleared before it is
-            // handed back to the caller's callback.
+            // The default filter gets DateFrom set to the start of today and both times cleared
+            // before it is handed back to the caller's callback.
             base.CreateDefaultFilter((filter) =>
             {
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -64,7 +64,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // filter the base hands over, before the caller's callback sees it.
             base.CreateDefaultFilter(delegate(ReportWashAreaReturnsByLocationTotalFilterDTO filter)
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 callback.Invoke(filter);
             });

@@ -965,7 +965,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 // cleared as well.
                 TimeFrom = default(DateTime?);
                 TimeTo = default(DateTime?);
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 filter.IsTimeIndependentFromDate = true;
                 filter.IsTimeLinkedToDate = false;
                 callback( filter );

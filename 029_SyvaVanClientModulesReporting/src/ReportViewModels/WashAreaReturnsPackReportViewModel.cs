@@ -126,7 +126,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
                 {
-                    filter.DateFrom = DateTime.Now;
+                    filter.DateFrom = DateTime.Today;
                     // Time bounds apply on their own to each day rather than forming one
                     // continuous start-to-end range.
                     filter.IsTimeIndependentFromDate = true;

@@ -746,9 +746,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 IsIncludeNotUsedOnPatient = true;
                 IsIncludePatientRef = true;
                 IsIncludePatientRefTheatre = true;
-                // A new default filter starts from the current date and time, with no time-of-day
+                // A new default filter starts from the start of today, with no time-of-day
                 // bounds and all patient-ref statuses included.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -62,9 +62,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter(filter =>
             {
-                // DateFrom defaults to the current date and time; DateTo is left as the base class
+                // DateFrom defaults to the start of today; DateTo is left as the base class
                 // sets it.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
            

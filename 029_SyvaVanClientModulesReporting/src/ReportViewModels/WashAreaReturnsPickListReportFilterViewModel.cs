@@ -585,7 +585,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 filter.IsReceivedInReturn = true;
                 filter.IsReturnedFromTransferLoc = false;
                 filter.IsLoadedIntoWasher = false;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

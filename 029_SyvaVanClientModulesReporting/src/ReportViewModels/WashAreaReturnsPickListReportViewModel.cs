@@ -62,9 +62,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 filter.IsReceivedInReturn = true;
                 filter.IsReturnedFromTransferLoc = false;
                 filter.IsLoadedIntoWasher = false;
-                // DateFrom defaults to the current date and time, and DateTo is left as the base
+                // DateFrom defaults to the start of today, and DateTo is left as the base
                 // sets it.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 

@@ -734,7 +734,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// The base creator calls back with the new filter. Times are cleared through the setters
-        /// so Filter.TimeFrom/TimeTo are cleared too, and the start date defaults to now.
+        /// so Filter.TimeFrom/TimeTo are cleared too, and the start date defaults to the start of
+        /// today.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportWashAreaScopeCheckFilterDTO> callback)
         {
@@ -742,7 +743,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
 
                 callback(filter);
             });

@@ -42,7 +42,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // caller's callback sees the filter.
             base.CreateDefaultFilter(filter =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
             // This runs after base.CreateDefaultFilter returns; if the base completes

@@ -387,6 +387,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 if(Filter.ReasonTextList != null && Filter.ReasonTextList.Count == 0) Filter.ReasonTextList = null;
                 if(Filter.ProcessingSiteIds != null && Filter.ProcessingSiteIds.Count == 0) Filter.ProcessingSiteIds = null;
                 if(Filter.OperatorIds != null && Filter.OperatorIds.Count == 0) Filter.OperatorIds = null;
+                if(Filter.WasherStatusList != null && Filter.WasherStatusList.Count == 0) Filter.WasherStatusList = null;
             }
         }
 
@@ -852,7 +853,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 _refreshOperatorList = false;
                 EventAggregator.GetEvent<ReportFilterDataEvent>().Publish(MultiSelectEnum.Operator.ToString());
             },
-            true, (DateTime)DateFrom);
+            true, DateFrom.Value.Date);
         }
         #endregion
 
@@ -911,7 +912,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 TimeTo = null;
                 // A new filter always starts with today as the mandatory start date, and the times
                 // are cleared.
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback.Invoke(filter);
             });
             // New filters are limited to the user's default processing site.

@@ -525,13 +525,13 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         protected override void CreateDefaultFilter(Action<ReportWorkOrderHistoryFilterDTO> callback)
         {
             // The callback sets TimeFrom and TimeTo to null. Those setters also clear
-            // Filter.TimeFrom and Filter.TimeTo. The default start date is now, so a fresh filter
-            // starts today.
+            // Filter.TimeFrom and Filter.TimeTo. The default start date is midnight today, so a
+            // fresh filter starts today.
             base.CreateDefaultFilter((filter) =>
             {
                 TimeFrom = null;
                 TimeTo = null;
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
             // This runs after base.CreateDefaultFilter returns and relies on Filter already being

@@ -52,14 +52,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         }
 
         /// <summary>
-        /// Base builds the filter and runs the lambda, which sets DateFrom to now before handing
+        /// Base builds the filter and runs the lambda, which sets DateFrom to the start of today before handing
         /// the filter on, so the default search starts today.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportWorkOrderHistoryFilterDTO> callback)
         {
             base.CreateDefaultFilter((ReportWorkOrderHistoryFilterDTO filter) =>
             {
-                filter.DateFrom = DateTime.Now;
+                filter.DateFrom = DateTime.Today;
                 callback(filter);
             });
 
