@@ -29,7 +29,8 @@ namespace SyvaVan.Tests.Reporting
             typeof(WashAreaReturnsByLocationReportViewModel), typeof(WashAreaReturnsPackReportFilterViewModel),
             typeof(BarcodeBookReportViewModel), typeof(PackBarcodeReportViewModel), typeof(BarcodeService),
             typeof(StockModuleStockCostReportViewModel), typeof(StockModuleStockCostReportFilterViewModel),
-            typeof(DailyMachineReportViewModel), typeof(IAPTyphoonPackingReportViewModel), typeof(IAPTyphoonPackingReportFilterViewModel));
+            typeof(DailyMachineReportViewModel), typeof(IAPTyphoonPackingReportViewModel), typeof(IAPTyphoonPackingReportFilterViewModel),
+            typeof(PackVersionHistoryReportViewModel));
 
         public void Dispose()
         {
@@ -160,6 +161,22 @@ namespace SyvaVan.Tests.Reporting
 
             Assert.Same(report.Filter, ScreenKit.Sent<StockReportStockCostRequest>().Single().EntityFilter);
             _kit.AssertShown("StockModuleCostReport", "Stock", "ReportData");
+        }
+
+        [Fact]
+        public void AnItemsVersionHistoryFromInventorySearchesAtOnceForEveryVersionOfThatItem()
+        {
+            var packId = Guid.NewGuid();
+            var version = new ReportPackVersionHistoryDTO { UniqueCode = "PK1", VersionNumber = 1, Date = DateTime.Today.AddYears(-1) };
+            StandInServer.SetAnswer<SearchReportPackVersionHistoryRequest>(new ReportPackVersionHistoryResponse { Entities = new List<ReportPackVersionHistoryDTO> { version } });
+
+            _kit.Kit.Open<IPackVersionHistoryReportViewModel>("PopupRegion", "PackVersionHistoryReportView", null, "?id=" + packId);
+
+            var search = ScreenKit.Sent<SearchReportPackVersionHistoryRequest>().Single();
+            Assert.Equal(packId, search.EntityFilter.PackId);
+            Assert.Null(search.EntityFilter.DateFrom);
+            var viewer = _kit.AssertShown("PackVersionHistoryReport", "Contents", "Versions", "ReportData");
+            Assert.Same(version, ((IEnumerable<ReportPackVersionHistoryDTO>)_kit.Data(viewer, "Versions")).Single());
         }
     }
 }
