@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Drawing;
 using System.Linq;
 using Microsoft.Reporting.WinForms;
+using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.Printing.DataServices;
 using SyvaVan.Client.Modules.Printing.Services;
@@ -189,6 +190,58 @@ namespace SyvaVan.Tests.PrintingModule
         }
 
         [Fact]
+        public void ADecontaminationCertificateShowsTheTechnicianWhenTheSiteDoesNotHideIt()
+        {
+            var cert = new PrintDecontaminationFullDTO { CertificateVersion = "SSD_DC_Pack_6" };
+
+            _print.PrintDecontaminationCert(cert, "Office", 1);
+
+            Assert.Equal("True", _printer.Jobs.Single().Report.GetParameters().Single(p => p.Name == "ShowOperatorDetail").Values.Single());
+        }
+
+        [Fact]
+        public void ChecklistsForTwelvePacksPrintEachPackOnceInABatchOfNineAndAFinalJob()
+        {
+            SiteSettings("LinearBarcode", "SSD_CL_Std");
+            var packs = Enumerable.Range(1, 12).Select(n => new MainLabelDataSourceDTO { UniqueCode = "TRAY" + n, Items = new List<MainLabelPackItemDTO>() }).ToList();
+
+            _print.PrintChecklistsCollection(packs, "Office", 1, 0, false);
+
+            var printed = _printer.Jobs.Select(j => ((IEnumerable<MainLabelDataSourceDTO>)j.Report.DataSources[1].Value).Single().UniqueCode);
+            Assert.Equal(packs.Select(p => p.UniqueCode), printed);
+        }
+
+        [Fact]
+        public void ChecklistsForSeveralLotsPrintTheAskedCopiesOnce()
+        {
+            SiteSettings("LinearBarcode", "SSD_CL_Std");
+            var pack = new MainLabelDataSourceDTO { UniqueCode = "TRAY01", Lot = 3, Items = new List<MainLabelPackItemDTO>() };
+
+            _print.PrintChecklistCollectionMultiLot(pack, "Office", 2, 2, 0, false);
+
+            Assert.Equal(4, _printer.Jobs.Count);
+            Assert.All(_printer.Jobs, j => Assert.Equal("Office|1|True|False", j.Settings));
+        }
+
+        [Fact]
+        public void ATestPrintOfTwoLabelSizesSaysItIsDoneOnceWhenThePrinterFinishesAfterwards()
+        {
+            var done = new List<MainLabelDataSourceDTO>();
+            _parts.Events.GetEvent<PrintingLabelCompletedEvent>().Subscribe(d => done.Add(d));
+            var labels = new List<ReportHeaderDTO>
+            {
+                new ReportHeaderDTO { ReportName = "SSD_ML_378_TP", LabelSettingType = LabelSettingTypeEnum.LB378 },
+                new ReportHeaderDTO { ReportName = "SSD_ML_378_WA", LabelSettingType = LabelSettingTypeEnum.LB379 }
+            };
+
+            _print.PrintMainLabelsTest(new List<MainLabelDataSourceDTO> { new MainLabelDataSourceDTO { UniqueCode = "TRAY01" } }, "Zebra 1", 1, labels);
+            _printer.Callbacks.ForEach(c => c());
+
+            Assert.Equal(2, _printer.Jobs.Count);
+            Assert.Single(done);
+        }
+
+        [Fact]
         public void AReportNameWithNoDefinitionIsRefused()
         {
             var display = _parts.Get<IEmbeddedPrintDisplayService>();
@@ -198,36 +251,45 @@ namespace SyvaVan.Tests.PrintingModule
         }
 
         /// <summary>
-        /// Keeps each report sent to print and the printer settings it was sent with.
+        /// Keeps each report sent to print and the printer settings it was sent with, and each
+        /// call's completion callback, which runs only when the test runs it (after Print returned).
         /// </summary>
         private sealed class KeptPrints : IEmbeddedPrintDirectService
         {
             public List<(LocalReport Report, string Settings)> Jobs { get; } = new List<(LocalReport, string)>();
 
+            public List<Action> Callbacks { get; } = new List<Action>();
+
             public void Print(LocalReport report, string printer, int noCopies, bool hidePrintDialog, Action callback)
             {
                 Jobs.Add((report, string.Join("|", printer, noCopies, hidePrintDialog, false)));
+                Callbacks.Add(callback);
             }
 
             public void Print(LocalReport report, string printer, int noCopies, bool hidePrintDialog, bool isLabel, Size? labelSettingSize, Size? labelReportSize, Action callback)
             {
                 Jobs.Add((report, string.Join("|", printer, noCopies, hidePrintDialog, isLabel, Text(labelSettingSize), Text(labelReportSize))));
+                Callbacks.Add(callback);
             }
 
             public void Print(ref IEnumerable<LocalReport> reports, string printer, int noCopies, bool hidePrintDialog, Action callback)
             {
                 foreach (var report in reports)
                 {
-                    Print(report, printer, noCopies, hidePrintDialog, callback);
+                    Jobs.Add((report, string.Join("|", printer, noCopies, hidePrintDialog, false)));
                 }
+
+                Callbacks.Add(callback);
             }
 
             public void Print(ref IEnumerable<LocalReport> reports, string printer, int noCopies, bool hidePrintDialog, bool isLabel, Size? labelSettingSize, Size? labelReportSize, Action callback)
             {
                 foreach (var report in reports)
                 {
-                    Print(report, printer, noCopies, hidePrintDialog, isLabel, labelSettingSize, labelReportSize, callback);
+                    Jobs.Add((report, string.Join("|", printer, noCopies, hidePrintDialog, isLabel, Text(labelSettingSize), Text(labelReportSize))));
                 }
+
+                Callbacks.Add(callback);
             }
 
             private static string Text(Size? size)
