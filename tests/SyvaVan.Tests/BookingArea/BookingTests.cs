@@ -267,6 +267,28 @@ namespace SyvaVan.Tests.BookingArea
         }
 
         [Fact]
+        public void APreferencePickerClosedWithoutAChoiceLetsTheNextPickSwapOnce()
+        {
+            var current = Guid.NewGuid();
+            var booking = new BookingFullDTO { Id = Guid.NewGuid(), ConsultantPreferenceIds = new List<Guid> { current } };
+            var details = OpenBooking(booking);
+            StandInServer.SetAnswer<SearchBookingPreferenceRequest>(new SearchBookingPreferenceResponse { Entities = new List<BookingPreferenceHeaderDTO> { new BookingPreferenceHeaderDTO { Id = current } } });
+            var change = (BookingDetailsChangePreferenceViewModel)_kit.Parts.AddView("BookingDetailsChangePreferenceView", _kit.Parts.Get<IBookingDetailsChangePreferenceViewModel>());
+            details.ChangePreferenceCommand.Execute(null);
+            change.SelectedResult = change.Results.Single();
+
+            // The picker is closed without a choice, which publishes nothing, and opened again.
+            change.ChangePreferenceCommand.Execute(null);
+            change.ChangePreferenceCommand.Execute(null);
+            var picked = new ConsultantPreferenceHeaderDTO { Id = Guid.NewGuid(), ConsultantFullName = "Dr Bone", Hospital = new ForeignKeyItem { Description = "General" } };
+            _kit.Parts.Events.GetEvent<CompositePresentationEvent<ConsultantPreferenceHeaderDTO>>().Publish(picked);
+            change.OkCommand.Execute(null);
+
+            Assert.Equal("Dr Bone", change.Results.Single().ConsultantName);
+            Assert.Equal(new[] { picked.Id }, booking.ConsultantPreferenceIds);
+        }
+
+        [Fact]
         public void TheBookingsClustersAreLoadedAndSavedOnlyOnceTheDeclarationIsConfirmed()
         {
             var booking = new BookingFullDTO { Id = Guid.NewGuid() };
@@ -285,6 +307,26 @@ namespace SyvaVan.Tests.BookingArea
             clusters.Save();
             Assert.Equal(new[] { PermissionEnum.SaveBookings }, _kit.ScannedFor());
             Assert.Empty(ScreenKit.Sent<SaveBookingProcedureExtrasRequest>());
+        }
+
+        [Fact]
+        public void ABookingWhoseExternalKitWasReceivedIsSavedAsReceived()
+        {
+            var booking = new BookingFullDTO { Id = Guid.NewGuid() };
+            var details = OpenBooking(booking);
+            StandInServer.SetAnswer<GetBookingProcedureExtrasRequest>(new BookingProcedureExtrasResponse { Entity = new BookingProcedureExtraFullDTO { Id = booking.Id, ProcedureExtraStatus = BookingProcedureExtraStatusEnum.ExternalKitReceived } });
+            var clusters = (BookingProcedureExtraManageViewModel)_kit.Parts.AddView("BookingProcedureExtraManageView", _kit.Parts.Get<IBookingProcedureExtraManageViewModel>());
+
+            details.ManageProcedureExtrasCommand.Execute(null);
+
+            Assert.True(clusters.ProcedureExtraExternalKit);
+            Assert.False(clusters.ShowExternalKitReceivedDeclaration);
+            clusters.ProcedureExtraDeclaration = true;
+            clusters.Save();
+            _kit.OperatorScans.Single().Callback(true);
+
+            Assert.Empty(_kit.Notices);
+            Assert.Equal(BookingProcedureExtraStatusEnum.ExternalKitReceived, ScreenKit.Sent<SaveBookingProcedureExtrasRequest>().Single().Entity.ProcedureExtraStatus);
         }
 
         [Fact]
@@ -339,6 +381,33 @@ namespace SyvaVan.Tests.BookingArea
             Assert.False(add.IsValid);
             Assert.Empty(_kit.OperatorScans);
             Assert.Empty(ScreenKit.Sent<SaveManualAppointmentRequest>());
+        }
+
+        [Fact]
+        public void AManualAppointmentRequestThatWasNotSentLeavesTheScreenOpen()
+        {
+            var appointment = new ManualAppointmentFullDTO
+            {
+                Id = Guid.NewGuid(), HospitalId = Guid.NewGuid(), ConsultantId = Guid.NewGuid(), ProcedureId = Guid.NewGuid(),
+                AppointmentStartDate = DateTime.Today.AddDays(1), OriginalAppointmentStartDate = DateTime.Today.AddDays(1),
+                AppointmentStartTime = TimeSpan.FromHours(9), AppointmentDuration = 60, AppointmentReference = "APT9"
+            };
+            StandInServer.SetAnswer<GetManualAppointmentRequest>(new ManualAppointmentResponse { Entity = appointment });
+            StandInServer.SetAnswer<GetConsultantPreferenceByConsultantAndProcedureAndHospitalRequest>(new ConsultantPreferenceIdResponse { EntityId = Guid.NewGuid() });
+            StandInServer.SetAnswer<SaveManualAppointmentRequest>(new ManualAppointmentResponse { IsSuccess = false });
+            var saved = 0;
+            _kit.Parts.Events.GetEvent<CompositePresentationEvent<ManualAppointmentFullDTO>>().Subscribe(a => saved++);
+            var edit = (ManualAppointmentAddEditViewModel)_kit.Open<IManualAppointmentAddEditViewModel>("PopupRegion", "ManualAppointmentAddEditView", null, "?id=" + appointment.Id);
+
+            edit.Save();
+            _kit.OperatorScans.Single().Callback(true);
+            var notice = _kit.Notices.Single();
+            notice.Callback();
+
+            Assert.Single(ScreenKit.Sent<SaveManualAppointmentRequest>());
+            Assert.Equal("This request was not sucessfully sent", notice.Content);
+            Assert.Equal(0, saved);
+            Assert.Contains(edit, _kit.Parts.ViewsIn("PopupRegion"));
         }
 
         [Fact]

@@ -215,6 +215,18 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Empty(screen.IssueList);
         }
 
+        [Fact]
+        public void EditingTheQuantityWithNoStoreLocationChosenOpensNoDialog()
+        {
+            var screen = (StockIssuePickListViewModel)_jobs.Open<IStockIssuePickListViewModel>("StockIssuePickListView", null, new QuickIssueLocationDTO());
+            var asked = false;
+            screen.EditQuantityRequest.Raised += (sender, e) => asked = true;
+
+            screen.EditQuantityForSelectedLocationCommand.Execute(null);
+
+            Assert.False(asked);
+        }
+
         private StockProducePickListViewModel ScanStockIntoANewPickList(Guid area, int quantity)
         {
             var stock = new StockItemHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "GLOVE", Description = "Gloves" };
@@ -245,6 +257,25 @@ namespace SyvaVan.Tests.CrossModuleModule
             Assert.Equal(3, screen.IssueStocks.Single().TotalQuantity);
             Assert.Equal("OK", screen.ScanMessage);
             Assert.True(screen.ProducePickListCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void StockScannedWithTheDescriptionOfAnotherLineGetsALineOfItsOwn()
+        {
+            _jobs.Parts.AddView("SelectPickListStoreLocationView");
+            var screen = ScanStockIntoANewPickList(Guid.NewGuid(), 3);
+            var other = new StockItemHeaderDTO { Id = Guid.NewGuid(), UniqueCode = "GLOVE2", Description = "Gloves" };
+            StandInServer.SetAnswer<SearchStockForIssueRequest>(new StockForIssueSearchResponse { ScanStockItemResult = new ScanStockItemResultDTO { Status = ScanStatusEnum.Valid, StockItem = other } });
+
+            screen.ScannedCode = "GLOVE2";
+            screen.StockItemScanCommand.Execute(null);
+            var line = (IssueStockDTO)_jobs.Parts.Regions.Regions["PopupRegion"].Context;
+            line.StoreLocations = new List<IssueStockStoreLocationDTO> { new IssueStockStoreLocationDTO { IsPrimary = true, IssueQuantity = 2 } };
+            _jobs.Parts.Events.GetEvent<CompositePresentationEvent<IssueStockDTO>>().Publish(line);
+
+            Assert.Empty(_jobs.Confirmations);
+            Assert.Equal(new[] { "GLOVE", "GLOVE2" }, screen.IssueStocks.Select(l => l.Stock.UniqueCode).ToArray());
+            Assert.Equal(new[] { 3, 2 }, screen.IssueStocks.Select(l => l.TotalQuantity).ToArray());
         }
 
         [Fact]
