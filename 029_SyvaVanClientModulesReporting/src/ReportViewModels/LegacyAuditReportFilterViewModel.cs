@@ -269,11 +269,15 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                     var connection = _dataSetConnectionList.FirstOrDefault(x => x.Id == value);
                     Filter.DataSetConnectionName = connection != null ? connection.Description : null;
                     // Both source lists are fetched again whenever the data source changes,
-                    // because positions and machines belong to one source. They are loaded through
+                    // because positions and machines belong to one source, and the positions and
+                    // machines chosen for the old source are cleared. The lists are loaded through
                     // callbacks, so the dialogs only show the new lists after those callbacks have
                     // run.
                     GetPositionList();
                     GetMachineList();
+                    ResetMultiSiteLists(true);
+                    RaisePropertyChanged(() => IsPositionSelected);
+                    RaisePropertyChanged(() => IsMachineSelected);
                 }
             }
         }
@@ -591,9 +595,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 DataSetConnectionList = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
                 // Every change to DataSetConnection reloads the position and machine lists, so
                 // setting the property here, after the list is built, loads them for the first
-                // source alphabetically. An empty result makes FirstOrDefault return null, and
-                // reading Id then throws.
-                DataSetConnection = _dataSetConnectionList.FirstOrDefault().Id;
+                // source alphabetically. An empty result leaves no data source chosen.
+                var firstConnection = _dataSetConnectionList.FirstOrDefault();
+                DataSetConnection = firstConnection != null ? (Guid?)firstConnection.Id : null;
             }, true);
 
             #endregion
@@ -603,9 +607,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             base.CreateDefaultFilter((filter) => 
             {
-                // The default filter points at the first data source in the same ordered list.
-                // This assumes that list has already been loaded and is not empty.
-                filter.DataSetConnection = _dataSetConnectionList.FirstOrDefault().Id;
+                // The default filter points at the first data source in the same ordered list. Until
+                // that list has arrived, or when it is empty, no data source is chosen.
+                var firstConnection = _dataSetConnectionList == null ? null : _dataSetConnectionList.FirstOrDefault();
+                filter.DataSetConnection = firstConnection != null ? (Guid?)firstConnection.Id : null;
 
                 callback(filter);
             });

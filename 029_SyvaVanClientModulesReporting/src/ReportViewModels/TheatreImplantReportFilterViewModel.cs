@@ -687,9 +687,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             {
                 if (AuthorizationService.WorkstationTheatreReportGroupId != null)
                 {
-                    // This relies on _theatreList having been loaded by InitViewData; if the
-                    // asynchronous load has not finished yet, _theatreList is null and Select
-                    // throws.
+                    // This relies on _theatreList having been loaded by InitViewData; Search
+                    // does not get here before the asynchronous load has finished.
                     Filter.TheatreIds = _theatreList.Select(x => x.Id).ToList();
                 }
             }
@@ -768,6 +767,12 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // Empty selection lists are turned into null before searching, so an empty list is
             // treated as no filter rather than as a filter that matches nothing.
             ResetMultiSiteLists(false);
+            // A search that falls back to the report group's theatres does not run until they
+            // have arrived.
+            if (!IsTheatreSelected && !IsTheatreGroupSelected && AuthorizationService.WorkstationTheatreReportGroupId != null && _theatreList == null)
+            {
+                return;
+            }
             // This runs after the reset, so an emptied theatre list counts as not selected and the
             // report group's theatres are applied.
             CheckForReportGroupFiltering();

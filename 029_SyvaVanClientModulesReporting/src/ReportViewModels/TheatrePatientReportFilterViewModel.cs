@@ -921,8 +921,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// When the workstation has a theatre report group and the user picked neither a theatre
         /// nor a theatre group, the search is limited to every theatre in _theatreList. That list
-        /// was loaded using the same report group id, so results stay inside that group. This
-        /// relies on the GetAllTheatres callback having already filled _theatreList.
+        /// was loaded using the same report group id, so results stay inside that group. Search
+        /// runs this only once the GetAllTheatres callback has filled _theatreList.
         /// </summary>
         private void CheckForReportGroupFiltering()
         {
@@ -1046,6 +1046,13 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         protected override void Search()
         {
             ResetMultiSiteLists(false);
+
+            // A search that falls back to the report group's theatres does not run until they
+            // have arrived.
+            if (!IsTheatreSelected && !IsTheatreGroupSelected && AuthorizationService.WorkstationTheatreReportGroupId != null && _theatreList == null)
+            {
+                return;
+            }
 
             CheckForReportGroupFiltering();
 

@@ -324,6 +324,12 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             // Order matters: empty lists must become null before the group check, or an empty
             // selection would count as chosen and block the group default.
             ResetMultiSiteLists(false);
+            // A search that falls back to the report group's theatres does not run until they
+            // have arrived.
+            if (!IsTheatreSelected && AuthorizationService.WorkstationTheatreReportGroupId != null && _theatreList == null)
+            {
+                return;
+            }
             CheckForReportGroupFiltering();
             base.Search();
         }
