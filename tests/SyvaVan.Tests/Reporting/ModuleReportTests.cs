@@ -2,13 +2,24 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Reporting.WinForms;
+using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.ViewModels.ReportData;
 using SyvaVan.Client.Modules.Reporting.ReportViewModels;
+using SyvaVan.Client.Modules.Reporting.ViewModels;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Requests.Admin;
+using SyvaVan.Common.Requests.Core;
 using SyvaVan.Common.Requests.Report;
 using SyvaVan.Common.Requests.Stock;
+using SyvaVan.Common.Requests.Theatre;
+using SyvaVan.Common.Responses.Admin;
+using SyvaVan.Common.Responses.Core;
 using SyvaVan.Common.Responses.Report;
+using SyvaVan.Common.Responses.Theatre;
+using SyvaVan.Common.TransferObjects;
+using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Report;
 using SyvaVan.Tests.Transfer;
 using SyvaVanServer;
@@ -19,8 +30,9 @@ namespace SyvaVan.Tests.Reporting
     /// <summary>
     /// The reports whose path differs from the plain one: a parameter read from the settings, one
     /// view serving two definitions by the name it is opened with, a filter popup left without
-    /// searching, reports over the data another module hands over (one searching at once), and a
-    /// stock report.
+    /// searching, reports over the data another module hands over (one searching at once), a
+    /// stock report, a filter whose picks belong to the data source chosen, and a theatre filter
+    /// limited to the workstation's report group.
     /// </summary>
     public sealed class ModuleReportTests : IDisposable
     {
@@ -30,7 +42,9 @@ namespace SyvaVan.Tests.Reporting
             typeof(BarcodeBookReportViewModel), typeof(PackBarcodeReportViewModel), typeof(BarcodeService),
             typeof(StockModuleStockCostReportViewModel), typeof(StockModuleStockCostReportFilterViewModel),
             typeof(DailyMachineReportViewModel), typeof(IAPTyphoonPackingReportViewModel), typeof(IAPTyphoonPackingReportFilterViewModel),
-            typeof(PackVersionHistoryReportViewModel));
+            typeof(PackVersionHistoryReportViewModel),
+            typeof(LegacyAuditReportViewModel), typeof(LegacyAuditReportFilterViewModel),
+            typeof(TheatreImplantReportViewModel), typeof(TheatreImplantReportFilterViewModel));
 
         public void Dispose()
         {
@@ -177,6 +191,53 @@ namespace SyvaVan.Tests.Reporting
             Assert.Null(search.EntityFilter.DateFrom);
             var viewer = _kit.AssertShown("PackVersionHistoryReport", "Contents", "Versions", "ReportData");
             Assert.Same(version, ((IEnumerable<ReportPackVersionHistoryDTO>)_kit.Data(viewer, "Versions")).Single());
+        }
+
+        [Fact]
+        public void LegacyAuditDropsThePositionsPickedForASourceWhenAnotherSourceIsChosen()
+        {
+            var main = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Main" };
+            var archive = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Archive" };
+            StandInServer.SetAnswer<GetAllDataSetConnectionRequest>(new DataSetConnectionListResponse { Entities = new List<ForeignKeyItem> { main, archive } });
+            StandInServer.SetAnswer<GetAllLegacyPositionsRequest>(new LegacyPositionListResponse { Entities = new List<string> { "Bay 1" } });
+            StandInServer.SetAnswer<GetAllLegacyMachinesRequest>(new LegacyMachineListResponse { Entities = new List<int> { 3 } });
+            StandInServer.SetAnswer<GetInstrumentPackItemTypeLookupListRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            _kit.Open<ILegacyAuditReportViewModel, ILegacyAuditReportFilterViewModel>("LegacyAuditReportView", "LegacyAuditReportFilterView", m => m.LegacyAuditReportCommand);
+            var filter = (LegacyAuditReportFilterViewModel)_kit.Kit.Parts.Get<ILegacyAuditReportFilterViewModel>();
+            Assert.Equal(archive.Id, filter.DataSetConnection);
+            ((InteractionRequest<Confirmation>)filter.SelectedItemRequest).Raised += (s, e) =>
+            {
+                var pick = (Confirmation)e.Context;
+                ((List<SelectedItemViewModel>)pick.Content).Single(i => i.Description == "Bay 1").IsSelected = true;
+                pick.Confirmed = true;
+                e.Callback();
+            };
+            filter.SelectPositionCommand.Execute(null);
+            Assert.True(filter.IsPositionSelected);
+
+            filter.DataSetConnection = main.Id;
+            filter.SearchCommand.Execute(null);
+
+            var searched = ScreenKit.Sent<SearchReportLegacyAuditRequest>().Single().EntityFilter;
+            Assert.Equal(main.Id, searched.DataSetConnection);
+            Assert.Null(searched.Positions);
+            Assert.False(filter.IsPositionSelected);
+        }
+
+        [Fact]
+        public void TheatreImplantsOfAReportGroupWorkstationAreNotSearchedBeforeTheGroupsTheatresHaveArrived()
+        {
+            _kit.Kit.Parts.Authorization.WorkstationTheatreReportGroupId = Guid.NewGuid();
+            StandInServer.SetAnswer<GetTheatreGroupListRequest>(new TheatreGroupListResponse { Entities = new List<ForeignKeyItem>() });
+            StandInServer.SetAnswer<GetTheatreListRequest>(Agatha.Common.ExceptionType.Business, new Agatha.Common.ExceptionInfo { Message = "not yet", Type = "X" });
+            StandInServer.SetAnswer<GetAllOperatorsFromTableRequest>(new OperatorListResponse { Entities = new List<ForeignKeyItem>() });
+            _kit.Open<ITheatreImplantReportViewModel, ITheatreImplantReportFilterViewModel>("TheatreImplantReportView", "TheatreImplantReportFilterView", m => ((ReportingViewModel)m).TheatreImplantReportCommand);
+            var filter = (TheatreImplantReportFilterViewModel)_kit.Kit.Parts.Get<ITheatreImplantReportFilterViewModel>();
+
+            filter.SearchCommand.Execute(null);
+
+            Assert.Empty(ScreenKit.Sent<SearchReportTheatreImplantRequest>());
+            Assert.Empty(_kit.Viewers.Made);
         }
     }
 }
