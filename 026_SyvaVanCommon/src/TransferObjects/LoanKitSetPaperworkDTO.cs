@@ -13,15 +13,15 @@ namespace SyvaVan.Common.TransferObjects.Report
         #region Ctor
        
         /// <summary>
-        /// Copies only Id and TraySetDescription. Comment is not copied, so cloned loan-kit items
-        /// have no comment.
+        /// Copies Id, TraySetDescription and Comment.
         /// </summary>
         public object Clone ()
         {
             LoanKitSetPaperworkDTO lkSetPaperworkDto = new LoanKitSetPaperworkDTO
             {
                 Id = this.Id,
-                TraySetDescription = this.TraySetDescription
+                TraySetDescription = this.TraySetDescription,
+                Comment = this.Comment
             };
 
             return lkSetPaperworkDto;

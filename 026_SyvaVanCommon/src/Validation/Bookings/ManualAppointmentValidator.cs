@@ -17,7 +17,7 @@ namespace SyvaVan.Common.Validation.Bookings {
 				RuleFor(ma => ma.AppointmentStartDate).NotNull();
 				// The not-in-past check applies only when the start date changed, so an existing
 				// appointment whose date has passed can still be saved unchanged.
-				RuleFor(ma => ma.AppointmentStartDate).GreaterThanOrEqualTo(DateTime.Today).WithMessage("Appointment Date Must Be Equal To Or Greater Than Today").When(ma => ma.AppointmentStartDate.HasValue && ma.AppointmentStartDate != ma.OriginalAppointmentStartDate);
+				RuleFor(ma => ma.AppointmentStartDate).GreaterThanOrEqualTo(ma => DateTime.Today).WithMessage("Appointment Date Must Be Equal To Or Greater Than Today").When(ma => ma.AppointmentStartDate.HasValue && ma.AppointmentStartDate != ma.OriginalAppointmentStartDate);
 				RuleFor(ma => ma.AppointmentStartTime).NotNull();
 				RuleFor(ma => ma.AppointmentDuration).GreaterThan(0);
 				RuleFor(ma => ma.AppointmentReference).SetValidator(manualAppointmentReferenceValidator);

@@ -12,9 +12,9 @@ namespace SyvaVan.Common.Validation.IAP
                 () =>
                 {
                     RuleFor(e => e.BatchNumber).NotEmpty().Length(1, 150);
-                    // Today is read when the validator is built, and an expiry dated that same day
+                    // Today is read each time validation runs, and an expiry dated that same day
                     // fails.
-                    RuleFor(e => e.ExpiryDate).GreaterThan(DateTime.Today);
+                    RuleFor(e => e.ExpiryDate).GreaterThan(e => DateTime.Today);
                     // An all-zero Guid counts as no supplier chosen.
                     RuleFor(e => e.SupplierId).NotEqual(Guid.Empty);
                 });

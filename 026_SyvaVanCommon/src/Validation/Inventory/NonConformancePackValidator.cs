@@ -74,7 +74,7 @@ namespace SyvaVan.Common.Validation.Inventory
                 // saved concessions can keep past expiry dates.
                 When(x => x.PackConcession != null && x.PackConcession.ConcessionExpiryDate.HasValue && x.PackConcession.Id == Guid.Empty, () =>
                 {
-                    RuleFor(x => x.PackConcession.ConcessionExpiryDate).GreaterThanOrEqualTo(DateTime.Today).WithMessage("Concession Expiry Date Must Be Equal To Or Greater Than Today");
+                    RuleFor(x => x.PackConcession.ConcessionExpiryDate).GreaterThanOrEqualTo(x => DateTime.Today).WithMessage("Concession Expiry Date Must Be Equal To Or Greater Than Today");
                 });
 
                 // Ticking an expiry date, the expiry lock or any concession comment forces
@@ -87,7 +87,7 @@ namespace SyvaVan.Common.Validation.Inventory
                 // target has passed can still be saved.
                 When(x => x.TargetDate.HasValue && x.IsNewNC, () =>
                 {
-                    RuleFor(x => x.TargetDate).GreaterThanOrEqualTo(DateTime.Today).WithMessage("Target Date Must Be Equal To Or Greater Than Today");
+                    RuleFor(x => x.TargetDate).GreaterThanOrEqualTo(x => DateTime.Today).WithMessage("Target Date Must Be Equal To Or Greater Than Today");
                 });
             });
 

@@ -26,12 +26,12 @@ namespace SyvaVan.Common.Validation.Loan
                 RuleFor(b => b.RequiredDate).NotNull().When(s => s.Status == LoanKitStatusEnum.Ordered).WithMessage("Required By Date is required");
                 RuleFor(b => b.ExpectedReturnDate).NotNull().When(s => s.Status == LoanKitStatusEnum.Ordered).WithMessage("Return Date is required");
                 RuleFor(b => b.TheatreDate).NotNull().When(s => s.Status == LoanKitStatusEnum.Ordered).WithMessage("Theatre Date is required");
-                // DateTime.Today is read once, when the validator is built, so the cut-off is that
-                // day's local midnight: any time on it passes, e.g. 09:00 that day. A null date
-                // passes these checks.
-                RuleFor(b => b.RequiredDate).GreaterThanOrEqualTo(DateTime.Today).When(s => s.Status == LoanKitStatusEnum.Pending).WithMessage("Required Date cannot be in the past");
-                RuleFor(b => b.ExpectedReturnDate).GreaterThanOrEqualTo(DateTime.Today).When(s => s.Status == LoanKitStatusEnum.Pending).WithMessage("Return Date cannot be in the past");
-                RuleFor(b => b.TheatreDate).GreaterThanOrEqualTo(DateTime.Today).When(s => s.Status == LoanKitStatusEnum.Pending).WithMessage("Theatre Date cannot be in the past");
+                // DateTime.Today is read each time validation runs, so the cut-off is that day's
+                // local midnight: any time on it passes, e.g. 09:00 that day. A null date passes
+                // these checks.
+                RuleFor(b => b.RequiredDate).GreaterThanOrEqualTo(b => DateTime.Today).When(s => s.Status == LoanKitStatusEnum.Pending).WithMessage("Required Date cannot be in the past");
+                RuleFor(b => b.ExpectedReturnDate).GreaterThanOrEqualTo(b => DateTime.Today).When(s => s.Status == LoanKitStatusEnum.Pending).WithMessage("Return Date cannot be in the past");
+                RuleFor(b => b.TheatreDate).GreaterThanOrEqualTo(b => DateTime.Today).When(s => s.Status == LoanKitStatusEnum.Pending).WithMessage("Theatre Date cannot be in the past");
 
             });
            

@@ -94,19 +94,19 @@ namespace SyvaVan.Common.Validation.Loan
 
                 //No past dates
                 RuleFor(b => b.RequiredDate)
-                .GreaterThanOrEqualTo(DateTime.Today)
+                .GreaterThanOrEqualTo(b => DateTime.Today)
                 .When(s => s.Status == LoanKitStatusEnum.Pending)
                 .WithMessage("Required Date cannot be in the past");
 
                 //No past dates
                 RuleFor(b => b.ExpectedReturnDate)
-                .GreaterThanOrEqualTo(DateTime.Today)
+                .GreaterThanOrEqualTo(b => DateTime.Today)
                 .When(s => s.Status == LoanKitStatusEnum.Pending)
                 .WithMessage("Return Date cannot be in the past");
 
                 //No past dates
                 RuleFor(b => b.TheatreDate)
-                .GreaterThanOrEqualTo(DateTime.Today)
+                .GreaterThanOrEqualTo(b => DateTime.Today)
                 .When(s => s.Status == LoanKitStatusEnum.Pending)
                 .WithMessage("Theatre Date cannot be in the past");
 

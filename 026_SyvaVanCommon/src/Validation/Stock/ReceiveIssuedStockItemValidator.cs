@@ -11,7 +11,7 @@ namespace SyvaVan.Common.Validation.Stock {
         // The date is compared with the clock when validation runs. It is only checked when a
         // production date is given.
         this.RuleFor(x => x.ProductionDate.Value)
-            .LessThanOrEqualTo(System.DateTime.Now)
+            .LessThanOrEqualTo(x => System.DateTime.Now)
             .When(x => x.ProductionDate.HasValue);
 
         // Expiry is checked only when both dates are set. An expiry on the production date itself
