@@ -261,6 +261,8 @@ namespace SyvaVan.Tests.Common
 			var result = Run.All(v, SystemUpdate(Sys(SystemSettingEnum.LoginPasswordMinimumLength, 4), Sys(SystemSettingEnum.LoginPasswordMaximumLength, 1000),
 				Sys(SystemSettingEnum.LoginPasswordHistory, 25), Sys(SystemSettingEnum.LoginPasswordMaximumAge, 1000)));
 			result.Says("Password Minimum Length Must Be Between 5 and 998", "Password Maximum Length Must Be Between 6 and 999", "Password History Must Be Between 0 and 24", "Password Maximum Age Must Be Between 0 and 999");
+
+			Assert.False(Run.All(v, SystemUpdate(Sys(SystemSettingEnum.LoginPasswordMinimumLength))).IsValid);
 		}
 
 		[Fact]
@@ -338,6 +340,19 @@ namespace SyvaVan.Tests.Common
 			Run.All(v, new SiteSettingsUpdateDTO { Settings = every }).Passes();
 
 			every.RemoveAll(s => s.SettingDefinition.ReferenceCode == SettingEnum.PrintFormatForMainLabel);
+			Assert.Single(Run.All(v, new SiteSettingsUpdateDTO { Settings = every }).Errors);
+		}
+
+		[Fact]
+		public void Site_settings_update_needs_the_rating_message_text_while_the_message_is_shown()
+		{
+			var v = new SiteSettingsUpdateValidator();
+			var every = Enum.GetValues(typeof(SettingEnum)).Cast<SettingEnum>()
+				.Select(code => new SettingDTO { SettingDefinition = new SettingDefinitionDTO { ReferenceCode = code } }).ToList();
+			every.RemoveAll(s => s.SettingDefinition.ReferenceCode == SettingEnum.Post97RatingMessageText);
+			Run.All(v, new SiteSettingsUpdateDTO { Settings = every }).Passes();
+
+			every.Single(s => s.SettingDefinition.ReferenceCode == SettingEnum.ShowPost97RatingMessage).BooleanValue = true;
 			Assert.Single(Run.All(v, new SiteSettingsUpdateDTO { Settings = every }).Errors);
 		}
 	}

@@ -290,6 +290,7 @@ namespace SyvaVan.Tests.Common
 			Run.All(v, new VideoSaveDTO { Name = "clip.mp4" }).Passes();
 			Run.All(v, new VideoSaveDTO { Name = "clip.mp4", Title = new string('t', 51) }).Fails("Title");
 			Run.All(v, new VideoSaveDTO { ExternalUrl = "http://video", Title = "" }).Says("Title is required, if external URL");
+			Run.All(v, new VideoSaveDTO { ExternalUrl = "http://video" }).Says("Title is required, if external URL");
 			Run.All(v, new VideoSaveDTO { Note = new string('n', 251) }).Fails("Note");
 		}
 
@@ -333,11 +334,17 @@ namespace SyvaVan.Tests.Common
 			remove.AllowConcession = true;
 			Run.All(new PackItemActionRemoveValidator(), remove).Says("Concession Expiry Date Must Be Equal To Or Greater Than Today", "Who Agreed Concession Must Be Entered, Up To 500 Characters Allowed");
 
+			remove.PackConcession = new PackConcessionDTO { Id = Guid.NewGuid() };
+			Run.All(new PackItemActionRemoveValidator(), remove).Says("Who Agreed Concession Must Be Entered, Up To 500 Characters Allowed");
+
 			remove.PackConcession = new PackConcessionDTO { Id = Guid.NewGuid(), ConcessionExpiryDate = DateTime.Today.AddDays(-1), Comment = "Dr Who" };
 			Run.All(new PackItemActionRemoveValidator(), remove).Passes();
 
 			var edit = new PackItemActionEditDTO { Reason = "Bent", AllowConcession = true, PackConcession = new PackConcessionDTO { ConcessionExpiryDate = DateTime.Today.AddDays(-1), Comment = "" } };
 			Run.All(new PackItemActionEditValidator(), edit).Says("Concession Expiry Date Must Be Equal To Or Greater Than Today", "Who Agreed Concession Must Be Entered, Up To 500 Characters Allowed");
+			edit.PackConcession = new PackConcessionDTO { Id = Guid.NewGuid() };
+			Run.All(new PackItemActionEditValidator(), edit).Says("Who Agreed Concession Must Be Entered, Up To 500 Characters Allowed");
+			edit.PackConcession = new PackConcessionDTO { ConcessionExpiryDate = DateTime.Today.AddDays(-1), Comment = "" };
 			edit.AllowConcession = false;
 			Run.All(new PackItemActionEditValidator(), edit).Says("Continue To Use Under Concession Must Be Set If Other Concession Options Are Entered");
 		}

@@ -42,6 +42,10 @@ namespace SyvaVan.Tests.Common
 			var dto = new ReceiveStockFullDTO { StoreLocationId = Guid.NewGuid(), ReceivedQuantity = 1, ProductionDate = DateTime.Now.AddDays(1) };
 			Assert.Contains(Run.All(v, dto).Errors, e => e.PropertyName.StartsWith("ProductionDate"));
 
+			System.Threading.Thread.Sleep(20);
+			dto.ProductionDate = DateTime.Now;
+			Run.All(v, dto).Passes();
+
 			dto.ProductionDate = DateTime.Today.AddDays(-10);
 			dto.ExpiryDate = DateTime.Today.AddDays(-11);
 			Assert.Contains(Run.All(v, dto).Errors, e => e.PropertyName.StartsWith("ExpiryDate"));
@@ -127,6 +131,8 @@ namespace SyvaVan.Tests.Common
 			Run.All(v, new StoreLocationFullDTO { label1 = "Aisle" }).Says("Aisle should not be empty.");
 			Run.All(v, new StoreLocationFullDTO { label1 = "Aisle", StoreLocationLevel1 = new string('a', 26) }).Says("Aisle must be between 1 and 25 characters.");
 			Run.All(v, new StoreLocationFullDTO { label2 = "Shelf", label3 = "Bin", StoreLocationLevel1 = "A", StoreLocationLevel2 = "", StoreLocationLevel3 = "B1" })
+				.Says("Shelf must be selected before Bin is selected");
+			Run.All(v, new StoreLocationFullDTO { label2 = "Shelf", label3 = "Bin", StoreLocationLevel1 = "A", StoreLocationLevel3 = "B1" })
 				.Says("Shelf must be selected before Bin is selected");
 			Run.All(v, new StoreLocationFullDTO { StoreLocationLevel1 = "A", StoreLocationLevel2 = "" }).Passes();
 			Run.All(new StoreLocationValidator(Fail()), new StoreLocationFullDTO { StoreLocationLevel1 = "A" }).Fails("StoreLocationLevel1");
