@@ -921,8 +921,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         /// <summary>
         /// When the workstation has a theatre report group and the user picked neither a theatre
         /// nor a theatre group, the search is limited to every theatre in _theatreList. That list
-        /// was loaded using the same report group id, so results stay inside that group. This
-        /// relies on the GetAllTheatres callback having already filled _theatreList.
+        /// was loaded using the same report group id, so results stay inside that group. Search
+        /// runs this only once the GetAllTheatres callback has filled _theatreList.
         /// </summary>
         private void CheckForReportGroupFiltering()
         {
@@ -1047,6 +1047,13 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         {
             ResetMultiSiteLists(false);
 
+            // A search that falls back to the report group's theatres does not run until they
+            // have arrived.
+            if (!IsTheatreSelected && !IsTheatreGroupSelected && AuthorizationService.WorkstationTheatreReportGroupId != null && _theatreList == null)
+            {
+                return;
+            }
+
             CheckForReportGroupFiltering();
 
             base.Search();
@@ -1054,7 +1061,8 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
 
         /// <summary>
         /// The time properties are reset through their setters, so the filter's time spans are
-        /// cleared as well. The defaults then restrict the search to sign-offs from now onward.
+        /// cleared as well. The defaults then restrict the search to sign-offs from the start of
+        /// today onward.
         /// </summary>
         protected override void CreateDefaultFilter(Action<ReportTheatrePatientFilterDTO> callback)
         {
@@ -1067,7 +1075,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                 SignOffTimeTo = null;
 
                 // Only search on completed Theatre Patient History Reports
-                filter.SignOffDateFrom = DateTime.Now;
+                filter.SignOffDateFrom = DateTime.Today;
 
                 callback(filter);
             });
