@@ -87,7 +87,7 @@ namespace SyvaVan.Tests.Client
                 .SelectMany(f => ModuleDefinition.ReadModule(f, new ReaderParameters { AssemblyResolver = resolver }).Types)
                 .ToLookup(t => t.FullName);
 
-            var views = Directory.GetDirectories(root, "0??_*").Where(d => !d.EndsWith("027_SyvaVanClient"))
+            var views = Directory.GetDirectories(root, "SyvaVan.Client.*").Where(d => !d.EndsWith("SyvaVan.Client"))
                 .SelectMany(d => Directory.GetFiles(Path.Combine(d, "src"), "*.xaml", SearchOption.AllDirectories));
             foreach (var view in views)
             {
