@@ -38,11 +38,11 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         // nothing is flagged.
                         if (setting.NumberValue != defaultPrint.ChecklistQty)
                         {
-                            // The null check runs before the cast, so the cast only applies to a
-                            // present value. A cleared quantity becomes a null setting value, not
-                            // 0. For example, a quantity of 3 stores 3.0, and an empty quantity
-                            // stores null and marks the setting changed.
-                            setting.NumberValue = defaultPrint.ChecklistQty != null ? (double)defaultPrint.ChecklistQty : (double?)null;
+                            // The nullable quantity converts to a nullable double as it is, so a
+                            // cleared quantity becomes a null setting value, not 0. For example, a
+                            // quantity of 3 stores 3.0, and an empty quantity stores null and
+                            // marks the setting changed.
+                            setting.NumberValue = defaultPrint.ChecklistQty;
                             // Only this flag marks the setting as edited. Without it, the new
                             // value would be kept in memory but left out of the save.
                             setting.IsChanged = true;
@@ -52,7 +52,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.TrayLabel);
                         if (setting.NumberValue != defaultPrint.MainLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MainLabelQty != null ? (double)defaultPrint.MainLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MainLabelQty;
                             setting.IsChanged = true;
                         }
                         // The secondary label quantity for instrument sets goes to
@@ -60,13 +60,13 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.InstrumentOnSideOfTray);
                         if (setting.NumberValue != defaultPrint.SecondaryLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.SecondaryLabelQty != null ? (double)defaultPrint.SecondaryLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.SecondaryLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.HeavyTrayLabels);
                         if (setting.NumberValue != defaultPrint.HeavyLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.HeavyLabelQty != null ? (double)defaultPrint.HeavyLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.HeavyLabelQty;
                             setting.IsChanged = true;
                         }
                         // The priority quantity for instrument sets drives a single setting,
@@ -74,7 +74,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.PriorityTrayAndSideOfTray);
                         if (setting.NumberValue != defaultPrint.PriorityLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.PriorityLabelQty != null ? (double)defaultPrint.PriorityLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.PriorityLabelQty;
                             setting.IsChanged = true;
                         }
                         // The missing label quantity for instrument sets is stored under
@@ -82,7 +82,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.TrayLabelsExceptions);
                         if (setting.NumberValue != defaultPrint.MissingLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MissingLabelQty != null ? (double)defaultPrint.MissingLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MissingLabelQty;
                             setting.IsChanged = true;
                         }
                         // The free-format quantity for instrument sets maps to
@@ -90,7 +90,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.FreeformatCartLabel);
                         if (setting.NumberValue != defaultPrint.FreeFormatLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.FreeFormatLabelQty != null ? (double)defaultPrint.FreeFormatLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.FreeFormatLabelQty;
                             setting.IsChanged = true;
                         }
                         // Instrument set settings are named differently from the other item types.
@@ -103,13 +103,13 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.PatientPrepIndictor);
                         if (setting.NumberValue != defaultPrint.ChecklistQty)
                         {
-                            setting.NumberValue = defaultPrint.ChecklistQty != null ? (double)defaultPrint.ChecklistQty : (double?)null;
+                            setting.NumberValue = defaultPrint.ChecklistQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.PatientPrepPatientLabel);
                         if (setting.NumberValue != defaultPrint.MainLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MainLabelQty != null ? (double)defaultPrint.MainLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MainLabelQty;
                             setting.IsChanged = true;
                         }
                         // The secondary label quantity for patient prep is stored in the cart
@@ -117,19 +117,19 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.PatientPrepCartLabel);
                         if (setting.NumberValue != defaultPrint.SecondaryLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.SecondaryLabelQty != null ? (double)defaultPrint.SecondaryLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.SecondaryLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.PatientPrepHeavyLabels);
                         if (setting.NumberValue != defaultPrint.HeavyLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.HeavyLabelQty != null ? (double)defaultPrint.HeavyLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.HeavyLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.PatientPrepPriorityLabels);
                         if (setting.NumberValue != defaultPrint.PriorityLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.PriorityLabelQty != null ? (double)defaultPrint.PriorityLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.PriorityLabelQty;
                             setting.IsChanged = true;
                         }
                         // The missing label quantity for patient prep maps to the label exceptions
@@ -137,13 +137,13 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.PatientPrepLabelExceptions);
                         if (setting.NumberValue != defaultPrint.MissingLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MissingLabelQty != null ? (double)defaultPrint.MissingLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MissingLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.PatientPrepFreeFormatLabel);
                         if (setting.NumberValue != defaultPrint.FreeFormatLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.FreeFormatLabelQty != null ? (double)defaultPrint.FreeFormatLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.FreeFormatLabelQty;
                             setting.IsChanged = true;
                         }
                         break;
@@ -153,43 +153,43 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.BasketIndicator);
                         if (setting.NumberValue != defaultPrint.ChecklistQty)
                         {
-                            setting.NumberValue = defaultPrint.ChecklistQty != null ? (double)defaultPrint.ChecklistQty : (double?)null;
+                            setting.NumberValue = defaultPrint.ChecklistQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.BasketMainLabel);
                         if (setting.NumberValue != defaultPrint.MainLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MainLabelQty != null ? (double)defaultPrint.MainLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MainLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.BasketSecondaryLabel);
                         if (setting.NumberValue != defaultPrint.SecondaryLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.SecondaryLabelQty != null ? (double)defaultPrint.SecondaryLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.SecondaryLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.BasketHeavyLabel);
                         if (setting.NumberValue != defaultPrint.HeavyLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.HeavyLabelQty != null ? (double)defaultPrint.HeavyLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.HeavyLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.BasketPriorityLabel);
                         if (setting.NumberValue != defaultPrint.PriorityLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.PriorityLabelQty != null ? (double)defaultPrint.PriorityLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.PriorityLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.BasketExceptionsLabel);
                         if (setting.NumberValue != defaultPrint.MissingLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MissingLabelQty != null ? (double)defaultPrint.MissingLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MissingLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.BasketFreeformatLabel);
                         if (setting.NumberValue != defaultPrint.FreeFormatLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.FreeFormatLabelQty != null ? (double)defaultPrint.FreeFormatLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.FreeFormatLabelQty;
                             setting.IsChanged = true;
                         }
                         break;
@@ -200,43 +200,43 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.VariableTrayIndicator);
                         if (setting.NumberValue != defaultPrint.ChecklistQty)
                         {
-                            setting.NumberValue = defaultPrint.ChecklistQty != null ? (double)defaultPrint.ChecklistQty : (double?)null;
+                            setting.NumberValue = defaultPrint.ChecklistQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.VariableTrayMainLabel);
                         if (setting.NumberValue != defaultPrint.MainLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MainLabelQty != null ? (double)defaultPrint.MainLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MainLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.VariableTraySecondaryLabel);
                         if (setting.NumberValue != defaultPrint.SecondaryLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.SecondaryLabelQty != null ? (double)defaultPrint.SecondaryLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.SecondaryLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.VariableTrayHeavyLabel);
                         if (setting.NumberValue != defaultPrint.HeavyLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.HeavyLabelQty != null ? (double)defaultPrint.HeavyLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.HeavyLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.VariableTrayPriorityLabel);
                         if (setting.NumberValue != defaultPrint.PriorityLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.PriorityLabelQty != null ? (double)defaultPrint.PriorityLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.PriorityLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.VariableTrayMissingLabel);
                         if (setting.NumberValue != defaultPrint.MissingLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MissingLabelQty != null ? (double)defaultPrint.MissingLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MissingLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.VariableTrayFreeformatLabel);
                         if (setting.NumberValue != defaultPrint.FreeFormatLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.FreeFormatLabelQty != null ? (double)defaultPrint.FreeFormatLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.FreeFormatLabelQty;
                             setting.IsChanged = true;
                         }
                         break;
@@ -246,43 +246,43 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.SingleInstrumentIndicator);
                         if (setting.NumberValue != defaultPrint.ChecklistQty)
                         {
-                            setting.NumberValue = defaultPrint.ChecklistQty != null ? (double)defaultPrint.ChecklistQty : (double?)null;
+                            setting.NumberValue = defaultPrint.ChecklistQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.SingleInstrumentMainLabel);
                         if (setting.NumberValue != defaultPrint.MainLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MainLabelQty != null ? (double)defaultPrint.MainLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MainLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.SingleInstrumentSecondaryLabel);
                         if (setting.NumberValue != defaultPrint.SecondaryLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.SecondaryLabelQty != null ? (double)defaultPrint.SecondaryLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.SecondaryLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.SingleInstrumentHeavyLabel);
                         if (setting.NumberValue != defaultPrint.HeavyLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.HeavyLabelQty != null ? (double)defaultPrint.HeavyLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.HeavyLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.SingleInstrumentPriorityLabel);
                         if (setting.NumberValue != defaultPrint.PriorityLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.PriorityLabelQty != null ? (double)defaultPrint.PriorityLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.PriorityLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.SingleInstrumentMissingLabel);
                         if (setting.NumberValue != defaultPrint.MissingLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MissingLabelQty != null ? (double)defaultPrint.MissingLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MissingLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.SingleInstrumentFreeformatLabel);
                         if (setting.NumberValue != defaultPrint.FreeFormatLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.FreeFormatLabelQty != null ? (double)defaultPrint.FreeFormatLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.FreeFormatLabelQty;
                             setting.IsChanged = true;
                         }
                         break;
@@ -292,43 +292,43 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                         setting = GetSetting(Common.Enums.SettingEnum.ContainerIndicator);
                         if (setting.NumberValue != defaultPrint.ChecklistQty)
                         {
-                            setting.NumberValue = defaultPrint.ChecklistQty != null ? (double)defaultPrint.ChecklistQty : (double?)null;
+                            setting.NumberValue = defaultPrint.ChecklistQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.ContainerMainLabel);
                         if (setting.NumberValue != defaultPrint.MainLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MainLabelQty != null ? (double)defaultPrint.MainLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MainLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.ContainerSecondaryLabel);
                         if (setting.NumberValue != defaultPrint.SecondaryLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.SecondaryLabelQty != null ? (double)defaultPrint.SecondaryLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.SecondaryLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.ContainerHeavyLabel);
                         if (setting.NumberValue != defaultPrint.HeavyLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.HeavyLabelQty != null ? (double)defaultPrint.HeavyLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.HeavyLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.ContainerPriorityLabel);
                         if (setting.NumberValue != defaultPrint.PriorityLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.PriorityLabelQty != null ? (double)defaultPrint.PriorityLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.PriorityLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.ContainerMissingLabel);
                         if (setting.NumberValue != defaultPrint.MissingLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.MissingLabelQty != null ? (double)defaultPrint.MissingLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.MissingLabelQty;
                             setting.IsChanged = true;
                         }
                         setting = GetSetting(Common.Enums.SettingEnum.ContainerFreeformatLabel);
                         if (setting.NumberValue != defaultPrint.FreeFormatLabelQty)
                         {
-                            setting.NumberValue = defaultPrint.FreeFormatLabelQty != null ? (double)defaultPrint.FreeFormatLabelQty : (double?)null;
+                            setting.NumberValue = defaultPrint.FreeFormatLabelQty;
                             setting.IsChanged = true;
                         }
                         break;

@@ -24,8 +24,8 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         {
             // The stored number is cast to int, so any fractional part is truncated, and an empty
             // value stays null rather than becoming zero.
-            var temp = GetSetting(setting).NumberValue;
-            return temp.HasValue ? (int)temp : (int?)null;
+            var numberValue = GetSetting(setting).NumberValue;
+            return numberValue.HasValue ? (int)numberValue : (int?)null;
         }
 
         private SettingDTO GetSetting(SettingEnum setting)

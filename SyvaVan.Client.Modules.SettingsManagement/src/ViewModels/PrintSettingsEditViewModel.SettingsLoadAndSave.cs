@@ -222,7 +222,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                                 // The weight is kept as double so a fractional threshold such as
                                 // 12.5 survives the round trip. This is the only numeric setting
                                 // here that is not cast to int.
-                                HeavyLabelTriggerWeight = (double)item.NumberValue.Value;
+                                HeavyLabelTriggerWeight = item.NumberValue.Value;
                                 break;
                             }
                         case SettingEnum.ChecklistDefaultPrints:
