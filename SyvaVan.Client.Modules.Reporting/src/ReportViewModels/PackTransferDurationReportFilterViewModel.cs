@@ -62,7 +62,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (ICommand) this._selectSpecialityCommand;
+        return this._selectSpecialityCommand;
       }
     }
 
@@ -70,7 +70,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (ICommand) this._selectProcessingSiteCommand;
+        return this._selectProcessingSiteCommand;
       }
     }
 
@@ -78,7 +78,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (ICommand) this._selectPackItemTypeCommand;
+        return this._selectPackItemTypeCommand;
       }
     }
 
@@ -86,7 +86,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (ICommand) this._selectPriorityCommand;
+        return this._selectPriorityCommand;
       }
     }
 
@@ -94,7 +94,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (ICommand) this._selectCategoryCommand;
+        return this._selectCategoryCommand;
       }
     }
 
@@ -102,7 +102,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (ICommand) this._selectTransferPointCommand;
+        return this._selectTransferPointCommand;
       }
     }
 
@@ -110,7 +110,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (ICommand) this._selectCostCentreCommand;
+        return this._selectCostCentreCommand;
       }
     }
 
@@ -118,7 +118,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (ICommand) this._selectLevel1Command;
+        return this._selectLevel1Command;
       }
     }
 
@@ -126,7 +126,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (ICommand) this._selectLevel2Command;
+        return this._selectLevel2Command;
       }
     }
 
@@ -564,7 +564,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       get
       {
-        return (IInteractionRequest) this._selectedItemRequest;
+        return this._selectedItemRequest;
       }
     }
 
@@ -595,18 +595,18 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     private void ShowMultiSelect(List<SelectedItemViewModel> content, string title)
     {
-      this._selectedItemRequest.Raise((Confirmation) new Confirmation()
+      this._selectedItemRequest.Raise(new Confirmation()
       {
         Title = title,
-        Content = (object) content
-      }, (Action<Confirmation>) (confirmation =>
+        Content = content
+      }, confirmation =>
       {
         // A cancelled dialog leaves the filter as it was, including any IsSelected flags the user
         // changed on the temporary items.
         if (!confirmation.Confirmed)
           return;
         this.HandleMultiSelectResponse((List<SelectedItemViewModel>) confirmation.Content);
-      }));
+      });
     }
 
     /// <summary>
@@ -658,39 +658,39 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         return;
       if (fullReset)
       {
-        this.Filter.SpecialityIds = (List<Guid>) null;
+        this.Filter.SpecialityIds = null;
         // Processing site is never left empty by a full reset. It always holds exactly the default
         // site.
         this.Filter.ProcessingSiteIds = new List<Guid>();
         this.Filter.ProcessingSiteIds.Add(this.AuthorizationService.DefaultSiteLocationId);
-        this.Filter.ItemTypeIds = (List<Guid>) null;
-        this.Filter.PriorityList = (List<PackPriorityEnum>) null;
-        this.Filter.PackCategoryIds = (List<Guid>) null;
-        this.Filter.TransferPointIds = (List<Guid>) null;
-        this.Filter.CostCentreIds = (List<Guid>) null;
-        this.Filter.Level1Ids = (List<Guid>) null;
-        this.Filter.Level2Ids = (List<Guid>) null;
+        this.Filter.ItemTypeIds = null;
+        this.Filter.PriorityList = null;
+        this.Filter.PackCategoryIds = null;
+        this.Filter.TransferPointIds = null;
+        this.Filter.CostCentreIds = null;
+        this.Filter.Level1Ids = null;
+        this.Filter.Level2Ids = null;
       }
       else
       {
         if (this.Filter.SpecialityIds != null && this.Filter.SpecialityIds.Count == 0)
-          this.Filter.SpecialityIds = (List<Guid>) null;
+          this.Filter.SpecialityIds = null;
         if (this.Filter.ProcessingSiteIds != null && this.Filter.ProcessingSiteIds.Count == 0)
-          this.Filter.ProcessingSiteIds = (List<Guid>) null;
+          this.Filter.ProcessingSiteIds = null;
         if (this.Filter.ItemTypeIds != null && this.Filter.ItemTypeIds.Count == 0)
-          this.Filter.ItemTypeIds = (List<Guid>) null;
+          this.Filter.ItemTypeIds = null;
         if (this.Filter.PriorityList != null && this.Filter.PriorityList.Count == 0)
-          this.Filter.PriorityList = (List<PackPriorityEnum>) null;
+          this.Filter.PriorityList = null;
         if (this.Filter.PackCategoryIds != null && this.Filter.PackCategoryIds.Count == 0)
-          this.Filter.PackCategoryIds = (List<Guid>) null;
+          this.Filter.PackCategoryIds = null;
         if (this.Filter.TransferPointIds != null && this.Filter.TransferPointIds.Count == 0)
-          this.Filter.TransferPointIds = (List<Guid>) null;
+          this.Filter.TransferPointIds = null;
         if (this.Filter.CostCentreIds != null && this.Filter.CostCentreIds.Count == 0)
-          this.Filter.CostCentreIds = (List<Guid>) null;
+          this.Filter.CostCentreIds = null;
         if (this.Filter.Level1Ids != null && this.Filter.Level1Ids.Count == 0)
-          this.Filter.Level1Ids = (List<Guid>) null;
+          this.Filter.Level1Ids = null;
         if (this.Filter.Level2Ids != null && this.Filter.Level2Ids.Count == 0)
-          this.Filter.Level2Ids = (List<Guid>) null;
+          this.Filter.Level2Ids = null;
       }
     }
 
@@ -720,54 +720,54 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                     {
                       if (!(str == "Level2Ids"))
                         return;
-                      this.Filter.Level2Ids = (List<Guid>) null;
+                      this.Filter.Level2Ids = null;
                       this.RaisePropertyChanged<bool>((() => this.IsLevel2Selected));
                     }
                     else
                     {
-                      this.Filter.Level1Ids = (List<Guid>) null;
+                      this.Filter.Level1Ids = null;
                       this.RaisePropertyChanged<bool>((() => this.IsLevel1Selected));
                     }
                   }
                   else
                   {
-                    this.Filter.CostCentreIds = (List<Guid>) null;
+                    this.Filter.CostCentreIds = null;
                     this.RaisePropertyChanged<bool>((() => this.IsCostCentreSelected));
                   }
                 }
                 else
                 {
-                  this.Filter.TransferPointIds = (List<Guid>) null;
+                  this.Filter.TransferPointIds = null;
                   this.RaisePropertyChanged<bool>((() => this.IsTransferPointSelected));
                 }
               }
               else
               {
-                this.Filter.PackCategoryIds = (List<Guid>) null;
+                this.Filter.PackCategoryIds = null;
                 this.RaisePropertyChanged<bool>((() => this.IsCategorySelected));
               }
             }
             else
             {
-              this.Filter.PriorityList = (List<PackPriorityEnum>) null;
+              this.Filter.PriorityList = null;
               this.RaisePropertyChanged<bool>((() => this.IsPrioritySelected));
             }
           }
           else
           {
-            this.Filter.ItemTypeIds = (List<Guid>) null;
+            this.Filter.ItemTypeIds = null;
             this.RaisePropertyChanged<bool>((() => this.IsItemTypeSelected));
           }
         }
         else
         {
-          this.Filter.ProcessingSiteIds = (List<Guid>) null;
+          this.Filter.ProcessingSiteIds = null;
           this.RaisePropertyChanged<bool>((() => this.IsProcessingSiteSelected));
         }
       }
       else
       {
-        this.Filter.SpecialityIds = (List<Guid>) null;
+        this.Filter.SpecialityIds = null;
         this.RaisePropertyChanged<bool>((() => this.IsSpecialitySelected));
       }
     }
@@ -786,16 +786,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
       {
-        foreach (LookupHeaderDTO specialityList in (IEnumerable<LookupHeaderDTO>) this._specialityList)
+        foreach (LookupHeaderDTO specialityList in this._specialityList)
           content.Add(new SelectedItemViewModel(specialityList));
       }
       else
       {
-        foreach (LookupHeaderDTO lookupHeaderDto in (IEnumerable<LookupHeaderDTO>) this._specialityList)
+        foreach (LookupHeaderDTO lookupHeaderDto in this._specialityList)
         {
           // The Id check keeps previously selected inactive items in the list. Without it,
           // confirming the dialog would silently drop them from the filter.
-          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.SpecialityIds != null && this.Filter.SpecialityIds.Contains(((TransferObject) lookupHeaderDto).Id))
+          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.SpecialityIds != null && this.Filter.SpecialityIds.Contains(lookupHeaderDto.Id))
             content.Add(new SelectedItemViewModel(lookupHeaderDto));
         }
       }
@@ -803,7 +803,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       // selection.
       if (this.Filter != null && this.Filter.SpecialityIds != null)
       {
-        foreach (SelectedItemViewModel itemViewModel in content.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => this.Filter.SpecialityIds.Contains(x.Id))))
+        foreach (SelectedItemViewModel itemViewModel in content.Where(x => this.Filter.SpecialityIds.Contains(x.Id)))
           itemViewModel.IsSelected = true;
       }
       this.ShowMultiSelect(content, "Select Speciality");
@@ -817,7 +817,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       if (response == null)
         return;
-      this.Filter.SpecialityIds = response.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.IsSelected)).Select<SelectedItemViewModel, Guid>((Func<SelectedItemViewModel, Guid>) (x => x.Id)).ToList<Guid>();
+      this.Filter.SpecialityIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
       this.RaisePropertyChanged<bool>((() => this.IsSpecialitySelected));
     }
 
@@ -847,20 +847,20 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
       {
-        foreach (ForeignKeyItem processingSite in (IEnumerable<ForeignKeyItem>) this._processingSiteList)
+        foreach (ForeignKeyItem processingSite in this._processingSiteList)
           content.Add(new SelectedItemViewModel(processingSite));
       }
       else
       {
-        foreach (ForeignKeyItem foreignKeyItem in (IEnumerable<ForeignKeyItem>) this._processingSiteList)
+        foreach (ForeignKeyItem foreignKeyItem in this._processingSiteList)
         {
-          if (foreignKeyItem.IsActive || this.Filter != null && this.Filter.ProcessingSiteIds != null && this.Filter.ProcessingSiteIds.Contains(((TransferObject) foreignKeyItem).Id))
+          if (foreignKeyItem.IsActive || this.Filter != null && this.Filter.ProcessingSiteIds != null && this.Filter.ProcessingSiteIds.Contains(foreignKeyItem.Id))
             content.Add(new SelectedItemViewModel(foreignKeyItem));
         }
       }
       if (this.Filter != null && this.Filter.ProcessingSiteIds != null)
       {
-        foreach (SelectedItemViewModel itemViewModel in content.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => this.Filter.ProcessingSiteIds.Contains(x.Id))))
+        foreach (SelectedItemViewModel itemViewModel in content.Where(x => this.Filter.ProcessingSiteIds.Contains(x.Id)))
           itemViewModel.IsSelected = true;
       }
       this.ShowMultiSelect(content, "Select Processing Site");
@@ -870,7 +870,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       if (response == null)
         return;
-      this.Filter.ProcessingSiteIds = response.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.IsSelected)).Select<SelectedItemViewModel, Guid>((Func<SelectedItemViewModel, Guid>) (x => x.Id)).ToList<Guid>();
+      this.Filter.ProcessingSiteIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
       this.RaisePropertyChanged<bool>((() => this.IsProcessingSiteSelected));
     }
 
@@ -895,20 +895,20 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
       {
-        foreach (LookupHeaderDTO itemType in (IEnumerable<LookupHeaderDTO>) this._itemTypeList)
+        foreach (LookupHeaderDTO itemType in this._itemTypeList)
           content.Add(new SelectedItemViewModel(itemType));
       }
       else
       {
-        foreach (LookupHeaderDTO lookupHeaderDto in (IEnumerable<LookupHeaderDTO>) this._itemTypeList)
+        foreach (LookupHeaderDTO lookupHeaderDto in this._itemTypeList)
         {
-          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.ItemTypeIds != null && this.Filter.ItemTypeIds.Contains(((TransferObject) lookupHeaderDto).Id))
+          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.ItemTypeIds != null && this.Filter.ItemTypeIds.Contains(lookupHeaderDto.Id))
             content.Add(new SelectedItemViewModel(lookupHeaderDto));
         }
       }
       if (this.Filter != null && this.Filter.ItemTypeIds != null)
       {
-        foreach (SelectedItemViewModel itemViewModel in content.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => this.Filter.ItemTypeIds.Contains(x.Id))))
+        foreach (SelectedItemViewModel itemViewModel in content.Where(x => this.Filter.ItemTypeIds.Contains(x.Id)))
           itemViewModel.IsSelected = true;
       }
       this.ShowMultiSelect(content, "Select Item Type");
@@ -918,7 +918,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       if (response == null)
         return;
-      this.Filter.ItemTypeIds = response.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.IsSelected)).Select<SelectedItemViewModel, Guid>((Func<SelectedItemViewModel, Guid>) (x => x.Id)).ToList<Guid>();
+      this.Filter.ItemTypeIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
       this.RaisePropertyChanged<bool>((() => this.IsItemTypeSelected));
     }
 
@@ -941,14 +941,14 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       this._selectedItemEnum = PackTransferDurationReportFilterViewModel.MultiSelectEnum.Priority;
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
-      foreach (PackPriorityEnum packPriorityEnum in (IEnumerable<PackPriorityEnum>) this._priorityList)
-        content.Add(new SelectedItemViewModel(((object) packPriorityEnum).ToString(), ((object) packPriorityEnum).ToString(), true));
+      foreach (PackPriorityEnum packPriorityEnum in this._priorityList)
+        content.Add(new SelectedItemViewModel(packPriorityEnum.ToString(), packPriorityEnum.ToString(), true));
       if (this.Filter != null && this.Filter.PriorityList != null)
       {
         // Each stored priority is matched to its item by enum name. This works only for priorities
         // present in _priorityList.
         foreach (PackPriorityEnum p in this.Filter.PriorityList)
-          content.FirstOrDefault<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.Name == ((object) p).ToString())).IsSelected = true;
+          content.FirstOrDefault(x => x.Name == p.ToString()).IsSelected = true;
       }
       this.ShowMultiSelect(content, "Select Priority");
     }
@@ -963,7 +963,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         return;
       this.Filter.PriorityList = new List<PackPriorityEnum>();
       // Enum.Parse relies on Name being the exact enum name set in ShowPriority.
-      foreach (SelectedItemViewModel itemViewModel in response.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.IsSelected)))
+      foreach (SelectedItemViewModel itemViewModel in response.Where(x => x.IsSelected))
         this.Filter.PriorityList.Add((PackPriorityEnum) Enum.Parse(typeof (PackPriorityEnum), itemViewModel.Name));
       this.RaisePropertyChanged<bool>((() => this.IsPrioritySelected));
     }
@@ -989,20 +989,20 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
       {
-        foreach (LookupHeaderDTO category in (IEnumerable<LookupHeaderDTO>) this._categoryList)
+        foreach (LookupHeaderDTO category in this._categoryList)
           content.Add(new SelectedItemViewModel(category));
       }
       else
       {
-        foreach (LookupHeaderDTO lookupHeaderDto in (IEnumerable<LookupHeaderDTO>) this._categoryList)
+        foreach (LookupHeaderDTO lookupHeaderDto in this._categoryList)
         {
-          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.PackCategoryIds != null && this.Filter.PackCategoryIds.Contains(((TransferObject) lookupHeaderDto).Id))
+          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.PackCategoryIds != null && this.Filter.PackCategoryIds.Contains(lookupHeaderDto.Id))
             content.Add(new SelectedItemViewModel(lookupHeaderDto));
         }
       }
       if (this.Filter != null && this.Filter.PackCategoryIds != null)
       {
-        foreach (SelectedItemViewModel itemViewModel in content.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => this.Filter.PackCategoryIds.Contains(x.Id))))
+        foreach (SelectedItemViewModel itemViewModel in content.Where(x => this.Filter.PackCategoryIds.Contains(x.Id)))
           itemViewModel.IsSelected = true;
       }
       this.ShowMultiSelect(content, "Select Category");
@@ -1012,7 +1012,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       if (response == null)
         return;
-      this.Filter.PackCategoryIds = response.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.IsSelected)).Select<SelectedItemViewModel, Guid>((Func<SelectedItemViewModel, Guid>) (x => x.Id)).ToList<Guid>();
+      this.Filter.PackCategoryIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
       this.RaisePropertyChanged<bool>((() => this.IsCategorySelected));
     }
 
@@ -1038,20 +1038,20 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
       {
-        foreach (ForeignKeyItem transferPoint in (IEnumerable<ForeignKeyItem>) this._transferPointList)
+        foreach (ForeignKeyItem transferPoint in this._transferPointList)
           content.Add(new SelectedItemViewModel(transferPoint));
       }
       else
       {
-        foreach (ForeignKeyItem foreignKeyItem in (IEnumerable<ForeignKeyItem>) this._transferPointList)
+        foreach (ForeignKeyItem foreignKeyItem in this._transferPointList)
         {
-          if (foreignKeyItem.IsActive || this.Filter != null && this.Filter.TransferPointIds != null && this.Filter.TransferPointIds.Contains(((TransferObject) foreignKeyItem).Id))
+          if (foreignKeyItem.IsActive || this.Filter != null && this.Filter.TransferPointIds != null && this.Filter.TransferPointIds.Contains(foreignKeyItem.Id))
             content.Add(new SelectedItemViewModel(foreignKeyItem));
         }
       }
       if (this.Filter != null && this.Filter.TransferPointIds != null)
       {
-        foreach (SelectedItemViewModel itemViewModel in content.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => this.Filter.TransferPointIds.Contains(x.Id))))
+        foreach (SelectedItemViewModel itemViewModel in content.Where(x => this.Filter.TransferPointIds.Contains(x.Id)))
           itemViewModel.IsSelected = true;
       }
       this.ShowMultiSelect(content, "Select Transfer Point");
@@ -1061,7 +1061,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       if (response == null)
         return;
-      this.Filter.TransferPointIds = response.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.IsSelected)).Select<SelectedItemViewModel, Guid>((Func<SelectedItemViewModel, Guid>) (x => x.Id)).ToList<Guid>();
+      this.Filter.TransferPointIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
       this.RaisePropertyChanged<bool>((() => this.IsTransferPointSelected));
     }
 
@@ -1087,20 +1087,20 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
       {
-        foreach (LookupHeaderDTO costCentre in (IEnumerable<LookupHeaderDTO>) this._costCentreList)
+        foreach (LookupHeaderDTO costCentre in this._costCentreList)
           content.Add(new SelectedItemViewModel(costCentre));
       }
       else
       {
-        foreach (LookupHeaderDTO lookupHeaderDto in (IEnumerable<LookupHeaderDTO>) this._costCentreList)
+        foreach (LookupHeaderDTO lookupHeaderDto in this._costCentreList)
         {
-          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.CostCentreIds != null && this.Filter.CostCentreIds.Contains(((TransferObject) lookupHeaderDto).Id))
+          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.CostCentreIds != null && this.Filter.CostCentreIds.Contains(lookupHeaderDto.Id))
             content.Add(new SelectedItemViewModel(lookupHeaderDto));
         }
       }
       if (this.Filter != null && this.Filter.CostCentreIds != null)
       {
-        foreach (SelectedItemViewModel itemViewModel in content.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => this.Filter.CostCentreIds.Contains(x.Id))))
+        foreach (SelectedItemViewModel itemViewModel in content.Where(x => this.Filter.CostCentreIds.Contains(x.Id)))
           itemViewModel.IsSelected = true;
       }
       this.ShowMultiSelect(content, "Select Cost Centre");
@@ -1110,7 +1110,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       if (response == null)
         return;
-      this.Filter.CostCentreIds = response.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.IsSelected)).Select<SelectedItemViewModel, Guid>((Func<SelectedItemViewModel, Guid>) (x => x.Id)).ToList<Guid>();
+      this.Filter.CostCentreIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
       this.RaisePropertyChanged<bool>((() => this.IsCostCentreSelected));
     }
 
@@ -1136,20 +1136,20 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
       {
-        foreach (LookupHeaderDTO level1 in (IEnumerable<LookupHeaderDTO>) this._level1List)
+        foreach (LookupHeaderDTO level1 in this._level1List)
           content.Add(new SelectedItemViewModel(level1));
       }
       else
       {
-        foreach (LookupHeaderDTO lookupHeaderDto in (IEnumerable<LookupHeaderDTO>) this._level1List)
+        foreach (LookupHeaderDTO lookupHeaderDto in this._level1List)
         {
-          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.Level1Ids != null && this.Filter.Level1Ids.Contains(((TransferObject) lookupHeaderDto).Id))
+          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.Level1Ids != null && this.Filter.Level1Ids.Contains(lookupHeaderDto.Id))
             content.Add(new SelectedItemViewModel(lookupHeaderDto));
         }
       }
       if (this.Filter != null && this.Filter.Level1Ids != null)
       {
-        foreach (SelectedItemViewModel itemViewModel in content.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => this.Filter.Level1Ids.Contains(x.Id))))
+        foreach (SelectedItemViewModel itemViewModel in content.Where(x => this.Filter.Level1Ids.Contains(x.Id)))
           itemViewModel.IsSelected = true;
       }
       this.ShowMultiSelect(content, "Select Level 1");
@@ -1159,7 +1159,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       if (response == null)
         return;
-      this.Filter.Level1Ids = response.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.IsSelected)).Select<SelectedItemViewModel, Guid>((Func<SelectedItemViewModel, Guid>) (x => x.Id)).ToList<Guid>();
+      this.Filter.Level1Ids = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
       this.RaisePropertyChanged<bool>((() => this.IsLevel1Selected));
     }
 
@@ -1185,20 +1185,20 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       List<SelectedItemViewModel> content = new List<SelectedItemViewModel>();
       if (this.IsShowInactive)
       {
-        foreach (LookupHeaderDTO level2 in (IEnumerable<LookupHeaderDTO>) this._level2List)
+        foreach (LookupHeaderDTO level2 in this._level2List)
           content.Add(new SelectedItemViewModel(level2));
       }
       else
       {
-        foreach (LookupHeaderDTO lookupHeaderDto in (IEnumerable<LookupHeaderDTO>) this._level2List)
+        foreach (LookupHeaderDTO lookupHeaderDto in this._level2List)
         {
-          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.Level2Ids != null && this.Filter.Level2Ids.Contains(((TransferObject) lookupHeaderDto).Id))
+          if (lookupHeaderDto.IsActive || this.Filter != null && this.Filter.Level2Ids != null && this.Filter.Level2Ids.Contains(lookupHeaderDto.Id))
             content.Add(new SelectedItemViewModel(lookupHeaderDto));
         }
       }
       if (this.Filter != null && this.Filter.Level2Ids != null)
       {
-        foreach (SelectedItemViewModel itemViewModel in content.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => this.Filter.Level2Ids.Contains(x.Id))))
+        foreach (SelectedItemViewModel itemViewModel in content.Where(x => this.Filter.Level2Ids.Contains(x.Id)))
           itemViewModel.IsSelected = true;
       }
       this.ShowMultiSelect(content, "Select Level 2");
@@ -1208,7 +1208,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     {
       if (response == null)
         return;
-      this.Filter.Level2Ids = response.Where<SelectedItemViewModel>((Func<SelectedItemViewModel, bool>) (x => x.IsSelected)).Select<SelectedItemViewModel, Guid>((Func<SelectedItemViewModel, Guid>) (x => x.Id)).ToList<Guid>();
+      this.Filter.Level2Ids = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
       this.RaisePropertyChanged<bool>((() => this.IsLevel2Selected));
     }
 
@@ -1239,25 +1239,25 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       {
         this.Filter.CostCentreIds = new List<Guid>();
         this.Filter.CostCentreIds.Add(this._transferWorkstation.CostCentreId.Value);
-        this.Filter.TransferPointIds = (List<Guid>) null;
-        this.Filter.Level1Ids = (List<Guid>) null;
-        this.Filter.Level2Ids = (List<Guid>) null;
+        this.Filter.TransferPointIds = null;
+        this.Filter.Level1Ids = null;
+        this.Filter.Level2Ids = null;
       }
       else if (this._transferPointGroup == TransferPointLevelEnum.Level1 && this._transferWorkstation.Level1Id.HasValue)
       {
         this.Filter.Level1Ids = new List<Guid>();
         this.Filter.Level1Ids.Add(this._transferWorkstation.Level1Id.Value);
-        this.Filter.TransferPointIds = (List<Guid>) null;
-        this.Filter.CostCentreIds = (List<Guid>) null;
-        this.Filter.Level2Ids = (List<Guid>) null;
+        this.Filter.TransferPointIds = null;
+        this.Filter.CostCentreIds = null;
+        this.Filter.Level2Ids = null;
       }
       else if (this._transferPointGroup == TransferPointLevelEnum.Level2 && this._transferWorkstation.Level2Id.HasValue)
       {
         this.Filter.Level2Ids = new List<Guid>();
         this.Filter.Level2Ids.Add(this._transferWorkstation.Level2Id.Value);
-        this.Filter.TransferPointIds = (List<Guid>) null;
-        this.Filter.CostCentreIds = (List<Guid>) null;
-        this.Filter.Level1Ids = (List<Guid>) null;
+        this.Filter.TransferPointIds = null;
+        this.Filter.CostCentreIds = null;
+        this.Filter.Level1Ids = null;
       }
       else
       {
@@ -1265,9 +1265,9 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         // a null check because the shown code treats it as always present.
         this.Filter.TransferPointIds = new List<Guid>();
         this.Filter.TransferPointIds.Add(this._transferWorkstation.TransferPointId);
-        this.Filter.CostCentreIds = (List<Guid>) null;
-        this.Filter.Level1Ids = (List<Guid>) null;
-        this.Filter.Level2Ids = (List<Guid>) null;
+        this.Filter.CostCentreIds = null;
+        this.Filter.Level1Ids = null;
+        this.Filter.Level2Ids = null;
       }
     }
 
@@ -1285,10 +1285,10 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       this._transferWorkstation = new TransferWorkstationDTO();
       // Pushes the filter's TimeSpan values back into the DateTime time pickers, so a filter that
       // is already populated shows its times.
-      this.ConvertFilterTimeSpanToDate(this.Filter.StartTimeFrom, (Action<DateTime?>) (value => this.StartTimeFrom = value));
-      this.ConvertFilterTimeSpanToDate(this.Filter.StartTimeTo, (Action<DateTime?>) (value => this.StartTimeTo = value));
-      this.ConvertFilterTimeSpanToDate(this.Filter.EndTimeFrom, (Action<DateTime?>) (value => this.EndTimeFrom = value));
-      this.ConvertFilterTimeSpanToDate(this.Filter.EndTimeTo, (Action<DateTime?>) (value => this.EndTimeTo = value));
+      this.ConvertFilterTimeSpanToDate(this.Filter.StartTimeFrom, value => this.StartTimeFrom = value);
+      this.ConvertFilterTimeSpanToDate(this.Filter.StartTimeTo, value => this.StartTimeTo = value);
+      this.ConvertFilterTimeSpanToDate(this.Filter.EndTimeFrom, value => this.EndTimeFrom = value);
+      this.ConvertFilterTimeSpanToDate(this.Filter.EndTimeTo, value => this.EndTimeTo = value);
       // The null checks keep these fixed option lists from being rebuilt on a second
       // initialisation.
       if (this._descriptionFilterList == null)
@@ -1302,15 +1302,15 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       // that UpdatePriorityFilter parses back.
       if (this._priorityList == null)
       {
-        this._priorityList = (IList<PackPriorityEnum>) new List<PackPriorityEnum>();
+        this._priorityList = new List<PackPriorityEnum>();
         this._priorityList.Add(PackPriorityEnum.Routine);
         this._priorityList.Add(PackPriorityEnum.Urgent);
         this._priorityList.Add(PackPriorityEnum.Emergency);
       }
-      this._dataService.GetAllCombinedPackItemTypes((Action<IList<LookupHeaderDTO>>) (list => this._itemTypeList = (IList<LookupHeaderDTO>) new List<LookupHeaderDTO>((IEnumerable<LookupHeaderDTO>) list)), true);
-      this._dataService.GetAllPackSpecialities((Action<IList<LookupHeaderDTO>>) (list => this._specialityList = (IList<LookupHeaderDTO>) new List<LookupHeaderDTO>((IEnumerable<LookupHeaderDTO>) list)), true);
-      this._dataService.GetAllProcessingSiteLocations((Action<IList<ForeignKeyItem>>) (list => this._processingSiteList = (IList<ForeignKeyItem>) new List<ForeignKeyItem>((IEnumerable<ForeignKeyItem>) list.OrderBy<ForeignKeyItem, string>((Func<ForeignKeyItem, string>) (x => x.Description)))), true);
-      this._dataService.GetAllPackCategories((Action<IList<LookupHeaderDTO>>) (list => this._categoryList = (IList<LookupHeaderDTO>) new List<LookupHeaderDTO>((IEnumerable<LookupHeaderDTO>) list)), true);
+      this._dataService.GetAllCombinedPackItemTypes(list => this._itemTypeList = new List<LookupHeaderDTO>(list), true);
+      this._dataService.GetAllPackSpecialities(list => this._specialityList = new List<LookupHeaderDTO>(list), true);
+      this._dataService.GetAllProcessingSiteLocations(list => this._processingSiteList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description)), true);
+      this._dataService.GetAllPackCategories(list => this._categoryList = new List<LookupHeaderDTO>(list), true);
       // Users limited to their default site get no free transfer-point picker. Their transfer
       // location comes from the workstation they are using. Other users get the full transfer
       // point, cost centre, Level 1 and Level 2 lookups instead.
@@ -1320,7 +1320,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         this.ShowTransferLevelSelect = false;
         // The workstation lookup is asynchronous. If it fails or returns no entity, nothing else
         // happens: the group list stays as it was and no transfer point is forced into the filter.
-        this.DataService.DispatchRequest<GetTransferWorkstationRequest, TransferWorkstationResponse>(new GetTransferWorkstationRequest(), (Action<TransferWorkstationResponse>) (response =>
+        this.DataService.DispatchRequest<GetTransferWorkstationRequest, TransferWorkstationResponse>(new GetTransferWorkstationRequest(), response =>
         {
           if (!response.IsSuccess || response.Entity == null)
             return;
@@ -1354,16 +1354,16 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             this.Filter.TransferPointIds = new List<Guid>();
             this.Filter.TransferPointIds.Add(this._transferWorkstation.TransferPointId);
           }
-        }));
+        });
       }
       else
       {
         this.ShowTransferPointFilter = true;
         this.ShowTransferLevelSelect = false;
-        this._dataService.GetAllTransferPoints((Action<IList<ForeignKeyItem>>) (list => this._transferPointList = (IList<ForeignKeyItem>) new List<ForeignKeyItem>((IEnumerable<ForeignKeyItem>) list.OrderBy<ForeignKeyItem, string>((Func<ForeignKeyItem, string>) (x => x.Description)))), true);
-        this._dataService.GetAllCostCentres((Action<IList<LookupHeaderDTO>>) (list => this._costCentreList = (IList<LookupHeaderDTO>) new List<LookupHeaderDTO>((IEnumerable<LookupHeaderDTO>) list)), true);
-        this._dataService.GetAllLevel1s((Action<IList<LookupHeaderDTO>>) (list => this._level1List = (IList<LookupHeaderDTO>) new List<LookupHeaderDTO>((IEnumerable<LookupHeaderDTO>) list)), true);
-        this._dataService.GetAllLevel2s((Action<IList<LookupHeaderDTO>>) (list => this._level2List = (IList<LookupHeaderDTO>) new List<LookupHeaderDTO>((IEnumerable<LookupHeaderDTO>) list)), true);
+        this._dataService.GetAllTransferPoints(list => this._transferPointList = new List<ForeignKeyItem>(list.OrderBy(x => x.Description)), true);
+        this._dataService.GetAllCostCentres(list => this._costCentreList = new List<LookupHeaderDTO>(list), true);
+        this._dataService.GetAllLevel1s(list => this._level1List = new List<LookupHeaderDTO>(list), true);
+        this._dataService.GetAllLevel2s(list => this._level2List = new List<LookupHeaderDTO>(list), true);
       }
     }
 
@@ -1389,7 +1389,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
     /// </summary>
     protected override void CreateDefaultFilter(Action<ReportPackDurationFilterDTO> callback)
     {
-      base.CreateDefaultFilter((Action<ReportPackDurationFilterDTO>) (filter =>
+      base.CreateDefaultFilter(filter =>
       {
         // The time values are kept both in local fields and on the filter. Going through the
         // setters clears both, plus the picker bindings.
@@ -1399,7 +1399,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         this.EndTimeTo = new DateTime?();
         filter.EndDateFrom = new DateTime?(DateTime.Today);
         callback(filter);
-      }));
+      });
       // A new filter starts restricted to the user's default site. ResetMultiSiteLists(true)
       // applies the same rule.
       this.Filter.ProcessingSiteIds = new List<Guid>();
