@@ -23,45 +23,45 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         /// </summary>
         private void InitDefaultSpeciality(IList<LookupHeaderDTO> specialities)
         {
-            LookupHeaderDTO def = specialities
+            LookupHeaderDTO defaultLookup = specialities
                 .FirstOrDefault(pi => pi.IsDefault);
 
-            if (def != null)
+            if (defaultLookup != null)
             {
-                SpecialityId = def.Id;
+                SpecialityId = defaultLookup.Id;
             }
         }
 
         private void InitDefaultGroup(IList<LookupHeaderDTO> groups)
         {
-            LookupHeaderDTO def = groups
+            LookupHeaderDTO defaultLookup = groups
                 .FirstOrDefault(pi => pi.IsDefault);
 
-            if (def != null)
+            if (defaultLookup != null)
             {
-                PackGroupId = def.Id;
+                PackGroupId = defaultLookup.Id;
             }
         }
 
         private void InitSterilizeMethods(IList<LookupHeaderDTO> methods)
         {
-            LookupHeaderDTO def = methods.FirstOrDefault(pi => pi.IsDefault);
-            if (def != null)
+            LookupHeaderDTO defaultLookup = methods.FirstOrDefault(pi => pi.IsDefault);
+            if (defaultLookup != null)
             {
-                PackSterileMethodId = def.Id;
+                PackSterileMethodId = defaultLookup.Id;
                 // Steam sterilisation is the one default method that disallows a secondary sterile
                 // method, so the flag is worked out from the default's name and not from its Id.
                 IsSecondarySterileMethodAllowed =
-                    def.Name != LookupNameEnum.StreamSterilisation;
+                    defaultLookup.Name != LookupNameEnum.StreamSterilisation;
             }
         }
 
         private void InitWashMethods(IList<LookupHeaderDTO> methods)
         {
-            LookupHeaderDTO def = methods.FirstOrDefault(pi => pi.IsDefault);
-            if (def != null)
+            LookupHeaderDTO defaultLookup = methods.FirstOrDefault(pi => pi.IsDefault);
+            if (defaultLookup != null)
             {
-                PackMachineWashMethodId = def.Id;
+                PackMachineWashMethodId = defaultLookup.Id;
 
                 // Manual and ultrasonic wash both default to the manual washing entry, and only
                 // when a machine wash default exists; without that default neither field is
@@ -79,40 +79,40 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         private void InitWasherProgramTypes(IList<LookupHeaderDTO> results)
         {
-            LookupHeaderDTO def = results.FirstOrDefault(x => x.IsDefault);
+            LookupHeaderDTO defaultLookup = results.FirstOrDefault(x => x.IsDefault);
 
-            if (def != null)
+            if (defaultLookup != null)
             {
-                PackWasherProgramTypeId = def.Id;
+                PackWasherProgramTypeId = defaultLookup.Id;
             }
         }
 
         private void InitAutoclaveProgramTypes(IList<LookupHeaderDTO> results)
         {
-            LookupHeaderDTO def = results.FirstOrDefault(x => x.IsDefault);
+            LookupHeaderDTO defaultLookup = results.FirstOrDefault(x => x.IsDefault);
 
-            if (def != null)
+            if (defaultLookup != null)
             {
-                PackAutoclaveProgramTypeId = def.Id;
+                PackAutoclaveProgramTypeId = defaultLookup.Id;
             }
         }
 
         private void InitSkillLevels(IList<LookupHeaderDTO> levels)
         {
-            LookupHeaderDTO def = levels.FirstOrDefault(pi => pi.IsDefault);
-            if (def != null)
+            LookupHeaderDTO defaultLookup = levels.FirstOrDefault(pi => pi.IsDefault);
+            if (defaultLookup != null)
             {
-                PackSkillLevelId = def.Id;
+                PackSkillLevelId = defaultLookup.Id;
             }
         }
 
         private void InitRatings(IList<LookupHeaderDTO> ratings)
         {
-            LookupHeaderDTO def = ratings.FirstOrDefault(pi => pi.IsDefault);
+            LookupHeaderDTO defaultLookup = ratings.FirstOrDefault(pi => pi.IsDefault);
 
-            if (def != null)
+            if (defaultLookup != null)
             {
-                PackRatingId = def.Id;
+                PackRatingId = defaultLookup.Id;
             }
         }
        
@@ -150,14 +150,14 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             // The default is remembered in a field and not applied to InstrumentPackItemTypeId
             // here, so the pack's selection is left unchanged while the list loads.
             ObservableCollection<LookupHeaderDTO> instrumentPackItemTypes = new ObservableCollection<LookupHeaderDTO>(list);
-            LookupHeaderDTO def = instrumentPackItemTypes.FirstOrDefault(
+            LookupHeaderDTO defaultLookup = instrumentPackItemTypes.FirstOrDefault(
                 pi => pi.IsDefault);
 
-            if (def != null)
+            if (defaultLookup != null)
             {
                 // This is recorded in edit mode too, so the stored default is always the list's
                 // flagged entry whatever the pack holds.
-                _defaultInstrumentPackType = def.Id;
+                _defaultInstrumentPackType = defaultLookup.Id;
             }
 
             if (IsEditing)
@@ -178,11 +178,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         private void InitLimitedUsePackItemTypes(IList<LookupHeaderDTO> list)
         {
             ObservableCollection<LookupHeaderDTO> limitedUsePackItemTypes = new ObservableCollection<LookupHeaderDTO>(list);
-            LookupHeaderDTO def = limitedUsePackItemTypes.FirstOrDefault(pi => pi.IsDefault);
+            LookupHeaderDTO defaultLookup = limitedUsePackItemTypes.FirstOrDefault(pi => pi.IsDefault);
 
-            if (def != null)
+            if (defaultLookup != null)
             {
-                _defaultLimitedUsePackType = def.Id;
+                _defaultLimitedUsePackType = defaultLookup.Id;
             }
 
             if (IsEditing)
@@ -204,12 +204,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         private void InitImplantPackItemTypes(IList<LookupHeaderDTO> list)
         {
             ObservableCollection<LookupHeaderDTO> implantPackItemTypes = new ObservableCollection<LookupHeaderDTO>(list);
-            LookupHeaderDTO def = implantPackItemTypes.FirstOrDefault(
+            LookupHeaderDTO defaultLookup = implantPackItemTypes.FirstOrDefault(
                 pi => pi.IsDefault);
 
-            if (def != null)
+            if (defaultLookup != null)
             {
-                _defaultImplantPackType = def.Id;
+                _defaultImplantPackType = defaultLookup.Id;
             }
 
             if (IsEditing)
@@ -325,12 +325,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 // The list is published before the Id is set, so the bound selection can find a
                 // matching item.
                 PackManufacturers = packManufacturers;
-                LookupHeaderDTO def = packManufacturers.FirstOrDefault(
+                LookupHeaderDTO defaultLookup = packManufacturers.FirstOrDefault(
                     lu => lu.IsDefault);
 
-                if (def != null)
+                if (defaultLookup != null)
                 {
-                    PackManufacturerId = def.Id;
+                    PackManufacturerId = defaultLookup.Id;
                 }
             }
         }

@@ -32,15 +32,15 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         private void SetDefaultPackModel(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var packModels = new ObservableCollection<LookupHeaderDTO>(list);
             // When editing, the list is assigned only inside the callback, after the record's
             // current model is ensured to be present; the selection is kept from the record
             // instead of preselecting the default.
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.PackModelId, () =>
+                packModels.AddDtoIfNotInList(Model.PackModelId, () =>
                 {
-                    PackModels = olist;
+                    PackModels = packModels;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => PackModelId);
@@ -48,24 +48,24 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                PackModels = olist;
+                PackModels = packModels;
                 // When creating, the first lookup flagged IsDefault becomes the selection; if none
                 // is flagged, PackModelId is left unchanged.
-                var deflu = olist.FirstOrDefault(lu => lu.IsDefault);
-                if (deflu != null) PackModelId = deflu.Id;
+                var defaultLookup = packModels.FirstOrDefault(lu => lu.IsDefault);
+                if (defaultLookup != null) PackModelId = defaultLookup.Id;
             }
         }
 
         private void SetDefaultPackCategory(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var packCategories = new ObservableCollection<LookupHeaderDTO>(list);
             if (IsEditing)
             {
                 // Category, rating, skill level, program types, owner site and theatre group get
                 // no default preselected on create; only the edit path keeps a current value.
-                olist.AddDtoIfNotInList(Model.PackCategoryId, () =>
+                packCategories.AddDtoIfNotInList(Model.PackCategoryId, () =>
                 {
-                    PackCategories = olist;
+                    PackCategories = packCategories;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => PackCategoryId);
@@ -73,18 +73,18 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                PackCategories = olist;
+                PackCategories = packCategories;
             }
         }
 
         private void SetDefaultInstrumentPackSize(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var instrumentPackItemSizes = new ObservableCollection<LookupHeaderDTO>(list);
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.InstrumentPackItemSizeId, () =>
+                instrumentPackItemSizes.AddDtoIfNotInList(Model.InstrumentPackItemSizeId, () =>
                 {
-                    InstrumentPackItemSizes = olist;
+                    InstrumentPackItemSizes = instrumentPackItemSizes;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => InstrumentPackItemSizeId);
@@ -92,22 +92,22 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                InstrumentPackItemSizes = olist;
+                InstrumentPackItemSizes = instrumentPackItemSizes;
                 // The default size is stored in a field rather than selected, so the pack size is
                 // applied elsewhere; with no IsDefault entry the field keeps its previous value.
-                var deflu = InstrumentPackItemSizes.FirstOrDefault(lu => lu.IsDefault);
-                if (deflu != null) _defaultInstrumentPackSize = deflu.Id;
+                var defaultLookup = InstrumentPackItemSizes.FirstOrDefault(lu => lu.IsDefault);
+                if (defaultLookup != null) _defaultInstrumentPackSize = defaultLookup.Id;
             }
         }
 
         private void SetDefaultLimitedUsePackSize(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var limitedUsePackItemSizes = new ObservableCollection<LookupHeaderDTO>(list);
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.LimitedUsePackItemSizeId, () =>
+                limitedUsePackItemSizes.AddDtoIfNotInList(Model.LimitedUsePackItemSizeId, () =>
                 {
-                    LimitedUsePackItemSizes = olist;
+                    LimitedUsePackItemSizes = limitedUsePackItemSizes;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => LimitedUsePackItemSizeId);
@@ -115,22 +115,22 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                LimitedUsePackItemSizes = olist;
+                LimitedUsePackItemSizes = limitedUsePackItemSizes;
                 // Stored for later use like the instrument pack size; left unchanged when no entry
                 // is flagged IsDefault.
-                var deflu = LimitedUsePackItemSizes.FirstOrDefault(lu => lu.IsDefault);
-                if (deflu != null) _defaultLimitedUsePackSize = deflu.Id;
+                var defaultLookup = LimitedUsePackItemSizes.FirstOrDefault(lu => lu.IsDefault);
+                if (defaultLookup != null) _defaultLimitedUsePackSize = defaultLookup.Id;
             }
         }
 
         private void SetDefaultImplantPackSize(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var implantPackItemSizes = new ObservableCollection<LookupHeaderDTO>(list);
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.ImplantPackItemSizeId, () =>
+                implantPackItemSizes.AddDtoIfNotInList(Model.ImplantPackItemSizeId, () =>
                 {
-                    ImplantPackItemSizes = olist;
+                    ImplantPackItemSizes = implantPackItemSizes;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => ImplantPackItemSizeId);
@@ -138,17 +138,17 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                ImplantPackItemSizes = olist;
+                ImplantPackItemSizes = implantPackItemSizes;
                 // Stored for later use like the other pack sizes; left unchanged when no entry is
                 // flagged IsDefault.
-                var deflu = ImplantPackItemSizes.FirstOrDefault(lu => lu.IsDefault);
-                if (deflu != null) _defaultImplantPackSize = deflu.Id;
+                var defaultLookup = ImplantPackItemSizes.FirstOrDefault(lu => lu.IsDefault);
+                if (defaultLookup != null) _defaultImplantPackSize = defaultLookup.Id;
             }
         }
 
         private void SetDefaultPackSterileMethod(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var packSterileMethods = new ObservableCollection<LookupHeaderDTO>(list);
             // The secondary choices exclude entries whose Name is
             // SDMethodSecondarySterilizationType, and when a primary method is set its Id is
             // filtered out too, so the same method cannot be picked as both primary and secondary.
@@ -157,9 +157,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     list.Where(x => x.Name != LookupNameEnum.SDMethodSecondarySterilizationType));
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.PackSterileMethodId, () =>
+                packSterileMethods.AddDtoIfNotInList(Model.PackSterileMethodId, () =>
                 {
-                    PackSterileMethods = olist;
+                    PackSterileMethods = packSterileMethods;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => PackSterileMethodId);
@@ -188,7 +188,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                PackSterileMethods = olist;
+                PackSterileMethods = packSterileMethods;
                 // While creating, no default is preselected for the sterile method, so this only
                 // filters when PackSterileMethodId already holds a value at this point.
                 if (PackSterileMethodId.HasValue)
@@ -219,12 +219,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         private void SetDefaultWahserProgramType(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var washerProgramTypes = new ObservableCollection<LookupHeaderDTO>(list);
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.PackWasherProgramTypeId, () =>
+                washerProgramTypes.AddDtoIfNotInList(Model.PackWasherProgramTypeId, () =>
                 {
-                    WasherProgramTypes = olist;
+                    WasherProgramTypes = washerProgramTypes;
                     // Unlike the other lists, this raises the collection property rather than the
                     // selected Id.
                     RaisePropertyChanged(() => WasherProgramTypes);
@@ -232,18 +232,18 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                WasherProgramTypes = olist;
+                WasherProgramTypes = washerProgramTypes;
             }
         }
 
         private void SetDefaultAutoclaveProgramType(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var autoclaveProgramTypes = new ObservableCollection<LookupHeaderDTO>(list);
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.PackAutoclaveProgramTypeId, () =>
+                autoclaveProgramTypes.AddDtoIfNotInList(Model.PackAutoclaveProgramTypeId, () =>
                 {
-                    AutoclaveProgramTypes = olist;
+                    AutoclaveProgramTypes = autoclaveProgramTypes;
                     // Raises the collection property rather than the selected Id, as for washer
                     // program types.
                     RaisePropertyChanged(() => AutoclaveProgramTypes);
@@ -251,18 +251,18 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                AutoclaveProgramTypes = olist;
+                AutoclaveProgramTypes = autoclaveProgramTypes;
             }
         }
 
         private void SetDefaultPackRating(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var packRatings = new ObservableCollection<LookupHeaderDTO>(list);
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.PackRatingId, () =>
+                packRatings.AddDtoIfNotInList(Model.PackRatingId, () =>
                 {
-                    PackRatings = olist;
+                    PackRatings = packRatings;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => PackRatingId);
@@ -270,18 +270,18 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                PackRatings = olist;
+                PackRatings = packRatings;
             }
         }
 
         private void SetDefaultPackSkillLevel(IList<LookupHeaderDTO> list)
         {
-            var olist = new ObservableCollection<LookupHeaderDTO>(list);
+            var packSkillLevels = new ObservableCollection<LookupHeaderDTO>(list);
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.PackSkillLevelId, () =>
+                packSkillLevels.AddDtoIfNotInList(Model.PackSkillLevelId, () =>
                 {
-                    PackSkillLevels = olist;
+                    PackSkillLevels = packSkillLevels;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => PackSkillLevelId);
@@ -289,7 +289,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                PackSkillLevels = olist;
+                PackSkillLevels = packSkillLevels;
             }
         }
 
@@ -297,12 +297,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
         {
             // Sorted by Description before the current site may be added, so a fetched missing
             // site is placed wherever AddDtoIfNotInList puts it rather than in sorted order.
-            var olist = new ObservableCollection<ForeignKeyItemWithCode>(list.OrderBy(x => x.Description));
+            var ownerSiteLocations = new ObservableCollection<ForeignKeyItemWithCode>(list.OrderBy(x => x.Description));
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.OwnerSiteId, () =>
+                ownerSiteLocations.AddDtoIfNotInList(Model.OwnerSiteId, () =>
                 {
-                    OwnerSiteLocations = olist;
+                    OwnerSiteLocations = ownerSiteLocations;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => OwnerSiteId);
@@ -318,19 +318,19 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                OwnerSiteLocations = olist;
+                OwnerSiteLocations = ownerSiteLocations;
             }
         }
 
         private void SetDefaultTheatreItemGroup(IList<ForeignKeyItem> list)
         {
-            var olist = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
+            var theatreItemGroups = new ObservableCollection<ForeignKeyItem>(list.OrderBy(x => x.Description));
 
             if (IsEditing)
             {
-                olist.AddDtoIfNotInList(Model.TheatreItemGroupId, () =>
+                theatreItemGroups.AddDtoIfNotInList(Model.TheatreItemGroupId, () =>
                 {
-                    TheatreItemGroups = olist;
+                    TheatreItemGroups = theatreItemGroups;
                     // since the range is suspended during initialization, we need to
                     // raise the property here
                     RaisePropertyChanged(() => TheatreItemGroupId);
@@ -345,7 +345,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             }
             else
             {
-                TheatreItemGroups = olist;
+                TheatreItemGroups = theatreItemGroups;
             }
         }
 
