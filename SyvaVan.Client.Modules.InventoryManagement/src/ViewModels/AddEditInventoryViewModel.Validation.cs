@@ -264,8 +264,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     // type goes on to check its existing non-trackable records.
                     if (instrumentPackItemTypes.FirstOrDefault(pi => pi.Id == this.InstrumentPackItemTypeId && pi.Name == LookupNameEnum.Single) != null)
                     {
-                        string message = "Cannot change soft pack to trackable";
-                        RaiseNotificationRequest("Can't change Tracking status", message);
+                        RaiseNotificationRequest("Can't change Tracking status", "Cannot change soft pack to trackable");
                     }
                     else
                     {
