@@ -105,12 +105,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
                 // search popup or the multi-add view opens directly.
                 if (_settingsService.GetSystemSetting<bool>(SystemSettingEnum.UseInventoryProcessingScreenForHeaders))
                 {
-                    var p = new UriQuery();
-                    p.Add("FromFunction", "InventoryManagement");
+                    var query = new UriQuery();
+                    query.Add("FromFunction", "InventoryManagement");
                     // The subscription is taken before the popup opens, so the header chosen there
                     // reaches OnMultiHeaderSelected. It is released again in that handler.
                     EventAggregator.GetEvent<CompositePresentationEvent<PackItemHeaderHeaderDTO>>().Subscribe(OnMultiHeaderSelected);
-                    NavigateToView("PopupRegion", "PackItemHeaderSearchView", p);
+                    NavigateToView("PopupRegion", "PackItemHeaderSearchView", query);
                 }
                 else
                 {
@@ -139,11 +139,11 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
                 // popup opened, so it reflects the grid as it stands now.
                 List<Guid> list = SelectedResults.Select(x => x.Id).ToList();
 
-                var p = new UriQuery();
-                p.Add("id", newHeader.Id.ToString());
-                p.Add("HeaderDescription", newHeader.Description);
+                var query = new UriQuery();
+                query.Add("id", newHeader.Id.ToString());
+                query.Add("HeaderDescription", newHeader.Description);
 
-                NavigateToView("PopupRegion", "PackItemHeaderMultiAddView", p);
+                NavigateToView("PopupRegion", "PackItemHeaderMultiAddView", query);
 
 	            // Same order as the direct path: navigate first, then publish the selected ids, so
 	            // the newly opened view receives them.
@@ -165,9 +165,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
             // Guards against running through a path that skipped CanExecute.
             if (!CanBookingShowPackSchedule()) { throw new InvalidOperationException(); }
 
-            var p = new UriQuery();
-            p.Add("id", SelectedResult.Id.ToString());
-            NavigateToView("PopupRegion", "BookingPackScheduleView", p);
+            var query = new UriQuery();
+            query.Add("id", SelectedResult.Id.ToString());
+            NavigateToView("PopupRegion", "BookingPackScheduleView", query);
         }
 
         private bool CanBookingSeedDatabase()
@@ -217,9 +217,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
         {
             if (!CanVersionControl()) { throw new InvalidOperationException(); }
 
-            var p = new UriQuery();
-            p.Add("id", SelectedResults.First().Id.ToString());
-            NavigateToView("PopupRegion", "VersionManagementView", p);
+            var query = new UriQuery();
+            query.Add("id", SelectedResults.First().Id.ToString());
+            NavigateToView("PopupRegion", "VersionManagementView", query);
         }
 
         #endregion Versions Commands
@@ -239,9 +239,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
             // Otherwise the archive view opens without a starting set.
             if (SelectedResult != null && !SelectedResult.IsActive)
             {
-                var p = new UriQuery();
-                p.Add("id", SelectedResult.PackDetailId.ToString());
-                NavigateToView("PopupRegion", "ArchivedPackManagementView", p);
+                var query = new UriQuery();
+                query.Add("id", SelectedResult.PackDetailId.ToString());
+                NavigateToView("PopupRegion", "ArchivedPackManagementView", query);
             }
             else
             {
@@ -260,10 +260,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels {
 						// Only the first pack item type flagged as default is used. If none is
 						// flagged, PackItemTypeId keeps its base value and no item defaults are
 						// applied, but the callback still runs.
-						LookupHeaderDTO defpacktype = packItems.FirstOrDefault(pi => pi.IsDefault);
+						LookupHeaderDTO defaultPackItemType = packItems.FirstOrDefault(pi => pi.IsDefault);
 
-						if (defpacktype != null) {
-							filter.PackItemTypeId = defpacktype.Id;
+						if (defaultPackItemType != null) {
+							filter.PackItemTypeId = defaultPackItemType.Id;
 
 							_packItemService.SetPackItemDefaults(filter);
 						}                       

@@ -35,7 +35,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 															p.CurrentPackPriority == PackPriorityEnum.Temporary);
 				var invalidCount = SelectedResults.Count(s => !s.IsActive);
 				var lockedCount = SelectedResults.Count(s => s.IsLocked);
-				var trackableCount = SelectedResults.Count(s => !s.IsTrackable);
+				var nonTrackableCount = SelectedResults.Count(s => !s.IsTrackable);
 				var templateCount = SelectedResults.Count(s => s.IsTemplate);
 				var confirmationMessage = new StringBuilder();
 				confirmationMessage.AppendFormat("The selected {0} items includes invalid items that are:{1}{1}", SelectedResults.Count(), Environment.NewLine);
@@ -54,9 +54,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 					confirmationMessage.AppendFormat("- {0} locked (priority cannot change){1}", lockedCount, Environment.NewLine);
 					confirmed = false;
 				}
-				if (trackableCount > 0)
+				if (nonTrackableCount > 0)
 				{
-					confirmationMessage.AppendFormat("- {0} non trackable (priority cannot be set){1}", trackableCount, Environment.NewLine);
+					confirmationMessage.AppendFormat("- {0} non trackable (priority cannot be set){1}", nonTrackableCount, Environment.NewLine);
 					confirmed = false;
 				}
 				if (templateCount > 0)

@@ -117,8 +117,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 {
                     // Each list starts with the pack's own id, followed by every other pack with
                     // matching contents. A list of size 1 means no match was found.
-                    List<Guid> finditem = new List<Guid>();
-                    finditem.Add(selectedPack.Id);
+                    List<Guid> matchingPackIds = new List<Guid>();
+                    matchingPackIds.Add(selectedPack.Id);
                     // A pack with no items gets a list holding only its own id.
                     if (selectedPack.Items.Count > 0)
                     {
@@ -139,27 +139,27 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                             }
                             if (packFoundAdd)
                             {
-                                finditem.Add(pack.Id);
+                                matchingPackIds.Add(pack.Id);
                             }
                         }
                     }
-                    filterlists.Add(finditem);
+                    filterlists.Add(matchingPackIds);
 
                 }
 
                 highestNumberOfMatches = 0;
-                foreach (List<Guid> cPW in filterlists)
+                foreach (List<Guid> matchingPackIds in filterlists)
                 {
-                    if (cPW.Count > highestNumberOfMatches)
+                    if (matchingPackIds.Count > highestNumberOfMatches)
                     {
-                        highestNumberOfMatches = cPW.Count;
+                        highestNumberOfMatches = matchingPackIds.Count;
                     }
                 }
 
                 numberOfListWithMatches = 0;
-                foreach (List<Guid> cPW in filterlists)
+                foreach (List<Guid> matchingPackIds in filterlists)
                 {
-                    if (cPW.Count == highestNumberOfMatches) numberOfListWithMatches++;
+                    if (matchingPackIds.Count == highestNumberOfMatches) numberOfListWithMatches++;
                 }
                 EventAggregator.GetEvent<BusyProcessEndEvent>().Publish("");
 
@@ -202,10 +202,10 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     StringBuilder builder = new StringBuilder();
 
                     builder.Append("Item(s) ");
-                    foreach (PackFullDTO nmp in nonMatchingPacks)
+                    foreach (PackFullDTO nonMatchingPack in nonMatchingPacks)
                     {
                         builder.Append(Environment.NewLine);
-                        builder.Append(nmp.UniqueCode + " - " + nmp.Description);
+                        builder.Append(nonMatchingPack.UniqueCode + " - " + nonMatchingPack.Description);
                     }
                     builder.Append(Environment.NewLine);
 

@@ -63,9 +63,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 var toBeUnlocked =
                         this.SelectedResults.Where(p => p.IsLocked == true && p.IsTrackable == true && p.IsActive == true && !repairStatusList.Contains(p.Status))
                                             .ToList();
-                int validcntr = toBeUnlocked.Count();
+                int validCount = toBeUnlocked.Count();
 
-                if (validcntr == 0)
+                if (validCount == 0)
                 {
                     sbErrorMsg.AppendFormat("The selected {0} items cannot be unlocked", this.SelectedResults.Count(), Environment.NewLine);
                     isValid = false;
@@ -117,7 +117,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 {
                     // With no valid item left there is nothing to continue with, so the user only
                     // gets a notification and no confirmation.
-                    if (validcntr == 0)
+                    if (validCount == 0)
                     {
                         this.RaiseNotificationRequest("Unlock", sbErrorMsg.ToString());
                     }
