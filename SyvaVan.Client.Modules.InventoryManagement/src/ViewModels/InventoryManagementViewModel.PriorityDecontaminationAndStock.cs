@@ -156,14 +156,13 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 			var packPriorityFullDTO = new PackPriorityFullDTO();
 			packPriorityFullDTO.PriorityType = PackPriorityEnum.None;
 			packPriorityFullDTO.PackIds = new List<Guid>();
-			var packPriorityPackFullDTO = packPriorityFullDTO;
 			// This filter repeats the three conditions ClearPriority warns about, so only active,
 			// unlocked packs that have a priority are sent. The empty list set above is always
 			// replaced here.
-			packPriorityPackFullDTO.PackIds = SelectedResults.Where(p => p.IsActive && p.CurrentPackPriority != PackPriorityEnum.None && !p.IsLocked)
+			packPriorityFullDTO.PackIds = SelectedResults.Where(p => p.IsActive && p.CurrentPackPriority != PackPriorityEnum.None && !p.IsLocked)
 													.Select(p => p.Id)
 													.ToList();
-			var request = new SavePackPriorityRequest { Entity = packPriorityPackFullDTO };
+			var request = new SavePackPriorityRequest { Entity = packPriorityFullDTO };
 			DataService.DispatchRequest<SavePackPriorityRequest, PackPriorityResponse>(request,
 				(PackPriorityResponse response) =>
 				{
@@ -234,9 +233,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 			if (!CanCreateDecontaminationCertificateMultiPack()) return;
 			if (CheckGridLimits(CheckGridLimitsEnum.CreateDecontaminationMultiPackLimit))
 			{
-				IList<Guid> ids = new List<Guid>();
 				// Only active non-templates are passed to the view as the navigation parameter.
-				ids = SelectedResults.Where(x => !x.IsTemplate && x.IsActive).Select(x => x.Id).ToList();
+				IList<Guid> ids = SelectedResults.Where(x => !x.IsTemplate && x.IsActive).Select(x => x.Id).ToList();
 				UriQuery uriQuery = new UriQuery();
 				// The ids are passed as the navigation parameter object, and this flag tells the
 				// view they are in that context.
@@ -315,7 +313,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 				};
 				updatedList.Add(extendedPackDTO);
 			}
-			return updatedList.ToList<PackStockQuickUpdateDTO>();
+			return updatedList;
 		}
 
 		private bool CanRemoveStock()
@@ -351,8 +349,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 					(SelectedResults.Any(s => s.PackTypeName == LookupNameEnum.PackTypeLimitedUse) ||
 					SelectedResults.Any(s => s.LoanStatus != PackLoanStatusEnum.None)))
 				{
-					string confirmationMessage = BuildQuickStockConfirmationMessage("removed from");
-					RaiseConfirmInteractionRequest("Remove Stock", confirmationMessage, RemoveStockConfirmed);
+					RaiseConfirmInteractionRequest("Remove Stock", BuildQuickStockConfirmationMessage("removed from"), RemoveStockConfirmed);
 				}
 				else
 				{
@@ -399,8 +396,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 					(SelectedResults.Any(s => s.PackTypeName == LookupNameEnum.PackTypeLimitedUse) ||
 					SelectedResults.Any(s => s.LoanStatus != PackLoanStatusEnum.None)))
 				{
-					string confirmationMessage = BuildQuickStockConfirmationMessage("added to");
-					RaiseConfirmInteractionRequest("Add Stock", confirmationMessage, AddStockConfirmed);
+					RaiseConfirmInteractionRequest("Add Stock", BuildQuickStockConfirmationMessage("added to"), AddStockConfirmed);
 				}
 				else
 				{

@@ -160,9 +160,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 throw new InvalidOperationException();
 
 
-            UriQuery query = new UriQuery();
-
-            NavigateToView(RegionNames.PopupRegion, "QuickFindResultListView", query, null);
+            NavigateToView(RegionNames.PopupRegion, "QuickFindResultListView", new UriQuery(), null);
         }
 
         #endregion
@@ -899,11 +897,9 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 string searchDescription = splitDescription[0];
                 if (stringCount > 1)
                 {
-                    int chkInt;
-
                     // Only a trailing integer is removed. A description like "Tray-A" keeps its
                     // full text, so the archive search looks for that exact description.
-                    if (int.TryParse(splitDescription[stringCount - 1], out chkInt))
+                    if (int.TryParse(splitDescription[stringCount - 1], out _))
                     {
                         for (int i = 1; i < stringCount - 1; i++)
                         {
@@ -930,7 +926,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                             GetArchivedPacksOnly = true
                         }
                     },
-                    new Action<PackSearchResponse>(response =>
+                    response =>
                     {
                         // Any archived match raises the confirmation. The selected pack is
                         // removed from the list shown to the user.
@@ -942,7 +938,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                         {
                             Duplicate(0);
                         }
-                    }));
+                    });
             }
             else
             {

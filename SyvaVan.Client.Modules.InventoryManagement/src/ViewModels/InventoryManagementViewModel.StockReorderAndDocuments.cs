@@ -47,8 +47,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 if (SelectedResults.Any(s => !s.IsActive) || SelectedResults.Any(s => s.PackTypeName == LookupNameEnum.Stock)
                     || SelectedResults.Any(s => s.LoanStatus != PackLoanStatusEnum.Available))
                 {
-                    string message = BuildQuickStockConfirmationMessage("replaced on");
-                    this.RaiseConfirmInteractionRequest("Replace Stock", message, ReplaceStockConfirmed);
+                    this.RaiseConfirmInteractionRequest("Replace Stock", BuildQuickStockConfirmationMessage("replaced on"), ReplaceStockConfirmed);
                 }
                 else
                 {
@@ -90,7 +89,6 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 // before any notification or popup is raised.
                 EventAggregator.GetEvent<BusyProcessBeginEvent>().Publish("");
                 List<PackFullDTO> selectedPackFull = new List<PackFullDTO>();
-                List<PackFullDTO> foundPacks = new List<PackFullDTO>();
                 List<PackFullDTO> identicalPacks = new List<PackFullDTO>();
                 List<PackFullDTO> nonMatchingPacks = new List<PackFullDTO>();
 
@@ -111,7 +109,6 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 // Packs are ordered with the most items first. This sets the order of filterlists
                 // and therefore which largest group FirstOrDefault picks later.
                 selectedPackFull = selectedPackFull.OrderByDescending(p => p.Items.Count()).ToList();
-                foundPacks = selectedPackFull;
 
                 foreach (PackFullDTO selectedPack in selectedPackFull)
                 {
@@ -122,7 +119,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                     // A pack with no items gets a list holding only its own id.
                     if (selectedPack.Items.Count > 0)
                     {
-                        foreach (var pack in foundPacks)
+                        foreach (var pack in selectedPackFull)
                         {
                             bool packFoundAdd = false;
                             if (pack.Items.Count > 0)
@@ -171,8 +168,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 // Highest equal to 1 means no two packs match.
                 if (highestNumberOfMatches == 1 || highestNumberOfMatches != numberOfListWithMatches)
                 {
-                    string message = "All Items must contain the same contents. Unable to Multi Order.";
-                    this.RaiseNotificationRequest("Multi Order", message, () => { });
+                    this.RaiseNotificationRequest("Multi Order", "All Items must contain the same contents. Unable to Multi Order.", () => { });
                 }
                 else if (numberOfListWithMatches == selectedPackFull.Count)
                 {
