@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -5,38 +6,31 @@ using SyvaVan.Common.TransferObjects.Admin;
 namespace SyvaVan.Client.Modules.InventoryManagement.Services
 {
     /// <summary>
-    /// Callback-based lookups for inventory screens; callers receive the list in the callback,
-    /// never as a return value.
+    /// Lookup lists are delivered through callbacks rather than return values, so callers must
+    /// handle the result whenever the callback runs.
     /// </summary>
     public interface IInventoryManagementDataService
     {
-        void GetItemTypes(System.Action<IList<LookupHeaderDTO>> callback);
-        void GetCategorys(System.Action<IList<LookupHeaderDTO>> callback);
-        void GetProductCodes(System.Action<IList<LookupHeaderDTO>> callback);
-        void GetItemSizes(System.Action<IList<LookupHeaderDTO>> callback);
-        void GetExpenseCodes(System.Action<IList<LookupHeaderDTO>> callback);
-        void GetDepots(System.Action<IList<LookupHeaderDTO>> callback);
-        void GetShelfLocations(System.Action<IList<LookupHeaderDTO>> callback);
-        void GetCaseNames(System.Action<IList<LookupHeaderDTO>> callback);
+        void GetItemTypes(Action<IList<LookupHeaderDTO>> callback);
+        void GetCategorys(Action<IList<LookupHeaderDTO>> callback);
+        void GetProductCodes(Action<IList<LookupHeaderDTO>> callback);
+        void GetItemSizes(Action<IList<LookupHeaderDTO>> callback);
+        void GetExpenseCodes(Action<IList<LookupHeaderDTO>> callback);
+        void GetDepots(Action<IList<LookupHeaderDTO>> callback);
+        void GetShelfLocations(Action<IList<LookupHeaderDTO>> callback);
+        void GetCaseNames(Action<IList<LookupHeaderDTO>> callback);
         /// <summary>
-        /// These two return ForeignKeyItem lists, so code that binds to them cannot treat them like
-        /// the LookupHeaderDTO lookups.
+        /// Suppliers and transfer points come back as ForeignKeyItem lists, unlike the other
+        /// lookups, which use LookupHeaderDTO.
         /// </summary>
-        void GetSuppliers(System.Action<IList<ForeignKeyItem>> callback);
-        void GetTransferPoints(System.Action<IList<ForeignKeyItem>> callback);
-        
-        void GetPackWashes(System.Action<IList<LookupHeaderDTO>> callback);
-        
-        void GetPackSkills(System.Action<IList<LookupHeaderDTO>> callback);
-        
-        void GetPackRatings(System.Action<IList<LookupHeaderDTO>> callback);
-        
-        void GetManufacturers(System.Action<IList<LookupHeaderDTO>> callback);
-        
-        void GetPackModels(System.Action<IList<LookupHeaderDTO>> callback);
-        
-        void GetPackSterileMethods(System.Action<IList<LookupHeaderDTO>> callback);
-        
-        void GetPackSectionGroups(System.Action<IList<LookupHeaderDTO>> callback);
+        void GetSuppliers(Action<IList<ForeignKeyItem>> callback);
+        void GetTransferPoints(Action<IList<ForeignKeyItem>> callback);
+        void GetPackWashes(Action<IList<LookupHeaderDTO>> callback);
+        void GetPackSkills(Action<IList<LookupHeaderDTO>> callback);
+        void GetPackRatings(Action<IList<LookupHeaderDTO>> callback);
+        void GetManufacturers(Action<IList<LookupHeaderDTO>> callback);
+        void GetPackModels(Action<IList<LookupHeaderDTO>> callback);
+        void GetPackSterileMethods(Action<IList<LookupHeaderDTO>> callback);
+        void GetPackSectionGroups(Action<IList<LookupHeaderDTO>> callback);
     }
 }
