@@ -149,7 +149,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (this._showTransferPointFilter == value)
           return;
         this._showTransferPointFilter = value;
-        this.RaisePropertyChanged<bool>((() => this.ShowTransferPointFilter));
+        this.RaisePropertyChanged<bool>(() => this.ShowTransferPointFilter);
       }
     }
 
@@ -164,7 +164,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (this._showTransferLevelSelect == value)
           return;
         this._showTransferLevelSelect = value;
-        this.RaisePropertyChanged<bool>((() => this.ShowTransferLevelSelect));
+        this.RaisePropertyChanged<bool>(() => this.ShowTransferLevelSelect);
       }
     }
 
@@ -187,7 +187,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if ((startDateFrom.HasValue == nullable.HasValue ? (startDateFrom.HasValue ? (startDateFrom.GetValueOrDefault() != nullable.GetValueOrDefault() ? 1 : 0) : 0) : 1) == 0)
           return;
         this.Filter.StartDateFrom = value;
-        this.RaisePropertyChanged<DateTime?>((() => this.ReturnDateFrom));
+        this.RaisePropertyChanged<DateTime?>(() => this.ReturnDateFrom);
       }
     }
 
@@ -204,7 +204,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if ((startDateTo.HasValue == nullable.HasValue ? (startDateTo.HasValue ? (startDateTo.GetValueOrDefault() != nullable.GetValueOrDefault() ? 1 : 0) : 0) : 1) == 0)
           return;
         this.Filter.StartDateTo = value;
-        this.RaisePropertyChanged<DateTime?>((() => this.ReturnDateTo));
+        this.RaisePropertyChanged<DateTime?>(() => this.ReturnDateTo);
       }
     }
 
@@ -228,7 +228,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         // The filter value is updated only on a real change, so redundant sets leave the filter
         // untouched.
         this.Filter.StartTimeFrom = this.ConvertDateToTimeSpan(value);
-        this.RaisePropertyChanged<DateTime?>((() => this.StartTimeFrom));
+        this.RaisePropertyChanged<DateTime?>(() => this.StartTimeFrom);
       }
     }
 
@@ -246,7 +246,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
           return;
         this._startTimeTo = value;
         this.Filter.StartTimeTo = this.ConvertDateToTimeSpan(value);
-        this.RaisePropertyChanged<DateTime?>((() => this.StartTimeTo));
+        this.RaisePropertyChanged<DateTime?>(() => this.StartTimeTo);
       }
     }
 
@@ -267,7 +267,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if ((endDateFrom.HasValue == nullable.HasValue ? (endDateFrom.HasValue ? (endDateFrom.GetValueOrDefault() != nullable.GetValueOrDefault() ? 1 : 0) : 0) : 1) == 0)
           return;
         this.Filter.EndDateFrom = value;
-        this.RaisePropertyChanged<DateTime?>((() => this.ReceiveDateFrom));
+        this.RaisePropertyChanged<DateTime?>(() => this.ReceiveDateFrom);
       }
     }
 
@@ -284,7 +284,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if ((endDateTo.HasValue == nullable.HasValue ? (endDateTo.HasValue ? (endDateTo.GetValueOrDefault() != nullable.GetValueOrDefault() ? 1 : 0) : 0) : 1) == 0)
           return;
         this.Filter.EndDateTo = value;
-        this.RaisePropertyChanged<DateTime?>((() => this.ReceiveDateTo));
+        this.RaisePropertyChanged<DateTime?>(() => this.ReceiveDateTo);
       }
     }
 
@@ -302,7 +302,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
           return;
         this._endTimeFrom = value;
         this.Filter.EndTimeFrom = this.ConvertDateToTimeSpan(value);
-        this.RaisePropertyChanged<DateTime?>((() => this.EndTimeFrom));
+        this.RaisePropertyChanged<DateTime?>(() => this.EndTimeFrom);
       }
     }
 
@@ -320,7 +320,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
           return;
         this._endTimeTo = value;
         this.Filter.EndTimeTo = this.ConvertDateToTimeSpan(value);
-        this.RaisePropertyChanged<DateTime?>((() => this.EndTimeTo));
+        this.RaisePropertyChanged<DateTime?>(() => this.EndTimeTo);
       }
     }
 
@@ -337,7 +337,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (!(this.Filter.Description != value))
           return;
         this.Filter.Description = value;
-        this.RaisePropertyChanged<string>((() => this.Description));
+        this.RaisePropertyChanged<string>(() => this.Description);
       }
     }
 
@@ -352,7 +352,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (this.Filter.DescriptionFilterType == value)
           return;
         this.Filter.DescriptionFilterType = value;
-        this.RaisePropertyChanged<ReportFilterTypeEnum>((() => this.DescriptionFilterType));
+        this.RaisePropertyChanged<ReportFilterTypeEnum>(() => this.DescriptionFilterType);
       }
     }
 
@@ -367,7 +367,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (!(this.Filter.UniqueCode != value))
           return;
         this.Filter.UniqueCode = value;
-        this.RaisePropertyChanged<string>((() => this.UniqueCode));
+        this.RaisePropertyChanged<string>(() => this.UniqueCode);
       }
     }
 
@@ -382,7 +382,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (!(this.Filter.UserCode != value))
           return;
         this.Filter.UserCode = value;
-        this.RaisePropertyChanged<string>((() => this.UserCode));
+        this.RaisePropertyChanged<string>(() => this.UserCode);
       }
     }
 
@@ -397,7 +397,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (!(this.Filter.GIAI != value))
           return;
         this.Filter.GIAI = value;
-        this.RaisePropertyChanged<string>((() => this.GIAI));
+        this.RaisePropertyChanged<string>(() => this.GIAI);
       }
     }
 
@@ -421,7 +421,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (durationFromHours.GetValueOrDefault() == nullable.GetValueOrDefault() & durationFromHours.HasValue == nullable.HasValue)
           return;
         this.Filter.DurationFromHours = value;
-        this.RaisePropertyChanged<int?>((() => this.DurationFromHours));
+        this.RaisePropertyChanged<int?>(() => this.DurationFromHours);
       }
     }
 
@@ -438,7 +438,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (durationFromMins.GetValueOrDefault() == nullable.GetValueOrDefault() & durationFromMins.HasValue == nullable.HasValue)
           return;
         this.Filter.DurationFromMins = value;
-        this.RaisePropertyChanged<int?>((() => this.DurationFromMins));
+        this.RaisePropertyChanged<int?>(() => this.DurationFromMins);
       }
     }
 
@@ -455,7 +455,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (durationToHours.GetValueOrDefault() == nullable.GetValueOrDefault() & durationToHours.HasValue == nullable.HasValue)
           return;
         this.Filter.DurationToHours = value;
-        this.RaisePropertyChanged<int?>((() => this.DurationToHours));
+        this.RaisePropertyChanged<int?>(() => this.DurationToHours);
       }
     }
 
@@ -472,7 +472,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (durationToMins.GetValueOrDefault() == nullable.GetValueOrDefault() & durationToMins.HasValue == nullable.HasValue)
           return;
         this.Filter.DurationToMins = value;
-        this.RaisePropertyChanged<int?>((() => this.DurationToMins));
+        this.RaisePropertyChanged<int?>(() => this.DurationToMins);
       }
     }
 
@@ -487,7 +487,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (this.Filter.DurationFilterType == value)
           return;
         this.Filter.DurationFilterType = value;
-        this.RaisePropertyChanged<ReportNumericFilterTypeEnum>((() => this.DurationFilterType));
+        this.RaisePropertyChanged<ReportNumericFilterTypeEnum>(() => this.DurationFilterType);
       }
     }
 
@@ -507,7 +507,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (wasLocked.GetValueOrDefault() == nullable.GetValueOrDefault() & wasLocked.HasValue == nullable.HasValue)
           return;
         this.Filter.WasLocked = value;
-        this.RaisePropertyChanged<bool?>((() => this.WasLocked));
+        this.RaisePropertyChanged<bool?>(() => this.WasLocked);
       }
     }
 
@@ -526,7 +526,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (this._transferPointGroup == value)
           return;
         this._transferPointGroup = value;
-        this.RaisePropertyChanged<TransferPointLevelEnum>((() => this.TransferPointGroup));
+        this.RaisePropertyChanged<TransferPointLevelEnum>(() => this.TransferPointGroup);
       }
     }
 
@@ -541,7 +541,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (this._descriptionFilterList == value)
           return;
         this._descriptionFilterList = value;
-        this.RaisePropertyChanged<ObservableCollection<ReportFilterTypeEnum>>((() => this.DescriptionFilterList));
+        this.RaisePropertyChanged<ObservableCollection<ReportFilterTypeEnum>>(() => this.DescriptionFilterList);
       }
     }
 
@@ -556,7 +556,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         if (this._transferPointGroupList == value)
           return;
         this._transferPointGroupList = value;
-        this.RaisePropertyChanged<ObservableCollection<SelectedItemViewModel>>((() => this.TransferPointGroupList));
+        this.RaisePropertyChanged<ObservableCollection<SelectedItemViewModel>>(() => this.TransferPointGroupList);
       }
     }
 
@@ -721,54 +721,54 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
                       if (!(str == "Level2Ids"))
                         return;
                       this.Filter.Level2Ids = null;
-                      this.RaisePropertyChanged<bool>((() => this.IsLevel2Selected));
+                      this.RaisePropertyChanged<bool>(() => this.IsLevel2Selected);
                     }
                     else
                     {
                       this.Filter.Level1Ids = null;
-                      this.RaisePropertyChanged<bool>((() => this.IsLevel1Selected));
+                      this.RaisePropertyChanged<bool>(() => this.IsLevel1Selected);
                     }
                   }
                   else
                   {
                     this.Filter.CostCentreIds = null;
-                    this.RaisePropertyChanged<bool>((() => this.IsCostCentreSelected));
+                    this.RaisePropertyChanged<bool>(() => this.IsCostCentreSelected);
                   }
                 }
                 else
                 {
                   this.Filter.TransferPointIds = null;
-                  this.RaisePropertyChanged<bool>((() => this.IsTransferPointSelected));
+                  this.RaisePropertyChanged<bool>(() => this.IsTransferPointSelected);
                 }
               }
               else
               {
                 this.Filter.PackCategoryIds = null;
-                this.RaisePropertyChanged<bool>((() => this.IsCategorySelected));
+                this.RaisePropertyChanged<bool>(() => this.IsCategorySelected);
               }
             }
             else
             {
               this.Filter.PriorityList = null;
-              this.RaisePropertyChanged<bool>((() => this.IsPrioritySelected));
+              this.RaisePropertyChanged<bool>(() => this.IsPrioritySelected);
             }
           }
           else
           {
             this.Filter.ItemTypeIds = null;
-            this.RaisePropertyChanged<bool>((() => this.IsItemTypeSelected));
+            this.RaisePropertyChanged<bool>(() => this.IsItemTypeSelected);
           }
         }
         else
         {
           this.Filter.ProcessingSiteIds = null;
-          this.RaisePropertyChanged<bool>((() => this.IsProcessingSiteSelected));
+          this.RaisePropertyChanged<bool>(() => this.IsProcessingSiteSelected);
         }
       }
       else
       {
         this.Filter.SpecialityIds = null;
-        this.RaisePropertyChanged<bool>((() => this.IsSpecialitySelected));
+        this.RaisePropertyChanged<bool>(() => this.IsSpecialitySelected);
       }
     }
 
@@ -818,7 +818,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       if (response == null)
         return;
       this.Filter.SpecialityIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
-      this.RaisePropertyChanged<bool>((() => this.IsSpecialitySelected));
+      this.RaisePropertyChanged<bool>(() => this.IsSpecialitySelected);
     }
 
     /// <summary>
@@ -871,7 +871,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       if (response == null)
         return;
       this.Filter.ProcessingSiteIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
-      this.RaisePropertyChanged<bool>((() => this.IsProcessingSiteSelected));
+      this.RaisePropertyChanged<bool>(() => this.IsProcessingSiteSelected);
     }
 
     public bool IsProcessingSiteSelected
@@ -919,7 +919,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       if (response == null)
         return;
       this.Filter.ItemTypeIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
-      this.RaisePropertyChanged<bool>((() => this.IsItemTypeSelected));
+      this.RaisePropertyChanged<bool>(() => this.IsItemTypeSelected);
     }
 
     public bool IsItemTypeSelected
@@ -965,7 +965,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       // Enum.Parse relies on Name being the exact enum name set in ShowPriority.
       foreach (SelectedItemViewModel itemViewModel in response.Where(x => x.IsSelected))
         this.Filter.PriorityList.Add((PackPriorityEnum) Enum.Parse(typeof (PackPriorityEnum), itemViewModel.Name));
-      this.RaisePropertyChanged<bool>((() => this.IsPrioritySelected));
+      this.RaisePropertyChanged<bool>(() => this.IsPrioritySelected);
     }
 
     public bool IsPrioritySelected
@@ -1013,7 +1013,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       if (response == null)
         return;
       this.Filter.PackCategoryIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
-      this.RaisePropertyChanged<bool>((() => this.IsCategorySelected));
+      this.RaisePropertyChanged<bool>(() => this.IsCategorySelected);
     }
 
     public bool IsCategorySelected
@@ -1062,7 +1062,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       if (response == null)
         return;
       this.Filter.TransferPointIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
-      this.RaisePropertyChanged<bool>((() => this.IsTransferPointSelected));
+      this.RaisePropertyChanged<bool>(() => this.IsTransferPointSelected);
     }
 
     public bool IsTransferPointSelected
@@ -1111,7 +1111,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       if (response == null)
         return;
       this.Filter.CostCentreIds = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
-      this.RaisePropertyChanged<bool>((() => this.IsCostCentreSelected));
+      this.RaisePropertyChanged<bool>(() => this.IsCostCentreSelected);
     }
 
     public bool IsCostCentreSelected
@@ -1160,7 +1160,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       if (response == null)
         return;
       this.Filter.Level1Ids = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
-      this.RaisePropertyChanged<bool>((() => this.IsLevel1Selected));
+      this.RaisePropertyChanged<bool>(() => this.IsLevel1Selected);
     }
 
     public bool IsLevel1Selected
@@ -1209,7 +1209,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       if (response == null)
         return;
       this.Filter.Level2Ids = response.Where(x => x.IsSelected).Select(x => x.Id).ToList<Guid>();
-      this.RaisePropertyChanged<bool>((() => this.IsLevel2Selected));
+      this.RaisePropertyChanged<bool>(() => this.IsLevel2Selected);
     }
 
     public bool IsLevel2Selected
@@ -1347,7 +1347,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
             this.TransferPointGroup = TransferPointLevelEnum.TransferPoint;
             // The list was built in the backing field, bypassing the setter, so the notification
             // is raised by hand.
-            this.RaisePropertyChanged<ObservableCollection<SelectedItemViewModel>>((() => this.TransferPointGroupList));
+            this.RaisePropertyChanged<ObservableCollection<SelectedItemViewModel>>(() => this.TransferPointGroupList);
           }
           else
           {
@@ -1404,7 +1404,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
       // applies the same rule.
       this.Filter.ProcessingSiteIds = new List<Guid>();
       this.Filter.ProcessingSiteIds.Add(this.AuthorizationService.DefaultSiteLocationId);
-      this.RaisePropertyChanged<bool>((() => this.IsProcessingSiteSelected));
+      this.RaisePropertyChanged<bool>(() => this.IsProcessingSiteSelected);
       // The screen is detached from any saved filter, so the defaults are not treated as a loaded
       // saved filter.
       this.ResetSavedFilter();
