@@ -2784,7 +2784,7 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
 
             //Update the Collections which automatically updates the grid
             SelectedMediaItem.IsRemoved = true;
-            var resulttt = SelectedMediaItem;
+            var removedMedia = SelectedMediaItem;
             int? index = null;
             foreach (var item in MediaList)
             {
@@ -2797,11 +2797,11 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
             if (index != null)
             {
                 MediaList.RemoveAt((int)index);
-                MediaList.Insert((int)index, resulttt);
+                MediaList.Insert((int)index, removedMedia);
             }
 
             //Refresh the selected item to ensure it is the updated one
-            SelectedMediaItem = resulttt;
+            SelectedMediaItem = removedMedia;
         }
 
         private bool CanViewMedia()

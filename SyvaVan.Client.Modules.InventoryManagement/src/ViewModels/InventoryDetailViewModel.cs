@@ -1511,31 +1511,31 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             // logging is enabled. A value of -1 or "none" means that part was missing.
             if (log.IsInfoEnabled)
             {
-                string v1 = "none";
-                int v2 = -1;
-                int v3 = -1;
-                string v4 = "none";
+                string packCode = "none";
+                int packItemCount = -1;
+                int packItemsCount = -1;
+                string selectedItem = "none";
 
                 if (this.Pack != null)
                 {
-                    v1 = this.Pack.UniqueCode;
+                    packCode = this.Pack.UniqueCode;
                     if (Pack.Items != null)
-                        v2 = Pack.Items.Count();
+                        packItemCount = Pack.Items.Count();
                 }
                 if (this._packItems != null)
                 {
-                    v3 = this._packItems.Count();
+                    packItemsCount = this._packItems.Count();
                 }
                 if (this._selectedPackItem != null)
                 {
                     if (this._selectedPackItem.Model != null)
-                        v4 = this._selectedPackItem.Model.SortOrder.ToString() + " - " + this._selectedPackItem.Model.StockCode +
+                        selectedItem = this._selectedPackItem.Model.SortOrder.ToString() + " - " + this._selectedPackItem.Model.StockCode +
                              " - " + this._selectedPackItem.Model.StockDescription;
                     else
-                        v4 = "no Model";
+                        selectedItem = "no Model";
                 }
-                string logString = "Inventory Detail - " + process + " - Pack Code: " + v1 + " - Pack.Item Count: " + v2.ToString() + " - Pack Items Count: " +
-                                   v3.ToString() + " - Selected Item: " + v4;
+                string logString = "Inventory Detail - " + process + " - Pack Code: " + packCode + " - Pack.Item Count: " + packItemCount.ToString() + " - Pack Items Count: " +
+                                   packItemsCount.ToString() + " - Selected Item: " + selectedItem;
                 log.Info(logString);
                 if (showContents)
                 {

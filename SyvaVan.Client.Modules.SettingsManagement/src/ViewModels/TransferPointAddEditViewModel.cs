@@ -2400,14 +2400,14 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
             // either its pack type alone or by its instrument type.
             var existingPackOnlyTypes = TransferPointInstrumentCharges.Where(x=>!x.InstrumentPackItemTypeId.HasValue).Select(x => x.PackItemTypeId).Distinct();
             var existingInstTypes = TransferPointInstrumentCharges.Where(x => x.InstrumentPackItemTypeId.HasValue).Select(x => x.InstrumentPackItemTypeId).Distinct();
-            var f1 = _packItemTypes.Where(x => existingPackOnlyTypes.Contains(x.Id));
-            var f2 = _instrumentPackItemTypes.Where(x => existingInstTypes.Contains(x.Id));
+            var packOnlySourceTypes = _packItemTypes.Where(x => existingPackOnlyTypes.Contains(x.Id));
+            var instrumentSourceTypes = _instrumentPackItemTypes.Where(x => existingInstTypes.Contains(x.Id));
 
             content.SourceTypes = new List<LookupHeaderDTO>();
             // The instrumentation pack type is left out as a copy source. Its bands are listed
             // through their instrument item types instead.
-            content.SourceTypes.AddRange(f1.Where(x=>x.Id!=_packItemTypeInstrumentation).OrderBy(x=>x.Description));
-            content.SourceTypes.AddRange(f2.OrderBy(x => x.Description));
+            content.SourceTypes.AddRange(packOnlySourceTypes.Where(x=>x.Id!=_packItemTypeInstrumentation).OrderBy(x=>x.Description));
+            content.SourceTypes.AddRange(instrumentSourceTypes.OrderBy(x => x.Description));
             content.DestinationTypes = new List<LookupHeaderDTO>();
             // The instrumentation pack type is never offered as a destination either.
             content.DestinationTypes.AddRange(_packItemTypes.Where(x=> !existingPackOnlyTypes.Contains(x.Id) && x.Id!=_packItemTypeInstrumentation).OrderBy(x=>x.Description));

@@ -1051,9 +1051,9 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
                 lot = result.ScannedLotNumber.Value;
             }
 
-            var p1 = PacksToTransfer.FirstOrDefault(p => p.PackId == result.Pack.Id && p.Lot == lot);
+            var alreadyAddedPack = PacksToTransfer.FirstOrDefault(p => p.PackId == result.Pack.Id && p.Lot == lot);
 
-            if (p1 != null && SettingService.GetBooleanSetting(SettingEnum.CategorisationDoNotAddDuplicateNvalneNixable))
+            if (alreadyAddedPack != null && SettingService.GetBooleanSetting(SettingEnum.CategorisationDoNotAddDuplicateNvalneNixable))
             {
                 result.Status = ScanStatusEnum.Failure;
                 result.Information = "Item already added";
