@@ -17,7 +17,7 @@ namespace SyvaVan.Common.Validation.Autoclave
                 // requires Cycle 42 or more.
                 RuleFor(a => a.Cycle).GreaterThanOrEqualTo(a => a.PreviousCycle + 1);
 
-                RuleFor(a => a.Cycle).LessThan(9999999);
+                RuleFor(a => a.Cycle).LessThan(Constants.MaxCycleNumber);
 
                 RuleFor(a => a.Name).NotEmpty().Length(1, 60);
 

@@ -23,7 +23,7 @@ namespace SyvaVan.Common.Validation.Core
 
 				RuleFor(u => u.SkillLevel)
 					.NotEmpty()
-					.InclusiveBetween(1, 5);
+					.InclusiveBetween(Constants.MinimumSkillLevel, Constants.MaximumSkillLevel);
 
 				// Inactive operators need both a deactivation date and a reason; active ones are
 				// not checked here.

@@ -18,7 +18,7 @@ namespace SyvaVan.Common.Validation.Core
                     RuleFor(e => e.Description).NotEmpty().Length(1, 50);
                     // NotEmpty on a number rejects the default 0, and the range then allows only
                     // levels 1 to 5.
-                    RuleFor(e => e.MinimumSkillLevel).NotEmpty().InclusiveBetween(1, 5);
+                    RuleFor(e => e.MinimumSkillLevel).NotEmpty().InclusiveBetween(Constants.MinimumSkillLevel, Constants.MaximumSkillLevel);
                 }
             );
         }

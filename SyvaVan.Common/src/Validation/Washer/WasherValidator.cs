@@ -17,7 +17,7 @@ namespace SyvaVan.Common.Validation.Washer
                 // Cycle must be 42 or more, and equal values fail.
                 RuleFor(w => w.Cycle).GreaterThanOrEqualTo(w => w.PreviousCycle + 1);
                 // Upper bound is exclusive, so 9999998 is the largest accepted cycle.
-                RuleFor(w => w.Cycle).LessThan(9999999);
+                RuleFor(w => w.Cycle).LessThan(Constants.MaxCycleNumber);
                 // Chamber count is only checked for tunnel washers; other types may keep zero.
                 RuleFor(w => w.NoOfProcessingChambers).GreaterThan(0).When(w => w.IsTunnel);
                 RuleFor(w => w.Name).NotEmpty().Length(1, 60);
