@@ -5,6 +5,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 	using System.Collections.ObjectModel;
 	using System.Linq;
 	using System.Windows;
+	using SyvaVan.Common;
 	using SyvaVan.Common.Enums;
 	using System.Windows.Input;
 
@@ -281,7 +282,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 		public int MaxCycleNumber
 		{
 			// Highest cycle number the view accepts.
-			get { return 9999999; }
+			get { return Constants.MaxCycleNumber; }
 		}
 
 		public string Operator

@@ -20,6 +20,7 @@ using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.CrossModule.Events;
 using SyvaVan.Client.Modules.WashRoom.Services;
+using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Admin;
@@ -204,7 +205,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         {
             get
             {
-                return 9999999;
+                return Constants.MaxCycleNumber;
             }
         }
 
