@@ -7,6 +7,7 @@ using FluentValidation;
 
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Autoclave;
 using SyvaVan.Common.Responses.Autoclave;
@@ -74,7 +75,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         public int MaxCycleNumber
         {
             // Upper bound for the cycle entry, seven digits.
-            get { return 9999999; }
+            get { return Constants.MaxCycleNumber; }
         }
         public int Cycle
         {

@@ -5,6 +5,7 @@ using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Infrastructure.ViewModels;
+using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Washer;
 using SyvaVan.Common.Responses.Washer;
@@ -79,7 +80,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         /// </summary>
         public int MaxCycleNumber
         {
-            get { return 9999999; }
+            get { return Constants.MaxCycleNumber; }
         }
 
         public int Cycle

@@ -1,5 +1,6 @@
 namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
 {
+    using Common;
     using Common.Enums;
     using Common.Requests.Washer;
     using Common.Responses.Washer;
@@ -96,7 +97,7 @@ namespace SyvaVan.Client.Modules.ViewManagement.ViewModels
         /// <summary>
         /// Gets the maximum cycle number.
         /// </summary>
-        public int MaxCycleNumber => 9999999;
+        public int MaxCycleNumber => Constants.MaxCycleNumber;
 
         /// <summary>
         /// Gets or sets the cycle.
