@@ -14,6 +14,7 @@ using SyvaVan.Client.Infrastructure;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.Autoclave.Events;
+using SyvaVan.Common;
 using SyvaVan.Common.TransferObjects.Admin;
 using SyvaVan.Common.TransferObjects.Autoclave;
 using SyvaVan.Common.TransferObjects.Core;
@@ -118,7 +119,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         /// <summary>
         /// Upper bound for the cycle number input.
         /// </summary>
-        public int MaxCycleNumber => 9999999;
+        public int MaxCycleNumber => Constants.MaxCycleNumber;
 
         public bool IsTouchScreenCycleReadOnly
         {

@@ -19,6 +19,7 @@ using SyvaVan.Client.Infrastructure.ValueConverters;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Modules.Autoclave.Events;
 using SyvaVan.Client.Modules.Autoclave.Interactivity;
+using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests;
 using SyvaVan.Common.Requests.Admin;
@@ -191,7 +192,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         /// <summary>
         /// The highest cycle number the screen accepts, 9999999.
         /// </summary>
-        public int MaxCycleNumber { get { return 9999999; } }
+        public int MaxCycleNumber { get { return Constants.MaxCycleNumber; } }
         public int CycleNo
         {
             get { return Model.CycleNo; }

@@ -196,7 +196,7 @@ namespace SyvaVan.Client.Modules.Autoclave.ViewModels
         /// <value>The max size of the cycle number.</value>
         public int MaxCycleNumber
         {
-            get { return 9999999; }
+            get { return Constants.MaxCycleNumber; }
         }
 
         /// <summary>
