@@ -192,7 +192,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                 // Choosing a new start clears the end and lifts the maximum; the end list has just
                 // been rebuilt from cycles after the start, so an old end may no longer be in it.
                 CycleNoEnd = null;
-                CycleNoNewMaximum = 9999999;
+                CycleNoNewMaximum = Constants.MaxCycleNumber;
 
                 if (CycleNoNew == null)
                 {
@@ -218,7 +218,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
                     // limit.
                     if (cycleNoMaximum == 0)
                     {
-                        cycleNoMaximum = 9999999;
+                        cycleNoMaximum = Constants.MaxCycleNumber;
                     }
 
                     // The whole block shifts by the same amount, so its last cycle must stay below
@@ -255,7 +255,7 @@ namespace SyvaVan.Client.Modules.SettingsManagement.ViewModels
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
             this.CycleNoNewMinimum = 0;
-            this.CycleNoNewMaximum = 9999999;
+            this.CycleNoNewMaximum = Constants.MaxCycleNumber;
 
             // The base navigation makes a new default model, so it runs before the machine type
             // and id are set on the model.
