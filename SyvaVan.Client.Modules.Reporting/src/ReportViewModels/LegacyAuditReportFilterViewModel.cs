@@ -8,6 +8,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.ViewModels;
 using SyvaVan.Client.Infrastructure.Services;
+using SyvaVan.Common;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.TransferObjects;
 using SyvaVan.Common.TransferObjects.Admin;
@@ -78,7 +79,7 @@ namespace SyvaVan.Client.Modules.Reporting.ReportViewModels
         public int MaxCycleNumber
         {
             // Upper bound for the cycle number the screen will accept.
-            get { return 9999999; }
+            get { return Constants.MaxCycleNumber; }
         }
 
         public DateTime? DateTo
