@@ -1,4 +1,5 @@
 using Agatha.Common;
+using SyvaVan.Common.Responses;
 using SyvaVan.Common.TransferObjects.Admin;
 
 namespace SyvaVan.Common.Requests.Admin
@@ -6,7 +7,7 @@ namespace SyvaVan.Common.Requests.Admin
     /// <summary>
     /// Request to retrieve the machine cycles
     /// </summary>
-    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    [EnableClientResponseCaching(Hours = Caching.LookupsClientCacheExpiryHrs, Region = "LookupsClient")]
     public sealed class GetAllMachineCyclesRequest : CustomRequest
     {
         /// <summary>

@@ -1,4 +1,5 @@
 using Agatha.Common;
+using SyvaVan.Common.Responses;
 
 
 
@@ -7,7 +8,7 @@ namespace SyvaVan.Common.Requests.Admin
 	/// <summary>
 	/// Request to retrieve the Last Update non conformance reasons
 	/// </summary>
-	[EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+	[EnableClientResponseCaching(Hours = Caching.LookupsClientCacheExpiryHrs, Region = "LookupsClient")]
 	public sealed class GetAllNonConformanceLastUpdateOperatorRequest : GetEntityListRequest
 	{
 	}

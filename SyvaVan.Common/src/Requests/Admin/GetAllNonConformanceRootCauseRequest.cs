@@ -1,5 +1,6 @@
 using Agatha.Common;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Responses;
 
 
 namespace SyvaVan.Common.Requests.Admin
@@ -7,7 +8,7 @@ namespace SyvaVan.Common.Requests.Admin
     /// <summary>
     /// Request to get all non conformance reasons
     /// </summary>
-    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    [EnableClientResponseCaching(Hours = Caching.LookupsClientCacheExpiryHrs, Region = "LookupsClient")]
     public sealed class GetAllNonConformanceRootCauseRequest : GetLookupListRequest
     {
         #region Properties

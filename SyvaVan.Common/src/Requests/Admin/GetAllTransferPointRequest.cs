@@ -1,4 +1,5 @@
 using Agatha.Common;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Admin
 {
@@ -6,7 +7,7 @@ namespace SyvaVan.Common.Requests.Admin
     /// Responses are cached on the client for 24 hours in the LookupsClient region, so transfer
     /// point changes may not show in this list until the cache entry expires.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetAllTransferPointRequest : GetEntityListRequest
     {
     }

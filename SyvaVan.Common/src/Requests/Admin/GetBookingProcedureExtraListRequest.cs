@@ -1,5 +1,6 @@
 using Agatha.Common;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Admin
 {
@@ -7,7 +8,7 @@ namespace SyvaVan.Common.Requests.Admin
     /// An entity list rather than a lookup list, so it has no LookupType, yet it is still cached
     /// for 24 hours.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetBookingProcedureExtraListRequest : GetEntityListRequest
     {
     }

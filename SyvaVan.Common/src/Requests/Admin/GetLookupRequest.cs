@@ -1,5 +1,6 @@
 using Agatha.Common;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Responses;
 using SyvaVan.Common.TransferObjects.Admin;
 
 namespace SyvaVan.Common.Requests.Admin
@@ -8,6 +9,6 @@ namespace SyvaVan.Common.Requests.Admin
     /// Same request shape as GetLookupEntityRequest, but responses are cached on the client for 24
     /// hours in the shared LookupsClient region.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetLookupRequest : GetEntityRequest { }
 }

@@ -1,5 +1,6 @@
 using Agatha.Common;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Admin
 {
@@ -7,19 +8,19 @@ namespace SyvaVan.Common.Requests.Admin
     /// Instrument, limited-use and implant sizes are three separate lists with separate enum
     /// values.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetInstrumentPackItemSizeLookupListRequest : GetLookupListRequest
     {
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.InstrumentPackItemSize; } }
     }
 
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetLimitedUsePackItemSizeLookupListRequest : GetLookupListRequest
     {
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.LimitedUsePackItemSize; } }
     }
 
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetImplantPackItemSizeLookupListRequest : GetLookupListRequest
     {
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.ImplantPackItemSize; } }
@@ -29,7 +30,7 @@ namespace SyvaVan.Common.Requests.Admin
     /// Derives from CustomRequest, so it has no LookupType. The handler decides which size lists to
     /// combine.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetCombinedPackItemSizeLookupListRequest : CustomRequest
     {
         /// <summary>

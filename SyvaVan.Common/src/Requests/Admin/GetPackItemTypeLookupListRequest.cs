@@ -1,5 +1,6 @@
 using Agatha.Common;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Admin
 {
@@ -7,7 +8,7 @@ namespace SyvaVan.Common.Requests.Admin
     /// Each list request below is a sealed GetLookupListRequest whose LookupType override tells the
     /// handler which list to return. Responses are cached for 24 hours in LookupsClient.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetPackItemTypeLookupListRequest : GetLookupListRequest
     {
         /// <summary>
@@ -17,7 +18,7 @@ namespace SyvaVan.Common.Requests.Admin
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.PackItemType; } }
     }
 
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetInstrumentPackItemTypeBaseLookupListRequest : GetLookupListRequest
     {
         /// <summary>
@@ -27,19 +28,19 @@ namespace SyvaVan.Common.Requests.Admin
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.InstrumentPackItemTypeBase; } }
     }
 
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetInstrumentPackItemTypeLookupListRequest : GetLookupListRequest
     {
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.InstrumentPackItemType; } }
     }
 
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetLimitedUsePackItemTypeLookupListRequest : GetLookupListRequest
     {
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.LimitedUsePackItemType; } }
     }
 
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetImplantPackItemTypeLookupListRequest : GetLookupListRequest
     {
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.ImplantPackItemType; } }
@@ -49,7 +50,7 @@ namespace SyvaVan.Common.Requests.Admin
     /// Derives from CustomRequest, not GetLookupListRequest, so it has no LookupType. Its handler
     /// decides which lists to combine.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetCombinedPackItemTypeLookupListRequest : CustomRequest
     {
         /// <summary>

@@ -1,12 +1,13 @@
 using Agatha.Common;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Admin
 {
     /// <summary>
     /// Pack model list, cached on the client for 24 hours.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetPackModelLookupListRequest : GetLookupListRequest
     {
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.PackModel; } }

@@ -1,9 +1,10 @@
 using Agatha.Common;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Admin
 {
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetPackSectionGroupLookupListRequest : GetLookupListRequest
     {
         /// <summary>

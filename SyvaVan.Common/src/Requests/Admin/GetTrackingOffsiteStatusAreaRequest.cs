@@ -1,11 +1,12 @@
 using Agatha.Common;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Admin
 {
     /// <summary>
     /// Request to retrieve the offsite filter area
     /// </summary>
-    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    [EnableClientResponseCaching(Hours = Caching.LookupsClientCacheExpiryHrs, Region = "LookupsClient")]
     public sealed class GetTrackingOffsiteStatusAreaRequest : CustomRequest
     {
     }

@@ -1,4 +1,5 @@
 using Agatha.Common;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Admin
 {
@@ -6,7 +7,7 @@ namespace SyvaVan.Common.Requests.Admin
     /// <para>Retrieves a full list of all the tracking area location
     /// (Requests to Packaging Trays Area Locations)</para>
     /// </summary>
-    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    [EnableClientResponseCaching(Hours = Caching.LookupsClientCacheExpiryHrs, Region = "LookupsClient")]
     public sealed class GetTrackingStatusAreaRequest : CustomRequest
     {
     }

@@ -1,5 +1,6 @@
 using Agatha.Common;
 using SyvaVan.Common.Enums;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Admin
 {
@@ -7,7 +8,7 @@ namespace SyvaVan.Common.Requests.Admin
     /// Washer extra process actions, kept separate from the pack, autoclave and storage cabinet
     /// action lists.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetWasherExtraProcessActionListRequest : GetLookupListRequest
     {
         public override LookupTypeEnum LookupType { get { return LookupTypeEnum.WasherExtraProcessAction; } }

@@ -1,4 +1,5 @@
 using Agatha.Common;
+using SyvaVan.Common.Responses;
 
 namespace SyvaVan.Common.Requests.Core
 {
@@ -6,7 +7,7 @@ namespace SyvaVan.Common.Requests.Core
     /// The client caches the response for 24 hours. Every instance must count as the same request
     /// so those cached entries get hit.
     /// </summary>
-    [EnableClientResponseCaching(Region = "SiteSettingsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "SiteSettingsClient", Hours = Caching.CurrentSiteSettingsClientCacheExpiryHrs)]
     public sealed class GetCurrentSiteSettingsRequest : CustomRequest
     {
         /// <summary>

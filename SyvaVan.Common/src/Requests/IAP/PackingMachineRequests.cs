@@ -1,5 +1,6 @@
 using System;
 using Agatha.Common;
+using SyvaVan.Common.Responses;
 using SyvaVan.Common.TransferObjects.Inventory;
 using SyvaVan.Common.TransferObjects.IAP;
 
@@ -88,7 +89,7 @@ namespace SyvaVan.Common.Requests.IAP
     /// Responses are cached on the client in the "LookupsClient" region for 24 hours, so machine
     /// changes may not show until the cache expires.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetAllTyphoonPackingMachinesRequest : GetEntityListRequest
     {
     }
@@ -96,7 +97,7 @@ namespace SyvaVan.Common.Requests.IAP
     /// <summary>
     /// Cached the same way as the Typhoon list: "LookupsClient" region, 24 hours.
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetAllVacuumPackingMachinesRequest : GetEntityListRequest
     {
     }

@@ -1,11 +1,12 @@
 namespace SyvaVan.Common.Requests.Report
 {
     using Agatha.Common;
+    using SyvaVan.Common.Responses;
 
     /// <summary>
     /// Request object for Get
     /// </summary>
-    [EnableClientResponseCaching(Region = "LookupsClient", Hours = 24)]
+    [EnableClientResponseCaching(Region = "LookupsClient", Hours = Caching.LookupsClientCacheExpiryHrs)]
     public sealed class GetAllLegacyReportsRequest : GetEntityListRequest
     {
     }

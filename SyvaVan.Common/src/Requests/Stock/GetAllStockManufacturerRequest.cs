@@ -1,4 +1,5 @@
 using Agatha.Common;
+using SyvaVan.Common.Responses;
 using SyvaVan.Common.TransferObjects.Stock;
 
 namespace SyvaVan.Common.Requests.Stock
@@ -7,6 +8,6 @@ namespace SyvaVan.Common.Requests.Stock
     /// Cached on the client for 24 hours, so new manufacturers may not appear in lookups until the
     /// cache expires.
     /// </summary>
-    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    [EnableClientResponseCaching(Hours = Caching.LookupsClientCacheExpiryHrs, Region = "LookupsClient")]
     public sealed class GetAllStockManufacturerRequest : GetEntityListRequest { }
 }

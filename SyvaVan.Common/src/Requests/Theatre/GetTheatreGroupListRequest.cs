@@ -1,5 +1,6 @@
 using Agatha.Common;
 using System;
+using SyvaVan.Common.Responses;
 using SyvaVan.Common.TransferObjects.Theatre;
 
 namespace SyvaVan.Common.Requests.Theatre
@@ -8,7 +9,7 @@ namespace SyvaVan.Common.Requests.Theatre
     /// Responses are cached on the client for 24 hours, so edits to groups may not appear in
     /// lookups until the cache expires.
     /// </summary>
-    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    [EnableClientResponseCaching(Hours = Caching.LookupsClientCacheExpiryHrs, Region = "LookupsClient")]
     public sealed class GetTheatreGroupListRequest : GetEntityListRequest {
         /// <summary>
         /// Null applies no report group filter.

@@ -1,4 +1,5 @@
 using Agatha.Common;
+using SyvaVan.Common.Responses;
 using SyvaVan.Common.TransferObjects.Theatre;
 
 namespace SyvaVan.Common.Requests.Theatre
@@ -7,6 +8,6 @@ namespace SyvaVan.Common.Requests.Theatre
     /// Cached on the client for 24 hours, so new or changed product types can stay hidden until the
     /// cache expires.
     /// </summary>
-    [EnableClientResponseCaching(Hours = 24, Region = "LookupsClient")]
+    [EnableClientResponseCaching(Hours = Caching.LookupsClientCacheExpiryHrs, Region = "LookupsClient")]
     public sealed class GetTheatreProductTypeListRequest : GetEntityListRequest { }     
 }
