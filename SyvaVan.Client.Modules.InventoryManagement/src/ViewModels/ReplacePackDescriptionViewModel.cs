@@ -246,7 +246,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
                 message += Environment.NewLine + Environment.NewLine;
 
-                // The popup lists at most 15 offending items so the dialog stays readable. jj
+                // The popup lists at most 15 offending items so the dialog stays readable. listedCount
                 // stops the loop after the 15th.
                 if (PackExceededDescriptionLength.Count > 15)
                 {
@@ -259,12 +259,12 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
                 message += Environment.NewLine + Environment.NewLine;
 
-                int jj = 0;
+                int listedCount = 0;
                 foreach (PackReplaceDescriptionDTO p in PackExceededDescriptionLength)
                 {
                     message += p.UniqueCode + " - " + p.Description + Environment.NewLine;
-                    jj++;
-                    if (jj > 14)
+                    listedCount++;
+                    if (listedCount > 14)
                     {
                         break;
                     }

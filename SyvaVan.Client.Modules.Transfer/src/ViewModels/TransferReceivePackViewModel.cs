@@ -595,13 +595,13 @@ namespace SyvaVan.Client.Modules.Transfer.ViewModels
             // The count covers every excluded pack, but the list stops after 10. For example, 14
             // excluded packs read "14 item/s" with 10 listed.
             msg.AppendFormat("{0} item/s will not be included, first 10 are listed below with the following reason/s.\n\n", unincludedPacks.Count());
-            var xI = 0;
+            var listedCount = 0;
             foreach (var p in unincludedPacks)
             {
                 msg.AppendFormat("{0} - {1}: ", p.UniqueCode, p.Description);
                 msg.Append("The item is non-trackable.\n");
-                xI++;
-                if (xI == 10)
+                listedCount++;
+                if (listedCount == 10)
                     break;
 
             }
