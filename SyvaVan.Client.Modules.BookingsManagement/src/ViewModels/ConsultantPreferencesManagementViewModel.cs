@@ -92,7 +92,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             var uriQuery = new Microsoft.Practices.Prism.UriQuery();
             uriQuery.Add("id", SelectedResult.Id.ToString());
 
-            this.NavigateToView("PopupRegion", "ConsultantPreferencesManagePacksView", uriQuery, (object)null);
+            this.NavigateToView("PopupRegion", "ConsultantPreferencesManagePacksView", uriQuery, null);
         }
 
         private bool CanViewPreference()
@@ -128,7 +128,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             {
                 var uriQuery = new Microsoft.Practices.Prism.UriQuery();
                 uriQuery.Add("id", dto.Id.ToString());
-                this.NavigateToView("PopupRegion", "ConsultantPreferencesManagePacksView", uriQuery, (object)null);
+                this.NavigateToView("PopupRegion", "ConsultantPreferencesManagePacksView", uriQuery, null);
             }
         }
         #endregion
@@ -245,7 +245,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             // This marks the duplicate view as opened from this management screen.
             uriQuery.Add("FromFunction", "CPManagement");
 
-            this.NavigateToView("PopupRegion", "ConsultantPreferencesDuplicateView", uriQuery, (object)null);
+            this.NavigateToView("PopupRegion", "ConsultantPreferencesDuplicateView", uriQuery, null);
         }
         #endregion
         #region Multi Edit
@@ -288,7 +288,7 @@ namespace SyvaVan.Client.Modules.BookingsManagement.ViewModels
             {
                 uriQuery.Add("AdditionalId", procedureId.ToString());
             }
-            this.NavigateToView("PopupRegion", "ConsultantPreferencesMultiEditView", uriQuery, (object)null);
+            this.NavigateToView("PopupRegion", "ConsultantPreferencesMultiEditView", uriQuery, null);
         }
         #endregion
         #region Resync Booking Engine

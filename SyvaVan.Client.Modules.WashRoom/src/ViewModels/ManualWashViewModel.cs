@@ -710,7 +710,7 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
         private void RaiseLargeNotificationView (LargeNotificationData data)
         {
-            this._largeNotificationView.Raise (new Confirmation { Content = (object) data }, (confirmation) =>
+            this._largeNotificationView.Raise (new Confirmation { Content = data }, (confirmation) =>
             {
                 this.EndScanProcess ();
             });
