@@ -38,7 +38,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         {
             // Read as seconds and multiplied by 1000 when the timer is created. The timer is built
             // only once, so a later change here does not alter an existing timer's interval.
-            _gridRefreshRate = SettingService.GetSystemSetting<int>(SystemSettingEnum.HeaderMessageLevel);
+            _gridRefreshRate = SettingService.GetSystemSetting<int>(SystemSettingEnum.IAPPriorityGridRefreshRate);
             base.OnNavigatedToView(navigationContext, callback);
         }
 

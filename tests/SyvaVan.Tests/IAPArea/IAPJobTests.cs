@@ -91,7 +91,7 @@ namespace SyvaVan.Tests.IAPArea
                     Settings = switchedOn.Select(s => new SettingDTO { BooleanValue = true, SettingDefinition = new SettingDefinitionDTO { ReferenceCode = s } }).ToList(),
                     SystemSettings = new List<SystemSettingDTO>
                     {
-                        new SystemSettingDTO { SystemSetting = SystemSettingEnum.HeaderMessageLevel, Value = "3600" },
+                        new SystemSettingDTO { SystemSetting = SystemSettingEnum.IAPPriorityGridRefreshRate, Value = "3600" },
                         new SystemSettingDTO { SystemSetting = SystemSettingEnum.IAPSessionPeriod, Value = "30" }
                     }
                 }
