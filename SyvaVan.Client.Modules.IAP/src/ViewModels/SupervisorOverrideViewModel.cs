@@ -239,11 +239,12 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
         }
 
         /// <summary>
-        /// A new model gets no field defaults here. It only triggers loading of the washer and
+        /// A new model gets no field defaults here. It also triggers loading of the washer and
         /// reason lists.
         /// </summary>
         protected override void CreateDefaultModel()
         {
+            Model = new PackFullDTO();
             InitViewData();
         }
 
