@@ -49,7 +49,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             {
                 if (Model.ChangeImplementedBy != value)
                 {
-                    Model.ChangeRequestedBy = value;
+                    Model.ChangeImplementedBy = value;
                 }
             }
         }
