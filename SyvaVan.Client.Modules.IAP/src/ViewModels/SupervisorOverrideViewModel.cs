@@ -54,6 +54,7 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             }
         }
 
+        private string _supervisorPassword;
         /// <summary>
         /// Gets or sets Supervisor Password
         /// </summary>
@@ -65,9 +66,9 @@ namespace SyvaVan.Client.Modules.IAP.ViewModels
             }
             set
             {
-                if (Model.ChangeImplementedBy != value)
+                if (_supervisorPassword != value)
                 {
-                    Model.ChangeImplementedBy = value;
+                    _supervisorPassword = value;
                 }
             }
         }

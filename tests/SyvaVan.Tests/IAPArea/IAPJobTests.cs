@@ -52,7 +52,7 @@ namespace SyvaVan.Tests.IAPArea
             typeof(IAPReprintOptionViewModel), typeof(IAPPrintMultipleLabelViewModel), typeof(IAPAlternativePackingSearchViewModel),
             typeof(IAPAlternativePackingViewModel), typeof(SelectSoftPackViewModel), typeof(IAPTimerViewModel),
             typeof(IAPAddBatchToStockViewModel), typeof(IAPBatchIssueViewModel), typeof(IAPProcessSupplementariesViewModel),
-            typeof(ProcessWorkOrderViewModel), typeof(AddLinenViewModel), typeof(RegisterLinenViewModel), typeof(AddEditBatchInfoViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
+            typeof(ProcessWorkOrderViewModel), typeof(SupervisorOverrideViewModel), typeof(AddLinenViewModel), typeof(RegisterLinenViewModel), typeof(AddEditBatchInfoViewModel), typeof(IAPPrintService), typeof(IAPDataService), typeof(PackAlertService),
             typeof(LookupsDataService), typeof(DirectPrintService), typeof(LocalReportDataService), typeof(EmbeddedPrintService),
             typeof(EmbeddedPrintDisplayService), typeof(EmbeddedPrintDirectService), typeof(BarcodeService)
         };
@@ -168,6 +168,20 @@ namespace SyvaVan.Tests.IAPArea
                 PermissionEnum.CoreIAPTyphoonPack, PermissionEnum.CoreIAPRejectToWash
             }, _scansAsked.Select(s => s.PermissionsRequired.Single()).ToArray());
             Assert.Empty(_parts.ViewsIn("PopupRegion"));
+        }
+
+        [Fact]
+        public void TheSupervisorOverrideRecordsTheNameTypedAsWhoMadeTheChangeAndNotThePassword()
+        {
+            StandInServer.SetAnswer<GetAllWasherRequest>(new WasherListResponse { Entities = new List<WasherHeaderDTO>() });
+            StandInServer.SetAnswer<GetSupervisorOverridePackReasonRequest>(new LookupListResponse { Entities = new List<LookupHeaderDTO>() });
+            var screen = (SupervisorOverrideViewModel)Open<ISupervisorOverrideViewModel>("SupervisorOverrideView");
+
+            screen.SupervisorName = "J Smith";
+            screen.SupervisorPassword = "secret";
+
+            Assert.Equal("J Smith", screen.SupervisorName);
+            Assert.Equal("J Smith", screen.Model.ChangeImplementedBy);
         }
 
         [Fact]
