@@ -39,7 +39,7 @@ namespace SyvaVan.Client.Modules.Stock.ViewModels
             _dataService = dataService;
             _storeLocationLookUpCommand = new DelegateCommand(StoreLocationLookup);
 
-            var validator = new TransferStockItemValidator();
+            Validator = new TransferStockItemValidator();
         }
 
         #endregion

@@ -273,14 +273,14 @@ namespace SyvaVan.Tests.StockArea
         }
 
         [Fact]
-        public void AReceiptIsLoadedForEditingAndAnItemForTransferAndBothSavesNeedAnOperator()
+        public void AReceiptIsLoadedForEditingAndAnItemForTransferAndBothSavesNeedAnOperatorButNotAMoveOfMoreThanRemains()
         {
             var edit = (StockModuleManagementEditViewModel)Screen<IStockModuleManagementEditViewModel>("StockModuleManagementEditView");
             var transfer = (StockTransferStockItemViewModel)Screen<IStockTransferStockItemViewModel>("StockTransferStockItemView");
             var receipt = new ReceiveStockFullDTO { Id = Guid.NewGuid(), StockAreaLocationId = _shelf.StockAreaLocationId, ReceivedQuantity = 4 };
             StandInServer.SetAnswer<GetReceiveStockRequest>(new ReceiveStockResponse { Entity = receipt });
             StandInServer.SetAnswer<GetStoreLocationsByAreaLocationRequest>(new StoreLocationListResponse { Entities = new List<StoreLocationHeaderDTO> { _shelf } });
-            StandInServer.SetAnswer<GetStockItemForTransferRequest>(new StockItemTransferResponse { Entity = new TransferStockItemDTO { Quantity = 4 } });
+            StandInServer.SetAnswer<GetStockItemForTransferRequest>(new StockItemTransferResponse { Entity = new TransferStockItemDTO { Quantity = 4, RemainingQuantity = 4, FromStoreLocationId = Guid.NewGuid(), ToStoreLocationId = _shelf.Id } });
 
             Parts.Navigate("PopupRegion", "StockModuleManagementEditView?id=" + receipt.Id);
             Assert.Equal(receipt.Id, Sent<GetReceiveStockRequest>().EntityId);
@@ -289,6 +289,9 @@ namespace SyvaVan.Tests.StockArea
 
             Parts.Navigate("MainRegion", "StockTransferStockItemView?id=" + receipt.Id);
             Assert.Equal(receipt.Id, Sent<GetStockItemForTransferRequest>().EntityId);
+            transfer.Quantity = 5;
+            transfer.Save();
+            transfer.Quantity = 4;
             transfer.Save();
 
             Assert.Equal(new[] { PermissionEnum.StockAreaModuleManagementView, PermissionEnum.ReceiveStockView }, OperatorScans.Select(s => s.PermissionsRequired.Single()).ToArray());
