@@ -33,7 +33,7 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.CustomValidation
 
         /// <summary>
         /// Returns true for any context that is not a StockItemFullDTO, for a null instance, and
-        /// when ProductCode is empty.
+        /// when GS1 is empty.
         /// </summary>
         protected override bool IsValid(PropertyValidatorContext context)
         {
@@ -41,7 +41,7 @@ namespace SyvaVan.Client.Modules.StockModuleManagement.CustomValidation
             {
                 StockItemFullDTO dtoToValidate = (context.ParentContext as FluentValidation.ValidationContext<StockItemFullDTO>).InstanceToValidate;
 
-                if (dtoToValidate != null && !string.IsNullOrEmpty(dtoToValidate.ProductCode))
+                if (dtoToValidate != null && !string.IsNullOrEmpty(dtoToValidate.GS1))
                 {
                     var response = _dispatcherService.DispatchRequest<GetStockItemByProductCodeRequest, StockItemResponse>(new GetStockItemByProductCodeRequest() { ProductCode = dtoToValidate.GS1 });
 
