@@ -260,8 +260,8 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         /// </returns>
         private void OnScanFailed(ScanPackResultDTO result)
         {
-            // The failure message is shown first. The code is cleared and Save is called only
-            // after the user closes the notification.
+            // The failure message is shown first. The code is cleared and the field gets focus
+            // again for the next scan only after the user closes the notification.
             this.RaiseNotificationRequest(
                            "Create Work Order",
                            result.Information,
@@ -269,7 +269,6 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                            {
                                this.IsScanFocused = true;
                                this.PackScannableCode = string.Empty;
-                               this.Save();
                            });
         }
 
@@ -364,7 +363,6 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
 
                 this.IsScanFocused = true;
                 this.PackScannableCode = string.Empty;
-                this.Save();
             }
             else
             {

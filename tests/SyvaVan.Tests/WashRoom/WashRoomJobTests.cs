@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using SyvaVan.Client.Infrastructure.Events;
@@ -429,6 +430,23 @@ namespace SyvaVan.Tests.WashRoom
             Assert.Equal("P100", Sent<GetPackForWorkOrderRequest>().Single().ScanRequest.ScannedCode);
             Assert.Empty(Sent<SaveWorkOrderRequest>());
             Assert.False(screen.IsValid);
+        }
+
+        [Fact]
+        public void AFailedWorkOrderScanIsReportedAndClearedForTheNextScan()
+        {
+            StandInServer.SetAnswer<GetPackForWorkOrderRequest>(new IAPScanPackFullResponse { ScanPackResult = new ScanPackResultDTO { Status = ScanStatusEnum.Failed, Information = "Pack is archived" } });
+            StandInServer.SetAnswer<GetAllTransferPointRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem>() });
+            var screen = (CreateWorkOrderViewModel)_parts.AddView("CreateWorkOrderView", _parts.Get<ICreateWorkOrderViewModel>());
+            _parts.Navigate("PopupRegion", "CreateWorkOrderView");
+            screen.PackScannableCode = "P100";
+
+            screen.ValidateAndSaveCommand.Execute(null);
+            _notices.Single().Callback();
+
+            Assert.Equal("Pack is archived", _notices.Single().Content);
+            Assert.Equal(string.Empty, screen.PackScannableCode);
+            Assert.Null(((IDataErrorInfo)screen)["PackScannableCode"]);
         }
 
         /// <summary>
