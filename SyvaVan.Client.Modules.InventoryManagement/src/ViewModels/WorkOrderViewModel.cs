@@ -218,7 +218,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
         /// <summary>
         /// After the user acknowledges the failure message, the code is cleared and focus goes back
-        /// to the scan box. Save is still called.
+        /// to the scan box for the next scan.
         /// </summary>
         private void OnScanFailed(ScanPackResultDTO result)
         {
@@ -227,8 +227,6 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
             {
                 IsScanFocused = true;
                 PackScannableCode = string.Empty;
-
-                Save();
             });
         }
 
@@ -321,8 +319,6 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
 
                 IsScanFocused = true;
                 PackScannableCode = string.Empty;
-
-                Save();
                 return;
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
@@ -150,6 +151,9 @@ namespace SyvaVan.Tests.InventoryScreens
             screen.ValidateAndSaveCommand.Execute(null);
 
             Assert.Equal("Item is archived", _notices.Single().Content);
+            _notices.Single().Callback();
+            Assert.Equal(string.Empty, screen.PackScannableCode);
+            Assert.Null(((IDataErrorInfo)screen)["PackScannableCode"]);
         }
     }
 }
