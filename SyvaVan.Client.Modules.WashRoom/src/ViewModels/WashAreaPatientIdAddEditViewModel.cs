@@ -640,11 +640,11 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
                 // to true use the three-part layout. Any other value leaves the flag as it was,
                 // which is false on a new instance.
                 case PatientIdFormatEnum.DD_DDD_DDDD:
-                case PatientIdFormatEnum.DDDDDDDDDD:
+                case PatientIdFormatEnum.DDDDDDDDD:
                     this._NHSFormat = false;
                     break;
                 case PatientIdFormatEnum.DDD_DDD_DDDD:
-                case PatientIdFormatEnum.DDDDDDDDD:
+                case PatientIdFormatEnum.DDDDDDDDDD:
                     this._NHSFormat = true;
                     break;
                 default:

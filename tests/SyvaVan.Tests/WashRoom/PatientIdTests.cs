@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SyvaVan.Client.Infrastructure.Events;
+using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.WashRoom.ViewModels;
 using SyvaVan.Common.Enums;
 using SyvaVan.Common.Requests.Core;
@@ -28,16 +29,21 @@ namespace SyvaVan.Tests.WashRoom
         public PatientIdTests()
         {
             StandInServer.Reset();
+            AnswerFormat("BasicNumeric");
+            _parts = new ClientParts(new[] { typeof(WashAreaPatientIdAddEditViewModel) }, "PopupRegion");
+            _parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(q => _questions.Add(q));
+        }
+
+        private static void AnswerFormat(string format)
+        {
             StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse
             {
                 Entity = new SiteSettingsDTO
                 {
-                    Settings = new List<SettingDTO> { new SettingDTO { TextValue = "BasicNumeric", SettingDefinition = new SettingDefinitionDTO { ReferenceCode = SettingEnum.PatientIdFormat } } },
+                    Settings = new List<SettingDTO> { new SettingDTO { TextValue = format, SettingDefinition = new SettingDefinitionDTO { ReferenceCode = SettingEnum.PatientIdFormat } } },
                     SystemSettings = new List<SystemSettingDTO>()
                 }
             });
-            _parts = new ClientParts(new[] { typeof(WashAreaPatientIdAddEditViewModel) }, "PopupRegion");
-            _parts.Events.GetEvent<ShowConfirmationEvent>().Subscribe(q => _questions.Add(q));
         }
 
         public void Dispose()
@@ -63,6 +69,22 @@ namespace SyvaVan.Tests.WashRoom
             var question = _questions.Single();
             Assert.Equal("Record Found", question.Title);
             Assert.StartsWith("Matching Operator found:", (string)question.Content);
+        }
+
+        [Fact]
+        public void ATenDigitIdIsEnteredInThreeThreeFourPartsAndANineDigitIdInOneField()
+        {
+            var screen = (WashAreaPatientIdAddEditViewModel)_parts.AddView("WashAreaPatientIdAddEditView", _parts.Get<IWashAreaPatientIdAddEditViewModel>());
+            _parts.Regions.Regions["PopupRegion"].Context = new PatientIdDTO { UniqueCode = "TRAY1" };
+            AnswerFormat("DDDDDDDDDD");
+            _parts.Get<ISettingsService>().ClearSettingsCache();
+            _parts.Navigate("PopupRegion", "WashAreaPatientIdAddEditView");
+            Assert.True(screen.IsNHSFormat);
+
+            AnswerFormat("DDDDDDDDD");
+            _parts.Get<ISettingsService>().ClearSettingsCache();
+            _parts.Navigate("PopupRegion", "WashAreaPatientIdAddEditView");
+            Assert.False(screen.IsNHSFormat);
         }
     }
 }
