@@ -10,8 +10,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ValueConverters
     #endregion
 
     /// <summary>
-    /// Colours a pack item by batch status. OutOfStock and Partial give green, Substituted gives
-    /// orange-red, and any other status gives null, which leaves no background set.
+    /// Colours a pack item by batch status. OutOfStock gives red, Partial gives green, Substituted
+    /// gives orange-red, and any other status gives null, which leaves no background set.
     /// </summary>
     [ValueConversion(typeof(PackItemBatchStatusEnum), typeof(Brush))]
     public sealed class PackItemBatchStatusToBackgroundConverter : IValueConverter
@@ -37,6 +37,8 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ValueConverters
             switch ((PackItemBatchStatusEnum)value)
             {
                 case PackItemBatchStatusEnum.OutOfStock:
+                    return new SolidColorBrush(Colors.Red);
+
                 case PackItemBatchStatusEnum.Partial:
                     return new SolidColorBrush(Colors.Green);
 
