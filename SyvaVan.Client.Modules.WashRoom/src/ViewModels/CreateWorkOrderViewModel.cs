@@ -215,11 +215,11 @@ namespace SyvaVan.Client.Modules.WashRoom.ViewModels
         /// </returns>
         private void ValidatePack(ScanPackResultDTO result)
         {
-            // Only Successful, Warning and Failed are handled. Any other status leaves the screen
+            // Only Success, Warning and Failed are handled. Any other status leaves the screen
             // unchanged and nothing is saved.
             switch (result.Status)
             {
-                case ScanStatusEnum.Successful:
+                case ScanStatusEnum.Success:
                     this.OnScanSuccess(result);
                     break;
                 case ScanStatusEnum.Warning:

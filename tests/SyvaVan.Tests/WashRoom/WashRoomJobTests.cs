@@ -413,7 +413,7 @@ namespace SyvaVan.Tests.WashRoom
         [Fact]
         public void AWorkOrderOffersTheTransferPointsSendsTheScannedPackAndAnIncompleteOrderIsNotSaved()
         {
-            StandInServer.SetAnswer<GetPackForWorkOrderRequest>(new IAPScanPackFullResponse { ScanPackResult = new ScanPackResultDTO { Status = ScanStatusEnum.Successful } });
+            StandInServer.SetAnswer<GetPackForWorkOrderRequest>(new IAPScanPackFullResponse { ScanPackResult = new ScanPackResultDTO { Status = ScanStatusEnum.Success } });
             var ward = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Ward B" };
             var theatres = new ForeignKeyItem { Id = Guid.NewGuid(), Description = "Theatres" };
             StandInServer.SetAnswer<GetAllTransferPointRequest>(new TransferPointListResponse { Entities = new List<ForeignKeyItem> { ward, theatres } });
@@ -430,6 +430,7 @@ namespace SyvaVan.Tests.WashRoom
             Assert.Equal("P100", Sent<GetPackForWorkOrderRequest>().Single().ScanRequest.ScannedCode);
             Assert.Empty(Sent<SaveWorkOrderRequest>());
             Assert.False(screen.IsValid);
+            Assert.NotNull(((IDataErrorInfo)screen)["TransferPointId"]);
         }
 
         [Fact]
