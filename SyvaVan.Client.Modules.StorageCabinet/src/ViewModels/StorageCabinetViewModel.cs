@@ -216,9 +216,8 @@ namespace SyvaVan.Client.Modules.StorageCabinet.ViewModels
             // rate do not reach an existing timer.
             if (_refreshTimer == null)
             {
-                // The setting is read as milliseconds but multiplied by 1000 here; a setting of 5
-                // gives a 5000 interval.
-                _refreshTimer = TimerService.Create(_refreshRate * 1000, RefreshStorageCabinets);
+                // The setting is in milliseconds, the unit the timer takes.
+                _refreshTimer = TimerService.Create(_refreshRate, RefreshStorageCabinets);
             }
 
             if (!_refreshTimer.IsRunning())

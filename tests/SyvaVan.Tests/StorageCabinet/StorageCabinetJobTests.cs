@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using SyvaVan.Client.Infrastructure.Events;
 using SyvaVan.Client.Infrastructure.Services;
 using SyvaVan.Client.Modules.CrossModule.ViewModels;
@@ -110,6 +111,12 @@ namespace SyvaVan.Tests.StorageCabinet
             Assert.Contains(board, _parts.ViewsIn("StorageCabinetTopDisplayRegion"));
             Assert.Single(scan.NavigatedTo);
             Assert.Single(priorities.NavigatedTo);
+
+            // The shown board refreshes every 3600 ms, the setting's value; hidden, it stops.
+            _parts.Regions.Regions["StorageCabinetTopDisplayRegion"].Deactivate(board);
+            var timer = (TimerInstance)typeof(StorageCabinetViewModel).GetField("_refreshTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(board);
+            Assert.Equal(3600, timer.Interval);
+            Assert.False(timer.IsRunning());
         }
 
         [Fact]
