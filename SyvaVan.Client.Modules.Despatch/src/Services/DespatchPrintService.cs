@@ -681,8 +681,8 @@ namespace SyvaVan.Client.Modules.Despatch.Services
         private void CheckCopyNumberOverride()
         {
             // Overrides apply to every group alike. In combined mode they replace the 0/1 flags
-            // set by CombinePacks. For example, an InvoiceQty of 2 builds two pack sets, while the
-            // printer count still comes from the setting.
+            // set by CombinePacks, and the printer count goes back to 1. For example, an
+            // InvoiceQty of 2 builds two pack sets, printed once.
             if (_printOptionsData.OverrideDefaultCopies)
             {
                 foreach (TransferPointPrintDTO tppCopy in _transferPointPrintQtyList)
@@ -690,22 +690,27 @@ namespace SyvaVan.Client.Modules.Despatch.Services
                     if (_printOptionsData.InvoiceQty != null)
                     {
                         tppCopy.NoOfInvoices = (int)_printOptionsData.InvoiceQty;
+                        _printCopies.NoOfInvoices = 1;
                     }
                     if (_printOptionsData.StatementQty != null)
                     {
                         tppCopy.NoOfStatements = (int)_printOptionsData.StatementQty;
+                        _printCopies.NoOfStatements = 1;
                     }
                     if (_printOptionsData.DeliveryNoteQty != null)
                     {
                         tppCopy.NoOfDeliveryNotes = (int)_printOptionsData.DeliveryNoteQty;
+                        _printCopies.NoOfDeliveryNotes = 1;
                     }
                     if (_printOptionsData.TransferDeliveryNoteQty != null)
                     {
                         tppCopy.NoOfTransferNotes = (int)_printOptionsData.TransferDeliveryNoteQty;
+                        _printCopies.NoOfTransferNotes = 1;
                     }
                     if (_printOptionsData.TrolleyDeliveryNoteQty != null)
                     {
                         tppCopy.NoOfTrolleyNotes = (int)_printOptionsData.TrolleyDeliveryNoteQty;
+                        _printCopies.NoOfTrolleyNotes = 1;
                     }
                 }
             }

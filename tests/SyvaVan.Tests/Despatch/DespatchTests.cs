@@ -423,6 +423,29 @@ namespace SyvaVan.Tests.DespatchJobs
         }
 
         [Fact]
+        public void CombinedInvoicesAskedForTwiceAreSentToThePrinterOnceNotAlsoTimesTheCopiesSetting()
+        {
+            var printer = new Transfer.PrintsKept();
+            ((DirectPrintService)_parts.Get<IDirectPrintService>()).PrintDirectService = printer;
+            _parts.Get<ISettingsService>().ClearSettingsCache();
+            var copies = new SettingDTO { NumberValue = 3, SettingDefinition = new SettingDefinitionDTO { ReferenceCode = SettingEnum.DespatchInvoiceCopies } };
+            StandInServer.SetAnswer<GetCurrentSiteSettingsRequest>(new SiteSettingsResponse { Entity = new SiteSettingsDTO { Settings = new List<SettingDTO> { copies }, SystemSettings = new List<SystemSettingDTO>() } });
+            StandInServer.SetAnswer<GetDespatchPrintServiceRequest>(new DespatchPrintServiceResponse { IsSuccess = true, Entity = new DespatchPrintServiceDTO() });
+            var invoice = new DespatchInvoiceDTO
+            {
+                Id = Guid.NewGuid(),
+                UniqueCode = "INV1",
+                InvoicePacks = new List<DespatchInvoicePackDTO> { new DespatchInvoicePackDTO { Id = Guid.NewGuid() } },
+                InvoiceTrolleys = new List<DespatchInvoiceTrolleyDTO>()
+            };
+
+            _parts.Get<IDespatchPrintService>().PrintDespatchDocuments(new List<DespatchInvoiceDTO> { invoice }, null,
+                new DespatchPrintOptionsData { PrintingCombine = true, InvoiceQty = 2, SelectedPrinter = "Laser" });
+
+            Assert.Equal("Laser|1", Assert.Single(printer.Jobs));
+        }
+
+        [Fact]
         public void AnIssueTheServerDoesNotSaveKeepsItsScannedItems()
         {
             StandInServer.SetAnswer<SaveDespatchIssueRequest>(new DespatchIssueListResponse { IsSuccess = false });
