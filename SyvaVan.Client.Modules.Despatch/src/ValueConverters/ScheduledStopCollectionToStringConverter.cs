@@ -21,10 +21,9 @@ namespace SyvaVan.Client.Modules.Despatch.ValueConverters
         {
             // The cast requires a List, not the ObservableCollection named in the attribute; any
             // other collection type throws InvalidCastException.
-            var scheduledStops = (List<ScheduledStopHeaderDTO>)value;
+            var scheduledStops = new List<ScheduledStopHeaderDTO>((List<ScheduledStopHeaderDTO>)value);
             var siteNames = "";
-            // RemoveAll changes the bound source list itself, so non-trolley stops are removed
-            // from the caller's data as well.
+            // RemoveAll works on a copy, so the bound source list keeps its non-trolley stops.
             scheduledStops.RemoveAll(x => x.JobType != JobTypeEnum.Trolley);
             // Names are joined with a comma and a space after every one except the last, so "A",
             // "B" gives "A, B" and an empty list gives "".
