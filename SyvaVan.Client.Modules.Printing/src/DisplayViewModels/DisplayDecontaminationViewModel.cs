@@ -106,9 +106,10 @@ namespace SyvaVan.Client.Modules.Printing.DisplayViewModels
 
         public override string ReportName
         {
-            // The report name comes from the model itself; the cast throws if Model is not a
-            // DecontaminationDTO, and Model must be set before this is read.
-            get { return ((DecontaminationDTO)Model).CertificateVersion; }
+            // The report name comes from the model itself, or is the default when the model has no
+            // certificate version, as in GenerateDecontaminationCert; Model must be set before
+            // this is read.
+            get { return string.IsNullOrWhiteSpace(Model.CertificateVersion) ? LocalReportDataService.GetDecontaminationCertName() : Model.CertificateVersion; }
         }
 
         public override string Title
