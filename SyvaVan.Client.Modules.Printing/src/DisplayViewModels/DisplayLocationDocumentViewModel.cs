@@ -63,6 +63,12 @@ namespace SyvaVan.Client.Modules.Printing.DisplayViewModels
         /// </summary>
         public override void OnNavigatedToView(NavigationContext navigationContext, Action callback)
         {
+            // A blank or whitespace value leaves the scanned area empty.
+            if (!string.IsNullOrWhiteSpace(GetValueFromContext("ScannedArea")))
+            {
+                _scannedArea = GetValueFromContext("ScannedArea");
+            }
+
             if (GetValueFromContext("DataInContext") == true.ToString())
             {
                 Model = GetDataFromRegionContext<LocatePackResultDTO>();
@@ -74,12 +80,6 @@ namespace SyvaVan.Client.Modules.Printing.DisplayViewModels
                 RaisePropertyChanged(() => Title);
 
                 base.OnNavigatedToView(navigationContext, callback);
-            }
-
-            // A blank or whitespace value leaves the scanned area empty.
-            if (!string.IsNullOrWhiteSpace(GetValueFromContext("ScannedArea")))
-            {
-                _scannedArea = GetValueFromContext("ScannedArea");
             }
         }
         #endregion
