@@ -61,10 +61,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ValueConverters
                     return new SolidColorBrush(System.Windows.Media.Colors.Red);
 
                 case TimeRemainingStatusEnum.AlmostOut:
-                    return new SolidColorBrush(System.Windows.Media.Colors.Green);
+                    return new SolidColorBrush(System.Windows.Media.Colors.Orange);
 
                 case TimeRemainingStatusEnum.TimeRemaining:
-                    return new SolidColorBrush(System.Windows.Media.Colors.Orange);
+                    return new SolidColorBrush(System.Windows.Media.Colors.Green);
 
                 // NotSet, Invalid and unknown values return null, leaving no background.
                 case TimeRemainingStatusEnum.NotSet:
