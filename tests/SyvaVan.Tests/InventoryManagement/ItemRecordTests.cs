@@ -31,7 +31,7 @@ namespace SyvaVan.Tests.InventoryScreens
 
         public ItemRecordTests()
             : base(typeof(AddEditInventoryViewModel), typeof(DuplicateInventoryViewModel), typeof(RepairSendViewModel),
-                   typeof(ServiceSendViewModel), typeof(RepairServiceReturnViewModel), typeof(CostAdjustmentManagementViewModel), typeof(AlertViewNextCylesViewModel),
+                   typeof(ServiceSendViewModel), typeof(RepairServiceReturnViewModel), typeof(CostAdjustmentManagementViewModel), typeof(AlertViewNextCylesViewModel), typeof(AddEditAlertViewModel),
                    Type.GetType("SyvaVan.Client.Modules.InventoryManagement.ViewModels.ImportCSVPackViewModel, SyvaVan.Client.Modules.InventoryManagement"))
         {
             Parts.Events.GetEvent<OperatorScanRequiredEvent>().Subscribe(r => _operatorAsked = r);
@@ -211,6 +211,18 @@ namespace SyvaVan.Tests.InventoryScreens
             var alert = screen.Alerts.Single();
             Assert.Equal("IAP", alert.Function);
             Assert.Equal(0, alert.FlagCycle);
+        }
+
+        [Fact]
+        public void AnAlertOpenedForEditingKeepsItsStorageCabinetStagesAndLots()
+        {
+            var screen = (AddEditAlertViewModel)Screen<IAddEditAlertViewModel>("AddEditAlertView");
+            Parts.Regions.Regions["PopupRegion"].Context = new PackAlertDTO { FlagFirstCycle = 10, IsMsgDisplayedInStorageCabinetLoad = true, IsMsgDisplayedInStorageCabinetUnload = true, StorageCabinetLoadLotNumber = 3, StorageCabinetUnLoadLotNumber = 4 };
+
+            Parts.Navigate("PopupRegion", "AddEditAlertView");
+
+            Assert.True(screen.IsMsgDisplayedInStorageCabinetLoad && screen.IsMsgDisplayedInStorageCabinetUnload);
+            Assert.Equal(new[] { 3, 4 }, new[] { screen.Model.StorageCabinetLoadLotNumber, screen.Model.StorageCabinetUnLoadLotNumber });
         }
 
         [Fact]

@@ -80,9 +80,9 @@ namespace SyvaVan.Common.TransferObjects.Inventory
         public bool IsMsgDisplayedInTheatre { get; set; }
 
         /// <summary>
-        /// A shallow field copy. OriginalyInactive, DisplayNextAlertCycle, DirtyAreaLastLot, both
-        /// StorageCabinet lot numbers and both StorageCabinet display flags are not copied, so the
-        /// clone keeps their defaults. Any field added to the class must be added here too.
+        /// A shallow field copy. OriginalyInactive, DisplayNextAlertCycle and DirtyAreaLastLot are
+        /// not copied, so the clone keeps their defaults. Any field added to the class must be added
+        /// here too.
         /// </summary>
         public object Clone()
         {
@@ -107,6 +107,8 @@ namespace SyvaVan.Common.TransferObjects.Inventory
                 IsMsgDisplayedInWasherUnload = IsMsgDisplayedInWasherUnload,
                 IsMsgDisplayedInManualWash = IsMsgDisplayedInManualWash,
                 IsMsgDisplayedInWashInspection = IsMsgDisplayedInWashInspection,
+                IsMsgDisplayedInStorageCabinetLoad = IsMsgDisplayedInStorageCabinetLoad,
+                IsMsgDisplayedInStorageCabinetUnload = IsMsgDisplayedInStorageCabinetUnload,
                 IsMsgDisplayedInPacking = IsMsgDisplayedInPacking,
                 IsMsgDisplayedInPackTimer = IsMsgDisplayedInPackTimer,
                 IsMsgDisplayedInIAPInspection = IsMsgDisplayedInIAPInspection,
@@ -117,6 +119,8 @@ namespace SyvaVan.Common.TransferObjects.Inventory
                 ReturnLotNumber = ReturnLotNumber,
                 WasherLoadLotNumber = WasherLoadLotNumber,
                 WasherUnLoadLotNumber = WasherUnLoadLotNumber,
+                StorageCabinetLoadLotNumber = StorageCabinetLoadLotNumber,
+                StorageCabinetUnLoadLotNumber = StorageCabinetUnLoadLotNumber,
                 IAPLotNumber = IAPLotNumber,
                 IAPTimerLotNumber = IAPTimerLotNumber,
                 AutoclaveLoadLotNumber = AutoclaveLoadLotNumber,
