@@ -30,6 +30,7 @@ namespace SyvaVan.Tests.Common
 			Run.All(new ReportFilterParameterValidator(Pass()), new ReportFilterParameterDTO { FileName = " " }).Fails("FileName");
 			Run.All(new ReportFilterParameterValidator(Pass()), new ReportFilterParameterDTO { FileName = new string('f', 51) }).Fails("FileName");
 			Run.All(new ReportFilterParameterValidator(Pass()), new ReportFilterParameterDTO { FileName = "My filter" }).Passes();
+			Run.All(new ReportFilterParameterValidator(Fail()), new ReportFilterParameterDTO { FileName = "My filter" }).Fails("FileName");
 		}
 
 		[Fact]

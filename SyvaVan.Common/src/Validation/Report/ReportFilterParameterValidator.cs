@@ -13,6 +13,8 @@ namespace SyvaVan.Common.Validation.Report
                     // A file name of 51 or more characters fails. Null and blank names are
                     // rejected by NotEmpty.
                     RuleFor(r => r.FileName).NotEmpty().Length(1, 50);
+
+                    RuleFor(r => r.FileName).SetValidator(reportFilterFileNameValidator);
                 });
         }
     }
