@@ -415,8 +415,7 @@ namespace SyvaVan.Client.Modules.InventoryManagement.ViewModels
                 dto = new PackDocumentFilterDTO();
                 dto.PackIds = new List<Guid>();
 
-                // The ids are taken from the whole selection, not only from the filtered items.
-                foreach (var item in SelectedResults)
+                foreach (var item in availableSelectedResults)
                 {
                     dto.PackIds.Add(item.Id);
                 }
