@@ -1349,7 +1349,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
         /// <summary>
         /// Each lookup loads asynchronously in its own callback. When editing, AddDtoIfNotInList
         /// makes sure the record's current value is still in the list, for example an inactive
-        /// entry, so the selection shows. After that, an entry flagged IsDefault is applied.
+        /// entry, so the selection shows. A new record takes the entry flagged IsDefault.
         /// </summary>
         private void InitLookups()
         {
@@ -1377,7 +1377,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                 // The default is looked up in the unsorted source list, but its id is the same in
                 // the sorted copy.
                 var defaultItem = items.FirstOrDefault(pi => pi.IsDefault);
-                if (defaultItem != null)
+                if (!IsEditing && defaultItem != null)
                 {
                     ItemTypeId = defaultItem.Id;
                 }
@@ -1394,7 +1394,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                 }
 
                 var defaultItem = list.FirstOrDefault(pi => pi.IsDefault);
-                if (defaultItem != null)
+                if (!IsEditing && defaultItem != null)
                 {
                     CategoryId = defaultItem.Id;
                 }
@@ -1409,7 +1409,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                     ProductCodeList.AddDtoIfNotInList(Model.ProductCodeId, () => RaisePropertyChanged(() => ProductCodeId));
                 }           
                 var defaultItem = list.FirstOrDefault(pi => pi.IsDefault);
-                if (defaultItem != null)
+                if (!IsEditing && defaultItem != null)
                 {
                     ProductCodeId = defaultItem.Id;
                 }
@@ -1424,7 +1424,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                     ItemSizeList.AddDtoIfNotInList(Model.ItemSizeId, () => RaisePropertyChanged(() => ItemSizeId));
                 }
                 var defaultItem = list.FirstOrDefault(pi => pi.IsDefault);
-                if (defaultItem != null)
+                if (!IsEditing && defaultItem != null)
                 {
                     ItemSizeId = defaultItem.Id;
                 }
@@ -1439,7 +1439,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                     ExpenseCodeList.AddDtoIfNotInList(Model.ExpenseCodeId, () => RaisePropertyChanged(() => ExpenseCodeId));
                 }
                 var defaultItem = list.FirstOrDefault(pi => pi.IsDefault);
-                if (defaultItem != null)
+                if (!IsEditing && defaultItem != null)
                 {
                     ExpenseCodeId = defaultItem.Id;
                 }
@@ -1454,7 +1454,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                     DepotList.AddDtoIfNotInList(Model.DepotId, () => RaisePropertyChanged(() => DepotId));
                 }
                 var defaultItem = list.FirstOrDefault(pi => pi.IsDefault);
-                if (defaultItem != null)
+                if (!IsEditing && defaultItem != null)
                 {
                     DepotId = defaultItem.Id;
                 }
@@ -1469,7 +1469,7 @@ namespace SyvaVan.Client.Modules.StockManagement.ViewModels
                     CaseNameList.AddDtoIfNotInList(Model.CaseNameId, () => RaisePropertyChanged(() => CaseNameId));
                 }
                 var defaultItem = list.FirstOrDefault(pi => pi.IsDefault);
-                if (defaultItem != null)
+                if (!IsEditing && defaultItem != null)
                 {
                     CaseNameId = defaultItem.Id;
                 }
