@@ -886,6 +886,8 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             ClearQuickFilter();
             RaisePropertyChanged(() => QuickFindFilter);
 
+            // Read before the toggles are set, as each toggle setter rewrites the status list.
+            var isUnapprovedOnly = IsFilterUnapprovedOnlyStatusSelected();
             ShowNonActiveBookings = IsFilterNonActiveStatusSelected();
             // Non-active bookings can only be shown with approved ones, so approved is forced on
             // here. That matches the null status list SetToggleFilterAndSearch produces for this
@@ -896,7 +898,7 @@ namespace SyvaVan.Client.Modules.Booking.ViewModels
             }
             else
             {
-                ShowApprovedBookings = !IsFilterUnapprovedOnlyStatusSelected();
+                ShowApprovedBookings = !isUnapprovedOnly;
             }
 
 

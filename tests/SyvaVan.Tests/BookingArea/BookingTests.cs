@@ -103,6 +103,13 @@ namespace SyvaVan.Tests.BookingArea
             bookings.FilterCommand.Execute(null);
             Assert.Single(filterView.NavigatedTo);
             Assert.Same(bookings.Filter, _kit.Parts.Regions.Regions["PopupRegion"].Context);
+
+            // An unapproved-only filter, applied while non-active bookings are shown, keeps to it.
+            bookings.ShowNonActiveBookings = true;
+            var unapproved = new List<BookingStatusEnum> { BookingStatusEnum.Awaiting, BookingStatusEnum.Rejected, BookingStatusEnum.Provisional };
+            bookings.FilterChangedEvent.Publish(new BookingFilterDTO { BookingStatuses = unapproved.ToList() });
+            Assert.False(bookings.ShowApprovedBookings || bookings.ShowNonActiveBookings);
+            Assert.Equal(unapproved, ScreenKit.Sent<SearchBookingRequest>().Last().EntityFilter.BookingStatuses);
         }
 
         [Fact]
