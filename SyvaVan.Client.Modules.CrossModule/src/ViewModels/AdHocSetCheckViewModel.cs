@@ -467,7 +467,8 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         /// <summary>
         /// Derives the pack status from the rows: Failed if any row is still NotChecked, otherwise
         /// Completed. Missing and None rows do not cause failure. Navigation back and the publish
-        /// happen only on a successful reply; on failure the screen stays open.
+        /// happen only on a successful reply; on failure the server's reason is shown and the
+        /// screen stays open.
         /// </summary>
         public void CreateSetCheckHistory()
         {
@@ -494,6 +495,10 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
                             // Publishes the saved pack so listeners can refresh. Cancel publishes
                             // null for the same event.
                             EventAggregator.GetEvent<CompositePresentationEvent<PackFullDTO>>().Publish(response.Entity);
+                        }
+                        else
+                        {
+                            RaiseNotificationRequest("Save failed", response.FailureReason);
                         }
                     }
                 );
