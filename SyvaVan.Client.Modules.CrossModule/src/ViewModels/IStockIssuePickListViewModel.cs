@@ -1,3 +1,5 @@
+using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
+using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Regions;
 using SyvaVan.Client.Infrastructure.ViewModels;
@@ -31,5 +33,28 @@ namespace SyvaVan.Client.Modules.CrossModule.ViewModels
         /// Issues the picklist after the lines have been edited.
         /// </summary>
         ICommand IssuePickListCommand { get; }
+
+        string IssueToLocation { get; set; }
+        IInteractionRequest EditQuantityRequest { get; }
+        IInteractionRequest AddBatchNoRequest { get; }
+        ICommand PickListScanCommand { get; }
+        string ScannedCode { get; set; }
+        string ScanMessage { get; set; }
+        string DisplayScanCode { get; set; }
+        bool IsScanFocused { get; set; }
+        ICommand PickListLookupCommand { get; }
+        StockIssuePickListViewModel.StoreLocationViewModel SelectedIssueStockStoreLocation { get; set; }
+        StockIssueFullDTO SelectedIssue { get; set; }
+        StockIssuePickListViewModel.IssueStockViewModel SelectedIssueStock { get; set; }
+        ICommand EditQuantityForSelectedLocationCommand { get; }
+        ObservableCollection<StockIssuePickListViewModel.IssueStockViewModel> IssueStockList { get; set; }
+        ObservableCollection<StockIssuePickListViewModel.StoreLocationViewModel> StoreLocationList { get; set; }
+        ObservableCollection<StockIssueFullDTO> IssueList { get; set; }
+        ICommand CloseCommand { get; }
+        /// <summary>
+        /// Raised after every pick-list scan result, valid or not, so the view can react, such as
+        /// clearing the scan box.
+        /// </summary>
+        InteractionRequest<Notification> ScannedCodeValidated { get; }
     }
 }
